@@ -1,0 +1,57 @@
+using Dalledor.Framework;
+using Dalledor.Imaging;
+using Dalledor.Widgets;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Dalledor.IPL
+{
+  /// <summary>
+  /// Settings and editor factories supplied to the image transform setup and preview views.
+  /// </summary>
+  public class ImageTransformSetupContext
+  {
+    private readonly Dictionary<Type, Func<IImageTransformParameters, Control>> _viewFactories = new Dictionary<Type, Func<IImageTransformParameters, Control>>();
+
+    [CanBeNull]
+    public Reference<IImageDataAllocator> ImageDataAllocatorReference { get; set; }
+
+    [CanBeNull]
+    public IImageTransformParametersRepository ParametersRepository { get; set; }
+
+    [CanBeNull]
+    public IReadOnlyList<IPreviewImageSource> PreviewImageSources { get; set; }
+
+    public WidgetRenderContextType PreviewRenderContextType { get; set; }
+
+    public Color PreviewImageBackground { get; set; }
+
+    /// <summary>
+    /// Registers one editor factory for each exact parameters type; a later registration replaces
+    /// the earlier one, and passing null removes it.
+    /// </summary>
+    public void RegisterViewFactory<TParameters>(Func<TParameters, Control> factory) where TParameters : IImageTransformParameters
+    {
+      if (factory == null)
+      {
+        this._viewFactories.Remove(typeof (TParameters));
+      }
+      else
+      {
+        this._viewFactories[typeof (TParameters)] = (Func<IImageTransformParameters, Control>) (p => factory((TParameters) (object) p));
+      }
+    }
+
+    /// <summary>
+    /// The lookup uses the runtime type exactly, so a factory registered for a base type does not
+    /// match a derived one. Returns null for null parameters or an unregistered type.
+    /// </summary>
+    public Control TryCreateControl(IImageTransformParameters parameters)
+    {
+      Func<IImageTransformParameters, Control> func;
+      return parameters != null && this._viewFactories.TryGetValue(parameters.GetType(), out func) ? func(parameters) : (Control) null;
+    }
+  }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Net.Sockets;
+
+namespace Dalledor.Network.AsyncSocket
+{
+    public class MessageEventArgs : ConnectionEventArgs
+    {
+        private readonly Byte[] _buffer;
+        private readonly Boolean _sentByServer;
+
+        public MessageEventArgs(ISocketConnection connection, Byte[] buffer, Boolean sentByServer) :
+            base(connection)
+        {
+            _buffer = buffer;
+            _sentByServer = sentByServer;
+        }
+
+        public Byte[] Buffer
+        {
+            get { return _buffer; }
+        }
+
+        public Boolean SentByServer
+        {
+            get { return _sentByServer; }
+        }
+    }
+
+    public class ExceptionEventArgs : EventArgs
+    {
+        private readonly ISocketConnection _connection;
+        private readonly Exception _exception;
+
+        public ExceptionEventArgs(ISocketConnection connection, Exception exception)
+        {
+            _connection = connection;
+            _exception = exception;
+        }
+
+        public ISocketConnection Connection
+        {
+            get { return _connection; }
+        }
+
+        public Exception Exception
+        {
+            get { return _exception; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Dalledor.Video
+{
+    [Serializable]
+    public class Request
+    {
+    }
+}

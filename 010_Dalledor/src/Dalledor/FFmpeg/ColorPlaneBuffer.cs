@@ -1,0 +1,10 @@
+using System;
+using static FFmpeg.lib.avutil;
+
+namespace Dalledor.FFmpeg
+{
+    /// <summary>
+    /// Represents a color plane buffer stride.
+    /// </summary>
+    public readonly record struct ColorPlaneBuffer(nint Data, int Stride);
+}

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+
+namespace Dalledor.FFmpeg
+{
+    /// <summary>
+    /// IO context callbacks.
+    /// </summary>
+    public unsafe abstract partial class IntPtrIOContextCallbacks : IOContextCallbacks
+    {
+        /// <summary>
+        /// Create a new instance.
+        /// </summary>
+        protected IntPtrIOContextCallbacks(bool canRead = false, bool canWrite = false, bool canSeek = false)
+        {
+            if (canRead)
+                read_packet_callback = ReadPacket;
+
+            if (canWrite)
+                write_packet_callback = WritePacket;
+
+            if (canSeek)
+                seek_callback = Seek;
+        }
+    }
+
+    public abstract unsafe partial class IntPtrIOContextCallbacks
+    {
+        private unsafe int ReadPacket(void* opaque, byte* buf, int buf_size) =>
+            ReadPacket((IntPtr)buf, buf_size);
+
+        private unsafe int WritePacket(void* opaque, byte* buf, int buf_size) =>
+            WritePacket((IntPtr)buf, buf_size);
+
+        private unsafe long Seek(void* opaque, long offset, int whence) =>
+            whence != SEEK_LEN
+                ? Seek(offset, (SeekOrigin)(whence & ~SEEK_FORCE), (whence & SEEK_FORCE) != 0)
+                : GetLength();
+
+        /// <summary>
+        /// Called to read packet.
+        /// </summary>
+        protected virtual int ReadPacket(IntPtr buf, int buf_size) =>
+            AVERROR_EOF;
+
+        /// <summary>
+        /// Called to write packet.
+        /// </summary>
+        protected virtual int WritePacket(IntPtr buf, int buf_size) =>
+            0;
+
+        /// <summary>
+        /// Called to get length.
+        /// </summary>
+        protected virtual int GetLength() =>
+            -1;
+
+        /// <summary>
+        /// Called to seek.
+        /// </summary>
+        protected virtual int Seek(long offset, SeekOrigin seekOrigin, bool force) =>
+            -1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dalledor.FFmpeg {
+    public enum ReceivePacketResult {
+        Success,
+        ReachedEOF,
+        InputRequired,
+    }
+}

@@ -1,0 +1,63 @@
+using System.IO;
+
+namespace Dalledor.FFmpeg
+{
+    /// <summary>
+    /// IO context callbacks.
+    /// </summary>
+    public unsafe abstract partial class UnsafeIOContextCallbacks : IOContextCallbacks
+    {
+        /// <summary>
+        /// Create a new instance.
+        /// </summary>
+        protected UnsafeIOContextCallbacks(bool canRead = false, bool canWrite = false, bool canSeek = false)
+        {
+            if (canRead)
+                read_packet_callback = ReadPacket;
+
+            if (canWrite)
+                write_packet_callback = WritePacket;
+
+            if (canSeek)
+                seek_callback = Seek;
+        }
+    }
+
+    public abstract unsafe partial class UnsafeIOContextCallbacks
+    {
+        private unsafe int ReadPacket(void* opaque, byte* buf, int buf_size) =>
+            ReadPacket(buf, buf_size);
+
+        private unsafe int WritePacket(void* opaque, byte* buf, int buf_size) =>
+            WritePacket(buf, buf_size);
+
+        private unsafe long Seek(void* opaque, long offset, int whence) =>
+            whence != SEEK_LEN
+                ? Seek(offset, (SeekOrigin)(whence & ~SEEK_FORCE), (whence & SEEK_FORCE) != 0)
+                : GetLength();
+
+        /// <summary>
+        /// Called to read packet.
+        /// </summary>
+        protected virtual unsafe int ReadPacket(byte* buf, int buf_size) =>
+            AVERROR_EOF;
+
+        /// <summary>
+        /// Called to write packet.
+        /// </summary>
+        protected virtual unsafe int WritePacket(byte* buf, int buf_size) =>
+            0;
+
+        /// <summary>
+        /// Called to get length.
+        /// </summary>
+        protected virtual int GetLength() =>
+            -1;
+
+        /// <summary>
+        /// Called to seek.
+        /// </summary>
+        protected virtual int Seek(long offset, SeekOrigin seekOrigin, bool force) =>
+            -1;
+    }
+}

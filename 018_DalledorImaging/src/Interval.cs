@@ -1,0 +1,37 @@
+using System.Globalization;
+
+namespace Dalledor.Imaging
+{
+    /// <summary>
+    /// An inclusive range of coordinates; Left and Right are both covered.
+    /// </summary>
+    internal struct Interval
+    {
+        public static readonly Interval Empty;
+
+        public int Left { get; internal set; }
+        public int Right { get; internal set; }
+
+        public Interval(int left, int right)
+        {
+            Left = left;
+            Right = right;
+        }
+
+        public int Center
+        {
+            // Integer division rounds toward zero: (3+6)/2 = 4.
+            get { return (Left + Right) / 2; }
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0}...{1}", Left, Right);
+        }
+
+        public Interval Shift(int shift)
+        {
+            return new Interval(Left + shift, Right + shift);
+        }
+    }
+}

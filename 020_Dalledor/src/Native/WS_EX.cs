@@ -1,0 +1,41 @@
+using System;
+
+namespace Native;
+
+[Flags]
+enum WS_EX : uint
+{
+    ACCEPTFILES = 0x00000010,
+    APPWINDOW = 0x00040000,
+    CLIENTEDGE = 512,
+    COMPOSITED = 0x02000000,
+    CONTEXTHELP = 1024,
+    CONTROLPARENT = 65536,
+    DLGMODALFRAME = 1,
+    LAYERED = 0x00080000,
+    LAYOUTRTL = 4194304,
+    /// <summary>
+    /// LEFT, LTRREADING and RIGHTSCROLLBAR are 0, the defaults, so HasFlag is always true for them.
+    /// </summary>
+    LEFT = 0,
+    LEFTSCROLLBAR = 16384,
+    LTRREADING = 0,
+    MDICHILD = 64,
+    NOACTIVATE = 134217728,
+    NOINHERITLAYOUT = 1048576,
+    NOPARENTNOTIFY = 4,
+    NOREDIRECTIONBITMAP = 2097152,
+    /// <summary>
+    /// Composites: OVERLAPPEDWINDOW is 0x300 and PALETTEWINDOW is 0x188.
+    /// </summary>
+    OVERLAPPEDWINDOW = WINDOWEDGE | CLIENTEDGE,
+    PALETTEWINDOW = WINDOWEDGE | TOOLWINDOW | TOPMOST,
+    RIGHT = 4096,
+    RIGHTSCROLLBAR = 0,
+    RTLREADING = 8192,
+    STATICEDGE = 131072,
+    TOOLWINDOW = 128,
+    TOPMOST = 8,
+    TRANSPARENT = 32,
+    WINDOWEDGE = 256
+}

@@ -1,0 +1,9 @@
+namespace Dalledor.Widgets
+{
+    public enum ScrollBarVisibility
+    {
+        Auto,
+        Always,
+        Never
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Dalledor;
+using Dalledor.Diagnostics.Logs;
+using Dalledor.Diagnostics.Logs.Tracing;
+using Dalledor.Framework;
+using Dalledor.Imaging;
+using Dalledor.IPL.Primitives;
+using Dalledor.Primitives;
+
+namespace Recar2.Algorithms;
+
+/// <summary>
+/// Finds zones with the recognition phase's own locator, then reads them with stencil recognition,
+/// the neural network, or both in parallel, depending on the recognition method flags.
+/// </summary>
+internal sealed class BaseStrategy : IProcessingStrategy
+{
+  private static readonly ILog Log = LogManager.GetCurrentClassLog();
+  private readonly IImageDataAllocator _allocator;
+
+  public BaseStrategy(SharedResources resources)
+  {
+    Verify.Argument.IsNotNull(resources, nameof(resources));
+    Resources = resources;
+    _allocator = new ImageDataAllocator();
+  }
+
+  public SharedResources Resources { get; }
+
+  public SRVariant[] CalculateVariants(ProcessingContext context, MatrixPack matrixPack, BinaryMatrix mask)
+  {
+    Rectangle[] plateZones = Resources.RecognitionPhase.LocatePlates(context, matrixPack.Matrix, mask);
+
+    // An empty zone list or a cancelled request ends processing before any reading is done.
+    if (plateZones.Length == 0 || context.CancellationToken.IsCancellationRequested)
+      return Preallocated<SRVariant>.EmptyArray;
+
+    context.IntermediateData?.Add($"Zones{matrixPack.Matrix.Width}x{matrixPack.Matrix.Height}", plateZones);
+
+    Log.Trace()?.Write($"{context.Requester}: plate zones: {plateZones.Length}.");
+
+    var recognitionMethod = Resources.CompositeParametersProvider.Parameters.RecognitionMethod;
+    var invertingColorsOnLPRNet = Resources.CompositeParametersProvider.Parameters.IsInvertingColorsOnLPRNet;
+    var quadWarpType = Resources.CompositeParametersProvider.Parameters.QuadWarpType;
+    var confidenceCalcType = Resources.CompositeParametersProvider.Parameters.ConfidenceCalcType;
+
+    SRVariant[] recogVarians = null;
+    SRVariant[] lprVariants = null;
+    SRVariant[] lprWhiteOnBlackVariants = null;
+
+    // Stencil recognition alone goes straight to the zones found above; the corner detector and
+    // neural network are skipped.
+    if (recognitionMethod.HasFlag(RecognitionMethod.Recognition) &&
+        !recognitionMethod.HasFlag(RecognitionMethod.LpRNet))
+      return Resources.RecognitionPhase.Recognize(context, matrixPack, plateZones);
+
+    Func<SRVariant[]> getRecogVariants = null;
+    Func<SRVariant[]> getLprVariants = null;
+    Func<SRVariant[]> getLprWhiteOnBlackVariants = null;
+
+    if (recognitionMethod.HasFlag(RecognitionMethod.LpRNet))
+    {
+      Matrix transformedMatrix = Resources.ROITransormAlg.TransformMatrix(matrixPack.Matrix, mask);
+
+      IReadOnlyList<PlateCornersDetectionResult> cornerResult = Resources.CornersDetectionPhase.Process(transformedMatrix, new OpenVinoProcessMetaData(PlateStencilType.All, plateZones.Select(x=> new BoundDetection(x, 1))));
+      
+      // A null corner result is let through, but an empty one means no plate survived corner
+      // detection and nothing is read.
+      if ((cornerResult != null && cornerResult.Count == 0) || context.CancellationToken.IsCancellationRequested)
+        return Preallocated<SRVariant>.EmptyArray;
+
+      getLprVariants =
+        () => SharedResources.ProcessLpr(Resources.LprNetPhase, context, matrixPack, cornerResult,
+          _allocator, Log, quadWarpType, confidenceCalcType, invertColors: false);
+
+      if (invertingColorsOnLPRNet)
+      {
+        // An optional second network pass on inverted colours, for light characters on a dark
+        // plate.
+        getLprWhiteOnBlackVariants =
+          () => SharedResources.ProcessLpr(Resources.LprNetPhase, context, matrixPack,
+            cornerResult, _allocator, Log, quadWarpType, confidenceCalcType, true);
+      }
+
+      if (recognitionMethod.HasFlag(RecognitionMethod.Recognition))
+        getRecogVariants = () => Resources.RecognitionPhase.Recognize(context, matrixPack,
+          cornerResult?.Select(res => res.Bounds).ToArray());
+    }
+
+    // The three readers run in parallel and each writes its own variable; an unset reader leaves
+    // its result null. Cancellation from the context makes Invoke throw
+    // OperationCanceledException.
+    Parallel.Invoke(new ParallelOptions
+      {
+        CancellationToken = context.CancellationToken
+      }, () => recogVarians = getRecogVariants?.Invoke(), () => lprVariants = getLprVariants?.Invoke(),
+      () => lprWhiteOnBlackVariants = getLprWhiteOnBlackVariants?.Invoke());
+
+    // Normal and inverted network results are concatenated; if only one is present it is used
+    // unchanged, and null if neither ran.
+    SRVariant[] lprVariantsMerge = lprVariants != null
+      ? lprVariants.Concat(lprWhiteOnBlackVariants ?? Array.Empty<SRVariant>()).ToArray()
+      : lprWhiteOnBlackVariants;
+
+    return SharedResources.MergeVariants(context, recogVarians, lprVariantsMerge, Log);
+  }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.CompilerServices;
+using System.Reflection;
+[assembly:AssemblyVersion("2.127.7.2204")]
+[assembly:AssemblyCompanyAttribute("Example Company")]
+[assembly:AssemblyProductAttribute("Набор алгоритмов автоматического распознавания автомобильных номеров")]
+[assembly:AssemblyDescriptionAttribute("Набор алгоритмов автоматического распознавания автомобильных номеров")]
+/// <summary>
+/// Build identity constants; Major, Minor, Patch and Revision form the same "2.127.7.2204" given to
+/// AssemblyVersion above, so change both together.
+/// </summary>
+internal static class Rev {
+    public const string Major = "2";
+    public const string Minor = "127";
+    public const string Patch = "7";
+    public const string Configuration = "dev";
+    public const string Revision = "2204";
+    public const string Hash = "121f2289";
+    public const string CommitDate = "2022-08-19 22:17:07 +0300";
+    public const string CompileDate = "2022-08-19 22:20:10 +0300";
+}

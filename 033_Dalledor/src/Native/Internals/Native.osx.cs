@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Native.Internals;
+
+/// <summary>
+/// Disabling the security stack walk makes each native call cheaper. The library name is a Linux
+/// file name even though this file is named for macOS.
+/// </summary>
+[System.Security.SuppressUnmanagedCodeSecurity]
+static class libdl
+{
+    const string LibName = "libdl.so";
+    const CallingConvention CallConv = CallingConvention.Cdecl;
+
+    [DllImport(LibName, EntryPoint = "dlopen", CallingConvention = CallConv, CharSet = CharSet.Ansi, ExactSpelling = true)]
+    public static extern IntPtr dlopen(string filename, int flags);
+
+    [DllImport(LibName, EntryPoint = "dlsym", CallingConvention = CallConv, CharSet = CharSet.Ansi, ExactSpelling = true)]
+    public static extern IntPtr dlsym(IntPtr handle, string symbol);
+
+    [DllImport(LibName, EntryPoint = "dlclose", CallingConvention = CallConv, CharSet = CharSet.Ansi, ExactSpelling = true)]
+    public static extern int dlclose(IntPtr handle);
+};

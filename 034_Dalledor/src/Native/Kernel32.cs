@@ -1,0 +1,7 @@
+using System.Runtime.ConstrainedExecution;
+using System.Security.Permissions;
+using Microsoft.Win32.SafeHandles;
+
+namespace Native
+{
+}

@@ -1,0 +1,6 @@
+using System.Security;
+using Microsoft.Win32.SafeHandles;
+
+namespace Native
+{
+}

@@ -1,0 +1,18 @@
+using Dalledor.AppServices;
+
+namespace Recar2.Algorithms
+{
+	/// <summary>
+	/// Конфигурация алгоритма детектирования движения.
+	/// </summary>
+	internal sealed class MotionDetectionPhaseConfiguration : SerializableConfiguration<MotionDetectionAlgParameters>
+	{
+		/// <summary>
+		/// Конструктор.
+		/// </summary>
+		public MotionDetectionPhaseConfiguration() 
+			: base(new ConfigurationName("MotionDetection"), MotionDetectionAlgParameters.Serializer, MotionDetectionAlgParameters.Defaults)
+		{
+		}
+	}
+}

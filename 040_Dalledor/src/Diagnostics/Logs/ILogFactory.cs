@@ -1,0 +1,24 @@
+using System;
+
+namespace Dalledor.Diagnostics.Logs
+{
+    public interface ILogFactory
+    {
+        /// <summary>
+        /// Creates a logger with the given <paramref name="name"/>, an existing logger will be returned if found.
+        /// If logger with the given name will not exists it will be created and returned.
+        /// </summary>
+        ILog CreateLog(string name);
+
+        /// <summary>
+        /// Loggers are keyed by the type's full name. A null type, or a type with no full name such
+        /// as an open generic parameter, throws here.
+        /// </summary>
+        public ILog CreateLog(Type type) => CreateLog(type?.FullName ?? throw new InvalidOperationException("Unable to get type name."));
+
+        /// <summary>
+        /// Same name as CreateLog(typeof(T)), so both forms share one logger.
+        /// </summary>
+        public ILog CreateLog<T>() => CreateLog(typeof(T));
+    }
+}

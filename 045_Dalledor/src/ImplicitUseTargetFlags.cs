@@ -1,0 +1,30 @@
+using System;
+
+namespace Dalledor
+{
+	/// <summary>
+	/// Specify what is considered to be used implicitly when marked
+	/// with an implicit use attribute.
+	/// </summary>
+	[Flags]
+	internal enum ImplicitUseTargetFlags {
+		/// <summary>
+		/// Default is declared before Itself but still takes its value of one, since enum members
+		/// may refer to later members.
+		/// </summary>
+		Default = Itself,
+		Itself = 1,
+		/// <summary>
+		/// Members of entity marked with attribute are considered used.
+		/// </summary>
+		Members = 2,
+		/// <summary>
+		/// Inherited entities are considered used.
+		/// </summary>
+		WithInheritors = 4,
+		/// <summary>
+		/// Entity marked with attribute and all its members considered used.
+		/// </summary>
+		WithMembers = Itself | Members
+	}
+}

@@ -1,0 +1,18 @@
+using System.Buffers;
+using System.Runtime.CompilerServices;
+
+namespace Dalledor.Imaging.Png;
+
+/// <summary>
+/// Singleton that writes 8-bit output with color type 0 (grayscale).
+/// </summary>
+internal sealed unsafe class Y8ImageEncoder
+    : DirectPackedImageEncoder
+{
+    private Y8ImageEncoder()
+        : base(8, 0)
+    {
+    }
+
+    public static Y8ImageEncoder Instance { get; } = new Y8ImageEncoder();
+}

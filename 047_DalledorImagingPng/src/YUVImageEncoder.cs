@@ -1,0 +1,57 @@
+using System.Runtime.CompilerServices;
+
+namespace Dalledor.Imaging.Png;
+
+internal abstract unsafe class YUVImageEncoder
+    : InternalImageEncoder
+{
+    /// <summary>
+    /// Fixed-point coefficients scaled so that a right shift by 13 brings results back to byte
+    /// range.
+    /// </summary>
+    protected static class YUV_to_RGB
+    {
+        public const int RShiftAmount = 13;
+
+        public const int YMultiplier = 0x253f;
+        public const int YOffset = -16;
+
+        public const int UOffset = -128;
+        public const int VOffset = -128;
+
+        public const int RVMultiplier = 0x3312;
+        public const int GVMultiplier = -0x1a04;
+        public const int GUMultiplier = -0xc83;
+        public const int BUMultiplier = 0x4093;
+    }
+
+    /// <summary>
+    /// The sum is shifted and then clamped. A negative sum gives 0.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    protected static byte ToComponent(int y, int c)
+    {
+        return ClampToByteRange((y + c) >> YUV_to_RGB.RShiftAmount);
+    }
+
+    /// <summary>
+    /// A value of 16 yields 0. Values below 16 yield negative results, which ToComponent clamps to
+    /// 0.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    protected static int SampleY(byte value)
+    {
+        const int offset = YUV_to_RGB.YOffset;
+        const int multiplier = YUV_to_RGB.YMultiplier;
+
+        return (value + offset) * multiplier;
+    }
+
+    /// <summary>
+    /// All YUV encoders write 8-bit RGB without the BGR flag.
+    /// </summary>
+    protected YUVImageEncoder()
+        : base(8, png_h.C.PNG_COLOR_TYPE_RGB, false)
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+
+namespace Dalledor.Diagnostics {
+    /// <summary>
+    /// Images load once, when the class is first touched; a missing resource leaves its field null,
+    /// so callers must handle a null image.
+    /// </summary>
+    internal static class ExceptionFormImages {
+        public static readonly Bitmap Info = LoadImage("img_info");
+        public static readonly Bitmap Warning = LoadImage("img_warning");
+        public static readonly Bitmap Error = LoadImage("img_error");
+
+        private static Bitmap LoadImage(string name) {
+            string resourceName = "Dalledor.ExceptionForm.Images." + name + ".png";
+
+            using (Stream stream = typeof(ExceptionFormImages).Assembly.GetManifestResourceStream(resourceName)) {
+                if (stream == null)
+                    return null;
+
+                // The bitmap is built while the stream is still open, before the using block
+                // disposes it.
+                return new Bitmap(stream);
+            }
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System.Runtime.CompilerServices;
+
+namespace Dalledor.GdiPlus;
+
+#pragma warning disable CA1416
+
+public static class Gdi
+{
+	[MethodImpl(MethodImplOptions.AggressiveInlining)]
+	internal static Native.StockObject GetStockBrush(Color color)
+	{
+		// Color equality also compares known-color identity, so white from Color.FromArgb misses
+		// here and gets a created brush instead.
+		if (color == Color.White)
+		{
+			return Native.StockObject.WHITE_BRUSH;
+		}
+
+		if (color == Color.Black)
+		{
+			return Native.StockObject.BLACK_BRUSH;
+		}
+
+		return Native.StockObject.NULL_BRUSH;
+	}
+
+	[MethodImpl(MethodImplOptions.AggressiveInlining)]
+	internal static Native.StockObject GetStockPen(Color color)
+	{
+		if (color == Color.White)
+		{
+			return Native.StockObject.WHITE_PEN;
+		}
+
+		if (color == Color.Black)
+		{
+			return Native.StockObject.BLACK_PEN;
+		}
+
+		return Native.StockObject.NULL_PEN;
+	}
+
+	[MethodImpl(MethodImplOptions.AggressiveInlining)]
+	static void FillRectangleCore(nint hdc, nint brush, Rectangle bounds)
+	{
+		Native.Gdi32.SelectObject(hdc, brush);
+		Native.Gdi32.SelectObject(hdc, Native.Gdi32.GetStockObject(Native.StockObject.NULL_PEN));
+		// With the null pen, GDI Rectangle fills one pixel less in width and height, so Right + 1
+		// and Bottom + 1 cover exactly bounds: X=0, Width=10 passes 11 and fills pixels 0 to 9.
+		Native.Gdi32.Rectangle(hdc, bounds.X, bounds.Y, bounds.Right + 1, bounds.Bottom + 1);
+	}
+
+	[MethodImpl(MethodImplOptions.AggressiveInlining)]
+	static void FillRectangleCore(nint hdc, nint brush, nint pen, Rectangle bounds)
+	{
+		Native.Gdi32.SelectObject(hdc, brush);
+		Native.Gdi32.SelectObject(hdc, pen);
+		Native.Gdi32.Rectangle(hdc, bounds.X, bounds.Y, bounds.Right, bounds.Bottom);
+	}
+
+	public static void FillRectangle(nint hdc, Color color, Rectangle bounds)
+	{
+		Native.StockObject stockObject = GetStockBrush(color);
+		if (stockObject != Native.StockObject.NULL_BRUSH)
+		{
+			FillRectangleCore(hdc, Native.Gdi32.GetStockObject(stockObject), bounds);
+		}
+		else
+		{
+			nint brush = Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
+			try
+			{
+				FillRectangleCore(hdc, brush, bounds);
+			}
+			finally
+			{
+				// Only the created brush is deleted, even if drawing throws; stock objects are
+				// never deleted here.
+				Native.Gdi32.DeleteObject(brush);
+			}
+		}
+	}
+}

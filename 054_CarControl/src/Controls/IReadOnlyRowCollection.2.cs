@@ -1,0 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace CarControl.Controls
+{
+    public interface IReadOnlyRowCollection<T> : ICollection, IEnumerable<T> where T : IRowController
+    {
+        /// <summary>
+        /// A typed view that also supports enumeration of its rows.
+        /// </summary>
+        T this[int index] { get; }
+    }
+}

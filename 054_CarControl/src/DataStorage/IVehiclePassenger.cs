@@ -1,0 +1,12 @@
+namespace CarControl.DataStorage
+{
+    /// <summary>
+    /// Passenger contact data. Nothing in this contract links it to a vehicle or record.
+    /// </summary>
+    public interface IVehiclePassenger : Dalledor.Primitives.IIdentifiable<long>
+    {
+        string FullName { get; }
+        string DocumentNumber { get;  }
+        string PhoneNumber { get;  }
+    }
+}

@@ -1,0 +1,11 @@
+namespace CarControl.DataStorage
+{
+    public enum PlateImageEntryField
+    {
+        Id,
+        Width,
+        Height,
+        ImageId,
+        PlateDataId
+    }
+}

@@ -1,0 +1,8 @@
+namespace CarControl.DataStorage
+{
+    public enum ServerEntryField
+    {
+        Id,
+        Name
+    }
+}

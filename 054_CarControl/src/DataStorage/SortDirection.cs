@@ -1,0 +1,8 @@
+namespace CarControl.DataStorage
+{
+    public enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,10 @@
+namespace CarControl.DataStorage
+{
+    public enum TerritoryEntryField
+    {
+        Id,
+        Name,
+        Description,
+        Comment
+    }
+}

@@ -1,0 +1,12 @@
+namespace CarControl.DataStorage
+{
+    public enum TerritoryPlaceEntryField
+    {
+        Id,
+        VehicleTypeId,
+        TerritoryId,
+        PlacesCount,
+        Description,
+        Comment
+    }
+}

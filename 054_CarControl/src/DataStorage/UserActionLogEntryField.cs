@@ -1,0 +1,11 @@
+namespace CarControl.DataStorage
+{
+    public enum UserActionLogEntryField
+    {
+        Id,
+        TimeStamp,
+        Message,
+        User,
+        VehicleRegistrationLogRecord
+    }
+}

@@ -1,0 +1,13 @@
+namespace CarControl.DataStorage
+{
+    public enum UserField
+    {
+        Id,
+        UserName,
+        IsActive,
+        DisplayName,
+        CreatedOn,
+        UpdatedOn,
+        DeletedOn
+    }
+}

@@ -1,0 +1,10 @@
+namespace CarControl.DataStorage
+{
+    public sealed class VehicleDriverRecordModification
+    {
+        /// <summary>
+        /// Null leaves the instance unchanged.
+        /// </summary>
+        public long? InstanceId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CarControl.DataStorage
+{
+    public enum VehicleDriverReferenceEntryField
+    {
+        Id,
+        RecordId,
+        DriverId,
+        IsDefault
+    }
+}

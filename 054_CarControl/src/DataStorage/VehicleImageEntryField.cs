@@ -1,0 +1,11 @@
+namespace CarControl.DataStorage
+{
+    public enum VehicleImageEntryField
+    {
+        Id,
+        DateTime,
+        Format,
+        VideoChannelId,
+        LogId
+    }
+}

@@ -1,0 +1,10 @@
+namespace CarControl.DataStorage
+{
+    public enum VehiclePassengerEntryField
+    {
+        Id,
+        FullName,
+        DocumentNumber,
+        PhoneNumber
+    }
+}

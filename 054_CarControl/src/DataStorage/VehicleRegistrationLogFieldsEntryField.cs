@@ -1,0 +1,10 @@
+namespace CarControl.DataStorage
+{
+    public enum VehicleRegistrationLogFieldsEntryField
+    {
+        Id,
+        Name,
+        DisplayName,
+        Order
+    }
+}

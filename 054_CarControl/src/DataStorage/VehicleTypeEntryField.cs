@@ -1,0 +1,11 @@
+namespace CarControl.DataStorage
+{
+    public enum VehicleTypeEntryField
+    {
+        Id,
+        Name,
+        Description,
+        Comment,
+        SpaceRatio
+    }
+}

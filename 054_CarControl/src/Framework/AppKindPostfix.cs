@@ -1,0 +1,8 @@
+namespace CarControl.Framework
+{
+    public enum AppKindPostfix
+    {
+        Automarshal,
+        Roadmarshal
+    }
+}

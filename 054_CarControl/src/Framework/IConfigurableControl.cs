@@ -1,0 +1,7 @@
+namespace CarControl.Framework
+{
+    public interface IConfigurableControl
+    {
+        IConfiguration CreateConfiguration();
+    }
+}

@@ -1,0 +1,10 @@
+namespace CarControl.Protection
+{
+    public interface IDongleInfo
+    {
+    	string DongleId
+    	{
+    		get;
+    	}
+    }
+}

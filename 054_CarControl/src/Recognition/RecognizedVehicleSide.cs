@@ -1,0 +1,11 @@
+namespace CarControl.Recognition
+{
+    public enum RecognizedVehicleSide : int
+    {
+        Unknown,
+
+        Front,
+
+        Back
+    }
+}

@@ -1,0 +1,12 @@
+using CarControl.DataStorage;
+
+namespace CarControl.Servers
+{
+    public interface IServerService
+    {
+    	IServer CurrentServer
+    	{
+    		get;
+    	}
+    }
+}

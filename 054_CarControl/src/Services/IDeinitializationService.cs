@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace CarControl.Services
+{
+    public interface IDeinitializationService
+    {
+        Task DeinitializeAsync();
+    }
+}

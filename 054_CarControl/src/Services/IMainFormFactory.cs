@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace CarControl.Services
+{
+    public interface IMainFormFactory
+    {
+        Form CreateMainForm();
+    }
+}

@@ -1,0 +1,7 @@
+namespace CarControl.Services
+{
+    public interface IPlateCharConverter
+    {
+    	string Convert(string plate);
+    }
+}

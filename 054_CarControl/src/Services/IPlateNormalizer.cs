@@ -1,0 +1,7 @@
+namespace CarControl.Services
+{
+    public interface IPlateNormalizer
+    {
+        string Normalize(string plate);
+    }
+}

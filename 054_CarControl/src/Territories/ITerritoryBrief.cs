@@ -1,0 +1,10 @@
+using Dalledor;
+
+namespace CarControl.Territories
+{
+    public interface ITerritoryBrief
+    {
+    	[NotNull]
+        string Name { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CarControl.Users
+{
+    public interface IPermissionsTracker
+    {
+        event EventHandler<PermissionsChangedEventArgs> PermissionsChanged;
+    }
+}

@@ -1,0 +1,12 @@
+using CarControl.DataStorage;
+
+namespace CarControl.Users
+{
+    public interface IUserService
+    {
+    	IUser CurrentUser
+    	{
+    		get;
+    	}
+    }
+}

@@ -182,7 +182,7 @@ namespace Dalledor.Imaging {
 
 		protected virtual bool IsCompressionMethodSupported(DibCompression compression) {
 			switch (compression) {
-			case DibCompression.BI_RGB:
+			case DibCompression.RGB:
 			case DibCompression.BITFIELDS:
 				return true;
 			}

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Security;
-using Dalledor.Imaging.Operations;
-using Dalledor.Imaging.ColorConverters;
 using System.Runtime.CompilerServices;
 namespace Dalledor.
 Imaging    {

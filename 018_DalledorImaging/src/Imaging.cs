@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Dalledor.Internal;
 
 namespace Dalledor.Imaging
 {

@@ -15,33 +15,33 @@ namespace Dalledor.IPL
 		/// (X + Width). For a 10 px wide identity transform the corners span 0..9 for location but
 		/// 0..10 for size, so the size comes out as 10, not 9.
 		/// </summary>
-		private static Primitives.PointF GetLocation(Primitives.RectangleF sourceImageBounds, Matrix3x3 transformMatrix)
+		private static Dalledor.Primitives.PointF GetLocation(Dalledor.Primitives.RectangleF sourceImageBounds, Matrix3x3 transformMatrix)
 		{
-			Primitives.PointF pLeftTop = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y);
-			Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageBounds.X + sourceImageBounds.Width - 1, sourceImageBounds.Y);
-			Primitives.PointF pRightBottom = transformMatrix.Transform(
+			Dalledor.Primitives.PointF pLeftTop = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y);
+			Dalledor.Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageBounds.X + sourceImageBounds.Width - 1, sourceImageBounds.Y);
+			Dalledor.Primitives.PointF pRightBottom = transformMatrix.Transform(
 				sourceImageBounds.X + sourceImageBounds.Width - 1,
 				sourceImageBounds.Y + sourceImageBounds.Height - 1);
-			Primitives.PointF pLeftBottom = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y + sourceImageBounds.Height - 1);
+			Dalledor.Primitives.PointF pLeftBottom = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y + sourceImageBounds.Height - 1);
 
 			float minX = Math.Min(Math.Min(pLeftTop.X, pRightTop.X), Math.Min(pRightBottom.X, pLeftBottom.X));
 			float minY = Math.Min(Math.Min(pLeftTop.Y, pRightTop.Y), Math.Min(pRightBottom.Y, pLeftBottom.Y));
 
-			return new Primitives.PointF(minX, minY);
+			return new Dalledor.Primitives.PointF(minX, minY);
 		}
 
 		/// <summary>
 		/// Size is the ceiling of the transformed corner span. For a 100x50 source scaled by 1.5
 		/// the span is 150x75, and 150.2 would round up to 151 so no partial pixel is dropped.
 		/// </summary>
-		private static Primitives.Size GetSize(Primitives.RectangleF sourceImageBounds, Matrix3x3 transformMatrix)
+		private static Dalledor.Primitives.Size GetSize(Dalledor.Primitives.RectangleF sourceImageBounds, Matrix3x3 transformMatrix)
 		{
-			Primitives.PointF pLeftTop = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y);
-			Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageBounds.X + sourceImageBounds.Width, sourceImageBounds.Y);
-			Primitives.PointF pRightBottom = transformMatrix.Transform(
+			Dalledor.Primitives.PointF pLeftTop = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y);
+			Dalledor.Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageBounds.X + sourceImageBounds.Width, sourceImageBounds.Y);
+			Dalledor.Primitives.PointF pRightBottom = transformMatrix.Transform(
 				sourceImageBounds.X + sourceImageBounds.Width,
 				sourceImageBounds.Y + sourceImageBounds.Height);
-			Primitives.PointF pLeftBottom = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y + sourceImageBounds.Height);
+			Dalledor.Primitives.PointF pLeftBottom = transformMatrix.Transform(sourceImageBounds.X, sourceImageBounds.Y + sourceImageBounds.Height);
 
 			float minX = Math.Min(Math.Min(pLeftTop.X, pRightTop.X), Math.Min(pRightBottom.X, pLeftBottom.X));
 			float maxX = Math.Max(Math.Max(pLeftTop.X, pRightTop.X), Math.Max(pRightBottom.X, pLeftBottom.X));
@@ -53,32 +53,32 @@ namespace Dalledor.IPL
 
 			// The int cast truncates, so a span far beyond int range gives an undefined size
 			// rather than an error; callers only rule out sizes of zero or below.
-			return new Primitives.Size((int)MathF.Ceiling(width), (int)MathF.Ceiling(height));
+			return new Dalledor.Primitives.Size((int)MathF.Ceiling(width), (int)MathF.Ceiling(height));
 		}
 
-		private static Primitives.PointF GetLocation(TransformedImageBounds bounds, Matrix3x3 transformMatrix)
+		private static Dalledor.Primitives.PointF GetLocation(TransformedImageBounds bounds, Matrix3x3 transformMatrix)
 		{
-			Primitives.PointF pLeftTop = transformMatrix.Transform(bounds.X, bounds.Y);
-			Primitives.PointF pRightTop = transformMatrix.Transform(bounds.X + bounds.Width - 1, bounds.Y);
-			Primitives.PointF pRightBottom = transformMatrix.Transform(
+			Dalledor.Primitives.PointF pLeftTop = transformMatrix.Transform(bounds.X, bounds.Y);
+			Dalledor.Primitives.PointF pRightTop = transformMatrix.Transform(bounds.X + bounds.Width - 1, bounds.Y);
+			Dalledor.Primitives.PointF pRightBottom = transformMatrix.Transform(
 				bounds.X + bounds.Width - 1,
 				bounds.Y + bounds.Height - 1);
-			Primitives.PointF pLeftBottom = transformMatrix.Transform(bounds.X, bounds.Y + bounds.Height - 1);
+			Dalledor.Primitives.PointF pLeftBottom = transformMatrix.Transform(bounds.X, bounds.Y + bounds.Height - 1);
 
 			float minX = Math.Min(Math.Min(pLeftTop.X, pRightTop.X), Math.Min(pRightBottom.X, pLeftBottom.X));
 			float minY = Math.Min(Math.Min(pLeftTop.Y, pRightTop.Y), Math.Min(pRightBottom.Y, pLeftBottom.Y));
 
-			return new Primitives.PointF(minX, minY);
+			return new Dalledor.Primitives.PointF(minX, minY);
 		}
 
-		private static Primitives.Size GetSize(TransformedImageBounds bounds, Matrix3x3 transformMatrix)
+		private static Dalledor.Primitives.Size GetSize(TransformedImageBounds bounds, Matrix3x3 transformMatrix)
 		{
-			Primitives.PointF pLeftTop = transformMatrix.Transform(bounds.X, bounds.Y);
-			Primitives.PointF pRightTop = transformMatrix.Transform(bounds.X + bounds.Width, bounds.Y);
-			Primitives.PointF pRightBottom = transformMatrix.Transform(
+			Dalledor.Primitives.PointF pLeftTop = transformMatrix.Transform(bounds.X, bounds.Y);
+			Dalledor.Primitives.PointF pRightTop = transformMatrix.Transform(bounds.X + bounds.Width, bounds.Y);
+			Dalledor.Primitives.PointF pRightBottom = transformMatrix.Transform(
 				bounds.X + bounds.Width,
 				bounds.Y + bounds.Height);
-			Primitives.PointF pLeftBottom = transformMatrix.Transform(bounds.X, bounds.Y + bounds.Height);
+			Dalledor.Primitives.PointF pLeftBottom = transformMatrix.Transform(bounds.X, bounds.Y + bounds.Height);
 
 			float minX = Math.Min(Math.Min(pLeftTop.X, pRightTop.X), Math.Min(pRightBottom.X, pLeftBottom.X));
 			float maxX = Math.Max(Math.Max(pLeftTop.X, pRightTop.X), Math.Max(pRightBottom.X, pLeftBottom.X));
@@ -88,28 +88,28 @@ namespace Dalledor.IPL
 			float width = maxX - minX;
 			float height = maxY - minY;
 
-			return new Primitives.Size((int)MathF.Ceiling(width), (int)MathF.Ceiling(height));
+			return new Dalledor.Primitives.Size((int)MathF.Ceiling(width), (int)MathF.Ceiling(height));
 		}
 
-		private static Primitives.PointF GetLocation(Primitives.SizeF sourceImageSize, Matrix3x3 transformMatrix)
+		private static Dalledor.Primitives.PointF GetLocation(Dalledor.Primitives.SizeF sourceImageSize, Matrix3x3 transformMatrix)
 		{
-			Primitives.PointF pLeftTop = transformMatrix.Transform(0, 0);
-			Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageSize.Width - 1, 0);
-			Primitives.PointF pRightBottom = transformMatrix.Transform(sourceImageSize.Width - 1, sourceImageSize.Height - 1);
-			Primitives.PointF pLeftBottom = transformMatrix.Transform(0, sourceImageSize.Height - 1);
+			Dalledor.Primitives.PointF pLeftTop = transformMatrix.Transform(0, 0);
+			Dalledor.Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageSize.Width - 1, 0);
+			Dalledor.Primitives.PointF pRightBottom = transformMatrix.Transform(sourceImageSize.Width - 1, sourceImageSize.Height - 1);
+			Dalledor.Primitives.PointF pLeftBottom = transformMatrix.Transform(0, sourceImageSize.Height - 1);
 
 			float minX = Math.Min(Math.Min(pLeftTop.X, pRightTop.X), Math.Min(pRightBottom.X, pLeftBottom.X));
 			float minY = Math.Min(Math.Min(pLeftTop.Y, pRightTop.Y), Math.Min(pRightBottom.Y, pLeftBottom.Y));
 
-			return new Primitives.PointF(minX, minY);
+			return new Dalledor.Primitives.PointF(minX, minY);
 		}
 
-		private static Primitives.Size GetSize(Primitives.SizeF sourceImageSize, Matrix3x3 transformMatrix)
+		private static Dalledor.Primitives.Size GetSize(Dalledor.Primitives.SizeF sourceImageSize, Matrix3x3 transformMatrix)
 		{
-			Primitives.PointF pLeftTop = transformMatrix.Transform(0, 0);
-			Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageSize.Width, 0);
-			Primitives.PointF pRightBottom = transformMatrix.Transform(sourceImageSize.Width, sourceImageSize.Height);
-			Primitives.PointF pLeftBottom = transformMatrix.Transform(0, sourceImageSize.Height);
+			Dalledor.Primitives.PointF pLeftTop = transformMatrix.Transform(0, 0);
+			Dalledor.Primitives.PointF pRightTop = transformMatrix.Transform(sourceImageSize.Width, 0);
+			Dalledor.Primitives.PointF pRightBottom = transformMatrix.Transform(sourceImageSize.Width, sourceImageSize.Height);
+			Dalledor.Primitives.PointF pLeftBottom = transformMatrix.Transform(0, sourceImageSize.Height);
 
 			float minX = Math.Min(Math.Min(pLeftTop.X, pRightTop.X), Math.Min(pRightBottom.X, pLeftBottom.X));
 			float maxX = Math.Max(Math.Max(pLeftTop.X, pRightTop.X), Math.Max(pRightBottom.X, pLeftBottom.X));
@@ -119,7 +119,7 @@ namespace Dalledor.IPL
 			float width = maxX - minX;
 			float height = maxY - minY;
 
-			return new Primitives.Size((int)MathF.Ceiling(width), (int)MathF.Ceiling(height));
+			return new Dalledor.Primitives.Size((int)MathF.Ceiling(width), (int)MathF.Ceiling(height));
 		}
 
 		/// <summary>
@@ -127,19 +127,19 @@ namespace Dalledor.IPL
 		/// collapsing matrix can map a valid rectangle to zero width or height. Location is
 		/// computed only once the size is known to be positive.
 		/// </summary>
-		public static TransformedImageBounds Calculate(Primitives.RectangleF sourceImageBounds, Matrix3x3 transformMatrix)
+		public static TransformedImageBounds Calculate(Dalledor.Primitives.RectangleF sourceImageBounds, Matrix3x3 transformMatrix)
 		{
 			Verify.Argument.IsNotNull(transformMatrix, nameof(transformMatrix));
 
 			if (sourceImageBounds.Width <= 0 || sourceImageBounds.Height <= 0)
 				return Empty;
 
-			Primitives.Size newSize = GetSize(sourceImageBounds, transformMatrix);
+			Dalledor.Primitives.Size newSize = GetSize(sourceImageBounds, transformMatrix);
 
 			if (newSize.Width <= 0 || newSize.Height <= 0)
 				return Empty;
 
-			Primitives.PointF newLocation = GetLocation(sourceImageBounds, transformMatrix);
+			Dalledor.Primitives.PointF newLocation = GetLocation(sourceImageBounds, transformMatrix);
 
 			return new TransformedImageBounds(newLocation, newSize);
 		}
@@ -151,12 +151,12 @@ namespace Dalledor.IPL
 			if (bounds.Width <= 0 || bounds.Height <= 0)
 				return Empty;
 
-			Primitives.Size newSize = GetSize(bounds, transformMatrix);
+			Dalledor.Primitives.Size newSize = GetSize(bounds, transformMatrix);
 
 			if (newSize.Width <= 0 || newSize.Height <= 0)
 				return Empty;
 
-			Primitives.PointF newLocation = GetLocation(bounds, transformMatrix);
+			Dalledor.Primitives.PointF newLocation = GetLocation(bounds, transformMatrix);
 
 			return new TransformedImageBounds(newLocation, newSize);
 		}
@@ -164,19 +164,19 @@ namespace Dalledor.IPL
 		/// <summary>
 		/// Integer rectangle overload; it converts to RectangleF so the same corner rules apply.
 		/// </summary>
-		public static TransformedImageBounds Calculate(Primitives.Rectangle sourceImageBounds, Matrix3x3 transformMatrix)
+		public static TransformedImageBounds Calculate(Dalledor.Primitives.Rectangle sourceImageBounds, Matrix3x3 transformMatrix)
 		{
 			Verify.Argument.IsNotNull(transformMatrix, nameof(transformMatrix));
 
 			if (sourceImageBounds.Width <= 0 || sourceImageBounds.Height <= 0)
 				return Empty;
 
-			Primitives.Size newSize = GetSize((Primitives.RectangleF)sourceImageBounds, transformMatrix);
+			Dalledor.Primitives.Size newSize = GetSize((Dalledor.Primitives.RectangleF)sourceImageBounds, transformMatrix);
 
 			if (newSize.Width <= 0 || newSize.Height <= 0)
 				return Empty;
 
-			Primitives.PointF newLocation = GetLocation((Primitives.RectangleF)sourceImageBounds, transformMatrix);
+			Dalledor.Primitives.PointF newLocation = GetLocation((Dalledor.Primitives.RectangleF)sourceImageBounds, transformMatrix);
 
 			return new TransformedImageBounds(newLocation, newSize);
 		}
@@ -184,36 +184,36 @@ namespace Dalledor.IPL
 		/// <summary>
 		/// Size-only overloads treat the source as starting at (0,0).
 		/// </summary>
-		public static TransformedImageBounds Calculate(Primitives.SizeF sourceImageSize, Matrix3x3 transformMatrix)
+		public static TransformedImageBounds Calculate(Dalledor.Primitives.SizeF sourceImageSize, Matrix3x3 transformMatrix)
 		{
 			Verify.Argument.IsNotNull(transformMatrix, nameof(transformMatrix));
 
 			if (sourceImageSize.Width <= 0 || sourceImageSize.Height <= 0)
 				return Empty;
 
-			Primitives.Size newSize = GetSize(sourceImageSize, transformMatrix);
+			Dalledor.Primitives.Size newSize = GetSize(sourceImageSize, transformMatrix);
 
 			if (newSize.Width <= 0 || newSize.Height <= 0)
 				return Empty;
 
-			Primitives.PointF newLocation = GetLocation(sourceImageSize, transformMatrix);
+			Dalledor.Primitives.PointF newLocation = GetLocation(sourceImageSize, transformMatrix);
 
 			return new TransformedImageBounds(newLocation, newSize);
 		}
 
-		public static TransformedImageBounds Calculate(Primitives.Size sourceImageSize, Matrix3x3 transformMatrix)
+		public static TransformedImageBounds Calculate(Dalledor.Primitives.Size sourceImageSize, Matrix3x3 transformMatrix)
 		{
 			Verify.Argument.IsNotNull(transformMatrix, nameof(transformMatrix));
 
 			if (sourceImageSize.Width <= 0 || sourceImageSize.Height <= 0)
 				return Empty;
 
-			Primitives.Size newSize = GetSize((Primitives.SizeF)sourceImageSize, transformMatrix);
+			Dalledor.Primitives.Size newSize = GetSize((Dalledor.Primitives.SizeF)sourceImageSize, transformMatrix);
 
 			if (newSize.Width <= 0 || newSize.Height <= 0)
 				return Empty;
 
-			Primitives.PointF newLocation = GetLocation((Primitives.SizeF)sourceImageSize, transformMatrix);
+			Dalledor.Primitives.PointF newLocation = GetLocation((Dalledor.Primitives.SizeF)sourceImageSize, transformMatrix);
 
 			return new TransformedImageBounds(newLocation, newSize);
 		}
@@ -222,13 +222,13 @@ namespace Dalledor.IPL
 
 		public float Y { get; }
 
-		public Primitives.PointF Location => new Primitives.PointF(X, Y);
+		public Dalledor.Primitives.PointF Location => new Dalledor.Primitives.PointF(X, Y);
 
 		public int Width { get; }
 
 		public int Height { get; }
 
-		public Primitives.Size Size => new Primitives.Size(Width, Height);
+		public Dalledor.Primitives.Size Size => new Dalledor.Primitives.Size(Width, Height);
 
 		public TransformedImageBounds(float x, float y, int width, int height)
 		{
@@ -238,7 +238,7 @@ namespace Dalledor.IPL
 			Height = height;
 		}
 
-		public TransformedImageBounds(Primitives.PointF location, Primitives.Size size)
+		public TransformedImageBounds(Dalledor.Primitives.PointF location, Dalledor.Primitives.Size size)
 		{
 			X = location.X;
 			Y = location.Y;
@@ -294,7 +294,7 @@ namespace Dalledor.IPL
 		private sealed class FactoryImpl : ITransformedImageMapFactory
 		{
 			public TransformedImageMap Create(
-				Primitives.Size sourceImageSize,
+				Dalledor.Primitives.Size sourceImageSize,
 				TransformedImageBounds bounds,
 				ITransformedImageMapInitializer? initializer = null)
 			{
@@ -302,9 +302,9 @@ namespace Dalledor.IPL
 			}
 		}
 
-		public Primitives.PointF[] Data { get; private set; }
+		public Dalledor.Primitives.PointF[] Data { get; private set; }
 
-		public Primitives.Size SourceImageSize { get; private set; }
+		public Dalledor.Primitives.Size SourceImageSize { get; private set; }
 
 		public TransformedImageBounds Bounds { get; private set; }
 
@@ -312,17 +312,17 @@ namespace Dalledor.IPL
 		/// Row-major indexing with stride Bounds.Width. No bounds check beyond the array's own, and
 		/// after a Reset to a smaller size Data can be longer than Width*Height.
 		/// </summary>
-		public ref Primitives.PointF this[int x, int y] => ref Data[y * Bounds.Width + x];
+		public ref Dalledor.Primitives.PointF this[int x, int y] => ref Data[y * Bounds.Width + x];
 
-		public ref Primitives.PointF this[Primitives.Point p] => ref Data[p.Y * Bounds.Width + p.X];
+		public ref Dalledor.Primitives.PointF this[Dalledor.Primitives.Point p] => ref Data[p.Y * Bounds.Width + p.X];
 
 		/// <summary>
 		/// Takes ownership of the given array without copying it; Clone passes a fresh copy.
 		/// </summary>
 		private TransformedImageMap(
-			Primitives.Size sourceImageSize,
+			Dalledor.Primitives.Size sourceImageSize,
 			TransformedImageBounds bounds,
-			Primitives.PointF[] data)
+			Dalledor.Primitives.PointF[] data)
 		{
 			SourceImageSize = sourceImageSize;
 			Bounds = bounds;
@@ -330,7 +330,7 @@ namespace Dalledor.IPL
 		}
 
 		public TransformedImageMap(
-			Primitives.Size sourceImageSize,
+			Dalledor.Primitives.Size sourceImageSize,
 			TransformedImageBounds bounds,
 			ITransformedImageMapInitializer? initializer = null)
 		{
@@ -341,7 +341,7 @@ namespace Dalledor.IPL
 
 			SourceImageSize = sourceImageSize;
 			Bounds = bounds;
-			Data = new Primitives.PointF[bounds.Width * bounds.Height];
+			Data = new Dalledor.Primitives.PointF[bounds.Width * bounds.Height];
 			Reset(initializer);
 		}
 
@@ -354,10 +354,10 @@ namespace Dalledor.IPL
 		{
 			Verify.Argument.IsNotNull(transformMatrix, nameof(transformMatrix));
 			transformMatrix = transformMatrix.GetInverse();
-			fixed (Primitives.PointF* fixedData = Data)
+			fixed (Dalledor.Primitives.PointF* fixedData = Data)
 			{
-				Primitives.PointF* p = fixedData;
-				Primitives.PointF* pEnd = fixedData + Bounds.Width * Bounds.Height;
+				Dalledor.Primitives.PointF* p = fixedData;
+				Dalledor.Primitives.PointF* pEnd = fixedData + Bounds.Width * Bounds.Height;
 				float m00 = transformMatrix.M00;
 				float m01 = transformMatrix.M01;
 				float m02 = transformMatrix.M02;
@@ -369,8 +369,8 @@ namespace Dalledor.IPL
 				{
 					// Walks the map one row of Bounds.Width at a time until pEnd. This needs
 					// Width*Height entries, which the constructor and Reset guarantee.
-					for (Primitives.PointF* pp = p + Bounds.Width; p != pp; ++p)
-						*p = new Primitives.PointF(
+					for (Dalledor.Primitives.PointF* pp = p + Bounds.Width; p != pp; ++p)
+						*p = new Dalledor.Primitives.PointF(
 							m00 * p->X + m01 * p->Y + m02,
 							m10 * p->X + m11 * p->Y + m12);
 				}
@@ -378,7 +378,7 @@ namespace Dalledor.IPL
 		}
 
 		public void Reset(
-			Primitives.Size sourceImageSize,
+			Dalledor.Primitives.Size sourceImageSize,
 			TransformedImageBounds bounds,
 			ITransformedImageMapInitializer? initializer = null)
 		{
@@ -393,7 +393,7 @@ namespace Dalledor.IPL
 			// The array only grows and is never shrunk, so repeated resets can reuse storage. Code
 			// that loops over Data.Length instead of Width*Height would touch stale entries.
 			if (Data.Length < bounds.Width * bounds.Height)
-				Data = new Primitives.PointF[bounds.Width * bounds.Height];
+				Data = new Dalledor.Primitives.PointF[bounds.Width * bounds.Height];
 
 			Reset(initializer);
 		}
@@ -411,7 +411,7 @@ namespace Dalledor.IPL
 
 		public TransformedImageMap Clone()
 		{
-			return new TransformedImageMap(SourceImageSize, Bounds, (Primitives.PointF[])Data.Clone());
+			return new TransformedImageMap(SourceImageSize, Bounds, (Dalledor.Primitives.PointF[])Data.Clone());
 		}
 
 		object ICloneable.Clone() => Clone();
@@ -426,22 +426,22 @@ namespace Dalledor.IPL
 			/// Fills each entry with the absolute coordinate of that pixel. For example, bounds
 			/// X=-2.5, Y=4 gives a first row of (-2.5,4), (-1.5,4), and so on.
 			/// </summary>
-			public unsafe void Initialize(Primitives.PointF[] data, TransformedImageBounds bounds)
+			public unsafe void Initialize(Dalledor.Primitives.PointF[] data, TransformedImageBounds bounds)
 			{
 				float dy = bounds.Y;
 				int boundsWidth = bounds.Width;
 				float x0 = bounds.X;
-				fixed (Primitives.PointF* fixedData = data)
+				fixed (Dalledor.Primitives.PointF* fixedData = data)
 				{
-					Primitives.PointF* p = fixedData;
-					Primitives.PointF* pEnd = fixedData + boundsWidth * bounds.Height;
+					Dalledor.Primitives.PointF* p = fixedData;
+					Dalledor.Primitives.PointF* pEnd = fixedData + boundsWidth * bounds.Height;
 					while (p != pEnd)
 					{
-						Primitives.PointF* pRowEnd = p + boundsWidth;
+						Dalledor.Primitives.PointF* pRowEnd = p + boundsWidth;
 						float dx = x0;
 						while (p != pRowEnd)
 						{
-							*p++ = new Primitives.PointF(dx, dy);
+							*p++ = new Dalledor.Primitives.PointF(dx, dy);
 							dx++;
 						}
 

@@ -19,10 +19,10 @@ namespace Dalledor.IPL
 		{
 			PerspectiveTransformDefinition definition = Definition;
 
-			fixed (Primitives.PointF* p = map.Data)
+			fixed (Dalledor.Primitives.PointF* p = map.Data)
 			{
-				Primitives.PointF* pp = p;
-				Primitives.PointF* ppEnd = p + map.Bounds.Width * map.Bounds.Height;
+				Dalledor.Primitives.PointF* pp = p;
+				Dalledor.Primitives.PointF* ppEnd = p + map.Bounds.Width * map.Bounds.Height;
 				while (pp != ppEnd)
 					definition.Transform(pp++, 0, 0);
 			}

@@ -2,7 +2,6 @@ using System.Drawing;
 using Dalledor;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Localization;
-using Dalledor.Windows.Controls.Controllers;
 
 namespace CarControl
 {

@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Windows.Forms;
 using Dalledor.GdiPlus;
 using Dalledor.Layout;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dalledor;
-using Dalledor.Data;
 
 namespace CarControl.DataStorage
 {

@@ -1,7 +1,5 @@
 using System;
 using Dalledor.Primitives;
-using Dalledor.Threading;
-using Dalledor.Validation;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

@@ -3,7 +3,7 @@ namespace CarControl.DataStorage
     /// <summary>
     /// Passenger contact data. Nothing in this contract links it to a vehicle or record.
     /// </summary>
-    public interface IVehiclePassenger : Dalledor.Primitives.IIdentifiable<long>
+    public interface IVehiclePassenger : IIdentifiable<long>
     {
         string FullName { get; }
         string DocumentNumber { get;  }

@@ -1,5 +1,4 @@
 using Dalledor.Primitives;
-using Dalledor.Validation;
 using System.Threading.Tasks;
 
 namespace CarControl.DataStorage

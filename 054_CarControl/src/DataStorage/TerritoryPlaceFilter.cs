@@ -1,5 +1,4 @@
 using Dalledor;
-using Dalledor.Data;
 
 namespace CarControl.DataStorage
 {

@@ -1,6 +1,5 @@
 using System;
 using Dalledor;
-using Dalledor.Data;
 
 namespace CarControl.DataStorage
 {

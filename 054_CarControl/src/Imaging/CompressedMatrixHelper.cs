@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Dalledor;
 using Dalledor.Imaging;
-using Dalledor.Abstractions;
 
 namespace CarControl.Imaging
 {

@@ -1,5 +1,4 @@
 using Dalledor;
-using Dalledor.Abstractions;
 using Dalledor.AppServices;
 using Dalledor.Storage;
 

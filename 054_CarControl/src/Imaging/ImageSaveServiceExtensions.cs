@@ -3,7 +3,6 @@ using System.Runtime.Remoting.Channels;
 using System.Threading.Tasks;
 using Dalledor;
 using Dalledor.Imaging;
-using Dalledor.Abstractions;
 
 namespace CarControl.Imaging
 {

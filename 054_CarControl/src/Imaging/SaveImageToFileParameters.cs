@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Dalledor;
 using Dalledor.Imaging;
-using Dalledor.Abstractions;
 
 namespace CarControl.Imaging
 {

@@ -1,7 +1,6 @@
 using System;
 using Dalledor;
 using Dalledor.Diagnostics.Logs;
-using Dalledor.Diagnostics.Types;
 using Dalledor.Framework;
 using System.Collections.Generic;
 using CarControl.DataStorage;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Dalledor;
-using Dalledor.Abstractions;
 using Dalledor.Diagnostics.Logs;
 using CarControl.DataStorage;
 using Dalledor.AppServices;

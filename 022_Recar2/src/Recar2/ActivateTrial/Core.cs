@@ -93,7 +93,7 @@ namespace Recar2.ActivateTrial
                     }
                     else
                     {
-                        int timeLimit = gp.GetTimeLimit();  // calculate from base date 1970 year
+                        Expired = gp.GetTimeLimit();
                     }
                 }
             }
@@ -127,7 +127,7 @@ namespace Recar2.ActivateTrial
                 {
                     res.CopyTo(tmpFile);
                 }
-                Guardant.GuardantSp.Activate(tmp, ActiveSerial, proxyName, proxyPassword);
+                GuardantSp.Activate(tmp, ActiveSerial, proxyName, proxyPassword);
                 Log.Info(@"Activated success.");
             }
             catch (Dalledor.AppUtility.GuardantException exc) when (exc.ErrorCode == GrdSP_TrialReactivationExpired)

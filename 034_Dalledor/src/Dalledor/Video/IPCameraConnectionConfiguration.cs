@@ -1,3 +1,4 @@
+using Dalledor.Verify;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Web;

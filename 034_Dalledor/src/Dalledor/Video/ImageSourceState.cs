@@ -1,3 +1,4 @@
+using Dalledor.Verify;
 using Dalledor.Localization;
 
 namespace Dalledor.Video;

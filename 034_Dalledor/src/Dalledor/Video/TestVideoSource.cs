@@ -1,3 +1,4 @@
+using Dalledor.Verify;
 using System.Globalization;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Imaging;

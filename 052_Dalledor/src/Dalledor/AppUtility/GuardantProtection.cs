@@ -293,7 +293,7 @@ namespace Dalledor.AppUtility {
         /// <param name="protectedItemIndex">Защищенный блок для хранения данных о временных ограничения.</param>
         /// <remarks>Версия ключа должна быть не ниже 5.41.</remarks>
         /// <returns>TimeSpan.MaxValue, если для ключа не установлено ограничений по времени.</returns>
-        public TimeSpan GetTimeLimit(int protectedItemIndex) {
+        public TimeSpan GetTimeLimit(int protectedItemIndex = 0) {
             GrdSystemTime systemTime;
             var result = GrdApi.GrdPI_GetTimeLimit(_handle, ( uint )protectedItemIndex, out systemTime);
             // NoService means the dongle has no time limit, reported as TimeSpan.MaxValue.
@@ -386,7 +386,7 @@ namespace Dalledor.AppUtility {
             Verify.State.IsNotDisposed(this, IsDisposed);
             Verify.State.IsTrue(IsLoggedIn, "You must login first.");
             initializationVector ??= new byte[Aes256BlockSize];
-            CryptDecryptSoftBlockMode(SoftwareEncryptMethod, data,
+            CryptDecryptSoftBlockMode(SoftwareDecryptMethod, data,
                                       dataLength, offset, blockSize, keyBuf, initializationVector);
         }
 

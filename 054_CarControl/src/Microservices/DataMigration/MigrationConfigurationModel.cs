@@ -1,11 +1,8 @@
-using CarControl.DataMigration.Interfaces;
 using CarControl.DataMigration.TableMigration;
 using CarControl.DataStorage.Providers;
 using Dalledor;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
-using Dalledor.Framework.Fetch;
-using Dalledor.Framework.Fetch.Paging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Runtime.Serialization;

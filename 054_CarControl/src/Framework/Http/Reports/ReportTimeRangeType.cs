@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using CarControl.Framework.Resources.Properties;
 using Newtonsoft.Json;
 
 namespace CarControl.Framework.Http.Reports

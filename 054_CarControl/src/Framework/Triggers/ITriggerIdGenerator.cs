@@ -1,0 +1,9 @@
+namespace CarControl.Framework.Triggers
+{
+    /// <summary>
+    /// Issues the identifiers of new triggers.
+    /// </summary>
+    public interface ITriggerIdGenerator : IIdGenerator<string>
+    {
+    }
+}

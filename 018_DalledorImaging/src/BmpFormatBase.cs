@@ -10,6 +10,12 @@ namespace Dalledor.Imaging
     /// </summary>
     public abstract class BmpFormatBase
     {
+        /// <summary>Red and green masks of the 16bpp 5-5-5 and 5-6-5 layouts.</summary>
+        protected const UInt32 R_MASK_555 = 0x7C00;
+        protected const UInt32 G_MASK_555 = 0x03E0;
+        protected const UInt32 R_MASK_565 = 0xF800;
+        protected const UInt32 G_MASK_565 = 0x07E0;
+
         /// <summary>
         /// Bitmap compression codes of the info header; RGB is zero, meaning uncompressed.
         /// </summary>

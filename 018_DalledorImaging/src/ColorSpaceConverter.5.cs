@@ -115,7 +115,7 @@ namespace Dalledor.Imaging
 
 		private static unsafe void RegisterYUV444PConverters()
 		{
-			const ImageDataFormat df = ImageDataFormat.YUV444P;
+			ImageDataFormat df = ImageDataFormat.YUV444P;
 
 			// Each Register method adds the identity copy, the conversions from this format to
 			// grey and packed colour, and the reverse conversions from those formats.
@@ -248,7 +248,7 @@ namespace Dalledor.Imaging
 
 		private static unsafe void RegisterNV12Converters()
 		{
-			const ImageDataFormat df = ImageDataFormat.NV12;
+			ImageDataFormat df = ImageDataFormat.NV12;
 
 			RegisterConverter(df, df, CopyNVPlanarImage);
 			RegisterConverter(df, ImageDataFormat.Y8, Y8_to_Y8);
@@ -672,7 +672,7 @@ namespace Dalledor.Imaging
 
 		private static unsafe void RegisterNV21Converters()
 		{
-			const ImageDataFormat df = ImageDataFormat.NV21;
+			ImageDataFormat df = ImageDataFormat.NV21;
 
 			RegisterConverter(df, df, CopyNVPlanarImage);
 			RegisterConverter(df, ImageDataFormat.Y8, Y8_to_Y8);

@@ -8,6 +8,7 @@ using Dalledor.Framework;
 
 namespace Dalledor.Imaging
 {
+    using Math = System.Math;
     /// <summary>
     /// Rectangular frame (X, Y, Width, Height). Coords and size can have different datum (Screen and Matrix).
     /// </summary>

@@ -220,7 +220,7 @@ namespace Dalledor.Imaging
 				fixed (Color24* src = m.Data)
 				fixed (byte* dest = _cache)
 				{
-					ColorSpaceConverter.RGB24_to_RGB24((byte*)src + rect.X * 3 + rect.Y * m.Stride, m.Stride, dest, wd, rect.Width, rect.Height);
+					ColorSpaceConverter.BGR24_to_BGR24((byte*)src + rect.X * 3 + rect.Y * m.Stride, m.Stride, dest, wd, rect.Width, rect.Height);
 				}
 			}
 		}

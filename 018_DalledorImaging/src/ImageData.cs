@@ -253,9 +253,41 @@ namespace Dalledor.Imaging
          Format = format;
       }
 
+      /// <summary>
+      /// One-slice image over memory given by its start and row length; the subclass keeps the
+      /// memory alive.
+      /// </summary>
+      protected ImageData(IntPtr scan0, int width, int height, int stride, ImageDataFormat format)
+         : this(new ImageDataSlice(scan0, stride), width, height, format)
+      {
+      }
+
+      protected ImageData(IntPtr scan0, System.Drawing.Size size, int stride, ImageDataFormat format)
+         : this(scan0, size.Width, size.Height, stride, format)
+      {
+      }
+
       ~ImageData()
       {
          Dispose(false);
+      }
+
+      /// <summary>
+      /// Start of the first slice.
+      /// </summary>
+      public IntPtr Scan0
+      {
+         get { return Slice0.Pointer; }
+         protected set { Slice0 = new ImageDataSlice(value, Slice0.Stride, Slice0.Role); }
+      }
+
+      /// <summary>
+      /// Row length in bytes of the first slice.
+      /// </summary>
+      public int Stride
+      {
+         get { return Slice0.Stride; }
+         protected set { Slice0 = new ImageDataSlice(Slice0.Pointer, value, Slice0.Role); }
       }
 
       public IImageDataBuffer Buffer

@@ -4,6 +4,7 @@ using Dalledor.Framework;
 
 namespace Dalledor.Imaging
 {
+    using Math = System.Math;
     /// <summary>
     /// Pools image buffers per (format, width, height). All pool state and the memory counters are
     /// changed only under SyncRoot. AllocatedMemory counts buffers that are held, whether in use or

@@ -47,6 +47,17 @@ namespace Dalledor.Imaging
 
         public static ImageDataFormat YUV444P { get; }
 
+        /// <summary>
+        /// Older names of the packed RGB formats, which store blue first (the Windows RGB order).
+        /// </summary>
+        public static ImageDataFormat RGB24 => BGR24;
+
+        public static ImageDataFormat RGB32 => BGRX32;
+
+        public static ImageDataFormat RGB555 => BGR555;
+
+        public static ImageDataFormat RGB565 => BGR565;
+
         static ImageDataFormat()
         {
             // Only these formats can be found by GetFormatByName. Formats made by the Create

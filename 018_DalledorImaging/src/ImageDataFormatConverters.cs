@@ -35,13 +35,13 @@ namespace Dalledor.Imaging {
 				return GdiPixelFormat.Format8bppIndexed;
 			case "Y16":
 				return GdiPixelFormat.Format16bppGrayScale;
-			case "RGB24":
+			case "BGR24":
 				return GdiPixelFormat.Format24bppRgb;
-			case "RGB32":
+			case "BGR32":
 				return GdiPixelFormat.Format32bppRgb;
-			case "RGB555":
+			case "BGR555":
 				return GdiPixelFormat.Format16bppRgb555;
-			case "RGB565":
+			case "BGR565":
 				return GdiPixelFormat.Format16bppRgb565;
 			}
 			throw new NotSupportedException();
@@ -89,13 +89,13 @@ namespace Dalledor.Imaging {
 				return PixelFormats.Gray8;
 			case "Y16":
 				return PixelFormats.Gray16;
-			case "RGB24":
+			case "BGR24":
 				return PixelFormats.Bgr24;
-			case "RGB32":
+			case "BGR32":
 				return PixelFormats.Bgr32;
-			case "RGB555":
+			case "BGR555":
 				return PixelFormats.Bgr555;
-			case "RGB565":
+			case "BGR565":
 				return PixelFormats.Bgr565;
 			}
 			throw new NotSupportedException();

@@ -3,6 +3,7 @@ using System.IO;
 
 namespace Dalledor.Imaging
 {
+    using Math = System.Math;
     internal sealed class MatrixBmpLoader : BmpFormatReader<byte>
     {
         private readonly Matrix _matrix;

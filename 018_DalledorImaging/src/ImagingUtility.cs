@@ -44,7 +44,7 @@ namespace Dalledor.Imaging
         /// <param name="width">Bit count for one row of image (line). </param>
         /// <param name="bitCount">Bit depth of image.</param>
         /// <returns>Amount of bytes, added for alignment.</returns>
-        public static Int32 GetAlignBytesCount(Int32 width, Int16 bitCount)
+        public static Int32 GetAlignBytesCount(this Int32 width, Int16 bitCount)
         {
             Int32 a = width * bitCount;  // bits per row
             Int32 b = a % 8;  // first align

@@ -2,6 +2,7 @@ using System;
 
 namespace Dalledor.Imaging
 {
+    using Math = System.Math;
     /// <summary>
     /// Maps a coordinate between two ranges of different length. The lookup table for the last pair
     /// of lengths is cached, so instances must not be shared between axes.

@@ -1,5 +1,6 @@
 namespace Dalledor.Imaging
 {
+	using Math = System.Math;
 	using System;
 	using System.ComponentModel;
 	using System.Drawing;

@@ -117,12 +117,13 @@ namespace Dalledor.Video
 
             var bytes = new Byte[3 * data.Length];
             var i = 0;
-            // Pixels are packed back to back in the order Data enumerates them. This relies on
-            // ToByteArray returning exactly three bytes, matching the step of 3.
+            // Pixels are packed back to back in the order Data enumerates them, each as blue, green,
+            // red: the byte order of a 24-bit DIB and of ImageDataFormat.RGB24, which the reader uses.
             foreach (var p in data)
             {
-                p.ToByteArray().CopyTo(bytes, i);
-                i += 3;
+                bytes[i++] = p.B;
+                bytes[i++] = p.G;
+                bytes[i++] = p.R;
             }
 
             return bytes;

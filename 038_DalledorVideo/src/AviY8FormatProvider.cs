@@ -117,9 +117,17 @@ namespace Dalledor.Video
         {
             Verify.Argument.IsNotNull(matrix, "matrix");
 
-            // The matrix's own Data array is returned without copying, and it is written byte for
-            // byte. The matrix must be a Matrix, otherwise the cast throws.
-            return ((Matrix)matrix).Data;
+            // The matrix's own Data array is returned without copying when its rows need no
+            // padding; otherwise each row is padded to the stride that CreateBIH and
+            // CreateImageData use. The matrix must be a Matrix, otherwise the cast throws.
+            var m = (Matrix)matrix;
+            var stride = GetStride(m.Width);
+            if (stride == m.Width)
+                return m.Data;
+            var bytes = new Byte[stride * m.Height];
+            for (var y = 0; y < m.Height; y++)
+                Buffer.BlockCopy(m.Data, y * m.Width, bytes, y * stride, m.Width);
+            return bytes;
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace Dalledor.IPL
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static bool TryMirror<T>(IImageMatrix input, IImageMatrix output, VideoMirrorAlgConfiguration configuration)
-            where T : struct
+            where T : unmanaged
         {
             BaseMatrix<T> baseInput = input as BaseMatrix<T>;
             if(baseInput != null)
@@ -82,7 +82,7 @@ namespace Dalledor.IPL
         private static void Mirror<T>(BaseMatrix<T> input,
             BaseMatrix<T> output,
             VideoMirrorAlgConfiguration configuration)
-            where T : struct
+            where T : unmanaged
         {
             // Failures other than critical ones are logged and swallowed. TryMirror and Process
             // still report true in that case.
@@ -112,7 +112,7 @@ namespace Dalledor.IPL
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static void MirrorBoth<T>(BaseMatrix<T> input, BaseMatrix<T> output)
-            where T : struct
+            where T : unmanaged
         {
             T[] inputData = input.Data;
             T[] resultData = output.Data;
@@ -136,7 +136,7 @@ namespace Dalledor.IPL
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static void MirrorHorizontally<T>(BaseMatrix<T> input, BaseMatrix<T> output)
-            where T : struct
+            where T : unmanaged
         {
             T[] inputData = input.Data;
             T[] resultData = output.Data;
@@ -162,7 +162,7 @@ namespace Dalledor.IPL
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static void MirrorVertically<T>(BaseMatrix<T> input, BaseMatrix<T> output)
-            where T : struct
+            where T : unmanaged
         {
             T[] inputData = input.Data;
             T[] resultData = output.Data;

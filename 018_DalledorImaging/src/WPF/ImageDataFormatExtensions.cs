@@ -38,13 +38,13 @@ namespace Dalledor.Imaging.WPF
 					return PixelFormats.Gray8;
 				case "Y16":
 					return PixelFormats.Gray16;
-				case "RGB24":
+				case "BGR24":
 					return PixelFormats.Bgr24;
-				case "RGB32":
+				case "BGR32":
 					return PixelFormats.Bgr32;
-				case "RGB555":
+				case "BGR555":
 					return PixelFormats.Bgr555;
-				case "RGB565":
+				case "BGR565":
 					return PixelFormats.Bgr565;
 				default:
 					throw new NotSupportedException();

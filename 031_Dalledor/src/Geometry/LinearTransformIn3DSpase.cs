@@ -7,6 +7,7 @@ using Matrix = Dalledor.Algebra.Matrix.Matrix;
 
 namespace Dalledor.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Линейное преобразования в трехмерном пространстве.
     /// </summary>

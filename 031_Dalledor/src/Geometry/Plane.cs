@@ -3,6 +3,7 @@ using System;
 
 namespace Dalledor.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Класс представляет плоскость в трехмерном пространстве.
     /// </summary>

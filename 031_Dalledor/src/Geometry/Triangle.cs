@@ -4,6 +4,7 @@ using Dalledor.Algebra.Matrix;
 
 namespace Dalledor.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Класс треугольника.
     /// </summary>

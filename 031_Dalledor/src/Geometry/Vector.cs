@@ -4,6 +4,7 @@ using System;
 
 namespace Dalledor.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Вектор в трехмерной системе координат.
     /// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Dalledor.Framework;
-using Dalledor.Framework.IO;
 using Dalledor.Storage;
 
 namespace Dalledor.AppServices

@@ -78,16 +78,7 @@ namespace Dalledor.Storage
         /// <param name="name">The name of the attribute.</param>
         /// <returns>The specified attribute value.</returns>
         /// <exception cref="InvalidDataException">Failed to read the specified attribute.</exception>
-        public T ReadAttribute<T>(string name)
-        {
-            // Any false result from TryReadAttribute, whether the attribute is missing or its
-            // value cannot be converted, becomes InvalidDataException. An implementing class that
-            // declares its own ReadAttribute<T> replaces this body.
-            if (TryReadAttribute(name, out T value) == false)
-                throw new InvalidDataException("Failed to read the specified attribute value.");
-
-            return value;
-        }
+        T ReadAttribute<T>(string name);
 
         /// <summary>
         /// Tries to read the value of the specified attribute.
@@ -108,15 +99,7 @@ namespace Dalledor.Storage
         /// <param name="attribute">The name of the attribute</param>
         /// <returns>The specified attribute value.</returns>
         /// <exception cref="InvalidDataException">Failed to read the specified parameter attribute.</exception>
-        public T ReadParameter<T>(string name, string attribute)
-        {
-            // Any false result from TryReadParameter, whether the child, the attribute or the
-            // conversion failed, becomes InvalidDataException.
-            if (TryReadParameter(name, attribute, out T value) == false)
-                throw new InvalidDataException("Failed to read the specified parameter value.");
-
-            return value;
-        }
+        T ReadParameter<T>(string name, string attribute);
 
         /// <summary>
         /// Try to read the value of the specified attribute of the parameter.

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
-using Dalledor.Native;
+using Native;
 
 namespace Dalledor.Widgets
 {	

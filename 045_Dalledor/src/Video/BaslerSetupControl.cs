@@ -4,7 +4,6 @@ using System.Threading;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Dalledor.Net;
 using Dalledor.Setup;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;

@@ -18,9 +18,7 @@ using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Imaging.Jpeg;
 using Dalledor.Localization;
-using Dalledor.Modularization;
 using Dalledor.Primitives;
-using Dalledor.Services.Registry;
 using Dalledor.Setup;
 using Dalledor.Setup.Controls;
 using Dalledor.Setup.Settings;
@@ -29,8 +27,6 @@ using Dalledor.Verify;
 using Dalledor.Video.Framework;
 using Dalledor.Video.Interactive;
 using Dalledor.Video.Services;
-using Dalledor.Windows.Services;
-using static Dalledor.Diagnostics.Exceptions;
 
 
 namespace Dalledor.Video

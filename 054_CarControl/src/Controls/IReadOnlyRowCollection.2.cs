@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace CarControl.Controls
 {
-    public interface IReadOnlyRowCollection<T> : ICollection, IEnumerable<T> where T : IRowController
+    public interface IReadOnlyRowCollection<T> : IReadOnlyRowCollection, IEnumerable<T> where T : IRowController
     {
         /// <summary>
         /// A typed view that also supports enumeration of its rows.

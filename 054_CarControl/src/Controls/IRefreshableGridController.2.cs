@@ -4,7 +4,7 @@ using Dalledor;
 
 namespace CarControl.Controls
 {
-    public interface IRefreshableGridController<T> : IVirtualGridController where T : IRowController
+    public interface IRefreshableGridController<T> : IRefreshableGridController where T : IRowController
     {
         /// <summary>
         /// Marked NotNull, so the typed collection is always present.

@@ -1,6 +1,6 @@
 namespace CarControl.Controls
 {
-    public interface IRowCollection< T> : IReadOnlyRowCollection<T> where T : IRowController
+    public interface IRowCollection< T> : IReadOnlyRowCollection<T>, IRowCollection where T : IRowController
     {
         void Clear();
         bool Add(T item);

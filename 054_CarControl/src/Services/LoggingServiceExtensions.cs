@@ -2,7 +2,6 @@ using System.Globalization;
 using Dalledor;
 using Dalledor.AppUtility;
 using Dalledor.Diagnostics.Logs;
-using CarControl.DataStorage;
 
 namespace CarControl.Services
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Xml;
 using System.Xml.Linq;
-using Dalledor.Http.Content.Encoding.Transparent;
 using Dalledor.Http.Content.Serialization;
 
 namespace Dalledor.Http.Content

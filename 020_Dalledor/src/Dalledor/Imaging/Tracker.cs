@@ -5,6 +5,7 @@ using Dalledor.Verify;
 
 namespace Dalledor.Imaging
 {
+    using Math = System.Math;
     /// <summary>
     /// Tracks one drag of a selection frame. Frame and range are held in matrix coordinates, while
     /// mouse points and hit testing use screen coordinates.

@@ -1,12 +1,10 @@
 using Dalledor.AppServices;
 using Dalledor.Diagnostics.Logs;
-using Dalledor.Disposables;
 using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Imaging.GdiPlus;
 using Dalledor.Localization;
 using Dalledor.Storage;
-using Dalledor.Threading;
 using Dalledor.Video.Services;
 using System;
 using System.Collections.Generic;

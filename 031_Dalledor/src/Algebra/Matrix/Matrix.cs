@@ -6,6 +6,7 @@ using Dalledor.Systems.Config;
 #endregion
 
 namespace Dalledor.Algebra.Matrix {
+    using Math = System.Math;
     /// <summary>
     ///     Предоставляет функционал для матриц
     ///     любой размерности

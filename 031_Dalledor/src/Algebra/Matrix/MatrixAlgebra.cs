@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 namespace Dalledor.Algebra.Matrix {
+    using Math = System.Math;
 	/// <summary>
 	/// Различные алгоритмы матричной алгебры
 	/// </summary>

@@ -7,6 +7,7 @@ using Dalledor.Systems.Config;
 #endregion
 
 namespace Dalledor.Algebra.Matrix {
+    using Math = System.Math;
     /// <summary>
     /// Row of doubles whose length is fixed at construction. Every arithmetic operator returns a
     /// new row and leaves its operands unchanged.

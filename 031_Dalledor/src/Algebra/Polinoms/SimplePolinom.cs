@@ -1,4 +1,5 @@
 namespace Dalledor.Algebra.Polinoms {
+    using Math = System.Math;
     using System;
 
     /// <summary>

@@ -5,6 +5,7 @@ using Dalledor.Geometry.CoordinateSystem;
 
 namespace Dalledor.Geometry.Algorithms
 {
+    using Math = System.Math;
     public static class Algorithm
     {
         private class PointsShpere

@@ -6,6 +6,7 @@ using Dalledor.Geometry.CoordinateSystem;
 
 namespace Dalledor.Geometry.Algorithms
 {
+    using Math = System.Math;
     public class PointSphereIndexer : IPointSphereIndexer
     {
         /// <summary>

@@ -1,5 +1,7 @@
 using System;
 using Dalledor.Algebra.Matrix;
+using IPointND = Dalledor.Geometry.ND.IPointNd;
+using IVectorND = Dalledor.Geometry.ND.IVectorNd;
 using Dalledor.Geometry.ND;
 
 namespace Dalledor.Geometry.CoordinateSystem

@@ -1,9 +1,11 @@
 using System;
 using Dalledor.Algebra.Matrix;
+using IVectorND = Dalledor.Geometry.ND.IVectorNd;
 using Dalledor.Geometry.CoordinateSystem;
 
 namespace Dalledor.Geometry.ND
 {
+    using Math = System.Math;
     [Serializable]
     public sealed class VectorND : IVectorND
     {

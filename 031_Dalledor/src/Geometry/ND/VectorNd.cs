@@ -4,6 +4,7 @@ using Dalledor.Geometry.CoordinateSystem;
 
 namespace Dalledor.Geometry.ND
 {
+    using Math = System.Math;
     /// <summary>
     ///     Представляет вектор в n-мерном пространстве
     /// </summary>

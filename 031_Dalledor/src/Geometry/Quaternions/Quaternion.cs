@@ -3,6 +3,7 @@ using Dalledor.Algebra.Matrix;
 
 namespace Dalledor.Geometry.Quaternions
 {
+    using Math = System.Math;
     /// <summary>
     /// Кватернионы
     /// </summary>

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 
 namespace Dalledor.Math.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Методы работы векторов
     /// </summary>

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Dalledor.Diagnostics.Logs;
-using Dalledor.Drawing;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Setup;

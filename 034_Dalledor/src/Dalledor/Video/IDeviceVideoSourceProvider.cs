@@ -1,4 +1,3 @@
-using Dalledor.Collections;
 using Dalledor.Diagnostics;
 using Dalledor.Framework;
 using Dalledor.Setup.Settings;

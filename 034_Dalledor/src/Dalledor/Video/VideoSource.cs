@@ -40,6 +40,11 @@ public interface IVideoSource : IImageProvider
     int FrameDelay { get; set; }
 
     /// <summary>
+    ///   Открывает источник видеоданных
+    /// </summary>
+    void Open();
+
+    /// <summary>
     ///   Закрывает источник видеоданных
     /// </summary>
     void Close();

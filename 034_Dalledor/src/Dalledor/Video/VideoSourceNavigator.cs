@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
-using Dalledor.Imaging.Interactive;
 
 namespace Dalledor.Video
 {

@@ -267,372 +267,372 @@ namespace Dalledor.Diagnostics.Logs
         /// params overload they forward to.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T>(string format, T arg0) => DebugFormat(format, new object?[] { arg0 });
+        void DebugFormat<T>(string format, T arg0);
 
         /// <summary>
         /// Two-argument Debug form; arg0 maps to {0} and arg1 to {1} in the format string.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1>(string format, T0 arg0, T1 arg1) => DebugFormat(format, new object?[] { arg0, arg1 });
+        void DebugFormat<T0, T1>(string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Debug form; the arguments fill {0}, {1} and {2} in this order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2) => DebugFormat(format, new object?[] { arg0, arg1, arg2 });
+        void DebugFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Debug form that forwards the provider, so culture-specific formatting
         /// applies to arg0.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T>(IFormatProvider provider, string format, T arg0) => DebugFormat(provider, format, new object?[] { arg0 });
+        void DebugFormat<T>(IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Debug form that keeps the provider for culture-specific formatting of both
         /// arguments.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1) => DebugFormat(provider, format, new object?[] { arg0, arg1 });
+        void DebugFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Debug form with a provider; the argument order in the array matches the
         /// placeholders.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => DebugFormat(provider, format, new object?[] { arg0, arg1, arg2 });
+        void DebugFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Debug form that also carries an exception; the exception is not a format
         /// argument.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T>(Exception exc, string format, T arg0) => DebugFormat(exc, format, new object?[] { arg0 });
+        void DebugFormat<T>(Exception exc, string format, T arg0);
 
         /// <summary>
         /// Two-argument Debug form with an exception; only arg0 and arg1 go into the format array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1) => DebugFormat(exc, format, new object?[] { arg0, arg1 });
+        void DebugFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Debug form with an exception, forwarding to the exception-and-params
         /// overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2) => DebugFormat(exc, format, new object?[] { arg0, arg1, arg2 });
+        void DebugFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Debug form taking both an exception and a provider, in that parameter
         /// order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0) => DebugFormat(exc, provider, format, new object?[] { arg0 });
+        void DebugFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Debug form with exception and provider; both are passed through unchanged.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1) => DebugFormat(exc, provider, format, new object?[] { arg0, arg1 });
+        void DebugFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Debug form with exception and provider, wrapping arg0 to arg2 in one
         /// array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void DebugFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => DebugFormat(exc, provider, format, new object?[] { arg0, arg1, arg2 });
+        void DebugFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Info form; a null arg0 still becomes a single-element array, not a null
         /// array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T>(string format, T arg0) => InfoFormat(format, new object?[] { arg0 });
+        void InfoFormat<T>(string format, T arg0);
 
         /// <summary>
         /// Two-argument Info form; arg0 and arg1 fill {0} and {1}.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1>(string format, T0 arg0, T1 arg1) => InfoFormat(format, new object?[] { arg0, arg1 });
+        void InfoFormat<T0, T1>(string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Info form; the arguments fill {0}, {1} and {2} in this order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2) => InfoFormat(format, new object?[] { arg0, arg1, arg2 });
+        void InfoFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Info form that forwards the provider for culture-specific formatting.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T>(IFormatProvider provider, string format, T arg0) => InfoFormat(provider, format, new object?[] { arg0 });
+        void InfoFormat<T>(IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Info form with a provider, forwarding to the provider params overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1) => InfoFormat(provider, format, new object?[] { arg0, arg1 });
+        void InfoFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Info form with a provider; the array order matches the placeholders.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => InfoFormat(provider, format, new object?[] { arg0, arg1, arg2 });
+        void InfoFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Info form carrying an exception alongside the formatted message.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T>(Exception exc, string format, T arg0) => InfoFormat(exc, format, new object?[] { arg0 });
+        void InfoFormat<T>(Exception exc, string format, T arg0);
 
         /// <summary>
         /// Two-argument Info form with an exception; the exception stays outside the format array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1) => InfoFormat(exc, format, new object?[] { arg0, arg1 });
+        void InfoFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Info form with an exception, forwarding to the exception params overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2) => InfoFormat(exc, format, new object?[] { arg0, arg1, arg2 });
+        void InfoFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Info form taking an exception and a provider, in that order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0) => InfoFormat(exc, provider, format, new object?[] { arg0 });
+        void InfoFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Info form with exception and provider passed through unchanged.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1) => InfoFormat(exc, provider, format, new object?[] { arg0, arg1 });
+        void InfoFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Info form with exception and provider, wrapping three arguments.
         /// </summary>
         [StringFormatMethod("format")]
-        public void InfoFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => InfoFormat(exc, provider, format, new object?[] { arg0, arg1, arg2 });
+        void InfoFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Warn form; a null arg0 becomes a one-element array rather than a null
         /// params array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T>(string format, T arg0) => WarnFormat(format, new object?[] { arg0 });
+        void WarnFormat<T>(string format, T arg0);
 
         /// <summary>
         /// Two-argument Warn form; arg0 and arg1 fill {0} and {1}.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1>(string format, T0 arg0, T1 arg1) => WarnFormat(format, new object?[] { arg0, arg1 });
+        void WarnFormat<T0, T1>(string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Warn form; the arguments fill {0}, {1} and {2} in this order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2) => WarnFormat(format, new object?[] { arg0, arg1, arg2 });
+        void WarnFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Warn form that forwards the provider for culture-specific formatting.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T>(IFormatProvider provider, string format, T arg0) => WarnFormat(provider, format, new object?[] { arg0 });
+        void WarnFormat<T>(IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Warn form with a provider, forwarding to the provider params overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1) => WarnFormat(provider, format, new object?[] { arg0, arg1 });
+        void WarnFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Warn form with a provider; the array order matches the placeholders.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => WarnFormat(provider, format, new object?[] { arg0, arg1, arg2 });
+        void WarnFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Warn form carrying an exception alongside the message.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T>(Exception exc, string format, T arg0) => WarnFormat(exc, format, new object?[] { arg0 });
+        void WarnFormat<T>(Exception exc, string format, T arg0);
 
         /// <summary>
         /// Two-argument Warn form with an exception; the exception is not formatted into the text.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1) => WarnFormat(exc, format, new object?[] { arg0, arg1 });
+        void WarnFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Warn form with an exception, forwarding to the exception params overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2) => WarnFormat(exc, format, new object?[] { arg0, arg1, arg2 });
+        void WarnFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Warn form taking an exception and a provider, in that order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0) => WarnFormat(exc, provider, format, new object?[] { arg0 });
+        void WarnFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Warn form with exception and provider passed through.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1) => WarnFormat(exc, provider, format, new object?[] { arg0, arg1 });
+        void WarnFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Warn form with exception and provider, wrapping three arguments.
         /// </summary>
         [StringFormatMethod("format")]
-        public void WarnFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => WarnFormat(exc, provider, format, new object?[] { arg0, arg1, arg2 });
+        void WarnFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Error form; a null arg0 becomes a one-element array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T>(string format, T arg0) => ErrorFormat(format, new object?[] { arg0 });
+        void ErrorFormat<T>(string format, T arg0);
 
         /// <summary>
         /// Two-argument Error form; arg0 and arg1 fill {0} and {1}.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1>(string format, T0 arg0, T1 arg1) => ErrorFormat(format, new object?[] { arg0, arg1 });
+        void ErrorFormat<T0, T1>(string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Error form; the arguments fill {0}, {1} and {2} in this order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2) => ErrorFormat(format, new object?[] { arg0, arg1, arg2 });
+        void ErrorFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Error form that forwards the provider for culture-specific formatting.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T>(IFormatProvider provider, string format, T arg0) => ErrorFormat(provider, format, new object?[] { arg0 });
+        void ErrorFormat<T>(IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Error form with a provider, forwarding to the provider params overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1) => ErrorFormat(provider, format, new object?[] { arg0, arg1 });
+        void ErrorFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Error form with a provider; the array order matches the placeholders.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => ErrorFormat(provider, format, new object?[] { arg0, arg1, arg2 });
+        void ErrorFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Error form carrying an exception alongside the message.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T>(Exception exc, string format, T arg0) => ErrorFormat(exc, format, new object?[] { arg0 });
+        void ErrorFormat<T>(Exception exc, string format, T arg0);
 
         /// <summary>
         /// Two-argument Error form with an exception kept outside the format array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1) => ErrorFormat(exc, format, new object?[] { arg0, arg1 });
+        void ErrorFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Error form with an exception, forwarding to the exception params
         /// overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2) => ErrorFormat(exc, format, new object?[] { arg0, arg1, arg2 });
+        void ErrorFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Error form taking an exception and a provider, in that order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0) => ErrorFormat(exc, provider, format, new object?[] { arg0 });
+        void ErrorFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Error form with exception and provider passed through.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1) => ErrorFormat(exc, provider, format, new object?[] { arg0, arg1 });
+        void ErrorFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Error form with exception and provider, wrapping three arguments.
         /// </summary>
         [StringFormatMethod("format")]
-        public void ErrorFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => ErrorFormat(exc, provider, format, new object?[] { arg0, arg1, arg2 });
+        void ErrorFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Fatal form; a null arg0 becomes a one-element array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T>(string format, T arg0) => FatalFormat(format, new object?[] { arg0 });
+        void FatalFormat<T>(string format, T arg0);
 
         /// <summary>
         /// Two-argument Fatal form; arg0 and arg1 fill {0} and {1}.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1>(string format, T0 arg0, T1 arg1) => FatalFormat(format, new object?[] { arg0, arg1 });
+        void FatalFormat<T0, T1>(string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Fatal form; the arguments fill {0}, {1} and {2} in this order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2) => FatalFormat(format, new object?[] { arg0, arg1, arg2 });
+        void FatalFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Fatal form that forwards the provider for culture-specific formatting.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T>(IFormatProvider provider, string format, T arg0) => FatalFormat(provider, format, new object?[] { arg0 });
+        void FatalFormat<T>(IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Fatal form with a provider, forwarding to the provider params overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1) => FatalFormat(provider, format, new object?[] { arg0, arg1 });
+        void FatalFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Fatal form with a provider; the array order matches the placeholders.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => FatalFormat(provider, format, new object?[] { arg0, arg1, arg2 });
+        void FatalFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Fatal form carrying an exception alongside the message.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T>(Exception exc, string format, T arg0) => FatalFormat(exc, format, new object?[] { arg0 });
+        void FatalFormat<T>(Exception exc, string format, T arg0);
 
         /// <summary>
         /// Two-argument Fatal form with an exception kept outside the format array.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1) => FatalFormat(exc, format, new object?[] { arg0, arg1 });
+        void FatalFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Fatal form with an exception, forwarding to the exception params
         /// overload.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2) => FatalFormat(exc, format, new object?[] { arg0, arg1, arg2 });
+        void FatalFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2);
 
         /// <summary>
         /// One-argument Fatal form taking an exception and a provider, in that order.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0) => FatalFormat(exc, provider, format, new object?[] { arg0 });
+        void FatalFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0);
 
         /// <summary>
         /// Two-argument Fatal form with exception and provider passed through.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1) => FatalFormat(exc, provider, format, new object?[] { arg0, arg1 });
+        void FatalFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
         /// <summary>
         /// Three-argument Fatal form with exception and provider, wrapping three arguments.
         /// </summary>
         [StringFormatMethod("format")]
-        public void FatalFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2) => FatalFormat(exc, provider, format, new object?[] { arg0, arg1, arg2 });
+        void FatalFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
         #endregion
     }

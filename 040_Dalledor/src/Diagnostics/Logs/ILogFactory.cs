@@ -14,11 +14,11 @@ namespace Dalledor.Diagnostics.Logs
         /// Loggers are keyed by the type's full name. A null type, or a type with no full name such
         /// as an open generic parameter, throws here.
         /// </summary>
-        public ILog CreateLog(Type type) => CreateLog(type?.FullName ?? throw new InvalidOperationException("Unable to get type name."));
+        ILog CreateLog(Type type);
 
         /// <summary>
         /// Same name as CreateLog(typeof(T)), so both forms share one logger.
         /// </summary>
-        public ILog CreateLog<T>() => CreateLog(typeof(T));
+        ILog CreateLog<T>();
     }
 }

@@ -56,112 +56,61 @@ public interface ITracer
 
     /// <summary>Writes formatted message to log.</summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T>(string format, T arg0)
-    {
-        // The default generic overloads box the typed arguments into an array and forward to the
-        // params overload. Implementers override only the params forms.
-        WriteFormat(format, new object?[] { arg0 });
-    }
+    void WriteFormat<T>(string format, T arg0);
 
     /// <summary>Writes formatted message to log.</summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T0, T1>(string format, T0 arg0, T1 arg1)
-    {
-        // Arguments go into the array in order, so arg0 is {0} and arg1 is {1}.
-        WriteFormat(format, new object?[] { arg0, arg1 });
-    }
+    void WriteFormat<T0, T1>(string format, T0 arg0, T1 arg1);
 
     /// <summary>Writes formatted message to log.</summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2)
-    {
-        // The three arguments fill {0}, {1} and {2} in the format string.
-        WriteFormat(format, new object?[] { arg0, arg1, arg2 });
-    }
+    void WriteFormat<T0, T1, T2>(string format, T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>Writes formatted message to log.</summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T>(Exception exc, string format, T arg0)
-    {
-        // The exception is passed apart from the format arguments, so it is never formatted into
-        // the text.
-        WriteFormat(exc, format, new object?[] { arg0 });
-    }
+    void WriteFormat<T>(Exception exc, string format, T arg0);
 
     /// <summary>Writes formatted message to log.</summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1)
-    {
-        // Forwards to the exception params overload with both arguments in order.
-        WriteFormat(exc, format, new object?[] { arg0, arg1 });
-    }
+    void WriteFormat<T0, T1>(Exception exc, string format, T0 arg0, T1 arg1);
     
     /// <summary>Writes formatted message to log.</summary>
     [StringFormatMethod("format")] 
-    void WriteFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2)
-    {
-        // Forwards to the exception params overload with all three arguments in order.
-        WriteFormat(exc, format, new object?[] { arg0, arg1, arg2 });
-    }
+    void WriteFormat<T0, T1, T2>(Exception exc, string format, T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>
     /// Writes formatted message to log using specified format provider.
     /// </summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T>(IFormatProvider provider, string format, T arg0)
-    {
-        // The given provider is forwarded unchanged, so it overrides any default provider of the
-        // implementation.
-        WriteFormat(provider, format, new object?[] { arg0 });
-    }
+    void WriteFormat<T>(IFormatProvider provider, string format, T arg0);
 
     /// <summary>
     /// Writes formatted message to log using specified format provider.
     /// </summary>
     [StringFormatMethod("format")] 
-    void WriteFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1)
-    {
-        // Forwards both arguments with the caller's provider.
-        WriteFormat(provider, format, new object?[] { arg0, arg1 });
-    }
+    void WriteFormat<T0, T1>(IFormatProvider provider, string format, T0 arg0, T1 arg1);
     
     /// <summary>
     /// Writes formatted message to log using specified format provider.
     /// </summary>
     [StringFormatMethod("format")] 
-    void WriteFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2)
-    {
-        // Forwards all three arguments with the caller's provider.
-        WriteFormat(provider, format, new object?[] { arg0, arg1, arg2 });
-    }
+    void WriteFormat<T0, T1, T2>(IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>
     /// Writes formatted message to log using specified format provider.
     /// </summary>
     [StringFormatMethod("format")]
-    void WriteFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0)
-    {
-        // Exception, provider and argument are all forwarded to the full params overload.
-        WriteFormat(exc, provider, format, new object?[] { arg0 });
-    }
+    void WriteFormat<T>(Exception exc, IFormatProvider provider, string format, T arg0);
 
     /// <summary>
     /// Writes formatted message to log using specified format provider.
     /// </summary>
     [StringFormatMethod("format")] 
-    void WriteFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1)
-    {
-        // Forwards both arguments to the full params overload.
-        WriteFormat(exc, provider, format, new object?[] { arg0, arg1 });
-    }
+    void WriteFormat<T0, T1>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1);
 
     /// <summary>
     /// Writes formatted message to log using specified format provider.
     /// </summary>
     [StringFormatMethod("format")] 
-    void WriteFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2)
-    {
-        // Forwards all three arguments to the full params overload.
-        WriteFormat(exc, provider, format, new object?[] { arg0, arg1, arg2 });
-    }    
+    void WriteFormat<T0, T1, T2>(Exception exc, IFormatProvider provider, string format, T0 arg0, T1 arg1, T2 arg2);
 }

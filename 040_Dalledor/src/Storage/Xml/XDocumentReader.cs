@@ -115,8 +115,8 @@ namespace Dalledor.Storage.Xml
 		object IObjectStorageReader.ReadAttribute(Type type, string name) => throw new NotSupportedException();
 		T IObjectStorageReader.ReadParameter<T>(string name, string attribute) => throw new NotSupportedException();
 		object IObjectStorageReader.ReadParameter(Type type, string name, string attribute) => throw new NotSupportedException();
-		bool IObjectStorageReader.TryReadAttribute<T>(string name, out T? value) => throw new NotSupportedException();
-		bool IObjectStorageReader.TryReadParameter<T>(string name, string attribute, out T? value) => throw new NotSupportedException();
+		bool IObjectStorageReader.TryReadAttribute<T>(string name, out T value) => throw new NotSupportedException();
+		bool IObjectStorageReader.TryReadParameter<T>(string name, string attribute, out T value) => throw new NotSupportedException();
 		bool IObjectStorageReader.TryReadAttribute(Type type, string name, out object? value) => throw new NotSupportedException();
 		bool IObjectStorageReader.TryReadParameter(Type type, string name, string attribute, out object? value) => throw new NotSupportedException();
 

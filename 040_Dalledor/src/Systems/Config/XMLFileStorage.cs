@@ -11,7 +11,7 @@ namespace Dalledor.Systems.Config {
 	using System.Drawing;
 	using System.Net;
 	using Diagnostics.Utility;
-	using Text;
+
 
 
 	/// <summary>

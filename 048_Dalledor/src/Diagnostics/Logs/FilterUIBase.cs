@@ -1,7 +1,6 @@
 using Dalledor.Controls;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
-using Dalledor.Logs.Appenders.LogViewAppender;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Versioning;

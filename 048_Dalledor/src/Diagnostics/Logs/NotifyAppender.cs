@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.Versioning;
 using System.Windows.Forms;
-using Dalledor.Diagnostics.Logs.Util;
 using static Dalledor.Diagnostics.Logs.Native;
 
 namespace Dalledor.Diagnostics.Logs

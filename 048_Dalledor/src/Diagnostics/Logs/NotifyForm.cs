@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Runtime.Versioning;
 using System.Threading;
 using System.Windows.Forms;
-using Dalledor.Diagnostics.Logs.Util;
 using static Dalledor.Diagnostics.Logs.Native;
 using Timer = System.Windows.Forms.Timer;
 

@@ -1,7 +1,6 @@
 using Dalledor.Setup.Controls;
 using Dalledor.Storage;
 using System.Net;
-using Dalledor.ComponentModel;
 
 namespace Dalledor.Setup.Settings;
 

@@ -1,8 +1,6 @@
 using Dalledor.Setup.Controls;
 using Dalledor.Storage;
-using Dalledor.Validation;
 using System;
-using Dalledor.ComponentModel;
 
 namespace Dalledor.Setup.Settings;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dalledor.ComponentModel;
 
 namespace Dalledor.Setup.Settings;
 

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 
 namespace Dalledor.AppUtility
 {
+  using Math = System.Math;
+
   /// <summary>
   /// Provides <c>Stream</c> to encrypt or decrypt data using the Guardant dongle.
   /// Hardware or software encryption can be used.

@@ -4,7 +4,7 @@ namespace CarControl.Framework.Triggers
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using CarControl.Triggers.Framework.Resources;
+    using CarControl.Framework.Triggers.Resources;
     using Dalledor;
     using Argument = Dalledor.Verify.Argument;
 
@@ -41,7 +41,7 @@ namespace CarControl.Framework.Triggers
             // The font is set after InitializeComponent so the system message font replaces the
             // designer font.
             this.Font = SystemFonts.MessageBoxFont;
-            this._pbActionIcon.Image = TriggerResource.ImgAction;
+            this._pbActionIcon.Image = TriggersResources.ImgAction;
             this._lblActionName.Text = this.ActionFactory.DisplayName;
 
             // Only a setup control that is a WinForms Control is embedded; otherwise just the

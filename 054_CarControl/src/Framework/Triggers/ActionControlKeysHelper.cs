@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using Dalledor;
-using CarControl.Triggers.Framework.Action;
 
 namespace CarControl.Framework.Triggers
 {

@@ -5,7 +5,7 @@ namespace CarControl.Framework.Triggers
     using System.Drawing;
     using System.Windows.Forms;
     using Dalledor;
-    using CarControl.Triggers.Framework.Resources;
+    using CarControl.Framework.Triggers.Resources;
     using Argument = Dalledor.Verify.Argument;
 
     /// <summary>
@@ -32,7 +32,7 @@ namespace CarControl.Framework.Triggers
             this.ActivatorFactory = activatorFactory;
             this.InitializeComponent();
             this.Font = SystemFonts.MessageBoxFont;
-            this._pbActivatorIcon.Image = TriggerResource.ImgCondition;
+            this._pbActivatorIcon.Image = TriggersResources.ImgCondition;
             // Reads the localized value once; the label does not follow a later language switch.
             this._lblTriggerActivatorName.Text = this.ActivatorFactory.DisplayName.Value;
 

@@ -33,7 +33,7 @@ namespace CarControl.Framework.Triggers
             InitializeComponent();
             Font = SystemFonts.MessageBoxFont;
 
-            _pbConditionIcon.Image = global::CarControl.Triggers.Framework.Resources.TriggerResource.ImgCondition;
+            _pbConditionIcon.Image = global::CarControl.Framework.Triggers.Resources.TriggersResources.ImgCondition;
             _lblConditionName.Text = ConditionFactory.DisplayName.Value;
 
             // Only a configurable control that is also a WinForms Control is placed inside the

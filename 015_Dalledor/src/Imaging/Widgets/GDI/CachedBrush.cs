@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using Dalledor.Imaging.Widgets.Native;
+using Native;
 
 namespace Dalledor.Imaging.Widgets.GDI;
 /// <summary>

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using Dalledor.Framework;
-using Dalledor.Imaging.Widgets.Native;
+using Native;
 using Dalledor.Verify;
 using Dalledor.Widgets;
 

@@ -76,7 +76,7 @@ namespace Dalledor.Imaging.GdiPlus
 						return;
 					}
 
-					if (matrix is Y16.ColorMatrix y16colored)
+					if (matrix is Dalledor.Imaging.ColorMatrix y16colored)
 					{
 						ColorSpaceConverter.Y8IndexedToMatrix(bitmapData.Scan0, bitmapData.Width, bitmapData.Height, bitmapData.Stride, y16colored, ConvertPalette(bitmap.Palette));
 						return;

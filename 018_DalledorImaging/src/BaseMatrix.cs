@@ -73,7 +73,7 @@ namespace Dalledor.Imaging
             Verify.Argument.IsFalse(data != null && width*height != data.Length, nameof(data), "Wrong size.");
 
             if (width == 0 || height == 0)
-                return Preallocated<T>.EmptyArray;
+                return Dalledor.FFmpeg.Preallocated<T>.EmptyArray;
 
             return data ?? new T[width * height];
         }

@@ -48,15 +48,15 @@ namespace Dalledor.Imaging
             RegisterConverter(yuv410p, ImageDataFormat.Y8, Y8_to_Y8);
             RegisterConverter(yuv410p, ImageDataFormat.Y16, Y8_to_Y16);
 
-            RegisterConverter(yuv410p, ImageDataFormat.BGR24, YUV410P_to_BGR24);
-            RegisterConverter(yuv410p, ImageDataFormat.BGRX32, YUV410P_to_BGRX32);
+            RegisterConverter(yuv410p, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV410P_to_BGR24));
+            RegisterConverter(yuv410p, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV410P_to_BGRX32));
 
             // The reverse conversions from grey and from packed colour are registered with the
             // same format key, so a lookup can go in either direction.
-            RegisterConverter(ImageDataFormat.Y8, yuv410p, Y8_to_YUV410P);
-            RegisterConverter(ImageDataFormat.Y16, yuv410p, Y16_to_YUV410P);
-            RegisterConverter(ImageDataFormat.BGR24, yuv410p, BGR24_to_YUV410P);
-            RegisterConverter(ImageDataFormat.BGRX32, yuv410p, BGRX32_to_YUV410P);
+            RegisterConverter(ImageDataFormat.Y8, yuv410p, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV410P));
+            RegisterConverter(ImageDataFormat.Y16, yuv410p, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV410P));
+            RegisterConverter(ImageDataFormat.BGR24, yuv410p, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV410P));
+            RegisterConverter(ImageDataFormat.BGRX32, yuv410p, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV410P));
         }
 
         /// <summary>

@@ -15,13 +15,13 @@ namespace Dalledor.Imaging
             RegisterConverter(yuv, yuv, CopyPlanarImage);
             RegisterConverter(yuv, ImageDataFormat.Y8, Y8_to_Y8);
             RegisterConverter(yuv, ImageDataFormat.Y16, Y8_to_Y16);
-            RegisterConverter(yuv, ImageDataFormat.BGR24, YUV422P_to_BGR24);
-            RegisterConverter(yuv, ImageDataFormat.BGRX32, YUV422P_to_BGRX32);
+            RegisterConverter(yuv, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV422P_to_BGR24));
+            RegisterConverter(yuv, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV422P_to_BGRX32));
 
-            RegisterConverter(ImageDataFormat.Y8, yuv, Y8_to_YUV422P);
-            RegisterConverter(ImageDataFormat.Y16, yuv, Y16_to_YUV422P);
-            RegisterConverter(ImageDataFormat.BGR24, yuv, BGR24_to_YUV422P);
-            RegisterConverter(ImageDataFormat.BGRX32, yuv, BGRX32_to_YUV422P);
+            RegisterConverter(ImageDataFormat.Y8, yuv, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV422P));
+            RegisterConverter(ImageDataFormat.Y16, yuv, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV422P));
+            RegisterConverter(ImageDataFormat.BGR24, yuv, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV422P));
+            RegisterConverter(ImageDataFormat.BGRX32, yuv, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV422P));
         }
 
         /// <summary>

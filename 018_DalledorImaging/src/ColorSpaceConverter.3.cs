@@ -1072,14 +1072,14 @@ namespace Dalledor.Imaging
             // Y8_to_Y16 is registered as the route from YUV411P to Y16, reading the luma plane as
             // 8-bit samples.
             RegisterConverter(dstFmt, ImageDataFormat.Y16,    Y8_to_Y16);
-            RegisterConverter(dstFmt, ImageDataFormat.BGR24,  YUV411P_to_BGR24);
-            RegisterConverter(dstFmt, ImageDataFormat.BGRX32, YUV411P_to_BGRX32);
+            RegisterConverter(dstFmt, ImageDataFormat.BGR24,  new UnsafePlanarToPackedConversionDelegate(YUV411P_to_BGR24));
+            RegisterConverter(dstFmt, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV411P_to_BGRX32));
             // The reverse routes go into YUV411P. They use the 4:1:1 converters, not the 4×4-block
             // functions above.
-            RegisterConverter(ImageDataFormat.Y8,     dstFmt, Y8_to_YUV411P);
-            RegisterConverter(ImageDataFormat.Y16,    dstFmt, Y16_to_YUV411P);
-            RegisterConverter(ImageDataFormat.BGR24,  dstFmt, BGR24_to_YUV411P);
-            RegisterConverter(ImageDataFormat.BGRX32, dstFmt, BGRX32_to_YUV411P);
+            RegisterConverter(ImageDataFormat.Y8,     dstFmt, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV411P));
+            RegisterConverter(ImageDataFormat.Y16,    dstFmt, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV411P));
+            RegisterConverter(ImageDataFormat.BGR24,  dstFmt, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV411P));
+            RegisterConverter(ImageDataFormat.BGRX32, dstFmt, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV411P));
         }
     }
 }

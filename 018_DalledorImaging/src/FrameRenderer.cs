@@ -33,9 +33,9 @@ namespace Dalledor.Imaging
 
                 try
                 {
-                    // With Matrix1 the frame's rectangle is used as is; otherwise it is converted
+                    // With Screen the frame's rectangle is used as is; otherwise it is converted
                     // from matrix coordinates to screen coordinates.
-                    Rectangle r = (image.FramePixel == FramePixelStyle.Matrix1)
+                    Rectangle r = (image.FramePixel == FramePixel.Screen)
                         ? frame.Rect
                         : image.CoordConverter.ConvertMatrixToScreen(frame.Rect, frame.Outline);
 
@@ -120,7 +120,7 @@ namespace Dalledor.Imaging
                 // -1 means that no frame is selected.
                 if (image.SelectedFrameIndex != -1)
                 {
-                    Rectangle r = (image.FramePixel == FramePixelStyle.Matrix1)
+                    Rectangle r = (image.FramePixel == FramePixel.Screen)
                         ? image.SelectedFrame.Rect
                         : image.CoordConverter.ConvertMatrixToScreen(
                             image.SelectedFrame.Rect,

@@ -6,7 +6,7 @@ namespace Dalledor.Imaging
     /// <summary>
     /// Contains common functions, used in imaging..
     /// </summary>
-    internal static class ImagingUtility
+    internal static partial class ImagingUtility
     {
         /// <summary>
         /// 256 entries of 4 bytes each: a grey ramp i, i, i with the fourth byte 0.

@@ -105,7 +105,7 @@ namespace Dalledor.Video
 
         public ImageData CreateImageData(IntPtr buffer, Int32 width, Int32 height, Int32 size)
         {
-            return new ImageData(buffer, width, height, 3 * width, DataFormat);
+            return new ImageData(new ImageDataSlice(buffer, 3 * width), width, height, DataFormat);
         }
 
         public Byte[] GetFrameData(IImageMatrix matrix)

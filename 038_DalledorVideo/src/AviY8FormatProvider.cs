@@ -110,7 +110,7 @@ namespace Dalledor.Video
             // Reads use the same padded row length as the header written by CreateBIH.
             var stride = GetStride(width);
 
-            return new ImageData(buffer, width, height, stride, DataFormat);
+            return new ImageData(new ImageDataSlice(buffer, stride), width, height, DataFormat);
         }
 
         public Byte[] GetFrameData(IImageMatrix matrix)

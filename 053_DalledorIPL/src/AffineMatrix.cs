@@ -2,6 +2,7 @@ using System;
 
 namespace Dalledor.IPL
 {
+    using Math = System.Math;
     /// <summary>
     /// Аффинная матрица
     /// </summary>

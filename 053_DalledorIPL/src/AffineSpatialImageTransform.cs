@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Dalledor.IPL
 {
+  using Math = System.Math;
   /// <summary>
   /// Combines a list of affine steps into one matrix and pushes it as a single spatial step.
   /// </summary>

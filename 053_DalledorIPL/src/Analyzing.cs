@@ -5,6 +5,7 @@ using Dalledor.Imaging;
 
 namespace Dalledor.IPL
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Analyzing static class.
 	/// </summary>

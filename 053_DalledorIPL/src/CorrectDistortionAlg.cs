@@ -11,6 +11,7 @@ using Point = System.Drawing.Point;
 
 namespace Dalledor.IPL
 {
+    using Math = System.Math;
     /// <summary>
     /// Optionally crops, then resizes, then applies a cached lens-distortion and affine transform
     /// to each frame.

@@ -3,6 +3,7 @@ using System.Numerics;
 
 namespace Dalledor.IPL
 {
+    using Math = System.Math;
     /// <summary>
     /// Статический класс, содержащий различные линейные пространст-венные фильтры
     /// </summary>

@@ -2,6 +2,7 @@ using System;
 
 namespace Dalledor.IPL
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Axis-aligned box that a source rectangle occupies after a matrix transform: a float origin
 	/// plus whole-pixel size. Empty (all zero) is returned for any degenerate input or result.

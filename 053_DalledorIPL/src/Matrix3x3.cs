@@ -52,8 +52,8 @@ public class Matrix3x3
     /// <summary>Rotation by an angle in radians about the centre (cx, cy), laid out as in RotateImageTransform's remarks.</summary>
     public static Matrix3x3 Rotate(double angle, float cx, float cy)
     {
-        float cos = (float)Math.Cos(angle);
-        float sin = (float)Math.Sin(angle);
+        float cos = (float)System.Math.Cos(angle);
+        float sin = (float)System.Math.Sin(angle);
 
         return new Matrix3x3(
             cos, sin, cx * (1 - cos) - sin * cy,

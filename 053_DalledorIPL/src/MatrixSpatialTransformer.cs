@@ -4,6 +4,7 @@ using Dalledor.Imaging;
 
 namespace Dalledor.IPL
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Провести интерполяцию матрицы изображения, используя заранее вычисленные данные.
 	/// </summary>

@@ -4,6 +4,7 @@ using Dalledor.Storage;
 
 namespace Dalledor.IPL
 {
+	using Math = System.Math;
 	#region CS.
 
 	/// <summary>

@@ -4,6 +4,7 @@ using Dalledor.Imaging;
 
 namespace Dalledor.IPL
 {
+    using Math = System.Math;
     /// <summary>
     /// Статический класс, содержащий методы пространственных преобразований изображений.
     /// </summary>

@@ -299,9 +299,8 @@ namespace Dalledor.Http
 
 			private static MethodInfo GetParseMethod()
 			{
-				// Guid has only one public TryParse overload, (string, out Guid), so this lookup
-				// is not ambiguous.
-				return typeof(Guid).GetMethod("TryParse", BindingFlags.Static | BindingFlags.Public);
+				// The (string, out Guid) overload; mono's Guid also has a span overload.
+				return typeof(Guid).GetMethod("TryParse", BindingFlags.Static | BindingFlags.Public, null, new[] { typeof(string), typeof(Guid).MakeByRefType() }, null);
 			}
 
 			public static Expression DefaultValue => Expression.Constant(default(Guid));

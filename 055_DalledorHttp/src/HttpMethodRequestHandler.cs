@@ -570,13 +570,14 @@ namespace Dalledor.Http
 			private Expression ForStream(Expression callMethod, Expression context, ParameterExpression value)
 			{
 				var sendStream = typeof(WebApi).GetMethod("SendStream", BindingFlags.Public | BindingFlags.Static);
-				var sendStreamCall = Expression.Call(null, sendStream, context, Expression.Convert(value, typeof(object)), Expression.Constant(Description.SuccessStatusCode));
+				var sendStreamCall = Expression.Call(null, sendStream, context, Expression.Convert(value, typeof(Stream)), Expression.Constant(Description.SuccessStatusCode));
 
-				// The returned stream is always disposed, including when sending it fails.
-				return Expression.TryFinally(
-					Expression.Block(typeof(void), new[] { value }, callMethod, sendStreamCall),
+				// The returned stream is always disposed, including when sending it fails; the
+				// variable is declared outside the try, so the finally block can see it.
+				return Expression.Block(typeof(void), new[] { value }, Expression.TryFinally(
+					Expression.Block(typeof(void), callMethod, sendStreamCall),
 					SafeDispose(value)
-				);
+				));
 			}
 
 			private Expression ForEntity(Expression callMethod, Expression context, HttpMethodRequestHandler instance, ParameterExpression value)

@@ -19,7 +19,7 @@ namespace Dalledor.Http
 
             return new AutofacHttpServiceBuilder(
                 builder: builder,
-                defaultRootUri: rootUri);
+                rootUri: rootUri);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Dalledor.Http
                 {
                     foreach (var entry in globalCssEntries)
                     {
-                        html.WriteElement(name: "link", attributes: new ElementAttributes {
+                        html.WriteElement(elementName: "link", attributes: new ElementAttributes {
                             { "href", entry.Uri },
                             { "rel", "stylesheet" },
                             { "type", "text/css" }
@@ -123,7 +123,7 @@ namespace Dalledor.Http
                 {
                     foreach (var entry in globalScriptEntries)
                     {
-                        html.WriteElement(name: "script", attributes: new ElementAttributes {
+                        html.WriteElement(elementName: "script", attributes: new ElementAttributes {
                             { "src", entry.Uri }
                         });
                     }

@@ -283,13 +283,13 @@ namespace Dalledor.Video.AVI
             var info = new AVIFILEINFO { szFileType = new char[64], dwStreams = (uint)file.Streams.Count };
             foreach (var s in file.Streams)
             {
-                info.dwLength = Math.Max(info.dwLength, (uint)s.Frames.Count);
-                info.dwSuggestedBufferSize = Math.Max(info.dwSuggestedBufferSize, MaxFrameSize(s));
+                info.dwLength = System.Math.Max(info.dwLength, (uint)s.Frames.Count);
+                info.dwSuggestedBufferSize = System.Math.Max(info.dwSuggestedBufferSize, MaxFrameSize(s));
                 if (s.Info.fccType == FssType.streamtypeVIDEO && info.dwWidth == 0)
                 {
                     var bih = FormatHeader(s);
-                    info.dwWidth = (uint)Math.Abs(bih.biWidth);
-                    info.dwHeight = (uint)Math.Abs(bih.biHeight);
+                    info.dwWidth = (uint)System.Math.Abs(bih.biWidth);
+                    info.dwHeight = (uint)System.Math.Abs(bih.biHeight);
                     info.dwScale = s.Info.dwScale;
                     info.dwRate = s.Info.dwRate;
                 }
@@ -385,11 +385,11 @@ namespace Dalledor.Video.AVI
         public static AVIErrorCode AVIStreamSetFormat(IntPtr aviStream, int lPos, ref BITMAPINFOHEADER lpFormat, int cbFormat)
         {
             var size = Marshal.SizeOf(typeof(BITMAPINFOHEADER));
-            var ptr = Marshal.AllocHGlobal(Math.Max(size, cbFormat));
+            var ptr = Marshal.AllocHGlobal(System.Math.Max(size, cbFormat));
             try
             {
                 Marshal.StructureToPtr(lpFormat, ptr, false);
-                return AVIStreamSetFormat(aviStream, lPos, ptr, Math.Min(size, cbFormat));
+                return AVIStreamSetFormat(aviStream, lPos, ptr, System.Math.Min(size, cbFormat));
             }
             finally
             {
@@ -535,7 +535,7 @@ namespace Dalledor.Video.AVI
         {
             var max = 0;
             foreach (var f in s.Frames)
-                max = Math.Max(max, f.Length);
+                max = System.Math.Max(max, f.Length);
             return (uint)max;
         }
 
@@ -558,8 +558,8 @@ namespace Dalledor.Video.AVI
                     uint maxFrame = 0;
                     foreach (var s in file.Streams)
                     {
-                        frames = Math.Max(frames, s.Frames.Count);
-                        maxFrame = Math.Max(maxFrame, MaxFrameSize(s));
+                        frames = System.Math.Max(frames, s.Frames.Count);
+                        maxFrame = System.Math.Max(maxFrame, MaxFrameSize(s));
                     }
                     var bih0 = first != null ? FormatHeader(first) : new BITMAPINFOHEADER();
                     w.Write(Encoding.ASCII.GetBytes("avih"));
@@ -573,8 +573,8 @@ namespace Dalledor.Video.AVI
                     w.Write(0u);
                     w.Write((uint)file.Streams.Count);
                     w.Write(maxFrame);
-                    w.Write((uint)Math.Abs(bih0.biWidth));
-                    w.Write((uint)Math.Abs(bih0.biHeight));
+                    w.Write((uint)System.Math.Abs(bih0.biWidth));
+                    w.Write((uint)System.Math.Abs(bih0.biHeight));
                     w.Write(0u); w.Write(0u); w.Write(0u); w.Write(0u);
 
                     foreach (var s in file.Streams)
@@ -656,7 +656,7 @@ namespace Dalledor.Video.AVI
             {
                 if (bytes.Length < 12 || Id(bytes, 0) != "RIFF" || Id(bytes, 8) != "AVI ")
                     return false;
-                var end = (int)Math.Min(bytes.Length, 8L + BitConverter.ToUInt32(bytes, 4));
+                var end = (int)System.Math.Min(bytes.Length, 8L + BitConverter.ToUInt32(bytes, 4));
                 ReadList(bytes, 12, end, file);
                 return true;
             }
@@ -666,7 +666,7 @@ namespace Dalledor.Video.AVI
                 while (pos + 8 <= end)
                 {
                     var id = Id(b, pos);
-                    var size = (int)Math.Min(BitConverter.ToUInt32(b, pos + 4), (uint)(end - pos - 8));
+                    var size = (int)System.Math.Min(BitConverter.ToUInt32(b, pos + 4), (uint)(end - pos - 8));
                     var data = pos + 8;
                     if (id == "LIST" && size >= 4)
                     {
@@ -710,7 +710,7 @@ namespace Dalledor.Video.AVI
                         var name = Encoding.Default.GetString(b, data, size).Split('\0')[0];
                         var s = file.Streams[file.Streams.Count - 1];
                         var chars = new char[64];
-                        name.CopyTo(0, chars, 0, Math.Min(name.Length, chars.Length));
+                        name.CopyTo(0, chars, 0, System.Math.Min(name.Length, chars.Length));
                         s.Info.szName = chars;
                     }
                     else if (id.Length == 4 && char.IsDigit(id[0]) && char.IsDigit(id[1]))

@@ -261,7 +261,7 @@ namespace Dalledor.Geometry
             double sin = Math.Sin(angle);
             double cos = Math.Cos(angle);
             // Applied to a column, an angle of π/2 maps the y axis (0, 1, 0) to (0, 0, -1).
-            Matrix mat = new double[,] {
+            Matrix mat = (Matrix) new double[,] {
                             { 1  , 0  , 0  , 0 },
                             { 0  , cos, sin, 0 },
                             { 0  ,-sin, cos, 0 },
@@ -280,7 +280,7 @@ namespace Dalledor.Geometry
             double sin = Math.Sin(angle);
             double cos = Math.Cos(angle);
             // Applied to a column, an angle of π/2 maps the x axis (1, 0, 0) to (0, 0, 1).
-            Matrix mat = new double[,] {
+            Matrix mat = (Matrix) new double[,] {
                             { cos, 0  ,-sin, 0 },
                             { 0  , 1  , 0  , 0 },
                             { sin, 0  , cos, 0 },
@@ -299,7 +299,7 @@ namespace Dalledor.Geometry
             double sin = Math.Sin(angle);
             double cos = Math.Cos(angle);
             // Applied to a column, an angle of π/2 maps the x axis (1, 0, 0) to (0, -1, 0).
-            Matrix mat = new double[,] {
+            Matrix mat = (Matrix) new double[,] {
                             { cos, sin, 0  , 0 },
                             { -sin, cos  , 0  , 0 },
                             { 0, 0  , 1  , 0 },

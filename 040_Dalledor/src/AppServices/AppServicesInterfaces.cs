@@ -20,6 +20,8 @@ namespace Dalledor.AppServices
 
         string FileName { get; }
 
+        string FullName { get; }
+
         ConfigurationFileLoadResult Load();
 
         ConfigurationFileSaveResult Save();
@@ -95,6 +97,8 @@ namespace Dalledor.AppServices
     public enum ApplicationProfileRootUsage
     {
         LocalUser,
+        /// <summary>The older name of <see cref="LocalUser"/>.</summary>
+        User = LocalUser,
         RoamingUser,
         LocalMachine,
     }
@@ -126,6 +130,8 @@ namespace Dalledor.AppServices
         IApplicationProfileRoot RoamingUser { get; }
 
         IApplicationProfileRoot LocalMachine { get; }
+
+        IEnumerable<IApplicationProfileRoot> Roots { get; }
 
         IApplicationProfileRoot GetRoot(ApplicationProfileRootUsage usage);
     }

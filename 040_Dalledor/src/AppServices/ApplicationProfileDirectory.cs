@@ -64,9 +64,9 @@ namespace Dalledor.AppServices
                 return EnsureExistsResult.Existed;
             }
 
-            if (OperatingSystem.IsWindows() && Root.Usage == ApplicationProfileRootUsage.LocalMachine)
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && Root.Usage == ApplicationProfileRootUsage.LocalMachine)
             {
-                FileSystemAclExtensions.CreateDirectory(CreateDirectorySecurity(), FullPath);
+                Directory.CreateDirectory(FullPath, CreateDirectorySecurity());
                 return EnsureExistsResult.Created;
             }
 

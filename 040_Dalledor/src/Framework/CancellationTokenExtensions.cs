@@ -12,11 +12,11 @@ public static class CancellationTokenExtensions
 {
     private static async Task AsTaskCore(CancellationToken cancellationToken)
     {
-        var tcs = new TaskCompletionSource();
+        var tcs = new TaskCompletionSource<bool>();
 
         // The registration is disposed when the await returns, so the callback does not stay
         // attached to the token.
-        using var registration = cancellationToken.Register(() => tcs.TrySetResult());
+        using var registration = cancellationToken.Register(() => tcs.TrySetResult(true));
 
         await tcs.Task.ConfigureAwait(false);
     }

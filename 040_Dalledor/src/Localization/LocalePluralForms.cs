@@ -262,7 +262,7 @@ namespace Dalledor.Localization
     /// </summary>
     public int GetPlural(int value)
     {
-      return _getPlural(Math.Abs(value));
+      return _getPlural(System.Math.Abs(value));
     }
 
     #endregion

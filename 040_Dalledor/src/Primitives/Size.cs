@@ -30,7 +30,7 @@ public readonly record struct Size(int Width, int Height)
     public static Size Ceiling(SizeF size) {
         // The cast truncates toward zero after rounding up, so 2.1 becomes 3 and -2.1 becomes -2;
         // values outside the Int32 range do not map to a fixed number.
-        return new((int)MathF.Ceiling(size.Width), (int)MathF.Ceiling(size.Height));
+        return new((int)System.Math.Ceiling(size.Width), (int)System.Math.Ceiling(size.Height));
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ namespace Dalledor.Protocols
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static void Copy(ref ArraySegment<byte> source, ref ArraySegment<byte> target)
     {
-      var count = Math.Min(source.Count, target.Count);
+      var count = System.Math.Min(source.Count, target.Count);
 
       if (count > 0)
       {

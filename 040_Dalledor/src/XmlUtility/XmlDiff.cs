@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Dalledor.XmlUtlity;
 using System.Xml.Linq;
 
 namespace Dalledor.XmlUtility

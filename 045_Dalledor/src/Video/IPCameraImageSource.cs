@@ -281,7 +281,7 @@ namespace Dalledor.Video
 			yield return Password;
 		}
 
-		[return: NotNull]
+		[NotNull]
 		protected virtual HttpWebRequest CreateRequest()
 		{
 			var request = (HttpWebRequest)WebRequest.Create(string.Format(CultureInfo.InvariantCulture, "http://{0}/{1}", _cameraAddress.Value, _cameraImageScript.Value));

@@ -39,7 +39,7 @@ namespace Dalledor.Framework
 			{
 				using (var graphics = Graphics.FromHwnd(IntPtr.Zero))
 				{
-					return new Dpi((int)Math.Round(graphics.DpiX), (int)Math.Round(graphics.DpiY));
+					return new Dpi((int)System.Math.Round(graphics.DpiX), (int)System.Math.Round(graphics.DpiY));
 				}
 			}
 		}
@@ -78,9 +78,9 @@ namespace Dalledor.Framework
 
 		public Dpi To { get; }
 
-		public int RescaleX(int x) => (int)Math.Round((double)x * To.X / From.X);
+		public int RescaleX(int x) => (int)System.Math.Round((double)x * To.X / From.X);
 
-		public int RescaleY(int y) => (int)Math.Round((double)y * To.Y / From.Y);
+		public int RescaleY(int y) => (int)System.Math.Round((double)y * To.Y / From.Y);
 
 		public float RescaleX(float x) => x * To.X / From.X;
 

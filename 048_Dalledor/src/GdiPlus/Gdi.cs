@@ -82,4 +82,50 @@ public static class Gdi
 			}
 		}
 	}
+
+	/// <summary>
+	/// Fills the rectangle with one colour and draws its one-pixel border in another. Stock brushes
+	/// and pens are used where the colour has one; any other is created for the call and deleted.
+	/// </summary>
+	public static void FillRectangle(nint hdc, Color color, Color borderColor, Rectangle bounds)
+	{
+		Native.StockObject stockBrush = GetStockBrush(color);
+		Native.StockObject stockPen = GetStockPen(borderColor);
+		nint brush = stockBrush != Native.StockObject.NULL_BRUSH
+			? Native.Gdi32.GetStockObject(stockBrush)
+			: Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
+		nint pen = stockPen != Native.StockObject.NULL_PEN
+			? Native.Gdi32.GetStockObject(stockPen)
+			: Native.Gdi32.CreatePen(Native.Gdi32.PS_SOLID, 1, Native.Macro.RGB(borderColor.R, borderColor.G, borderColor.B));
+		try
+		{
+			FillRectangleCore(hdc, brush, pen, bounds);
+		}
+		finally
+		{
+			if (stockBrush == Native.StockObject.NULL_BRUSH) Native.Gdi32.DeleteObject(brush);
+			if (stockPen == Native.StockObject.NULL_PEN) Native.Gdi32.DeleteObject(pen);
+		}
+	}
+
+	/// <summary>
+	/// Draws a one-pixel line from (x1, y1) up to, but not including, (x2, y2).
+	/// </summary>
+	public static void Line(nint hdc, Color color, int x1, int y1, int x2, int y2)
+	{
+		Native.StockObject stockPen = GetStockPen(color);
+		nint pen = stockPen != Native.StockObject.NULL_PEN
+			? Native.Gdi32.GetStockObject(stockPen)
+			: Native.Gdi32.CreatePen(Native.Gdi32.PS_SOLID, 1, Native.Macro.RGB(color.R, color.G, color.B));
+		try
+		{
+			Native.Gdi32.SelectObject(hdc, pen);
+			Native.Gdi32.MoveToEx(hdc, x1, y1, IntPtr.Zero);
+			Native.Gdi32.LineTo(hdc, x2, y2);
+		}
+		finally
+		{
+			if (stockPen == Native.StockObject.NULL_PEN) Native.Gdi32.DeleteObject(pen);
+		}
+	}
 }

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 namespace Dalledor.Layout;
+using Math = System.Math;
 
 /// <summary>
 /// Utility class to simplify handling of displaying scaling in all its forms.
@@ -20,7 +21,7 @@ public static class DpiUtility
     /// <param name="value">The value to scale.</param>
     /// <param name="dpi">The desired display scale.</param>
     /// <returns>Scaled value.</returns>
-    public static int Scale(int value, int dpi)
+    public static int Scale(this int value, int dpi)
     {
         // Rounds half away from zero by scaling the magnitude and restoring the sign afterwards.
         // At dpi 144: 3 gives (432+48)/96 = 5, and -3 gives -5, so negatives mirror positives. A

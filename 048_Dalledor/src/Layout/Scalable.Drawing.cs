@@ -789,7 +789,7 @@ public static partial class Scalable
                 /// Multiplies both dimensions, e.g. Size(3, 4) * 2 gives Size(6, 8).
                 /// </summary>
                 public static readonly Func<Size, int, Size> Multiply =
-                    (a, b) => a * b;
+                    (a, b) => new Size(a.Width * b, a.Height * b);
 
                 public static readonly Func<Size, Size, Size> Add =
                     (a, b) => a + b;
@@ -807,7 +807,7 @@ public static partial class Scalable
             public static class ForSizeF
             {
                 public static readonly Func<SizeF, float, SizeF> Multiply =
-                    (a, b) => a * b;
+                    (a, b) => new SizeF(a.Width * b, a.Height * b);
 
                 public static readonly Func<SizeF, SizeF, SizeF> Add =
                     (a, b) => a + b;

@@ -92,6 +92,17 @@ namespace Native
 		[DllImport(Dll)]
 		public static extern IntPtr CreateSolidBrush(uint color);
 
+		public const int PS_SOLID = 0;
+
+		[DllImport(Dll)]
+		public static extern IntPtr CreatePen(int iStyle, int cWidth, uint color);
+
+		[DllImport(Dll)]
+		public static extern bool MoveToEx(IntPtr hdc, int x, int y, IntPtr lppt);
+
+		[DllImport(Dll)]
+		public static extern bool LineTo(IntPtr hdc, int x, int y);
+
 		[DllImport(Dll)]
 		public static extern bool DeleteObject(IntPtr ho);
 

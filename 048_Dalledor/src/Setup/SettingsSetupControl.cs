@@ -10,6 +10,7 @@ using Dalledor.Setup.Settings;
 
 namespace Dalledor.Setup
 {
+	using Math = System.Math;
     /// <summary>
     /// Lists settings that pass a filter, one editor per setting, grouped by category into frames
     /// or tabs. Apply, cancel and reset-to-defaults act on every editor.

@@ -5,6 +5,7 @@ using Dalledor.Verify;
 
 namespace Dalledor.Setup
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Форма для работы с параметрами пользователя, конфигурации и т.д.
 	/// </summary>

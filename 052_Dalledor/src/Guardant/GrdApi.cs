@@ -16,7 +16,9 @@ namespace Guardant
 
         private static string LibraryPath()
         {
-            var assemblyFile = new Uri(typeof(GrdApi).Assembly.Location).LocalPath;
+            // CodeBase is where the assembly was loaded from, also when a test runner runs a shadow
+            // copy of it.
+            var assemblyFile = new Uri(typeof(GrdApi).Assembly.CodeBase).LocalPath;
             return Path.Combine(Path.GetDirectoryName(assemblyFile) ?? string.Empty, Environment.Is64BitProcess ? "x64" : "x86", "grdapi.dll");
         }
 

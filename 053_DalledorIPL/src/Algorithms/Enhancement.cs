@@ -1,6 +1,7 @@
 using Dalledor.Imaging;
 
 namespace Dalledor.IPL.Algorithms;
+using Math = System.Math;
 /// <summary>
 /// Методы для улучшения изображения.
 /// </summary>

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace Dalledor.IPL.Collections
 {
+    using Math = System.Math;
     /// <summary>
     /// A growable list with by-reference indexing; the index is checked only against capacity, not
     /// Count.

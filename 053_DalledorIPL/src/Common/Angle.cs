@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace Dalledor.IPL.Common
 {
+    using Math = System.Math;
     /// <summary>
     /// Свойства угла (в радианах).
     /// </summary>

@@ -5,7 +5,7 @@ namespace Dalledor.Http.Content
 {
     public static class ContentEncoderExtensions
     {
-        public static bool IsDefaultEncoding(string contentEncoding)
+        public static bool IsDefaultEncoding(this string contentEncoding)
         {
             return contentEncoding == "identity" || string.IsNullOrWhiteSpace(contentEncoding);
         }

@@ -40,8 +40,10 @@ namespace Dalledor.Http.Content
                         return false;
                     }
                     // A resource modified after the client's date must be sent in full; equal
-                    // times still allow not modified.
-                    if (contentMetadata.LastModified.Value > unexpectedLastModified)
+                    // times still allow not modified. Compared as Last-Modified is sent: in UTC,
+                    // to the whole second.
+                    DateTimeExtensions.TryParseHttpFormat(contentMetadata.LastModified.Value.ToHttpFormat(), out var lastModified);
+                    if (lastModified > unexpectedLastModified)
                     {
                         return false;
                     }

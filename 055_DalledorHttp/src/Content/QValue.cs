@@ -47,7 +47,7 @@ namespace Dalledor.Http.Content
                     }
                 }
 
-                yield return new QValue(value, Math.Min(Math.Max(q, 0.0), 1.0));
+                yield return new QValue(value, System.Math.Min(System.Math.Max(q, 0.0), 1.0));
             }
         }
 

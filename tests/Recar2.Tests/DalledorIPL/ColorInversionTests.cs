@@ -1,3 +1,5 @@
+using System;
+using Dalledor.Imaging;
 using Dalledor.IPL;
 using Xunit;
 
@@ -19,9 +21,8 @@ namespace Recar2.Tests.DalledorIPL
 		}
 
 		[Fact]
-		public unsafe void PlainPathInvertsEveryPixelAndLeavesRowPaddingAlone()
+		public unsafe void InvertsEveryPixelAndLeavesRowPaddingAlone()
 		{
-			// The path ColorInverter.Invert8bpp takes when the CPU has no SSE2/AVX2 (as on mono).
 			byte[] src = MakeImage();
 			var dst = new byte[src.Length];
 			for (int i = 0; i < dst.Length; i++)
@@ -32,7 +33,8 @@ namespace Recar2.Tests.DalledorIPL
 			fixed (byte* s = src)
 			fixed (byte* d = dst)
 			{
-				inv_8bpp.@default.exec(s, Stride, d, Stride, Width, Height);
+				ColorInverter.Invert8bpp(
+					new ImageDataSlice((IntPtr)s, Stride), new ImageDataSlice((IntPtr)d, Stride), Width, Height);
 			}
 
 			for (int y = 0; y < Height; y++)
@@ -46,14 +48,15 @@ namespace Recar2.Tests.DalledorIPL
 		}
 
 		[Fact]
-		public unsafe void PlainPathInvertsInPlace()
+		public unsafe void InvertsInPlace()
 		{
 			byte[] image = MakeImage();
 			byte[] original = MakeImage();
 
 			fixed (byte* p = image)
 			{
-				inv_8bpp.@default.exec(p, Stride, p, Stride, Width, Height);
+				var slice = new ImageDataSlice((IntPtr)p, Stride);
+				ColorInverter.Invert8bpp(slice, slice, Width, Height);
 			}
 
 			for (int i = 0; i < image.Length; i++)

@@ -7,33 +7,8 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace Dalledor.Imaging
 {
-	internal static class ImagingUtility
+	internal static partial class ImagingUtility
 	{
-		/// <summary>
-		/// One 256-entry grey table of 4 bytes per entry, shared by every 8-bit draw, so it is
-		/// built only once.
-		/// </summary>
-		static readonly byte[] _palette = CreateDefaultHalftonePalette();
-
-		static byte[] CreateDefaultHalftonePalette()
-		{
-			byte[] ret = new byte[1024];
-			for (int i = 0; i < 256; i++)
-			{
-				ret[4 * i + 0] = (byte)i;
-				ret[4 * i + 1] = (byte)i;
-				ret[4 * i + 2] = (byte)i;
-				// это должно быть 0, так как иначе черно-белые битмапы не корректно отображаются в GDI
-				ret[4 * i + 3] = 0;
-			}
-			return ret;
-		}
-
-		public static byte[] GetDefaultHalftonePalette()
-		{
-			return _palette;
-		}
-
 		/// <summary>
 		/// The bitmap is copied from its point (x, y) to the top-left corner of the target, at the
 		/// bitmap's width and height.

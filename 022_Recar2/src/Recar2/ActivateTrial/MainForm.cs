@@ -72,7 +72,7 @@ namespace Recar2.ActivateTrial
                 var proxyPassword = _chkEnableProxy.Checked ? _txtProxyPassword.Text : null;
                 _core.ActivateTrial(proxyName, proxyPassword);
 
-                using (var  res = new ExceptionForm(@"Trial is activated!", @"Trial is success activated.") {  Style = ExceptionFormStyle.Info }) 
+                using (var  res = new ExceptionForm(@"Trial is activated!", @"Trial is success activated.") {  Style = ExceptionFormStyle.Information }) 
                     res.ShowDialog();
             }
             catch (ProtectionException exc) when (exc.ErrorCode == ProtectionErrorCode.ActivationExpired)

@@ -117,6 +117,23 @@ namespace Dalledor.Algebra.Matrix {
             return res;
         }
 
+        /// <summary>
+        /// Math.Pow per element.
+        /// </summary>
+        public static Column operator ^(Column col, double pow) {
+            var res = new Column(col.Rows);
+            for (int i = 0; i < col.Rows; i++)
+                res.Data[i] = System.Math.Pow(col.Data[i], pow);
+            return res;
+        }
+
+        /// <summary>
+        /// Appends the column to the right of the matrix; a null matrix gives a one-column matrix.
+        /// </summary>
+        public static Matrix operator |(Matrix matrix, Column col) {
+            return matrix | (Matrix)col;
+        }
+
         public static Column operator -(Column col) {
             var res = new Column(col.Rows);
             for (int i = 0; i < col.Rows; i++)

@@ -54,7 +54,7 @@ namespace Dalledor.Protocols.Receiver
                 {
                     // Takes only the bytes still owed, leaving any later bytes in the segment for
                     // the caller.
-                    var count = Math.Min(_size - _received, data.Count);
+                    var count = System.Math.Min(_size - _received, data.Count);
                     EnsureCapacity(_received + count);
                     Buffer.BlockCopy(data.Array, data.Offset, _data, _received, count);
                     data = new ArraySegment<byte>(data.Array, data.Offset + count, data.Count - count);
@@ -72,7 +72,7 @@ namespace Dalledor.Protocols.Receiver
             // Doubles the array but never past _size; the long keeps the doubling from
             // overflowing. Example: with length 100, 0 bytes held and 30 arriving, the array grows
             // to 30; 50 more then grow it to 80, the larger of 80 and 60.
-            var capacity = Math.Max(required, (int)Math.Min(_size, (long)_data.Length * 2));
+            var capacity = System.Math.Max(required, (int)System.Math.Min(_size, (long)_data.Length * 2));
             Array.Resize(ref _data, capacity);
         }
 

@@ -13,7 +13,7 @@ namespace Dalledor.Protocols.Receiver
 
         protected override AddDataResult AddDataSegmentCore(ref ArraySegment<Byte> data)
         {
-            Int32 add = Math.Min(Size - _count, data.Count);
+            Int32 add = System.Math.Min(Size - _count, data.Count);
             if (add > 0)
             {
                 this._count += add;

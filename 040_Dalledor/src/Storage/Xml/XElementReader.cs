@@ -165,9 +165,9 @@ namespace Dalledor.Storage.Xml
 			}
 			if (type.IsEnum)
 			{
-				// Enum.TryParse with a Type is used so an unknown name returns false instead of
+				// EnumParser.TryParse with a Type is used so an unknown name returns false instead of
 				// throwing.
-				if (!Enum.TryParse(typeof(T), attribute.Value, out object? obj))
+				if (!EnumParser.TryParse(typeof(T), attribute.Value, out object? obj))
 				{
 					value = default;
 					return false;
@@ -248,7 +248,7 @@ namespace Dalledor.Storage.Xml
 					value = default;
 					return false;
 				}
-				if (!Enum.TryParse(typeof(T), attribute.Value, out object? obj))
+				if (!EnumParser.TryParse(typeof(T), attribute.Value, out object? obj))
 				{
 					value = default;
 					return false;

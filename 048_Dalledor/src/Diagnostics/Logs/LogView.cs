@@ -17,6 +17,7 @@ using Dalledor.Verify;
 
 namespace Dalledor.Diagnostics.Logs
 {
+	using Math = System.Math;
     [System.Runtime.Versioning.SupportedOSPlatform("windows")]
     [Designer(typeof(Controls.Design.LogViewDesigner))]
     [DesignerCategory("")]
@@ -1563,11 +1564,11 @@ namespace Dalledor.Diagnostics.Logs
 
 		private void PaintItemTextSubstring(Graphics graphics, ReadOnlySpan<char> text, Color textColor, Color backColor, ref Rectangle bounds)
 		{
-			TextRenderer.DrawText(graphics, text, Font, bounds, textColor, backColor,
+			TextRenderer.DrawText(graphics, text.ToString(), Font, bounds, textColor, backColor,
 					TEXT_FORMAT_FLAGS
 					| TextFormatFlags.SingleLine);
 
-			var textSize = TextRenderer.MeasureText(graphics, text, Font, new Size(Math.Max(100, bounds.Width * 2), 32767),
+			var textSize = TextRenderer.MeasureText(graphics, text.ToString(), Font, new Size(Math.Max(100, bounds.Width * 2), 32767),
 					TextFormatFlags.NoPadding
 					| TextFormatFlags.PreserveGraphicsClipping
 					| TextFormatFlags.NoPrefix

@@ -42,6 +42,36 @@ namespace Dalledor.Diagnostics.Logs
 		}
 
 		/// <summary>
+		/// The window messages that the notify window handles itself.
+		/// </summary>
+		internal enum WM : int
+		{
+			ACTIVATE = 0x0006,
+			SETFOCUS = 0x0007,
+			ACTIVATEAPP = 0x001C,
+			MOUSEACTIVATE = 0x0021,
+			NCHITTEST = 0x0084,
+			NCLBUTTONDOWN = 0x00A1,
+		}
+
+		/// <summary>
+		/// Answers to WM_MOUSEACTIVATE.
+		/// </summary>
+		internal enum MA : int
+		{
+			NOACTIVATE = 3,
+		}
+
+		/// <summary>
+		/// Hit-test results of WM_NCHITTEST.
+		/// </summary>
+		internal enum HT : int
+		{
+			CLIENT = 1,
+			CAPTION = 2,
+		}
+
+		/// <summary>
 		/// Extended window styles.
 		/// </summary>
 		[Flags]

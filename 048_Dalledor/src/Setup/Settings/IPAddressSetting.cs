@@ -234,7 +234,7 @@ public sealed class IPAddressSetting : BaseSetting<IPAddress>
 	/// <inheritdoc />
     protected override void LoadFromConfigCore(IObjectStorageReader reader, DeserializationFlags flags)
 	{
-		string value = reader.TryReadParameter<string>(Name, "Value", null);
+		string value = reader.TryReadParameter<string>(Name, "Value", (string)null);
 		// With DoNotForceDefaultValue, a missing or blank entry leaves the current value
 		// untouched. Without it, the value is reset to the default.
 		if (((flags & DeserializationFlags.DoNotForceDefaultValue) == DeserializationFlags.DoNotForceDefaultValue) && string.IsNullOrWhiteSpace(value))

@@ -193,7 +193,7 @@ public sealed class IPEndPointSetting : BaseSetting<IPEndPoint>
 			return;
 		}
 
-		string ipAddressString = settingReader.TryReadAttribute<string>("Address", null);
+		string ipAddressString = settingReader.TryReadAttribute<string>("Address", (string)null);
 		int port = settingReader.TryReadAttribute<int>("Port", 0);
 
 		if (!string.IsNullOrWhiteSpace(ipAddressString))

@@ -67,6 +67,13 @@ namespace CarControl.DataMigration.TableMigration
         /// Value 2048|269 = 2317; its dependencies come from the registration log group.
         /// </summary>
         [StringId("UserActionLog")]
-        UserActionLog = (1 << 11) | VehicleRegistrationLog
+        UserActionLog = (1 << 11) | VehicleRegistrationLog,
+
+        /// <summary>
+        /// Every group; the default of the migration options.
+        /// </summary>
+        [StringId("All")]
+        All = Users | Images | VehicleTypes | VideoChannels | DataDirectories | VehicleDatabases | VehicleDrivers
+            | Territories | VehicleRegistrationLog | VehicleReferences | VehicleImages | UserActionLog
     }
 }

@@ -87,7 +87,7 @@ namespace Dalledor.Http.Net.Implementation
                free = last.Free;
             }
 
-            var count = Math.Min(free, buffer.Count);
+            var count = System.Math.Min(free, buffer.Count);
             Array.Copy(buffer.Array, buffer.Offset, last.Buffer, last.Offset + last.Count, count);
             last.Count += count;
             buffer = new ArraySegment<byte>(buffer.Array, buffer.Offset + count, buffer.Count - count);
@@ -111,7 +111,7 @@ namespace Dalledor.Http.Net.Implementation
                return result;
             }
 
-            var copy = Math.Min(_first.Count, count);
+            var copy = System.Math.Min(_first.Count, count);
             Array.Copy(_first.Buffer, _first.Offset, buffer, offset, copy);
             _first.Count -= copy;
             _first.Offset += copy;

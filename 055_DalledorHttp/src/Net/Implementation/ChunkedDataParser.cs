@@ -199,7 +199,7 @@ namespace Dalledor.Http.Net.Implementation
                   break;
 
                case State.ReadingData:
-                  var len = Math.Min(data.Count, _length);
+                  var len = System.Math.Min(data.Count, _length);
                   AppendData(Splice(ref data, len));
                   _length -= len;
                   if (_length == 0)

@@ -1,0 +1,87 @@
+using System;
+
+namespace Dalledor.Framework;
+
+/// <summary>
+/// Holds one counted value of an <see cref="IValueSource{T}"/>. The value is freed when its last
+/// reference lets go of it, so copies share a value without owning it alone.
+/// </summary>
+public sealed class Reference<T> : IReadOnlyReference<T>, IDisposable
+{
+    public T Value => _value;
+
+    public bool HasValue => _valueSource != null;
+
+    public bool IsDisposed { get; private set; }
+
+    /// <summary>
+    /// Takes a hold on the value of <paramref name="valueSource"/> and lets go of the one held
+    /// before.
+    /// </summary>
+    public void ReferenceValue(IValueSource<T> valueSource)
+    {
+        Verify.Argument.IsNotNull(valueSource, nameof(valueSource));
+        Verify.State.IsNotDisposed(this, IsDisposed);
+
+        // The new hold is taken first, so referencing the same source again never frees its value
+        // in between.
+        var value = valueSource.AddReference();
+        var previous = _valueSource;
+
+        _valueSource = valueSource;
+        _value = value;
+
+        previous?.Release();
+    }
+
+    /// <summary>
+    /// Lets go of the held value; does nothing when there is none.
+    /// </summary>
+    public void UnreferenceValue()
+    {
+        var previous = _valueSource;
+        if (previous == null)
+        {
+            return;
+        }
+
+        _valueSource = null;
+        _value = default!;
+
+        previous.Release();
+    }
+
+    public Reference<T> Copy()
+    {
+        var copy = new Reference<T>();
+        CopyTo(copy);
+        return copy;
+    }
+
+    public void CopyTo(Reference<T> target)
+    {
+        Verify.Argument.IsNotNull(target, nameof(target));
+
+        var valueSource = _valueSource;
+        if (valueSource != null)
+        {
+            target.ReferenceValue(valueSource);
+        }
+        else
+        {
+            target.UnreferenceValue();
+        }
+    }
+
+    public void Dispose()
+    {
+        if (!IsDisposed)
+        {
+            UnreferenceValue();
+            IsDisposed = true;
+        }
+    }
+
+    private IValueSource<T>? _valueSource;
+    private T _value = default!;
+}

@@ -1,0 +1,49 @@
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using Dalledor.Localization;
+using Dalledor.Localization.WinForms;
+using Xunit;
+
+namespace Recar2.Tests.DalledorFramework
+{
+	// Job: the language of the user interface. A control whose text is a %string id% takes the
+	// string of the current locale, and takes the new one when the language is switched.
+	public class LanguageTests
+	{
+		private sealed class Strings : ILocaleSource
+		{
+			private readonly string _greeting;
+
+			public Strings(string greeting) => _greeting = greeting;
+
+			public void Load(ILocaleLoadContext context) => context.SetString("Tests.Framework.Greeting", _greeting);
+		}
+
+		[Fact]
+		public void LocalizedControlFollowsTheCurrentLanguage()
+		{
+			var english = CultureInfo.GetCultureInfo("en-GB");
+			var german = CultureInfo.GetCultureInfo("de-DE");
+			Locales.AddLocaleSource(english, new Strings("Hello"));
+			Locales.AddLocaleSource(german, new Strings("Hallo"));
+			var previous = Locale.Current;
+			try
+			{
+				Locale.Current = Locales.Known.First(l => l.Culture.Equals(english));
+				using (var label = new Label { Text = "%Tests.Framework.Greeting%" })
+				{
+					label.Localize();
+					Assert.Equal("Hello", label.Text);
+
+					Locale.Current = Locales.Known.First(l => l.Culture.Equals(german));
+					Assert.Equal("Hallo", label.Text);
+				}
+			}
+			finally
+			{
+				Locale.Current = previous;
+			}
+		}
+	}
+}

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using dalledor.PlatesRecognition.BaseControls;
-using BC = dalledor.PlatesRecognition.BaseControls.BasePlateControlStencil;
+using BC = Recar2.Controls.BasePlateControlStencil;
 
 namespace Recar2.Controls;
 

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using dalledor.PlatesRecognition.BaseControls;
 
 namespace Recar2.Controls;
 

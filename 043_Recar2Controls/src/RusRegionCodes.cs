@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Dalledor.Localization;
+
 namespace Recar2.Controls;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Dalledor.Core;
 using Dalledor.Imaging;
 using Dalledor.IPL.Settings;
 using Dalledor.Setup;

@@ -60,49 +60,49 @@ namespace Native
 
   static partial class Gdi32
   {
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern IntPtr CreateCompatibleDC(IntPtr hdc);
 
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern bool DeleteDC(IntPtr hdc);
 
-    [DllImport(Dll, SetLastError = true)]
+    [DllImport("gdi32.dll", SetLastError = true)]
     public static extern IntPtr CreateDIBSection(IntPtr hdc, ref BITMAPINFO256 pbmi, DibUsage usage, out IntPtr ppvBits, IntPtr hSection, uint offset);
 
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern bool BitBlt(IntPtr hdc, int x, int y, int cx, int cy, IntPtr hdcSrc, int x1, int y1, RasterOperation rop);
 
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern bool StretchBlt(IntPtr hdcDest, int xDest, int yDest, int wDest, int hDest, IntPtr hdcSrc, int xSrc, int ySrc, int wSrc, int hSrc, RasterOperation rop);
 
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern StretchBltMode SetStretchBltMode(IntPtr hdc, StretchBltMode mode);
 
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern unsafe int StretchDIBits(IntPtr hdc, int xDest, int yDest, int destWidth, int destHeight, int xSrc, int ySrc, int srcWidth, int srcHeight, byte* bits, ref BITMAPINFO256 bmi, DibUsage usage, RasterOperation rop);
 
     /// <summary>
     /// The form for true-colour bits, whose BITMAPINFO carries no colour table.
     /// </summary>
-    [DllImport(Dll)]
+    [DllImport("gdi32.dll")]
     public static extern unsafe int StretchDIBits(IntPtr hdc, int xDest, int yDest, int destWidth, int destHeight, int xSrc, int ySrc, int srcWidth, int srcHeight, byte* bits, ref BITMAPINFOHEADER bmi, DibUsage usage, RasterOperation rop);
   }
 
   static partial class User32
   {
-    [DllImport(Dll)]
+    [DllImport("user32.dll")]
     public static extern int FillRect(IntPtr hdc, ref RECT lprc, IntPtr hbr);
 
-    [DllImport(Dll)]
+    [DllImport("user32.dll")]
     public static extern bool GetClientRect(IntPtr hWnd, out RECT lpRect);
 
-    [DllImport(Dll)]
+    [DllImport("user32.dll")]
     public static extern bool RedrawWindow(IntPtr hWnd, IntPtr lprcUpdate, IntPtr hrgnUpdate, RDW flags);
 
-    [DllImport(Dll)]
+    [DllImport("user32.dll")]
     public static extern IntPtr BeginPaint(IntPtr hWnd, out PAINTSTRUCT lpPaint);
 
-    [DllImport(Dll)]
+    [DllImport("user32.dll")]
     public static extern bool EndPaint(IntPtr hWnd, ref PAINTSTRUCT lpPaint);
   }
 }

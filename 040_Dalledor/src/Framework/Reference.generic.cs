@@ -73,6 +73,17 @@ public sealed class Reference<T> : IReadOnlyReference<T>, IDisposable
         }
     }
 
+    /// <summary>
+    /// Hands the held value over to <paramref name="target"/>; this reference is left empty.
+    /// </summary>
+    public void MoveTo(Reference<T> target)
+    {
+        // The target holds the value before this reference lets go, so it is never freed in
+        // between.
+        CopyTo(target);
+        UnreferenceValue();
+    }
+
     public void Dispose()
     {
         if (!IsDisposed)

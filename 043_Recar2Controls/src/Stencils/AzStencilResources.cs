@@ -1,3 +1,6 @@
+using System.Drawing;
+using Dalledor;
+
 namespace Recar2.Controls.Stencils;
 
 /// <summary>

@@ -7,7 +7,6 @@ namespace Recar2.Controls.Stencils
   using System.Text;
 
   using Dalledor;
-  using Dalledor.Drawing;
   using Dalledor.Framework;
 
   /// <summary>

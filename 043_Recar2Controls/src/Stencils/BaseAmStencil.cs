@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Dalledor;
 using Dalledor.Verify;
-using Recar2.Controls.Properties;
 
 namespace Recar2.Controls.Stencils
 {

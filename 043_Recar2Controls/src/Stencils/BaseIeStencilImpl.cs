@@ -1,7 +1,5 @@
 using Dalledor;
-using Dalledor.Drawing;
 using Dalledor.Framework;
-using Dalledor.Framework.Interop;
 using Dalledor.Verify;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Dalledor.Drawing;
 using Dalledor.Verify;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -6,7 +6,6 @@ using System.Text;
 using Dalledor;
 using Dalledor.Framework;
 using Recar2.Controls.Stencils;
-using Recar2.Resources;
 
 namespace Recar2.Controls.Stencils; 
 

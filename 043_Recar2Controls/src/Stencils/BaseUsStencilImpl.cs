@@ -1,3 +1,5 @@
+using System.Drawing;
+
 using System.Text;
 
 namespace Recar2.Controls.Stencils;
@@ -20,7 +22,7 @@ internal class BaseUsStencilImpl : BaseUsStencil
 
     public BaseUsStencilImpl(UsStencilParameters parameters)
     {
-        parameters.IsNotNull();
+        Verify.Argument.IsNotNull(parameters, nameof(parameters));
         // Only the exact Brushes.White instance becomes the gradient; the default parameter brush
         // is a different object and stays solid.
         if (ReferenceEquals(parameters.BackgroundBrush, Brushes.White))

@@ -6,7 +6,6 @@ using System.Text;
 
 using Dalledor;
 using Dalledor.Framework;
-using Recar2.Drawing;
 
 namespace Recar2.Controls.Stencils
 {

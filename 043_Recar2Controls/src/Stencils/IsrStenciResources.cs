@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using Recar2.Controls.Resources;
 
 namespace Recar2.Controls.Stencils;
 

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using Dalledor;
 using Dalledor.Framework;
-using Recar2.Common;
 
 namespace Recar2.Controls.Stencils;
 

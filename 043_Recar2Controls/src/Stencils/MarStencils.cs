@@ -1,8 +1,6 @@
 using Dalledor.Reflection;
 using Dalledor;
 using System;
-using Dalledor.Logging;
-using static Dalledor.MsgTemplates;
 
 namespace Recar2.Controls.Stencils {
 	/// <summary>

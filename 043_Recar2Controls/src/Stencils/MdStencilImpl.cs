@@ -1,5 +1,6 @@
 using Dalledor;
 using Dalledor.Framework;
+using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Text;
 

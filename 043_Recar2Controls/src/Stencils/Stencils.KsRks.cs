@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using Dalledor;
 using Dalledor.Framework;
-using Recar2.PlateControl.Stencils.rks;
 
 namespace Recar2.Controls.Stencils;
 

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Dalledor;
 using Dalledor.Framework;
 using Dalledor.Verify;
-using Recar2.Controls.Properties;
 using Button = System.Windows.Forms.Button;
 using TextBox = System.Windows.Forms.TextBox;
 

@@ -1,5 +1,6 @@
 namespace Recar2.Controls.Stencils;
 
+using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Text;
 

@@ -5,8 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using Dalledor.Verify;
 using static Dalledor.Framework.Preallocated<System.Drawing.RectangleF>;
-using static Recar2.Controls.Stencils.Tk15Constants;
-using static Recar2.Controls.Stencils.KzStencilConstants;
 
 namespace Recar2.Controls.Stencils;
 

@@ -1,3 +1,5 @@
+using System.Drawing;
+
 using System.Text;
 
 namespace Recar2.Controls.Stencils;
@@ -20,7 +22,7 @@ internal class TwoLinesUgStencilImpl : TwoLinesUgStencil
 
     public TwoLinesUgStencilImpl(UgStencilParameters parameters)
     {
-        parameters.IsNotNull();
+        Verify.Argument.IsNotNull(parameters, nameof(parameters));
 
         // Plain white is swapped for a light vertical gradient; this is a reference check, so
         // another white brush is kept as it is.

@@ -7,7 +7,7 @@ internal static class UgStencils
     /// </summary>
     public static void Register(IStencilsRepositoryBuilder builder)
     {
-        builder.IsNotNull();
+        Verify.Argument.IsNotNull(builder, nameof(builder));
 
         builder
             .RegisterStencil(() =>

@@ -1,3 +1,5 @@
+using System.Drawing;
+
 namespace Recar2.Controls.Stencils;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Recar2.Controls.Internal;
 
 namespace Recar2.Controls.Stencils
 {

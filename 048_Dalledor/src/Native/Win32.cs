@@ -72,53 +72,49 @@ namespace Native
 
 	static partial class User32
 	{
-		const string Dll = "user32.dll";
-
-		[DllImport(Dll)]
+		[DllImport("user32.dll")]
 		public static extern int MapWindowPoints(IntPtr hWndFrom, IntPtr hWndTo, ref POINT lpPoints, int cPoints);
 
 	}
 
 	static partial class Gdi32
 	{
-		const string Dll = "gdi32.dll";
-
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern IntPtr SelectObject(IntPtr hdc, IntPtr h);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern IntPtr GetStockObject(StockObject i);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern IntPtr CreateSolidBrush(uint color);
 
 		public const int PS_SOLID = 0;
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern IntPtr CreatePen(int iStyle, int cWidth, uint color);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool MoveToEx(IntPtr hdc, int x, int y, IntPtr lppt);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool LineTo(IntPtr hdc, int x, int y);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool DeleteObject(IntPtr ho);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool Rectangle(IntPtr hdc, int left, int top, int right, int bottom);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool BeginPath(IntPtr hdc);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool EndPath(IntPtr hdc);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern bool FillPath(IntPtr hdc);
 
-		[DllImport(Dll)]
+		[DllImport("gdi32.dll")]
 		public static extern unsafe bool Polyline(IntPtr hdc, POINT* apt, int cpt);
 	}
 }

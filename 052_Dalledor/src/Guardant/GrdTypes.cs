@@ -4,7 +4,8 @@ using System.Runtime.InteropServices;
 namespace Guardant
 {
     // Types of the Guardant dongle API (GrdApi), written from how this library calls it. The values
-    // are this project's own and must match stubs/grdapi/grdapi.h, the stand-in built for runs here.
+    // are this project's own and must match the stand-ins built for runs here
+    // (stubs/grdapi/grdapi.c, stubs/grdspactivate/grdspactivate.c).
 
     /// <summary>Error codes returned by the GrdApi functions; OK is success.</summary>
     internal enum GrdE

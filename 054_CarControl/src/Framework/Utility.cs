@@ -142,7 +142,7 @@ namespace CarControl.Framework
       {
         // A whole file path must stay under 260 characters: 259 passes, 260 fails.
         if (path.Length >= 260)
-          return PathValidationError.DirectoryPathIsTooLong;
+          return PathValidationError.FilePathIsTooLong;
 
         // Path.MaxLongPath = 248, но файлы кладут в каталоге, 
         // значит проверять их нужно до maxFilePathPart.

@@ -24,10 +24,15 @@ namespace Recar2.Tests.CarControlFramework
         }
 
         [Fact]
-        public void TooLongFilePathIsRejected()
+        public void TooLongPathsAreRejectedByWhatIsTooLong()
         {
-            string path = Path.Combine(Path.GetTempPath(), new string('a', 300));
-            Assert.Equal(PathValidationError.DirectoryPathIsTooLong, Utility.ValidateAbsolutePath(path, true));
+            // A long file name in a short directory: the file path is too long.
+            string longName = Path.Combine(Path.GetTempPath(), new string('a', 300));
+            Assert.Equal(PathValidationError.FilePathIsTooLong, Utility.ValidateAbsolutePath(longName, true));
+            // A long directory (with a short file name the whole path stays under 260).
+            string longDirectory = Path.Combine(Path.GetTempPath(), new string('d', 250));
+            Assert.Equal(PathValidationError.DirectoryPathIsTooLong, Utility.ValidateAbsolutePath(longDirectory, false));
+            Assert.Equal(PathValidationError.DirectoryPathIsTooLong, Utility.ValidateAbsolutePath(Path.Combine(longDirectory, "a"), true));
         }
     }
 }

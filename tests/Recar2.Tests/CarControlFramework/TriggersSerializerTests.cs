@@ -85,6 +85,35 @@ namespace Recar2.Tests.CarControlFramework
         }
 
         [Fact]
+        public void UnknownActivatorsAndConditionsDoNotStopTheLoad()
+        {
+            var storage = new MemoryStorage();
+            var writer = new MemoryStorageWriter(storage);
+            var triggers = writer.BeginChildObject("Triggers");
+            var trigger = triggers.BeginChildObject("Trigger");
+            trigger.WriteAttribute("Id", "old");
+            var metadata = trigger.BeginChildObject("Metadata");
+            metadata.WriteParameter("Name", "Value", "Old gate");
+            trigger.EndChildObject(metadata);
+            var activator = trigger.BeginChildObject("TriggerActivator");
+            activator.WriteAttribute("Name", "RemovedPluginActivator");
+            trigger.EndChildObject(activator);
+            var conditions = trigger.BeginChildObject("Conditions");
+            conditions.EndChildObject(conditions.BeginChildObject("RemovedPluginCondition"));
+            trigger.EndChildObject(conditions);
+            triggers.EndChildObject(trigger);
+            writer.EndChildObject(triggers);
+
+            ITrigger loaded = Assert.Single(CreateSerializer(out _).Load(new MemoryStorageReader(storage)));
+
+            Assert.True(loaded.IsEnabled);
+            Assert.Equal("Old gate", loaded.Metadata.Name);
+            Assert.Equal(string.Empty, loaded.Metadata.Comment);
+            Assert.IsType<NeverTriggerActivator>(loaded.Activator);
+            Assert.Empty(loaded.Conditions);
+        }
+
+        [Fact]
         public void AnEmptyListWritesNothingAndLoadsEmpty()
         {
             var serializer = CreateSerializer(out _);

@@ -1,3 +1,4 @@
+using Dalledor.Imaging;
 using Dalledor.IPL;
 using Dalledor.Primitives;
 using Xunit;
@@ -10,10 +11,10 @@ namespace Recar2.Tests.DalledorIPL
 		private static readonly Matrix3x3 QuarterTurn = new Matrix3x3(0, -1, 1, 1, 0, 0, 0, 0, 1);
 
 		[Fact]
-		public void RotatedFrameMapsEachTargetPixelToItsSourcePixel()
+		public void RotatesAFrameAQuarterTurn()
 		{
-			// As ImageTransformer.ConfigureSpatialTransformer joins it: prepare the context, then
-			// build the map that the spatial transformer samples the source through.
+			// As ImageTransformer.ConfigureSpatialTransformer joins it: prepare the context, build
+			// the map, configure the spatial transformer with it, then transform the frame.
 			var context = new SpatialTransformContext(new Size(4, 2), new Size(0, 0));
 			AffineSpatialImageTransform.FromMatrix(QuarterTurn).Prepare(context);
 
@@ -21,12 +22,22 @@ namespace Recar2.Tests.DalledorIPL
 
 			TransformedImageMap map = null;
 			context.CreateOrModifyTransformedImageMap(ref map);
+			var transformer = new SpatialImageTransformer();
+			transformer.Configure(map, ImageDataFormat.Y8);
 
-			Assert.NotNull(map);
-			Assert.Equal(new PointF(0, 1), map[0, 0]);
-			Assert.Equal(new PointF(0, 0), map[1, 0]);
-			Assert.Equal(new PointF(3, 1), map[0, 3]);
-			Assert.Equal(new PointF(3, 0), map[1, 3]);
+			var frame = new Matrix(4, 2, new byte[] { 10, 20, 30, 40, 50, 60, 70, 80 });
+			var rotated = new Matrix();
+			transformer.Transform(frame, rotated);
+
+			Assert.Equal(new Size(2, 4), rotated.Size);
+			for (int y = 0; y < 4; y++)
+			{
+				for (int x = 0; x < 2; x++)
+				{
+					// Target (x, y) shows source (y, 1 - x).
+					Assert.Equal(frame.Data[(1 - x) * frame.Stride + y], rotated.Data[y * rotated.Stride + x]);
+				}
+			}
 
 			// The coordinate mapper carries a plate position found on the frame both ways.
 			ICoordTransformer coords = context.GetCoordTransformer();

@@ -1,0 +1,20 @@
+using Dalledor.Geometry.CoordinateSystem;
+using Dalledor.Geometry.ND;
+using Xunit;
+
+namespace Recar2.Tests.DalledorGeometry
+{
+	public class HyperPlaneTests
+	{
+		[Fact]
+		public void PlaneContainsOnlyPointsWhoseOffsetIsNormalToIt()
+		{
+			// The line through (1, 0) with normal (0, 1) in a 2D Cartesian system.
+			var cs = new DecartNDCoordinateSystem(2);
+			var plane = new HyperPlaneND(cs.CreatePoint(new[] { 1.0, 0.0 }), cs.CreateVector(new[] { 0.0, 1.0 }));
+
+			Assert.True(plane.IsContainse(cs.CreatePoint(new[] { 5.0, 0.0 })));
+			Assert.False(plane.IsContainse(cs.CreatePoint(new[] { 5.0, 1.0 })));
+		}
+	}
+}

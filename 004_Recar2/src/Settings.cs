@@ -8,6 +8,8 @@ using Dalledor.Verify;
 using Recar2.Core;
 using Recar2.Models;
 
+using OpenVinoModelsSettings = Recar2.Core.OpenVinoModelsSettings;
+
 namespace Recar2;
 
 /// <summary>

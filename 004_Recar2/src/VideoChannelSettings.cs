@@ -8,6 +8,8 @@ using Recar2.Core;
 using Recar2.Internal;
 using static Internals.Converters;
 using PlateCornersDetectorSettings = Recar2.Algorithms.Settings.PlateCornersDetectorSettings;
+using MotionDetectionAlgSettings = Recar2.Algorithms.Settings.MotionDetectionAlgSettings;
+using DecisionAlgSettings = Recar2.Algorithms.Settings.DecisionAlgSettings;
 #pragma warning disable CS1591 // This is already a PublicAPI
 
 namespace Recar2

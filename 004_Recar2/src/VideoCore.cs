@@ -517,9 +517,9 @@ namespace Recar2
         {
             switch (movement)
             {
-                case Algorithms.MovementDirection.BottomUp:
+                case Algorithms.MovementDirection.Up:
                     return MovementDirection.BottomUp;
-                case Algorithms.MovementDirection.TopDown:
+                case Algorithms.MovementDirection.Down:
                     return MovementDirection.TopDown;
                 default:
                     return MovementDirection.Undefined;

@@ -128,7 +128,8 @@ namespace Dalledor.Video.IPConf
         {
             ClientNonceCount = 0;
             var array = new byte[16];
-            RandomNumberGenerator.Fill(array);
+            using (var random = RandomNumberGenerator.Create())
+                random.GetBytes(array);
             ClientNonce = BinToLHex(array);
         }
 

@@ -333,7 +333,7 @@ namespace Dalledor.Video.IPConf
 				}
 
 				result = ConnectionStringTester.TestConnectionString(
-					new IPCameraConnectionConfiguration(Protocol, Context.Address, RelativeUrl, Context.Username, Context.Password, null));
+					new IPCameraConnectionConfiguration(Protocol, address, RelativeUrl, Context.Username, Context.Password, null));
 			}
 			catch
 			{

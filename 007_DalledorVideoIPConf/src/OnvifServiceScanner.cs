@@ -41,7 +41,7 @@ namespace Dalledor.Video.IPConf
                 return;
 
             bool NoException(HttpScanResult http) => http.Exception == null;
-            if(!context.HasResult(NoException))
+            if(!context.HasResult<HttpScanResult>(NoException))
                 return;
             
             bool hasONVIF = false;
@@ -90,8 +90,8 @@ namespace Dalledor.Video.IPConf
                             {
                                 // Asks each profile for an RTP unicast stream carried over RTSP.
                                 var uri = await media.GetMediaUriAsync(profile.Token,
-                                    StreamType.RtpUnicast,
-                                    TransportProtocol.Rtsp).ConfigureAwait(false);
+                                    Dalledor.Onvif.StreamType.RTPUnicast,
+                                    TransportProtocol.RTSP).ConfigureAwait(false);
                                 if(uri != null)
                                 {
                                     var connectionString = TryGetConnectionString(cameraModel, uri);
@@ -125,9 +125,10 @@ namespace Dalledor.Video.IPConf
             if (uri == null) return null;
             var path = uri.PathAndQuery;
             if(path.StartsWith("/")) path = path.Substring(1);
-            return new CameraConnectionString(scheme: uri.Scheme,
+            return new CameraConnectionString(protocol: uri.Scheme,
                 port: uri.Port >= 0 ? uri.Port : (int?) null,
-                path: path)
+                relativeUrl: path,
+                preferredSource: null)
             {
                 CameraModel = cameraModel
             };

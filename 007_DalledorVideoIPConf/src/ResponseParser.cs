@@ -37,7 +37,7 @@ namespace Dalledor.Video.IPConf
                 {
                     // Only up to the remaining body length is taken, so trailing bytes in this
                     // segment are not copied into the body.
-                    var chunk = Math.Min(RemainingContentLength, data.Count);
+                    var chunk = System.Math.Min(RemainingContentLength, data.Count);
                     _body.Write(data.Array, data.Offset, chunk);
                     RemainingContentLength -= chunk;
                     if (RemainingContentLength == 0)

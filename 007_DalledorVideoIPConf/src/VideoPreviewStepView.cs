@@ -12,6 +12,7 @@ using Dalledor.Localization.WinForms;
 using Dalledor.Verify;
 using Dalledor.Widgets;
 using Dalledor.GdiPlus;
+using Image = Dalledor.Imaging.Image;
 
 namespace Dalledor.Video.IPConf
 {

@@ -49,7 +49,7 @@ namespace Dalledor.Onvif
             return envelope.RequireElement(XmlNames.Header);
         }
 
-        public static XElement GetBody(XDocument message)
+        public static XElement GetBody(this XDocument message)
         {
             Verify.Argument.IsNotNull(message, nameof(message));
 

@@ -1,4 +1,3 @@
-using Dalledor.Onvif.Extensions;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Linq;
 

@@ -18,10 +18,10 @@ namespace Dalledor.Onvif {
 		: base(mediaServiceUri, accessCredentials) {
 		}
 
-		public Capabilities GetServiceCapabilities() {
+		public Imaging.Capabilities GetServiceCapabilities() {
 			XDocument request = GetServiceCapabilitiesMessage.BuildRequest();
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetServiceCapabilitiesMessage.ParseResponse(response);
 		}
 
@@ -29,10 +29,10 @@ namespace Dalledor.Onvif {
 		/// Async twin of GetServiceCapabilities. ConfigureAwait(false) keeps parsing off the
 		/// caller's synchronization context, so a blocking caller on a UI thread does not deadlock.
 		/// </summary>
-		public async Task<Capabilities> GetServiceCapabilitiesAsync() {
+		public async Task<Imaging.Capabilities> GetServiceCapabilitiesAsync() {
 			XDocument request = GetServiceCapabilitiesMessage.BuildRequest();
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetServiceCapabilitiesMessage.ParseResponse(response);
 		}
 
@@ -43,14 +43,14 @@ namespace Dalledor.Onvif {
 		public ImagingSettings20 GetImagingSettings(string videoSourceToken) {
 			XDocument request = GetImagingSettingsMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetImagingSettingsMessage.ParseResponse(response);
 		}
 
 		public async Task<ImagingSettings20> GetImagingSettingsAsync(string videoSourceToken) {
 			XDocument request = GetImagingSettingsMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetImagingSettingsMessage.ParseResponse(response);
 		}
 
@@ -60,14 +60,14 @@ namespace Dalledor.Onvif {
 		public ImagingStatus20 GetStatus(string videoSourceToken) {
 			XDocument request = GetStatusMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetStatusMessage.ParseResponse(response);
 		}
 
 		public async Task<ImagingStatus20> GetStatusAsync(string videoSourceToken) {
 			XDocument request = GetStatusMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetStatusMessage.ParseResponse(response);
 		}
 
@@ -78,14 +78,14 @@ namespace Dalledor.Onvif {
 		public MoveOptions GetMoveOptions(string videoSourceToken) {
 			XDocument request = GetMoveOptionsMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetMoveOptionsMessage.ParseResponse(response);
 		}
 
 		public async Task<MoveOptions> GetMoveOptionsAsync(string videoSourceToken) {
 			XDocument request = GetMoveOptionsMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetMoveOptionsMessage.ParseResponse(response);
 		}
 
@@ -96,7 +96,7 @@ namespace Dalledor.Onvif {
 		public void Stop(string videoSourceToken) {
 			XDocument request = StopMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			// The response is parsed only so that a fault or malformed reply throws; there is no
 			// return value.
 			StopMessage.ParseResponse(response);
@@ -105,7 +105,7 @@ namespace Dalledor.Onvif {
 		public async Task StopAsync(string videoSourceToken) {
 			XDocument request = StopMessage.BuildRequest(videoSourceToken);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			StopMessage.ParseResponse(response);
 		}
 
@@ -115,14 +115,14 @@ namespace Dalledor.Onvif {
 		public void MoveAbsolute(string videoSourceToken, float position, float? speed = null) {
 			XDocument request = MoveMessage.BuildRequestAbsolute(videoSourceToken, position, speed);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			MoveMessage.ParseResponse(response);
 		}
 
 		public async Task MoveAbsoluteAsync(string videoSourceToken, float position, float? speed = null) {
 			XDocument request = MoveMessage.BuildRequestAbsolute(videoSourceToken, position, speed);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			MoveMessage.ParseResponse(response);
 		}
 
@@ -133,14 +133,14 @@ namespace Dalledor.Onvif {
 		public void MoveRelative(string videoSourceToken, float distance, float? speed = null) {
 			XDocument request = MoveMessage.BuildRequestRelative(videoSourceToken, distance, speed);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			MoveMessage.ParseResponse(response);
 		}
 
 		public async Task MoveRelativeAsync(string videoSourceToken, float distance, float? speed = null) {
 			XDocument request = MoveMessage.BuildRequestRelative(videoSourceToken, distance, speed);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			MoveMessage.ParseResponse(response);
 		}
 
@@ -151,14 +151,14 @@ namespace Dalledor.Onvif {
 		public void MoveContinuous(string videoSourceToken, float speed) {
 			XDocument request = MoveMessage.BuildRequestContinuous(videoSourceToken, speed);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			MoveMessage.ParseResponse(response);
 		}
 
 		public async Task MoveContinuousAsync(string videoSourceToken, float speed) {
 			XDocument request = MoveMessage.BuildRequestContinuous(videoSourceToken, speed);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			MoveMessage.ParseResponse(response);
 		}
 	}

@@ -15,14 +15,14 @@ namespace Dalledor.Onvif {
 		public IReadOnlyList<Profile> GetProfiles() {
 			XDocument request = GetProfilesMessage.BuildRequest();
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetProfilesMessage.ParseResponse(response);
 		}
 
 		public async Task<IReadOnlyList<Profile>> GetProfilesAsync() {
 			XDocument request = GetProfilesMessage.BuildRequest();
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetProfilesMessage.ParseResponse(response);
 		}
 
@@ -33,14 +33,14 @@ namespace Dalledor.Onvif {
 		public Profile CreateProfile(string name, string token = null) {
 			XDocument request = CreateProfileMessage.BuildRequest(name, token);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return CreateProfileMessage.ParseResponse(response);
 		}
 
 		public async Task<Profile> CreateProfileAsync(string name, string token = null) {
 			XDocument request = CreateProfileMessage.BuildRequest(name, token);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return CreateProfileMessage.ParseResponse(response);
 		}
 
@@ -51,14 +51,14 @@ namespace Dalledor.Onvif {
 		public void DeleteProfile(string profileToken) {
 			XDocument request = DeleteProfileMessage.BuildRequest(profileToken);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			DeleteProfileMessage.ParseResponse(response);
 		}
 
 		public async Task DeleteProfileAsync(string profileToken) {
 			XDocument request = DeleteProfileMessage.BuildRequest(profileToken);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			DeleteProfileMessage.ParseResponse(response);
 		}
 
@@ -71,7 +71,7 @@ namespace Dalledor.Onvif {
 
 			XDocument request = GetMediaUriMessage.BuildRequest(profileToken, streamType, transportProtocol);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetMediaUriMessage.ParseResponse(response);
 		}
 
@@ -80,7 +80,7 @@ namespace Dalledor.Onvif {
 
 			XDocument request = GetMediaUriMessage.BuildRequest(profileToken, streamType, transportProtocol);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetMediaUriMessage.ParseResponse(response);
 		}
 
@@ -90,14 +90,14 @@ namespace Dalledor.Onvif {
 		public MediaUri GetSnapshotUri(string profileToken) {
 			XDocument request = GetSnapshotUriMessage.BuildRequest(profileToken);
 			AccessCredentials.Authorize(request);
-			XElement response = SOAP.SendRequest(Uri, request, SendRequestOptions);
+			XDocument response = SOAP.SendRequest(Uri, request, SendRequestOptions);
 			return GetSnapshotUriMessage.ParseResponse(response);
 		}
 
 		public async Task<MediaUri> GetSnapshotUriAsync(string profileToken) {
 			XDocument request = GetSnapshotUriMessage.BuildRequest(profileToken);
 			AccessCredentials.Authorize(request);
-			XElement response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
+			XDocument response = await SOAP.SendRequestAsync(Uri, request, SendRequestOptions).ConfigureAwait(false);
 			return GetSnapshotUriMessage.ParseResponse(response);
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Linq;
-using Dalledor.Onvif.Xml;
 
 namespace Dalledor.Onvif;
 

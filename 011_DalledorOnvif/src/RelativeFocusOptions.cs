@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using Dalledor.Onvif.Xml;
 
 namespace Dalledor.Onvif;
 

@@ -1,5 +1,7 @@
 using System.Diagnostics;
+using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 
 namespace Dalledor.Onvif;

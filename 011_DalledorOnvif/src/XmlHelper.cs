@@ -36,7 +36,7 @@ namespace Dalledor.Onvif
 			}
 		}
 
-		public static void Serialize(XDocument document, Stream stream)
+		public static void Serialize(this XDocument document, Stream stream)
 		{
 			using (var xmlWriter = XmlWriter.Create(stream, SerializationSettings))
 				document.Save(xmlWriter);

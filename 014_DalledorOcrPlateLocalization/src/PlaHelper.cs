@@ -3,6 +3,8 @@ namespace Dalledor.Ocr.PlateLocalization
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Dalledor.IPL.Collections;
+    using Extremum = Recar2.Algorithms.Extremum;
 
     /// <summary>
     /// Shared steps of the plate search: column minima, zone overlap, suppression of weaker zones
@@ -182,7 +184,7 @@ namespace Dalledor.Ocr.PlateLocalization
         /// <summary>
         /// Maps min..max linearly onto 0..255, rounds and clamps. Example: min 10, max 110, input
         /// 60 gives 128. The caller must ensure max &gt; min, and output must hold at least
-        /// input.Size elements.
+        /// input.Count elements.
         /// </summary>
         public static unsafe void Contrast(
             int min,
@@ -196,7 +198,7 @@ namespace Dalledor.Ocr.PlateLocalization
                 fixed (byte* ptr1 = output.Data)
                 {
                     short* ptr = data;
-                    short* numPtr2 = ptr + input.Size;
+                    short* numPtr2 = ptr + input.Count;
                     byte* numPtr3 = ptr1;
                     while (ptr < numPtr2)
                     {

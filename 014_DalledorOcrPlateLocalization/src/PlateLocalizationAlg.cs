@@ -11,6 +11,8 @@ namespace Dalledor.Ocr.PlateLocalization
     using System.Collections.Generic;
     using System.Drawing;
     using System.Linq;
+    using Dalledor.IPL.Collections;
+    using Extremum = Recar2.Algorithms.Extremum;
 
     /// <summary>
     /// Frame-to-frame plate search. Buffers are reused and are rebuilt only when the frame or the
@@ -361,11 +363,11 @@ namespace Dalledor.Ocr.PlateLocalization
 
         private bool HorizGradient(Matrix matrix)
         {
-            Array.Clear(_gradient.Data, 0, _gradient.Size);
+            Array.Clear(_gradient.Data, 0, _gradient.Count);
 
             // When lines are ignored, the gradient is taken over the whole frame and then only the
             // rows from TopIgnoreLines onward are copied.
-            if (matrix.Data.Length == _gradient.Size)
+            if (matrix.Data.Length == _gradient.Count)
             {
                 Gradient.Horizontal(matrix, _gradient.Data);
             }
@@ -375,7 +377,7 @@ namespace Dalledor.Ocr.PlateLocalization
                 Gradient.Horizontal(matrix, temp);
 
                 int start = TopIgnoreLines * _width;
-                Array.Copy(temp, start, _gradient.Data, 0, _gradient.Size);
+                Array.Copy(temp, start, _gradient.Data, 0, _gradient.Count);
             }
 
             CalcHistogram();
@@ -431,7 +433,7 @@ namespace Dalledor.Ocr.PlateLocalization
 
             var grad = _gradient.Data;
 
-            for (int i = _width; i < _gradient.Size - _width; i++)
+            for (int i = _width; i < _gradient.Count - _width; i++)
             {
                 _histogram[grad[i]]++;
             }

@@ -10,7 +10,7 @@ using Dalledor.Widgets;
 namespace Dalledor.Video.IPConf
 {
 	/// <summary>
-	/// Runs the wizard for the Preview target. On OK it returns the configuration together with the
+	/// Runs the wizard for the VideoSource target. On OK it returns the configuration together with the
 	/// video source provider and the video source.
 	/// </summary>
 	public class IPCameraConnectionConfigurationWizard
@@ -32,7 +32,7 @@ namespace Dalledor.Video.IPConf
 		{
 			// The context is disposed when this method returns, whether the dialog was accepted or
 			// cancelled.
-			using var context = new ConfigurationContext(ConfigurationTarget.Preview, CaptureMethods, IPAddressTester);
+			using var context = new ConfigurationContext(ConfigurationTarget.VideoSource, CaptureMethods, IPAddressTester);
 
 			DialogResult result;
 			using (var form = new IPCameraConnectionWizard(context))
@@ -62,7 +62,7 @@ namespace Dalledor.Video.IPConf
 	}
 
 	/// <summary>
-	/// Same flow as the Preview wizard, but for the OutputStream target, which ends with
+	/// Same flow as the VideoSource wizard, but for the ImageSource target, which ends with
 	/// SelectCaptureMethodStep2 and returns an image source factory and image source.
 	/// </summary>
 	public class IPCameraConnectionConfigurationWizard2
@@ -89,7 +89,7 @@ namespace Dalledor.Video.IPConf
 		{
 			// The render type is set when the context is created, so the steps built by the form
 			// see it from the start.
-			using var context = new ConfigurationContext(ConfigurationTarget.OutputStream, CaptureMethods, IPAddressTester) { PreviewRenderContextType = PreviewRenderContextType };
+			using var context = new ConfigurationContext(ConfigurationTarget.ImageSource, CaptureMethods, IPAddressTester) { PreviewRenderContextType = PreviewRenderContextType };
 
 			DialogResult result;
 			using (var form = new IPCameraConnectionWizard(context))

@@ -27,7 +27,7 @@ namespace Dalledor.Video.IPConf
 			_lblStepTitle.Font = new(Font, FontStyle.Bold);
 			// Both targets share the first four steps and differ only in the capture method step.
 			// Any other target throws.
-			_steps = (context.ConfigurationTarget switch { ConfigurationTarget.Preview => new IWizardStep[]
+			_steps = (context.ConfigurationTarget switch { ConfigurationTarget.VideoSource => new IWizardStep[]
 				{
 					new AuthorizationStep(context),
 					new SelectAddressStep(context),
@@ -35,7 +35,7 @@ namespace Dalledor.Video.IPConf
 					new SelectConnectionStringStep(context),
 					new SelectCaptureMethodStep(context)
 				},
-				ConfigurationTarget.OutputStream => new IWizardStep[]
+				ConfigurationTarget.ImageSource => new IWizardStep[]
 				{
 					new AuthorizationStep(context),
 					new SelectAddressStep(context),

@@ -60,16 +60,16 @@ public abstract class BaseRsoStencil : BasePlateControlStencil
     private static GraphicsPath CreateRsoGlyph()
     {
         var gradField = new GraphicsPath();
-        gradField.AddLines(
+        gradField.AddLines(new[] {
             new PointF(0,   7.2f),
             new PointF(0,   0),
-            new PointF(2,   0));
+            new PointF(2,   0)});
         gradField.AddArc(1, 0, 3, 4, -90, 180);
-        gradField.AddLines(
+        gradField.AddLines(new[] {
             new PointF(0,   4),
             new PointF(2,   4),
             new PointF(4.5f,6),
-            new PointF(4.5f,7.2f));
+            new PointF(4.5f,7.2f)});
         gradField.StartFigure();
         gradField.AddLine(13, 0, 10,  0);
         gradField.AddArc(8,   0,    3,   3.5f, -90, -180);

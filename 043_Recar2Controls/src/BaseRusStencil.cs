@@ -101,16 +101,16 @@ public abstract class BaseRusStencil : BasePlateControlStencil
     private static GraphicsPath CreateRUSGlyph()
     {
         var gradField = new GraphicsPath();
-        gradField.AddLines(
+        gradField.AddLines(new[] {
             new PointF(0,   5.4f),
             new PointF(0,   0),
-            new PointF(1,   0));
+            new PointF(1,   0)});
         gradField.AddArc(0, 0, 3, 3, -90, 180);
-        gradField.AddLines(
+        gradField.AddLines(new[] {
             new PointF(0,    3),
             new PointF(2,    3),
             new PointF(3.5f, 5),
-            new PointF(3.5f, 5.4f));
+            new PointF(3.5f, 5.4f)});
 
         gradField.StartFigure();
         gradField.AddLine(9, -0.5f, 9, 2);

@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 
 namespace Dalledor.Imaging.Png;
 
+using Math = System.Math;
+
 /// <summary>
 /// Linked list of native buffers that collects encoded output in order. length is the total written
 /// across all entries; buffer_size is the capacity of each new entry.

@@ -3,7 +3,7 @@ namespace Dalledor.Imaging.Png;
 /// <summary>
 /// Singly linked list of native buffers; written counts used bytes, never beyond length.
 /// </summary>
-internal unsafe struct BufferChainEntry
+internal unsafe partial struct BufferChainEntry
 {
   public unsafe byte* data;
   public int length;

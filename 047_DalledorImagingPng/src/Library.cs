@@ -8,6 +8,8 @@ using System.Text;
 
 namespace Dalledor.Imaging.Png;
 
+using Math = System.Math;
+
 internal static class Library
 {
     /// <summary>

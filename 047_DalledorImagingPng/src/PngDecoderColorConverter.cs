@@ -18,4 +18,7 @@ internal sealed unsafe class PngDecoderColorConverter
     }
 
     private TransformSetup TransformSetup { get; }
+
+    protected override void ConvertCore(ImageData source, System.IntPtr target, int targetStride) =>
+        PngImage.DecodeTo(source, target, targetStride, TransformSetup);
 }

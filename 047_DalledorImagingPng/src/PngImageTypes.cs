@@ -6,10 +6,12 @@ namespace Dalledor.Imaging.Png;
 public enum CompressionType : byte
 {
 	/// <summary>
-	/// Both names share value 0 and compare equal.
+	/// All names share value 0 and compare equal.
 	/// </summary>
 	Base = 0,
-	Default = 0
+	Default = 0,
+	// The zlib deflate method, the one method PNG defines; 004's compressor names it so.
+	Zlib = 0
 }
 
 // Defines the filter types available for PNG images.
@@ -17,6 +19,8 @@ public enum FilterType : byte
 {
 	Base = 0,
 	Default = 0,
+	// No intrapixel differencing: the base method, as 004's compressor names it.
+	None = 0,
 	/// <summary>
 	/// Differs from Base only when the intrapixel filter is requested.
 	/// </summary>

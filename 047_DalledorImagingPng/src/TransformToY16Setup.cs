@@ -14,4 +14,15 @@ internal sealed unsafe class TransformToY16Setup
     }
 
     public static TransformToY16Setup Instance { get; } = new TransformToY16Setup();
+
+    private protected override void Setup(png_struct* png, png_info* info, int bitDepth, int colorType)
+    {
+        ExpandTo8Bits(png, bitDepth, colorType);
+
+        if ((colorType & Constants.PNG_COLOR_MASK_COLOR) != 0)
+            libpng.png_set_rgb_to_gray_fixed(png, 1, -1, -1);
+
+        if (bitDepth < 16)
+            libpng.png_set_expand_16(png);
+    }
 }

@@ -1,3 +1,4 @@
+using Dalledor.Imaging.Png.Native;
 using System.Runtime.CompilerServices;
 
 namespace Dalledor.Imaging.Png;
@@ -53,5 +54,45 @@ internal abstract unsafe class YUVImageEncoder
     protected YUVImageEncoder()
         : base(8, png_h.C.PNG_COLOR_TYPE_RGB, false)
     {
+    }
+
+    /// <summary>
+    /// Gives the U and V samples of pixel (x, y) of source.
+    /// </summary>
+    protected abstract void SampleUV(ImageData source, int x, int y, out byte u, out byte v);
+
+    /// <summary>
+    /// Each row is converted to RGB with the fixed-point coefficients above.
+    /// </summary>
+    public override void WriteImage(png_struct* png, int passes, ImageData source)
+    {
+        var luma = source.Slice0;
+        var rgb = new byte[source.Width * 3];
+
+        fixed (byte* dst = rgb)
+        {
+            for (var pass = 0; pass < passes; pass++)
+            {
+                for (var y = 0; y < source.Height; y++)
+                {
+                    var yRow = (byte*)luma.Pointer + (long)y * luma.Stride;
+
+                    for (int x = 0, d = 0; x < source.Width; x++, d += 3)
+                    {
+                        SampleUV(source, x, y, out var u, out var v);
+
+                        var yy = SampleY(yRow[x]);
+                        var cu = u + YUV_to_RGB.UOffset;
+                        var cv = v + YUV_to_RGB.VOffset;
+
+                        dst[d] = ToComponent(yy, YUV_to_RGB.RVMultiplier * cv);
+                        dst[d + 1] = ToComponent(yy, YUV_to_RGB.GUMultiplier * cu + YUV_to_RGB.GVMultiplier * cv);
+                        dst[d + 2] = ToComponent(yy, YUV_to_RGB.BUMultiplier * cu);
+                    }
+
+                    libpng.png_write_row(png, dst);
+                }
+            }
+        }
     }
 }

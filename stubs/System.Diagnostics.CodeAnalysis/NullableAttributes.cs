@@ -1,7 +1,8 @@
 // Stand-in for the nullable-analysis attributes that .NET Core 3+ has and that .NET Framework 4.8
-// and mono lack (see shared/BUILD.md); NuGet's source-only package "Nullable" serves the same, and
-// this file goes when the project references it. They only mark code for the compiler's null
-// analysis. NotNullAttribute is left out: the parts' [NotNull] is Dalledor's annotation.
+// and mono lack (see shared/BUILD.md). They only mark code for the compiler's null analysis.
+// NuGet's source-only package "Nullable" is not used: it also brings
+// System.Diagnostics.CodeAnalysis.NotNullAttribute, which would make [NotNull] ambiguous with
+// Dalledor's annotation in the files that import both namespaces; so NotNullAttribute is left out.
 using System;
 
 namespace System.Diagnostics.CodeAnalysis

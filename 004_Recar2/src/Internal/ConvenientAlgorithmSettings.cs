@@ -1,7 +1,6 @@
 namespace Recar2.Internal
 {
     using Dalledor;
-    using Dalledor.Configuration;
     using Dalledor.Diagnostics;
     using Dalledor.IPL.Primitives;
     using Dalledor.Primitives;

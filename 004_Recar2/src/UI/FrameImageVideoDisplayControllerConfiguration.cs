@@ -24,7 +24,7 @@ namespace Recar2.UI
         {
             public const bool ShowChannelName = true;
             public const bool ShowFps = true;
-            public const OverlayVisibility VideoSourceWidgetsVisibility = OverlayVisibility.Auto;
+            public const OverlayVisibility VideoSourceWidgetsVisibility = OverlayVisibility.OnHover;
             public const bool ShowVideoStream = true;
             public const bool ShowImageContrast = false;
             public const bool ShowRecognitionStage = false;
@@ -99,7 +99,7 @@ namespace Recar2.UI
                         this.ShowRecognitionStage ||
                         this.ShowMotionData ||
                        !this.ShowRecognizedNumber ||
-                        this.VideoSourceWidgetsVisibility != OverlayVisibility.Auto ||
+                        this.VideoSourceWidgetsVisibility != OverlayVisibility.OnHover ||
                         this.ShowDecisionInfo;
             }
         }

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalledor;
 using Dalledor.AppServices;
-using Dalledor.Diagnostics.Logs.Tracing;
-using Dalledor.Exceptions;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
 using Dalledor.Verify;
 using Recar2.Algorithms;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.ProcessUnit;
 
 namespace Recar2.Core

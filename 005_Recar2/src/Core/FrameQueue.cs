@@ -5,7 +5,6 @@ using Dalledor;
 using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Video;
-using Dalledor.Video.Instrumentation;
 
 namespace Recar2.Core
 {

@@ -4,7 +4,6 @@ using Dalledor;
 using Dalledor.Diagnostics;
 using Dalledor.Framework;
 using Dalledor.Imaging;
-using Dalledor.Logging;
 using Dalledor.Video;
 
 using Recar2.Algorithms;

@@ -5,12 +5,14 @@ using Dalledor.AppServices;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
 using Dalledor.Video;
-using Dalledor.Video.Instrumentation;
 using Recar2.Algorithms;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.ProcessUnit;
 
 namespace Recar2.Core
 {
+    using MovementDirection = Recar2.Algorithms.MovementDirection;
+
     /// <summary>
     /// Алгоритм мониторинга парковок.
     /// </summary>
@@ -26,8 +28,9 @@ namespace Recar2.Core
         private readonly KnownPlatesAlgorithm _knownPlatesAlgorithm;
         private readonly List<DecisionData> _decisions;
         private int _lastSimilarDecisionIndex = -1;
-        private const MovementDirection EntryDirection = MovementDirection.Entry;
-        private const MovementDirection ExitDirection = MovementDirection.Exit;
+        // Entry and exit are written as the directions that VehicleDirections maps to them by default.
+        private const MovementDirection EntryDirection = MovementDirection.Down;
+        private const MovementDirection ExitDirection = MovementDirection.Up;
 
         public ParkingMonitoringAlgorithm(KnownPlatesAlgorithm knownPlatesAlgorithm, IParametersProvider<ParkingMonitoringAlgorithmParameters> parametersProvider)
         {

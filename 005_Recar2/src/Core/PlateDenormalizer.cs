@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalledor;
 using Recar2.Algorithms;
+using Recar2.Algorithms.Preprocessing;
 
 namespace Recar2.Core
 {

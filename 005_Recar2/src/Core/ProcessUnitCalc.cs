@@ -8,10 +8,8 @@ using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Video;
 using Recar2.Algorithms;
-using Recar2.AppServices.LogMessages;
 using Recar2.Core.FramePresets;
 using Recar2.ProcessUnit;
-using Recar2.Shared;
 
 namespace Recar2.Core {
     /// <summary>

@@ -1,3 +1,4 @@
+using Dalledor;
 using Recar2.Algorithms;
 using Recar2.Models;
 

@@ -11,7 +11,7 @@ namespace FFmpeg {
     [VersionFunction(nameof(postproc_version), typeof(FFmpegVersion), typeof(VersionChecker))]
     [Native.MinimumVersion(56, 0, 100)]
     [MaximumVersion(56, 255, 255)]
-    internal unsafe sealed class postproc : IDisposable {
+    internal unsafe sealed partial class postproc : IDisposable {
         /// <summary>
         /// Keep equal to the major in the version attributes above, which accept any 56.x.y from
         /// 56.0.100 upward.

@@ -11,7 +11,7 @@ namespace FFmpeg {
     [VersionFunction(nameof(swresample_version), typeof(FFmpegVersion), typeof(VersionChecker))]
     [Native.MinimumVersion(4, 0, 100)]
     [MaximumVersion(4, 255, 255)]
-    internal unsafe sealed class swresample : IDisposable {
+    internal unsafe sealed partial class swresample : IDisposable {
         /// <summary>
         /// Keep equal to the major in the version attributes above, which accept 4.0.100 through
         /// 4.255.255.

@@ -11,7 +11,7 @@ namespace FFmpeg
     [VersionFunction("avutil_version", typeof(FFmpegVersion), typeof(VersionChecker))]
     [MinimumVersion(57, 10, 100)]
     [MaximumVersion(57, 255, 255)]
-    internal sealed unsafe class avutil : IDisposable
+    internal sealed unsafe partial class avutil : IDisposable
     {
         #region AVAudioFifo
 

@@ -4,7 +4,7 @@ namespace FFmpeg {
     /// <summary>
     /// Provides access to the native libraries.
     /// </summary>
-    internal static class lib {
+    internal static partial class lib {
         /// <summary>
         /// Gets the <see cref="avutil"/> library.
         /// </summary>

@@ -32,8 +32,8 @@ namespace Native
 
         private static Library LoadForWindows(string fileName)
         {
-            IntPtr hModule = Kernel32.LoadLibrary(fileName);
-            if (hModule == IntPtr.Zero)
+            var hModule = Kernel32.LoadLibrary(fileName);
+            if (hModule.IsInvalid)
                 throw new InvalidOperationException("Failed to load library '" + fileName + "'.");
 
             return new Library(new WindowsGetProcAddress(hModule));
@@ -45,7 +45,7 @@ namespace Native
         /// </summary>
         private static Library LoadForUnix(string fileName)
         {
-            IntPtr handle = libdl.dlopen(fileName, RtldNow);
+            IntPtr handle = Internals.libdl.dlopen(fileName, RtldNow);
             if (handle == IntPtr.Zero)
                 throw new InvalidOperationException("Failed to load library '" + fileName + "'.");
 

@@ -33,8 +33,8 @@ internal class BaseGrStencilImpl : BaseGrStencil
         // is at (11.7, 10).
         for (var i = 0; i < 12; i++)
         {
-            var x = (float)(7.7 + Math.Cos(Math.Tau * i / 12) * 4);
-            var y = (float)(10 + Math.Sin(Math.Tau * i / 12) * 4);
+            var x = (float)(7.7 + Math.Cos(2 * Math.PI * i / 12) * 4);
+            var y = (float)(10 + Math.Sin(2 * Math.PI * i / 12) * 4);
             path.AddEllipse(x - 0.5f, y - 0.5f, 1, 1);
         }
         path.AddArc(2, 19, 6.30f, 7.65f, -50.0f, -260.0f);

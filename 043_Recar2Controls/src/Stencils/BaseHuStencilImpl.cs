@@ -27,7 +27,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 	/// </summary>
 	private static readonly GraphicsPath[] FlagRects = new GraphicsPath[1]
 	{
-		GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14f, 29.5f), 1.5f, addArc: true, topLeftRounded: false, bottomLeftRounded: true, topRightRounded: false)
+		GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14f, 29.5f), 1.5f, true, false, true, false)
 	};
 
 	private readonly RectangleF[] _charPositions;

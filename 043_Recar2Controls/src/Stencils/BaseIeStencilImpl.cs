@@ -21,7 +21,7 @@ internal class BaseIeStencilImpl : BaseIeStencil {
     private static readonly Brush FlagBackgroundBrush = new SolidBrush(Color.FromArgb(38, 98, 161));
 
     private static readonly GraphicsPath[] FlagRects = new[] {
-        GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14, 29.6f), 1.5f, @left: true, @top: false, @right: true, bottom: false),
+        GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14, 29.6f), 1.5f, true, false, true, false),
     };
 
     private static readonly GraphicsPath FlagForegroundPath = GetFlagForeground();

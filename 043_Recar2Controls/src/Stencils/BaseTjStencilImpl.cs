@@ -22,8 +22,8 @@ internal class BaseTjStencilImpl : BaseTjStencil
     /// strip starts at x = 46, where the yellow block (1.2 + 46 wide) ends, so the two touch
     /// without a gap.
     /// </summary>
-    private static readonly GraphicsPath[] YellowRects = new[] { GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 46f, 29.6f), 1.5f, roundTopLeftCorner: true, roundTopRightCorner: false, roundBottomLeftCorner: true, roundBottomRightCorner: false) };
-    private static readonly GraphicsPath[] FlagRects = new[] { GetRoundedRectangle(new RectangleF(46f, 1.2f, 2.0f, 29.6f), 1.5f, roundTopLeftCorner: false, roundTopRightCorner: false, roundBottomLeftCorner: false, roundBottomRightCorner: false) };
+    private static readonly GraphicsPath[] YellowRects = new[] { GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 46f, 29.6f), 1.5f, true, false, true, false) };
+    private static readonly GraphicsPath[] FlagRects = new[] { GetRoundedRectangle(new RectangleF(46f, 1.2f, 2.0f, 29.6f), 1.5f, false, false, false, false) };
 
     /// <summary>
     /// Builds the outline painted over the flag image. Each CloseFigure ends one letter shape, so

@@ -25,8 +25,8 @@ namespace Recar2.Controls.Stencils
         /// </summary>
         private static readonly GraphicsPath[] FlagRects =
         {
-            GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14f, 29.6f), 1.5f, leftTop: true, rightTop: false,
-                rightBottom: true, leftBottom: false),
+            GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14f, 29.6f), 1.5f, true, false,
+                true, false),
         };
 
         private static readonly GraphicsPath FlagForegroundPath = GetFlagForeground();

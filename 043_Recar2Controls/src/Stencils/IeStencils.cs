@@ -27,7 +27,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N01_00a0000" });
+        }, new[] { "IE_N01_00a0000" });
 
         // Two digits, one letter, five digits with dashes; layout 2.
         builder.RegisterStencil(() => {
@@ -42,7 +42,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N02_00a00000" });
+        }, new[] { "IE_N02_00a00000" });
 
         // Two digits, two letters, four digits with dashes; layout 3.
         builder.RegisterStencil(() => {
@@ -57,7 +57,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N03_00aa0000" });
+        }, new[] { "IE_N03_00aa0000" });
 
         // Three digits, one letter, five digits without dash segments; layout 4.
         builder.RegisterStencil(() => {
@@ -70,7 +70,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N04_000a00000" });
+        }, new[] { "IE_N04_000a00000" });
 
         // Three digits, two letters, three digits with dashes; layout 5.
         builder.RegisterStencil(() => {
@@ -85,7 +85,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N05_000aa000" });
+        }, new[] { "IE_N05_000aa000" });
 
         // Three digits, two letters, four digits without dashes; layout 6.
         builder.RegisterStencil(() => {
@@ -98,7 +98,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N06_000aa0000" });
+        }, new[] { "IE_N06_000aa0000" });
 
         // Three digits, one letter, four digits without dashes; layout 7.
         builder.RegisterStencil(() => {
@@ -111,7 +111,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N07_000a0000" });
+        }, new[] { "IE_N07_000a0000" });
 
         // Two digits, two letters, three digits with dashes; layout 8.
         builder.RegisterStencil(() => {
@@ -126,7 +126,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N08_00aa000" });
+        }, new[] { "IE_N08_00aa000" });
 
         // Two digits, two letters, five digits without dashes; layout 9. A segment list changed
         // here must also change the matching check in the character placement or no characters are
@@ -141,7 +141,7 @@ internal static class IeStencils {
             };
 
             return new BaseIeStencilImpl(parameters);
-        }, descriptorMask: new[] { "IE_N09_00aa00000" });
+        }, new[] { "IE_N09_00aa00000" });
     }
     // ReSharper restore RedundantLambdaParameterType
     #endregion

@@ -17,9 +17,9 @@ namespace Recar2.Controls.Stencils
         /// </summary>
         public char Type { get; }
 
-        public PlateSegment(int length, char type)
+        public PlateSegment(int segmentLength, char type)
         {
-            Length = length;
+            Length = segmentLength;
             Type = type;
         }
 

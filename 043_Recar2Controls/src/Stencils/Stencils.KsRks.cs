@@ -206,29 +206,29 @@ internal class BaseKsStencilImpl : BaseKsStencil
     private static readonly Brush FlagBackgroundBrush = new SolidBrush(Color.FromArgb(38, 98, 161));
 
     /// <summary>
-    /// The right-hand strip is rounded only at its top-right and bottom-left corners.
+    /// The right-hand strip is rounded only at its top-right and bottom-right corners.
     /// </summary>
     private static readonly GraphicsPath[] AbbreviationRects =
     {
         GetRoundedRectangle(new RectangleF(137f, 1.2f, 14f, 29.6f),
-            radius: 1.5f,
-            roundTopLeft: false,
-            roundTopRight: true,
-            roundBottomRight: false,
-            roundBottomLeft: true)
+            1.5f,
+            false,
+            true,
+            false,
+            true)
     };
 
     /// <summary>
-    /// The left strip mirrors the right one, rounded only at top-left and bottom-right.
+    /// The left strip mirrors the right one, rounded only at top-left and bottom-left.
     /// </summary>
     private static readonly GraphicsPath[] FlagRects =
     {
         GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14f, 29.6f),
-            radius: 1.5f,
-            roundTopLeft: true,
-            roundTopRight: false,
-            roundBottomRight: true,
-            roundBottomLeft: false)
+            1.5f,
+            true,
+            false,
+            true,
+            false)
     };
 
     private static readonly GraphicsPath FlagForegroundPath = GetFlagForeground();

@@ -2,6 +2,7 @@ namespace Recar2.Controls.Stencils;
 
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using Dalledor.Framework;
 using System.Text;
 
 

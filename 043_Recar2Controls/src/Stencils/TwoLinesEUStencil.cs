@@ -29,7 +29,7 @@ namespace Recar2.Controls.Stencils
         /// </summary>
         private static readonly GraphicsPath[] FlagRects =
         {
-            GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14.0f, 29.6f), 1.5f, leftTop: true, rightTop: false, rightBottom: false, leftBottom: false),
+            GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14.0f, 29.6f), 1.5f, true, false, false, false),
         };
 
         private static readonly GraphicsPath FlagForegroundPath = GetFlagForeground();

@@ -20,7 +20,7 @@ internal class TwoLinesGrStencilImpl : TwoLinesGrStencil
 
     private static readonly GraphicsPath[] FlagRects = new[]
     {
-        GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14, 29.6f), InnerRoundingRadius, true)
+        GetRoundedRectangle(new RectangleF(1.2f, 1.2f, 14, 29.6f), InnerRoundingRadius, true, false, true, false)
     };
 
     private static readonly GraphicsPath FlagForegroundPath = GetFlagForeground();

@@ -152,7 +152,7 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
                 num = 2;
             else
             {
-                if(Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(3, 'X') && FlagType == MngFlagType.IsEmpty)
+                if(Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(3, 'X') && FlagType == MngFlagType.None)
                     num = 3;
             }
 

@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Drawing.Drawing2D;
+using Dalledor.Framework;
 
 using System.Text;
 

@@ -16,14 +16,15 @@ namespace Dalledor.Imaging.Png.Native
     {
         /// <summary>
         /// Base library name fed into the finder's file name format. With the shown formats this
-        /// gives "libpng.dll" on Windows and "libpng.so" on Unix.
+        /// gives "libpng.dll" on Windows and "libpng16.so.16" on Unix.
         /// </summary>
         private const string Name = "png";
         /// <summary>
-        /// Passed to the finder as the major version. The shown file name formats use only {0}, so
-        /// this value does not appear in the file name that is looked for.
+        /// Passed to the finder as the major version: libpng 1.6's shared object version. The
+        /// Windows format uses only {0}; the Unix one names the library as Debian's libpng16-16
+        /// installs it.
         /// </summary>
-        private const int ReferenceVersion = 1;
+        private const int ReferenceVersion = 16;
 
         #region Static Functions
 
@@ -275,13 +276,35 @@ namespace Dalledor.Imaging.Png.Native
             }
 
             /// <summary>
+            /// On Linux, the folders where the distribution's packages put shared libraries
+            /// (Debian: /usr/lib/&lt;multiarch triplet&gt;); elsewhere none.
+            /// </summary>
+            private static string? TrySystemPaths(string fileName)
+            {
+                if (Environment.OSVersion.Platform != PlatformID.Unix)
+                    return null;
+
+                var triplet = RuntimeInformation.ProcessArchitecture switch
+                {
+                    Architecture.X86 => "i386-linux-gnu",
+                    Architecture.X64 => "x86_64-linux-gnu",
+                    Architecture.Arm => "arm-linux-gnueabihf",
+                    Architecture.Arm64 => "aarch64-linux-gnu",
+                    _ => null,
+                };
+
+                return (triplet != null ? TryPath("/usr/lib/" + triplet, fileName) ?? TryPath("/lib/" + triplet, fileName) : null)
+                    ?? TryPath("/usr/lib", fileName);
+            }
+
+            /// <summary>
             /// RootPath is tried first, so a copy in the runtimes folder wins over one placed next
-            /// to the assembly.
+            /// to the assembly, and the system's folders come last.
             /// </summary>
             public string? GetOptionalFileName(string libraryName, int majorVersion)
             {
                 var fileName = FormatFileName(libraryName, majorVersion);
-                return TryPath(RootPath, fileName) ?? TryPath(AppPath, fileName);
+                return TryPath(RootPath, fileName) ?? TryPath(AppPath, fileName) ?? TrySystemPaths(fileName);
             }
 
             /// <summary>
@@ -307,10 +330,10 @@ namespace Dalledor.Imaging.Png.Native
         private sealed class UnixLibraryFinder : LibraryFinder
         {
             /// <summary>
-            /// Produces file names such as "libpng.so", found under the "linux-&lt;arch&gt;"
-            /// runtime folder.
+            /// Produces file names such as "libpng16.so.16", found under the "linux-&lt;arch&gt;"
+            /// runtime folder or the system's library folders.
             /// </summary>
-            public UnixLibraryFinder() : base("linux", "lib{0}.so") { }
+            public UnixLibraryFinder() : base("linux", "lib{0}{1}.so.{1}") { }
         }
 
         /// <summary>

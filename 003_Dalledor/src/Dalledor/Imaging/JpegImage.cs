@@ -1,4 +1,5 @@
 using System;
+using Dalledor.Imaging.Jpeg.Native;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1,3 +1,5 @@
+using Dalledor.Imaging.Jpeg.Native;
+
 namespace Dalledor.Imaging
 {
     /// <summary>

@@ -1,3 +1,5 @@
+using png_struct_def = Dalledor.Imaging.Png.Native.png_struct;
+
 namespace Dalledor.Imaging
 {
     /// <summary>

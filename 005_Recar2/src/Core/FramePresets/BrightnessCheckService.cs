@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Dalledor;
 using Dalledor.Framework;
 using Dalledor.Imaging;
-using Dalledor.IO;
 using Dalledor.Storage;
 using Dalledor.Video;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Modifiers;
-using Recar2.Decisions;
 using Recar2.Protection;
 
 namespace Recar2.Core.Modifier

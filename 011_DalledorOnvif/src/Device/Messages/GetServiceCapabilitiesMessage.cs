@@ -5,6 +5,10 @@ using static Dalledor.Onvif.XContainerExtensions;
 
 namespace Dalledor.Onvif.Device.Messages;
 
+using NetworkCapabilities = Future.NetworkCapabilities;
+using SecurityCapabilities = Future.SecurityCapabilities;
+using SystemCapabilities = Future.SystemCapabilities;
+
 /// <summary>
 /// Builds the GetServiceCapabilities request and maps its response onto the capability classes.
 /// Network, Security and System are required in the response, while Misc may be absent.

@@ -26,13 +26,14 @@ namespace Native.Finder
             if (!(environmentVariableSuffix is null || environmentVariableSuffix.Length == 0))
                 builder.AddEnvironmentVariable("OVERRIDE_NATIVE_DLL_DIRECTORY_" + environmentVariableSuffix);
 
-            // Order sets priority: environment overrides, then runtimes, the application folder
-            // and finally app context settings.
+            // Order sets priority: environment overrides, then runtimes, the application folder,
+            // app context settings and finally the system's library folders.
             builder                
                 .AddEnvironmentVariable("OVERRIDE_NATIVE_DLL_DIRECTORY")
                 .AddRuntimes()
                 .AddBasePath()
-                .AddAppContext();
+                .AddAppContext()
+                .AddSystemLibraries();
 
             return builder.Build();
         }

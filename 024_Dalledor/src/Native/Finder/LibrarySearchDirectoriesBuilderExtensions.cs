@@ -52,6 +52,16 @@ namespace Native.Finder
         }
 
         /// <summary>
+        /// Appends a source that enumerates the system's shared library folders (Linux only).
+        /// </summary>
+        /// <param name="builder">This.</param>
+        /// <returns>This.</returns>
+        public static LibrarySearchDirectoriesBuilder AddSystemLibraries(this LibrarySearchDirectoriesBuilder builder)
+        {
+            return builder.AddSource(new SystemLibrariesSource());
+        }
+
+        /// <summary>
         /// Appends a source that enumerates directories from the <see cref="System.AppContext"/>.
         /// </summary>
         /// <param name="builder">This.</param>

@@ -14,10 +14,10 @@ namespace Native.Internals
     internal static class libdl
     {
         /// <summary>
-        /// The loader is resolved by this exact file name, so a system that only ships a versioned
-        /// name fails on first call.
+        /// The loader is resolved by its versioned name: glibc systems ship libdl.so.2, while the
+        /// unversioned libdl.so exists only with development packages (and not since glibc 2.34).
         /// </summary>
-        private const string LibName = "libdl.so";
+        private const string LibName = "libdl.so.2";
         private const CallingConvention CallConv = CallingConvention.Cdecl;
 
         /// <summary>

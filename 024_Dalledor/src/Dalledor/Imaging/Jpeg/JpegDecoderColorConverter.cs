@@ -15,5 +15,9 @@ namespace Dalledor.Imaging.Jpeg
         }
 
         private DecodingOptionsInternal Options { get; }
+
+
+        protected override void ConvertCore(ImageData source, ImageData target) =>
+            JpegImage.Decode(source, target, Options);
     }
 }

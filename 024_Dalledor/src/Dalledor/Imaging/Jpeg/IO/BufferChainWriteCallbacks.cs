@@ -80,6 +80,12 @@ namespace Dalledor.Imaging.Jpeg.IO
             Library.FreeStruct(dest);
         }
 
+        /// <summary>
+        /// The chain of blocks written so far into the manager made by Alloc.
+        /// </summary>
+        public static BufferChain* GetChain(jpeg_destination_mgr* dest) =>
+            &((jpeg_destination_mgr_chain*)dest)->chain;
+
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static jpeg_destination_mgr_chain* GetManager(jpeg_compress_struct* cinfo)
         {

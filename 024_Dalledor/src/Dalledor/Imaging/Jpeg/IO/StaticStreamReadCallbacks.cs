@@ -7,6 +7,8 @@ using Dalledor.Imaging.Jpeg.Native;
 
 namespace Dalledor.Imaging.Jpeg.IO;
 
+using Math = System.Math;
+
 internal static partial class StaticStreamReadCallbacks
 {
 	/// <summary>

@@ -9,6 +9,6 @@ internal struct jpeg_common_struct
     public unsafe jpeg_memory_mgr* mem;
     public unsafe jpeg_progress_mgr* progress;
     public unsafe void* client_data;
-    public byte is_decompressor;
+    public int is_decompressor;
     public int global_state;
 }

@@ -18,7 +18,7 @@ internal struct jpeg_compress_struct
 
     public unsafe void* client_data;
 
-    public byte is_decompressor;
+    public int is_decompressor;
     public int global_state;
 
     /* Destination for compressed data */
@@ -87,10 +87,10 @@ internal struct jpeg_compress_struct
    * set num_scans and scan_info to point to an array of scan definitions.
    */
 
-    public byte raw_data_in; /* TRUE=caller supplies downsampled data */
-    public byte arith_code; /* TRUE=arithmetic coding, FALSE=Huffman */
-    public byte optimize_coding; /* TRUE=optimize entropy encoding parms */
-    public byte CCIR601_sampling; /* TRUE=first samples are cosited */
+    public int raw_data_in; /* TRUE=caller supplies downsampled data */
+    public int arith_code; /* TRUE=arithmetic coding, FALSE=Huffman */
+    public int optimize_coding; /* TRUE=optimize entropy encoding parms */
+    public int CCIR601_sampling; /* TRUE=first samples are cosited */
     public int smoothing_factor; /* 1..100, or 0 for no input smoothing */
     public J_DCT_METHOD dct_method; /* DCT algorithm selector */
 
@@ -103,7 +103,7 @@ internal struct jpeg_compress_struct
     public int restart_in_rows; /* if > 0, MCU rows per restart interval */
 
     /* Parameters controlling emission of special markers. */
-    public byte
+    public int
         write_JFIF_header; /* should a JFIF marker be written? */
     public byte JFIF_major_version;
     public byte JFIF_minor_version;
@@ -114,7 +114,7 @@ internal struct jpeg_compress_struct
     public byte density_unit;
     public ushort X_density;
     public ushort Y_density;
-    public byte write_Adobe_marker; /* should an Adobe marker be written? */
+    public int write_Adobe_marker; /* should an Adobe marker be written? */
 
     /* State variable: index of next scanline to be written to
    * jpeg_write_scanlines().  Application may use this to control its
@@ -130,7 +130,7 @@ internal struct jpeg_compress_struct
     /*
    * These fields are computed during compression startup
    */
-    public byte progressive_mode; /* TRUE if scan script uses progressive mode */
+    public int progressive_mode; /* TRUE if scan script uses progressive mode */
     public int max_h_samp_factor; /* largest h_samp_factor */
     public int max_v_samp_factor; /* largest v_samp_factor */
 

@@ -13,7 +13,7 @@ internal struct jpeg_decompress_struct
     public unsafe jpeg_progress_mgr* progress;
     public unsafe void* client_data;
 
-    public byte is_decompressor;
+    public int is_decompressor;
     public int global_state;
 
     public unsafe jpeg_source_mgr* src;
@@ -32,21 +32,21 @@ internal struct jpeg_decompress_struct
     public uint scale_num,
         scale_denom;
     public double output_gamma;
-    public byte buffered_image;
-    public byte raw_data_out;
+    public int buffered_image;
+    public int raw_data_out;
 
     public J_DCT_METHOD dct_method;
 
-    public byte do_fancy_upsampling;
-    public byte do_block_smoothing;
+    public int do_fancy_upsampling;
+    public int do_block_smoothing;
 
-    public byte quantize_colors;
+    public int quantize_colors;
     public J_DITHER_MODE dither_mode;
-    public byte two_pass_quantize;
+    public int two_pass_quantize;
     public int desired_number_of_colors;
-    public byte enable_1pass_quant;
-    public byte enable_external_quant;
-    public byte enable_2pass_quant;
+    public int enable_1pass_quant;
+    public int enable_external_quant;
+    public int enable_2pass_quant;
 
     public uint output_width;
     public uint output_height;
@@ -89,8 +89,8 @@ internal struct jpeg_decompress_struct
 
     public int data_precision;
     public unsafe jpeg_component_info* comp_info;
-    public byte progressive_mode;
-    public byte arith_code;
+    public int progressive_mode;
+    public int arith_code;
 
     public unsafe fixed byte arith_dc_L[NUM_ARITH_TBLS];
     public unsafe fixed byte arith_dc_U[NUM_ARITH_TBLS];
@@ -98,17 +98,17 @@ internal struct jpeg_decompress_struct
 
     public uint restart_interval;
 
-    public byte saw_JFIF_marker;
+    public int saw_JFIF_marker;
     public byte JFIF_major_version;
     public byte JFIF_minor_version;
     public byte density_unit;
     public ushort X_density;
     public ushort Y_density;
 
-    public byte saw_Adobe_marker;
+    public int saw_Adobe_marker;
     public byte Adobe_transform;
 
-    public byte CCIR601_sampling;
+    public int CCIR601_sampling;
     /// <summary>
     /// Head of a linked list of saved markers, chained through jpeg_marker_struct.next.
     /// </summary>

@@ -9,7 +9,7 @@ namespace Dalledor.Imaging.Jpeg.Native
     /// DllImport.
     /// </summary>
     [NativeLibraryImports]
-    internal static class jpeglib
+    internal static partial class jpeglib
     {
         private const string Name = "jpeg";
         /// <summary>

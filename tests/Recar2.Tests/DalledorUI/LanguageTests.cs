@@ -5,7 +5,7 @@ using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Xunit;
 
-namespace Recar2.Tests.DalledorFramework
+namespace Recar2.Tests.DalledorUI
 {
 	// Job: the language of the user interface. A control whose text is a %string id% takes the
 	// string of the current locale, and takes the new one when the language is switched.

@@ -4,7 +4,7 @@ using Dalledor.Setup.Settings;
 using Dalledor.Storage;
 using Xunit;
 
-namespace Recar2.Tests.DalledorFramework
+namespace Recar2.Tests.DalledorUI
 {
 	// Job: a settings page of the programs (SettingsSetupControl over the settings an algorithm
 	// exposes): a value set in its editor is applied to the setting, stored and read back.

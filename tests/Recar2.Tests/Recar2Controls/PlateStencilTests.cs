@@ -1,0 +1,72 @@
+using System.Drawing;
+using System.Linq;
+using Recar2.Controls;
+using Xunit;
+
+namespace Recar2.Tests.Recar2Controls
+{
+	public class PlateStencilTests
+	{
+		// One stencil of each chosen country, by the identifiers RusStencils and ByStencils register.
+		private static readonly string[] ChosenStencilIds = { "RU_N01_a000aa00", "BY_N01_0000aa0" };
+
+		[Fact]
+		public void PlateIsCheckedAgainstTheChosenCountriesStencils()
+		{
+			var stencils = ChosenStencilIds.Select(StencilManager.ResolveStencilById).ToArray();
+			Assert.All(stencils, Assert.NotNull);
+
+			// A Russian plate: letter, three digits, two letters, region.
+			Assert.Equal(new[] { true, false }, stencils.Select(s => s.Validate("A123BC77")));
+			// One digit short of the Russian layout, and not a Belarusian one either.
+			Assert.DoesNotContain(stencils, s => s.Validate("A12BC77"));
+		}
+
+		[Fact]
+		public void PlateNumberIsDrawnAsItsPlate()
+		{
+			// As 004's CoreExtensions.GetSampleImage draws a stencil's sample into a bitmap.
+			using (var empty = Draw(null))
+			using (var drawn = Draw("A123BC77"))
+			{
+				// The plate itself covers the bitmap; the number adds dark glyphs on it.
+				Assert.NotEqual(0, drawn.GetPixel(76, 16).A);
+				Assert.True(CountDark(drawn) > CountDark(empty) + 100);
+			}
+		}
+
+		[Fact]
+		public void LprIdentifierFallsBackToItsLengthPattern()
+		{
+			// "LPR_CIS_ab_cde" is not registered; its pattern "LPR_CIS_2L23" is.
+			Assert.Same(StencilManager.ResolveStencilById("LPR_CIS_2L23"), StencilManager.ResolveStencilById("LPR_CIS_ab_cde"));
+			Assert.Null(StencilManager.ResolveStencilById("XX_ab_cde"));
+		}
+
+		private static Bitmap Draw(string number)
+		{
+			using (var plateImage = new PlateImage())
+			{
+				plateImage.StencilId = "RU_N01_a000aa00";
+				plateImage.Number = number;
+				var image = new Bitmap(304, 64);
+				using (var g = Graphics.FromImage(image))
+					plateImage.Paint(g, new Rectangle(0, 0, image.Width, image.Height));
+				return image;
+			}
+		}
+
+		private static int CountDark(Bitmap image)
+		{
+			int count = 0;
+			for (int y = 0; y < image.Height; y++)
+				for (int x = 0; x < image.Width; x++)
+				{
+					var c = image.GetPixel(x, y);
+					if (c.A > 128 && c.R < 80 && c.G < 80 && c.B < 80)
+						count++;
+				}
+			return count;
+		}
+	}
+}

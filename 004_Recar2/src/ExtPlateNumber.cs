@@ -12,7 +12,7 @@ namespace Recar2
 		/// <summary>
 		/// Направление движения ТС.
 		/// </summary>
-		public MovementDirection MovementDirection => _decision.MovementDirection;
+		public MovementDirection MovementDirection => (MovementDirection)_decision.MovementDirection;
 
 		/// <summary>
 		/// Таймкоды кадров видеоанализа.

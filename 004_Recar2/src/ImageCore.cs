@@ -114,9 +114,9 @@ namespace Recar2
 							throw;
 						}
 
-						// Only the result None sends the transformed image on. Any other result
+						// Only the result Success sends the transformed image on. Any other result
 						// falls through and the original matrix is processed.
-						if (result == ImageTransformResult.None)
+						if (result == ImageTransformResult.Success)
 						{
 							try
 							{
@@ -195,7 +195,7 @@ namespace Recar2
 							throw;
 						}
 
-						if (result == ImageTransformResult.None)
+						if (result == ImageTransformResult.Success)
 						{
 							try
 							{

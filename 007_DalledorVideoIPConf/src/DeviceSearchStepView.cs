@@ -169,7 +169,7 @@ namespace Dalledor.Video.IPConf
 						{
 							try
 							{
-                                AddressScanResult = await _searchView.NetworkScanner.ScanAsync(address, _searchView.AddressScanOptions, cts.Token);
+                                AddressScanResult = await _searchView.NetworkScanner.ScanAsync(address, new AddressScanAuth(Context.Username, Context.Password), _searchView.AddressScanOptions, cts.Token);
 							}
 							catch
 							{

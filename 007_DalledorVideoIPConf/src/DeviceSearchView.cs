@@ -800,6 +800,7 @@ namespace Dalledor.Video.IPConf
 			{
 				Task<IReadOnlyList<IAddressScanResult>> task = _networkScanner.ScanAsync(
 					new[] { range },
+					new AddressScanAuth(Context.Username, Context.Password),
 					_scanOptions,
 					_detectedDevices,
 					new ProgressBarController(_searchProgressbar),

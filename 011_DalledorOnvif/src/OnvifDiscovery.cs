@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -60,9 +61,9 @@ namespace Dalledor.Onvif
 		/// Answers to another probe (RelatesTo differs) and replies that are not a SOAP envelope give
 		/// no matches.
 		/// </summary>
-		internal static System.Collections.Generic.List<ProbeMatch> ParseProbeMatches(byte[] buffer, string messageId)
+		internal static List<ProbeMatch> ParseProbeMatches(byte[] buffer, string messageId)
 		{
-			var matches = new System.Collections.Generic.List<ProbeMatch>();
+			var matches = new List<ProbeMatch>();
 			XDocument document;
 			try
 			{

@@ -1,6 +1,6 @@
 namespace Dalledor.Imaging.Compressors
 {
-    public sealed class BmpCompressor : MediaCompressor, IFileCompressor
+    public sealed class BmpCompressor : MediaCompressor
     {
         public BmpCompressor()
             : base(new BmpCompressorInfo())

@@ -59,6 +59,12 @@ namespace Dalledor.Imaging.Compressors
                 height = 0;
             }
 
+            public Dalledor.Primitives.Size ParseHeader(byte[] data)
+            {
+                ParseHeader(data, out var width, out var height);
+                return new Dalledor.Primitives.Size(width, height);
+            }
+
             /// <summary>
             /// Возвращает успешно ли прошло декодирование для заданного формата <paramref name="fileExtension"/>.
             /// </summary>

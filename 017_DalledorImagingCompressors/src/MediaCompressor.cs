@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
-using Dalledor.Imaging.Compressor;
 
 namespace Dalledor.Imaging.Compressors
 {

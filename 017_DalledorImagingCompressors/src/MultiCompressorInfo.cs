@@ -1,5 +1,4 @@
 using System;
-using Dalledor.Resources;
 using Dalledor.Setup.Settings;
 using Dalledor.Systems.Config;
 

@@ -1,6 +1,5 @@
 using Dalledor.Setup.Settings;
 using Dalledor.Verify;
-using Recar2.Algorithms.Cfg.CompactPeopleParking.Data;
 using Recar2.Algorithms.Settings;
 using System.Collections.Generic;
 

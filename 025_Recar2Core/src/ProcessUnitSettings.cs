@@ -2,7 +2,6 @@ using Dalledor.Setup.Settings;
 using Dalledor.Verify;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Settings;
-using Recar2.Algorithms.Settings.IO;
 using System;
 
 namespace Recar2.Core

@@ -256,7 +256,7 @@ namespace Dalledor.Video.IPConf
 											// configuration with the wizard's address and
 											// credentials, then tested.
 											var result = ConnectionStringTester.TestConnectionString (GetConfiguration (cstr));
-											if (result == TestResult.Passed)
+											if (result == TestResult.Success)
 											{
 												detectedModel = m;
 											}

@@ -8,7 +8,6 @@ using Dalledor.Imaging.Widgets;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Widgets;
-using Dalledor.Windows;
 
 namespace Dalledor.Video.IPConf;
 

@@ -366,14 +366,14 @@ namespace Recar2.Models
             return result.ToArray();
         }
 
-        private NeuroData LoadNeuroData(string resourceId)
+        private NeuroData<double> LoadNeuroData(string resourceId)
         {
             // Network weights come from ResourcesRoot/neuro/<ResourceId> plus the decoder postfix.
             string streamUri = Container.CombineUri(ModelDescription.ResourcesRoot, "neuro", resourceId + Decoder.GetPostfix());
             using (Stream modelStream = Container.Open(streamUri, true))
             using (Stream decodedModelStream = Decoder.Decode(modelStream))
             {
-                return new NeuroData(decodedModelStream, NeuroDataFormat.Binary);
+                return NeuroData<double>.LoadFromStream(decodedModelStream, StorageFormats.RCN);
             }
         }
 
@@ -410,7 +410,7 @@ namespace Recar2.Models
                     }
                     // The data is loaded before the children, so every failure path after this
                     // point must dispose it.
-                    NeuroData neuroData = LoadNeuroData(resId);
+                    NeuroData<double> neuroData = LoadNeuroData(resId);
                     INeuroNetTreeNode[] children;
                     try
                     {
@@ -425,7 +425,7 @@ namespace Recar2.Models
                     }
                     // Child i corresponds to output i, so the counts must match exactly. For
                     // example, a network with 3 outputs needs exactly 3 child elements.
-                    if (neuroData.OutputSize != children.Length)
+                    if (neuroData.Layers[neuroData.Layers.Length - 1].Neurons != children.Length)
                     {
                         neuroData.Dispose();
                         foreach (var d in children.OfType<IDisposable>())

@@ -17,7 +17,7 @@ namespace Recar2.Models
 		/// </summary>
 		/// <param name="neuroData">Neuro data.</param>
 		/// <param name="children">Children.</param>
-		public NeuroNetNode([NotNull] NeuroData neuroData, [NotNull] IEnumerable<INeuroNetTreeNode> children)
+		public NeuroNetNode([NotNull] NeuroData<double> neuroData, [NotNull] IEnumerable<INeuroNetTreeNode> children)
 		{
 			Argument.IsNotNull(neuroData, "neuroData");
 			Argument.IsNotNull(children, "children");
@@ -40,7 +40,7 @@ namespace Recar2.Models
 		/// <see cref="NeuroData" />.
 		/// </value>
 		[NotNull]
-		public NeuroData NeuroData { get; }
+		public NeuroData<double> NeuroData { get; }
 
 		/// <summary>
 		/// Gets node children.

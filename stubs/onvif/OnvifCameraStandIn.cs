@@ -5,9 +5,10 @@
 //    (its clock), GetDeviceInformation (what the stand-in reports about itself), GetCapabilities
 //    (its service addresses, built from the Host the request came to), GetProfiles (one profile per
 //    stream name it was given), GetStreamUri (an rtsp:// address on its own RTSP port for the
-//    profile asked), GetSnapshotUri; any other operation gets a SOAP ActionNotSupported fault. With
-//    a user name set, a request without a valid WS-Security UsernameToken digest gets a 401
-//    NotAuthorized fault.
+//    profile asked), GetSnapshotUri (a picture of the HTTP camera stand-in of stubs/ipcamera, which
+//    it runs beside itself for the pictures); a profile token it has not gets a NoProfile fault,
+//    any other operation an ActionNotSupported fault. With a user name set, a request without a
+//    valid WS-Security UsernameToken digest gets a 401 NotAuthorized fault.
 //  - Any other HTTP GET gets a small HTML page (what a camera's web interface answers).
 //  - RTSP on its own port: DESCRIBE of one of its streams gets 200 with an SDP, another path 404;
 //    with a user name set, DESCRIBE asks for HTTP-Basic-style authorization first (401).
@@ -42,6 +43,7 @@ namespace Stubs.Onvif
         private const string Wsu = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-utility-1.0.xsd";
 
         private readonly HttpListener _http = new HttpListener();
+        private readonly Stubs.IpCamera.IpCameraStandIn _pictures;
         private readonly TcpListener _rtsp;
         private readonly UdpClient _udp;
         private readonly List<string> _requests = new List<string>();
@@ -72,6 +74,8 @@ namespace Stubs.Onvif
 
             _udp = new UdpClient(new IPEndPoint(address, 0));
             DiscoveryEndPoint = (IPEndPoint)_udp.Client.LocalEndPoint;
+
+            _pictures = new Stubs.IpCamera.IpCameraStandIn(userName, password);
 
             HttpPort = httpPort != 0 ? httpPort : FreePort(address);
             _http.Prefixes.Add(string.Format(CultureInfo.InvariantCulture, "http://{0}:{1}/", host, HttpPort));
@@ -108,6 +112,7 @@ namespace Stubs.Onvif
             _http.Close();
             _rtsp.Stop();
             _udp.Close();
+            _pictures.Dispose();
         }
 
         private void Log(string request)
@@ -174,6 +179,12 @@ namespace Stubs.Onvif
                 }
 
                 var hostHeader = request.Url.Authority;
+                var token = (string)operation?.Element(XName.Get("ProfileToken", Trt));
+                if (token != null && !_streams.Contains(token))
+                {
+                    WriteFault(context.Response, 400, "Sender", "NoProfile", "The requested profile token does not exist");
+                    return;
+                }
                 var answer = operation == null ? null : Answer(operation, hostHeader);
                 if (answer == null)
                 {
@@ -231,11 +242,9 @@ namespace Stubs.Onvif
                 case "GetStreamUri":
                 case "GetSnapshotUri":
                     var token = (string)operation.Element(trt + "ProfileToken");
-                    if (!_streams.Contains(token))
-                        return null;
                     var uri = operation.Name.LocalName == "GetStreamUri"
                         ? string.Format(CultureInfo.InvariantCulture, "rtsp://{0}:{1}/{2}", Host, RtspPort, token)
-                        : "http://" + authority + "/snapshot/" + token;
+                        : "http://" + _pictures.Address + "/snapshot/" + token + ".jpg";
                     return new XElement(trt + (operation.Name.LocalName + "Response"),
                         new XElement(trt + "MediaUri",
                             new XElement(tt + "Uri", uri),

@@ -57,7 +57,7 @@ namespace Recar2.Internals
                 ActiualConfigFilename = FileNameGenerator.FromAssemblyLocation(ActiualConfigFilename);
 
 
-            parameters.ProgramKind = ProgramKind.LicenseProtect;
+            parameters.ProgramKind = ProgramKind.SDK;
             parameters.LicenseFileLocation = LicenseFileLocation;
 
             parameters.LogDirectory = LogDirectory;

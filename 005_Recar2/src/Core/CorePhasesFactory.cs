@@ -6,6 +6,8 @@ using Recar2.ProcessUnit;
 
 namespace Recar2.Core
 {
+    using IStencilWeightsProvider = Recar2.Algorithms.IStencilWeightsProvider;
+
     internal sealed class CorePhasesFactory : PPAPhasesFactory
     {
         private readonly bool _denormalizeToCyrillic;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalledor;
 using Dalledor.AppServices;
+using Dalledor.Diagnostics.Logs;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
 using Dalledor.Verify;
@@ -12,6 +13,9 @@ using Recar2.ProcessUnit;
 
 namespace Recar2.Core
 {
+	using IKnownPlatesListProvider = Recar2.Algorithms.IKnownPlatesListProvider;
+	using MovementDirection = Recar2.Algorithms.MovementDirection;
+
 	/// <summary>
 	/// Блокировка повторных и замерзших детекций.
 	/// </summary>

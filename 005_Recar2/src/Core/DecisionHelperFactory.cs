@@ -4,6 +4,8 @@ using Recar2.Algorithms;
 
 namespace Recar2.Core
 {
+	using IKnownPlatesListProvider = Recar2.Algorithms.IKnownPlatesListProvider;
+
 	//=========================================================================
 	internal sealed class DecisionHelperFactory
 	{

@@ -69,13 +69,13 @@ namespace Recar2.Core {
 
 		private DateTime ExtractTimestamp(IMetadataProvider frameMetadataProvider) {
 			if (PreferSourceTimestamps) {
-				if (frameMetadataProvider.TryGetValue(FrameMetadataKey.SourceTimestamp.Key, out DateTime sourceFrameTimestamp)) {
-					return sourceFrameTimestamp;
+				if (frameMetadataProvider.TryGetValue(FrameMetadataKey.SourceTimestamp.Key, out DateTimeOffset sourceFrameTimestamp)) {
+					return sourceFrameTimestamp.LocalDateTime;
 				}
 			}
 
-			if (frameMetadataProvider.TryGetValue(FrameMetadataKey.Timestamp.Key, out DateTime frameTimestamp)) {
-				return frameTimestamp;
+			if (frameMetadataProvider.TryGetValue(FrameMetadataKey.Timestamp.Key, out DateTimeOffset frameTimestamp)) {
+				return frameTimestamp.LocalDateTime;
 			}
 
 			return DateTime.Now;

@@ -317,18 +317,18 @@ namespace Recar2.Core
 
 				// Определим, достаточно ли в возможностях hasp для запуска VideoChannel в качестве процессов
 				// В случае слабой защиты / или низких системных требований необходимо будет запускать в качестве потоков
-				VideoChannelsMode = VideoChannelMode.Processes;
+				VideoChannelsMode = VideoChannelMode.FastSpeed;
 				if (_protectionService is ProtectionService protectionService)
 				{
 					LicenseConstraints constraints = protectionService.LicenseConstraints;
 
 					if (constraints != null && constraints.IsFpsLimitEnabled && constraints.FpsLimit < 10.0)
-						VideoChannelsMode = VideoChannelMode.Threads;
+						VideoChannelsMode = VideoChannelMode.SlowSpeed;
 				}
 
 				if (parameters.IsTablet)
 				{
-					VideoChannelsMode = VideoChannelMode.TabletMode;
+					VideoChannelsMode = VideoChannelMode.Tablet;
 				}
 
 				VideoChannelGroups = new VideoChannelGroupsCollection(this);
@@ -357,7 +357,7 @@ namespace Recar2.Core
 				// stays null.
 				if (parameters.LicenseValidityCheckPeriod > TimeSpan.Zero)
 				{
-					LicenseValidityWatcher = new LicenseValidityWatcher(_protectionService, parameters.LicenseValidityCheckPeriod, asynchronous: true);
+					LicenseValidityWatcher = new LicenseValidityWatcher(_protectionService, parameters.LicenseValidityCheckPeriod, autoStart: true);
 				}
 			}
 			catch (Exception error)

@@ -9,6 +9,8 @@ using Recar2.Protection;
 
 namespace Recar2.Core
 {
+    using IKnownPlatesListProvider = Recar2.Algorithms.IKnownPlatesListProvider;
+
     /// <summary>
     /// Параметры инициализации ядра НСРАС (Recar2).
     /// </summary>

@@ -40,11 +40,11 @@ namespace Recar2.Core {
 		/// </summary>
 		private static DateTime TryExtractTimestamp(IMetadataProvider frameMetadataProvider) {
 			if (frameMetadataProvider != null) {
-				if (frameMetadataProvider.TryGetValue(FrameMetadataKey.Timestamp.Key, out DateTime timestamp)) {
-					return timestamp;
+				if (frameMetadataProvider.TryGetValue(FrameMetadataKey.Timestamp.Key, out DateTimeOffset timestamp)) {
+					return timestamp.LocalDateTime;
 				}
 				else if (frameMetadataProvider.TryGetValue(FrameMetadataKey.SourceTimestamp.Key, out timestamp)) {
-					return timestamp;
+					return timestamp.LocalDateTime;
 				}
 			}
 

@@ -12,6 +12,8 @@ using Recar2.Models;
 
 namespace Recar2.Core
 {
+    using IStencilWeightsProvider = Recar2.Algorithms.IStencilWeightsProvider;
+
     /// <summary>
     /// Репозиторий моделей.
     /// </summary>

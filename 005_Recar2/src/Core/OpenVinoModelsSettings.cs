@@ -1,3 +1,4 @@
+using System.Linq;
 using Dalledor.Storage;
 using Recar2.Models;
 
@@ -142,7 +143,7 @@ public sealed class OpenVinoModelsSettings
 						IObjectStorageReader paramStorage = childStorage.GetChildStorage("DeviceParameters");
 
 						foreach (string key in paramStorage.GetAttributes()) {
-							string value = paramStorage.TryReadAttribute<string>(key, null);
+							string value = paramStorage.TryReadAttribute<string>(key, (string)null);
 							// Add throws on a duplicate attribute name; a missing value is kept as
 							// null.
 							dictionary.Add(key, value);
@@ -170,7 +171,7 @@ public sealed class OpenVinoModelsSettings
 						IObjectStorageReader paramStorage = childStorage.GetChildStorage("DeviceParameters");
 
 						foreach (string key in paramStorage.GetAttributes()) {
-							string value = paramStorage.TryReadAttribute<string>(key, null);
+							string value = paramStorage.TryReadAttribute<string>(key, (string)null);
 							dictionary.Add(key, value);
 						}
 

@@ -326,7 +326,7 @@ namespace Recar2.Core
                                 previousStatus = Status;
                                 Status = DecisionDataStatus.Exited;
                                 MovementDirection = ExitDirection;
-                                Plate = new Plate(Plate.Number, Plate.Stencil);
+                                Plate = new Plate(Plate.Number, Plate.Stencil, null);
                                 Log.Debug($"Parking monitoring alg: '{Plate.Number}' considered exit because {FramesProcessedCount - FramesCount} frames >= {parameters.FramesWithoutPlateForExit} & {FramesProcessedCount} frames >= {parameters.FramesForExit}");
                             }
                             else

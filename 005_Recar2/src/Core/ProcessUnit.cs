@@ -439,7 +439,7 @@ namespace Recar2.Core
                 var args = new DecisionEventArgs(decisionReferenceCopy, vehicleData, specialResult);
                 // Decisions with a defined plate go in with high priority, so undefined ones are
                 // the first to lose out when the queue is under pressure.
-                var priority = decisionReference.Value.Plate.IsUndefined ? EventArgPriority.Normal : EventArgPriority.High;
+                var priority = decisionReference.Value.Plate.IsUndefined ? EventArgPriority.Low : EventArgPriority.High;
                 if (!_recognizedEventArgsQueue.TryAddEvent(args, priority))
                 {
                     // The queue refused the event, so the copy has no other owner and is released
@@ -703,13 +703,13 @@ namespace Recar2.Core
 
         private void UpdateParameters()
         {
-            // In parking-monitoring mode the motion method is forced to AlwaysMotion before every
+            // In parking-monitoring mode the motion method is forced to None (always motion) before every
             // frame, overriding whatever the configuration holds.
             if (AlwaysDetectMotion)
             {
                 using (var context = Configuration.Modify())
                 {
-                    context.SetValue(p => p.MotionDetectMethod, MotionDetectMethod.AlwaysMotion);
+                    context.SetValue(p => p.MotionDetectMethod, MotionDetectMethod.None);
                 }
             }
         }
@@ -766,7 +766,7 @@ namespace Recar2.Core
                                 break;
                             // Any other result is logged by the catch below, and the loop moves
                             // on.
-                            if (dequeueResult != FrameQueueDequeueResult.Succeed)
+                            if (dequeueResult != FrameQueueDequeueResult.Success)
                                 throw new InvalidOperationException();
 
                             try

@@ -202,7 +202,7 @@ namespace Recar2.Core {
         /// <summary>
         /// Устанавливает состояние дектирования движения по внешнему событию (срабатыванию детектора движения камеры).
         /// Используется для внешней синхронизации начала и конца локации объекта по его движению (когда используются методы локации -
-        /// ExternalMotion и CompositeSynchronized).
+        /// ExternalPlugin и VideoProcessingOrExternalPlugin).
         /// </summary>
         public void SetMotionState(bool state) {
             _externalHasMotion = state;
@@ -226,13 +226,13 @@ namespace Recar2.Core {
         }
 
         /// <summary>
-        /// This returns Failed unless the method is ExternalMotion or CompositeSynchronized.
+        /// This returns Failed unless the method is ExternalPlugin or VideoProcessingOrExternalPlugin.
         /// </summary>
         DetectFrameResult DetectByExternal(ProcessUnitParameters parameters) {
             ExternalMotionAlg externalMotionAlg = _externalMotionAlg;
             if (externalMotionAlg != null) {
-                if (parameters.MotionDetectMethod == MotionDetectMethod.ExternalMotion ||
-                    parameters.MotionDetectMethod == MotionDetectMethod.CompositeSynchronized) {
+                if (parameters.MotionDetectMethod == MotionDetectMethod.ExternalPlugin ||
+                    parameters.MotionDetectMethod == MotionDetectMethod.VideoProcessingOrExternalPlugin) {
                     // It uses the last state set through SetMotionState; the frame itself is not
                     // read.
                     DetectionResult detectMotion = externalMotionAlg.Detect(_externalHasMotion);
@@ -263,10 +263,10 @@ namespace Recar2.Core {
                 return new DetectFrameResult(new DetectResult(DetectionResult.Present, DetectionResult.NotPresent));
 
             CompositeAlgorithm algorithm = _algorithm;
-            // The image algorithm is used only for InternalMotion or CompositeSynchronized. Any
+            // The image algorithm is used only for VideoProcessing or VideoProcessingOrExternalPlugin. Any
             // other method yields Failed here.
-            if (algorithm != null && (parameters.MotionDetectMethod == MotionDetectMethod.InternalMotion ||
-                parameters.MotionDetectMethod == MotionDetectMethod.CompositeSynchronized)) {
+            if (algorithm != null && (parameters.MotionDetectMethod == MotionDetectMethod.VideoProcessing ||
+                parameters.MotionDetectMethod == MotionDetectMethod.VideoProcessingOrExternalPlugin)) {
                 return new DetectFrameResult(algorithm.Detect(matrix));
             }
             return DetectFrameResult.Failed;
@@ -339,13 +339,13 @@ namespace Recar2.Core {
                     _decisionModifier?.ModifyDecision(item);
 
                     Decision decision = item.Value;
-                    Tracing.Tracer?.Write($"{_videoChannel}: pre decision: {decision.ToShortString()}, frames: {decision.Frames?.Length ?? 0}.");
+                    Tracing.Tracer?.Write($"{_videoChannel}: pre decision: {decision.ToString()}, frames: {decision.Frames?.Length ?? 0}.");
                     // A decision is only flagged, never dropped. It still goes to the aggregator
                     // and into the result, carrying its block reason.
                     if (_decisionBlocker.ShouldBlock(decision, out string blockReason)) {
                         decision.IsBlocked = true;
                         decision.BlockedReason = blockReason;
-                        Log.Info($"{_videoChannel}: blocked decision {decision.ToShortString()} ({blockReason}).");
+                        Log.Info($"{_videoChannel}: blocked decision {decision.ToString()} ({blockReason}).");
                     }
                     // Aggregation happens per item as it is read. If a later item fails, the
                     // earlier ones have already been added to the aggregator even though this call

@@ -6,6 +6,8 @@ using System;
 
 namespace Recar2.Core
 {
+    using IStencilWeightsProvider = Recar2.Algorithms.IStencilWeightsProvider;
+
     /// <summary>
     /// Holds one frame's timestamp, image and metadata. The instance is reused: Update overwrites
     /// the same containers instead of creating new ones.

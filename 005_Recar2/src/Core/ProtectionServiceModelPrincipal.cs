@@ -1,3 +1,4 @@
+using System.Linq;
 using Recar2.Models;
 using Recar2.Protection;
 

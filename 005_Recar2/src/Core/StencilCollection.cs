@@ -1,3 +1,4 @@
+using System.Linq;
 namespace Recar2.Core;
 
 /// <summary>

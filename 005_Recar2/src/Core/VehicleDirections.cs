@@ -5,6 +5,8 @@ using Dalledor.Storage;
 using Recar2.Algorithms;
 
 namespace Recar2.Core {
+	using MovementDirection = Recar2.Algorithms.MovementDirection;
+
 	/// <summary>
 	/// Представляет комплект наименований направлений.
 	/// </summary>

@@ -305,7 +305,7 @@ namespace Recar2.Core
 
             // A newly created image is published and then released. Otherwise the source frame is
             // passed on unchanged.
-            if (result == ImageTransformResult.NewImageCreated)
+            if (result == ImageTransformResult.Success)
             {
                 try
                 {

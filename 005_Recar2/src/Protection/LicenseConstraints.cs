@@ -725,11 +725,11 @@ namespace Recar2.Protection
                         (storage, current) =>
                         {
                             var sgnPermissions = current.Value;
-                            // ForbiddenExecute entries are left out of the file. After a round
+                            // Deny entries are left out of the file. After a round
                             // trip the loaded dictionary therefore holds only the other
                             // permissions, so a missing signature has to mean the same as a
                             // forbidden one.
-                            if (sgnPermissions == SignaturePermission.ForbiddenExecute)
+                            if (sgnPermissions == SignaturePermission.Deny)
                                 return;
 
                             var sgn = current.Key;
@@ -750,9 +750,9 @@ namespace Recar2.Protection
                 Verify.Argument.IsNotNull(constraints, nameof(constraints));
                 Verify.Argument.IsNotNull(reader, nameof(reader));
 
-                // A missing AppKind is read as NotSelected rather than as the Client value from
+                // A missing AppKind is read as Undefined rather than as the Client value from
                 // Defaults.
-                constraints.AppKind = reader.TryReadParameter("AppKind", ProgramKind.NotSelected);
+                constraints.AppKind = reader.TryReadParameter("AppKind", ProgramKind.Undefined);
                 constraints.IsDemoVersion = reader.TryReadParameter("IsDemoVersion", false);
                 if (constraints.IsDemoVersion)
                 {
@@ -926,7 +926,7 @@ namespace Recar2.Protection
                         (storage, current) =>
                         {
                             var sgnPermissions = current.Value;
-                            if (sgnPermissions == SignaturePermission.ForbiddenExecute)
+                            if (sgnPermissions == SignaturePermission.Deny)
                                 return;
 
                             var sgn = current.Key;
@@ -945,7 +945,7 @@ namespace Recar2.Protection
                 Verify.Argument.IsNotNull(constraints, nameof(constraints));
                 Verify.Argument.IsNotNull(reader, nameof(reader));
 
-                constraints.AppKind = reader.TryReadParameter("AppKind", ProgramKind.NotSelected);
+                constraints.AppKind = reader.TryReadParameter("AppKind", ProgramKind.Undefined);
                 constraints.IsDemoVersion = reader.TryReadParameter("IsDemoVersion", false);
                 if (constraints.IsDemoVersion)
                 {

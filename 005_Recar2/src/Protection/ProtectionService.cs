@@ -429,8 +429,8 @@ namespace Recar2.Protection
 
 				var licenseConstraints = EncodeLicense(gp, _guardantType);
 
-				// ProgramKind.None in the licence means it is valid for any program kind.
-				if(licenseConstraints.AppKind != ProgramKind.None && licenseConstraints.AppKind != programKind)
+				// ProgramKind.Undefined in the licence means it is valid for any program kind.
+				if(licenseConstraints.AppKind != ProgramKind.Undefined && licenseConstraints.AppKind != programKind)
 					throw new ProtectionException(ProtectionErrorCode.LicenseNotValided, gp.ActiveDongle.Id, _licenseFileLocation);
 
 				if(gp.DongleInformation.FirmwareVersion <= LegacyDongleFirmwareVersion)
@@ -529,7 +529,7 @@ namespace Recar2.Protection
 		{
 			// Logs in with the program kind as a network resource only for network dongles that
 			// have resources and for a concrete kind. Otherwise it uses a plain login.
-			if(protection.ActiveDongle.RealNetResource <= 0 || programKind == ProgramKind.None)
+			if(protection.ActiveDongle.RealNetResource <= 0 || programKind == ProgramKind.Undefined)
 				protection.Login();
 			else
 				protection.Login((uint)programKind);
@@ -881,7 +881,7 @@ namespace Recar2.Protection
 			// Legacy dongles encode limits in their program version. A value from 0 to 16 is the
 			// number of video channels. Above 16, it means image channels only for SDK or
 			// developer dongles. For example, 20 gives 4 image channels.
-			var result = new LicenseConstraints(isDemoVersion: false) {AppKind = (ProgramKind) gp.ActiveDongle.BitMask};
+			var result = new LicenseConstraints(devel: false) {AppKind = (ProgramKind) gp.ActiveDongle.BitMask};
 			var programVersion = Convert.ToInt32(gp.ActiveDongle.ProgramVersion);
 			if(programVersion <= 16)
 				result.VideoProcessChannelMaxCount = programVersion;

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 namespace FFmpeg
 {
-    internal unsafe struct AVBSFContext
+    internal unsafe partial struct AVBSFContext
     {
     public AVClass* av_class;
     public AVBitStreamFilter* filter;
@@ -19,21 +19,21 @@ namespace FFmpeg
     public AVRational time_base_out;
     }
 
-    internal unsafe struct AVBitStreamFilter
+    internal unsafe partial struct AVBitStreamFilter
     {
     public sbyte* name;
     public AVCodecID* codec_ids;
     public AVClass* priv_class;
     }
 
-    internal unsafe struct AVBufferRef
+    internal unsafe partial struct AVBufferRef
     {
     public AVBuffer* buffer;
     public byte* data;
     public nuint size;
     }
 
-    internal unsafe struct AVBufferSrcParameters
+    internal unsafe partial struct AVBufferSrcParameters
     {
     public int format;
     public AVRational time_base;
@@ -47,7 +47,7 @@ namespace FFmpeg
     public AVChannelLayout ch_layout;
     }
 
-    internal unsafe struct AVCPBProperties
+    internal unsafe partial struct AVCPBProperties
     {
     public long max_bitrate;
     public long min_bitrate;
@@ -56,7 +56,7 @@ namespace FFmpeg
     public ulong vbv_delay;
     }
 
-    internal unsafe struct AVChapter
+    internal unsafe partial struct AVChapter
     {
     public long id;
     public AVRational time_base;
@@ -65,7 +65,7 @@ namespace FFmpeg
     public AVDictionary* metadata;
     }
 
-    internal unsafe struct AVClass
+    internal unsafe partial struct AVClass
     {
     public sbyte* class_name;
     public void* item_name;
@@ -80,7 +80,7 @@ namespace FFmpeg
     public void* child_class_iterate;
     }
 
-    internal unsafe struct AVCodec
+    internal unsafe partial struct AVCodec
     {
     public sbyte* name;
     public sbyte* long_name;
@@ -99,7 +99,7 @@ namespace FFmpeg
     public AVChannelLayout* ch_layouts;
     }
 
-    internal unsafe struct AVCodecContext
+    internal unsafe partial struct AVCodecContext
     {
     public AVClass* av_class;
     public int log_level_offset;
@@ -264,7 +264,7 @@ namespace FFmpeg
     public AVChannelLayout ch_layout;
     }
 
-    internal unsafe struct AVCodecDescriptor
+    internal unsafe partial struct AVCodecDescriptor
     {
     public AVCodecID id;
     public AVMediaType type;
@@ -275,14 +275,14 @@ namespace FFmpeg
     public AVProfile* profiles;
     }
 
-    internal unsafe struct AVCodecHWConfig
+    internal unsafe partial struct AVCodecHWConfig
     {
     public AVPixelFormat pix_fmt;
     public int methods;
     public AVHWDeviceType device_type;
     }
 
-    internal unsafe struct AVCodecParameters
+    internal unsafe partial struct AVCodecParameters
     {
     public AVMediaType codec_type;
     public AVCodecID codec_id;
@@ -316,7 +316,7 @@ namespace FFmpeg
     public AVChannelLayout ch_layout;
     }
 
-    internal unsafe struct AVCodecParser
+    internal unsafe partial struct AVCodecParser
     {
     public fixed int codec_ids[7];
     public int priv_data_size;
@@ -326,7 +326,7 @@ namespace FFmpeg
     public void* split;
     }
 
-    internal unsafe struct AVCodecParserContext
+    internal unsafe partial struct AVCodecParserContext
     {
     public void* priv_data;
     public AVCodecParser* parser;
@@ -365,7 +365,7 @@ namespace FFmpeg
     public int format;
     }
 
-    internal unsafe struct AVComponentDescriptor
+    internal unsafe partial struct AVComponentDescriptor
     {
     public int plane;
     public int step;
@@ -374,13 +374,13 @@ namespace FFmpeg
     public int depth;
     }
 
-    internal unsafe struct AVContentLightMetadata
+    internal unsafe partial struct AVContentLightMetadata
     {
     public uint MaxCLL;
     public uint MaxFALL;
     }
 
-    internal unsafe struct AVDetectionBBoxHeader
+    internal unsafe partial struct AVDetectionBBoxHeader
     {
     public fixed sbyte source[256];
     public uint nb_bboxes;
@@ -388,7 +388,7 @@ namespace FFmpeg
     public nuint bbox_size;
     }
 
-    internal unsafe struct AVDeviceCapabilitiesQuery
+    internal unsafe partial struct AVDeviceCapabilitiesQuery
     {
     public AVClass* av_class;
     public AVFormatContext* device_context;
@@ -405,7 +405,7 @@ namespace FFmpeg
     public AVRational fps;
     }
 
-    internal unsafe struct AVDeviceInfo
+    internal unsafe partial struct AVDeviceInfo
     {
     public sbyte* device_name;
     public sbyte* device_description;
@@ -413,20 +413,20 @@ namespace FFmpeg
     public int nb_media_types;
     }
 
-    internal unsafe struct AVDeviceInfoList
+    internal unsafe partial struct AVDeviceInfoList
     {
     public AVDeviceInfo** devices;
     public int nb_devices;
     public int default_device;
     }
 
-    internal unsafe struct AVDictionaryEntry
+    internal unsafe partial struct AVDictionaryEntry
     {
     public sbyte* key;
     public sbyte* value;
     }
 
-    internal unsafe struct AVDownmixInfo
+    internal unsafe partial struct AVDownmixInfo
     {
     public AVDownmixType preferred_downmix_type;
     public double center_mix_level;
@@ -436,7 +436,7 @@ namespace FFmpeg
     public double lfe_mix_level;
     }
 
-    internal unsafe struct AVDynamicHDRPlus
+    internal unsafe partial struct AVDynamicHDRPlus
     {
     public byte itu_t_t35_country_code;
     public byte application_version;
@@ -1703,7 +1703,7 @@ namespace FFmpeg
     public AVRational mastering_display_actual_peak_luminance624;
     }
 
-    internal unsafe struct AVFilmGrainParams
+    internal unsafe partial struct AVFilmGrainParams
     {
     public AVFilmGrainParamsType type;
     public ulong seed;
@@ -1711,7 +1711,46 @@ namespace FFmpeg
     public AVFilmGrainParams_codec codec;
     }
 
-    internal unsafe struct AVFilter
+    internal unsafe partial struct AVFilmGrainAOMParams
+    {
+    public int num_y_points;
+    public fixed byte y_points[28];
+    public int chroma_scaling_from_luma;
+    public fixed int num_uv_points[2];
+    public fixed byte uv_points[40];
+    public int scaling_shift;
+    public int ar_coeff_lag;
+    public fixed sbyte ar_coeffs_y[24];
+    public fixed sbyte ar_coeffs_uv[50];
+    public int ar_coeff_shift;
+    public int grain_scale_shift;
+    public fixed int uv_mult[2];
+    public fixed int uv_mult_luma[2];
+    public fixed int uv_offset[2];
+    public int overlap_flag;
+    public int limit_output_range;
+    }
+
+    internal unsafe partial struct AVFilmGrainH274Params
+    {
+    public int model_id;
+    public int bit_depth_luma;
+    public int bit_depth_chroma;
+    public AVColorRange color_range;
+    public AVColorPrimaries color_primaries;
+    public AVColorTransferCharacteristic color_trc;
+    public AVColorSpace color_space;
+    public int blending_mode_id;
+    public int log2_scale_factor;
+    public fixed int component_model_present[3];
+    public fixed ushort num_intensity_intervals[3];
+    public fixed byte num_model_values[3];
+    public fixed byte intensity_interval_lower_bound[768];
+    public fixed byte intensity_interval_upper_bound[768];
+    public fixed short comp_model_value[4608];
+    }
+
+    internal unsafe partial struct AVFilter
     {
     public sbyte* name;
     public sbyte* description;
@@ -1734,7 +1773,7 @@ namespace FFmpeg
     public void* activate;
     }
 
-    internal unsafe struct AVFilterContext
+    internal unsafe partial struct AVFilterContext
     {
     public AVClass* av_class;
     public AVFilter* filter;
@@ -1760,7 +1799,7 @@ namespace FFmpeg
     public int extra_hw_frames;
     }
 
-    internal unsafe struct AVFilterGraph
+    internal unsafe partial struct AVFilterGraph
     {
     public AVClass* av_class;
     public AVFilterContext** filters;
@@ -1777,7 +1816,7 @@ namespace FFmpeg
     public uint disable_auto_convert;
     }
 
-    internal unsafe struct AVFilterInOut
+    internal unsafe partial struct AVFilterInOut
     {
     public sbyte* name;
     public AVFilterContext* filter_ctx;
@@ -1785,7 +1824,7 @@ namespace FFmpeg
     public AVFilterInOut* next;
     }
 
-    internal unsafe struct AVFilterLink
+    internal unsafe partial struct AVFilterLink
     {
     public AVFilterContext* src;
     public AVFilterPad* srcpad;
@@ -1820,7 +1859,7 @@ namespace FFmpeg
     public fixed sbyte reserved[61440];
     }
 
-    internal unsafe struct AVFormatContext
+    internal unsafe partial struct AVFormatContext
     {
     public AVClass* av_class;
     public AVInputFormat* iformat;
@@ -1897,7 +1936,7 @@ namespace FFmpeg
     public void* io_close2;
     }
 
-    internal unsafe struct AVFrame
+    internal unsafe partial struct AVFrame
     {
     public byte* data0;
     public byte* data1;
@@ -1965,7 +2004,7 @@ namespace FFmpeg
     public AVChannelLayout ch_layout;
     }
 
-    internal unsafe struct AVFrameSideData
+    internal unsafe partial struct AVFrameSideData
     {
     public AVFrameSideDataType type;
     public byte* data;
@@ -1974,7 +2013,7 @@ namespace FFmpeg
     public AVBufferRef* buf;
     }
 
-    internal unsafe struct AVHWDeviceContext
+    internal unsafe partial struct AVHWDeviceContext
     {
     public AVClass* av_class;
     public AVHWDeviceInternal* @internal;
@@ -1984,7 +2023,7 @@ namespace FFmpeg
     public void* user_opaque;
     }
 
-    internal unsafe struct AVHWFramesConstraints
+    internal unsafe partial struct AVHWFramesConstraints
     {
     public AVPixelFormat* valid_hw_formats;
     public AVPixelFormat* valid_sw_formats;
@@ -1994,7 +2033,7 @@ namespace FFmpeg
     public int max_height;
     }
 
-    internal unsafe struct AVHWFramesContext
+    internal unsafe partial struct AVHWFramesContext
     {
     public AVClass* av_class;
     public AVHWFramesInternal* @internal;
@@ -2011,7 +2050,7 @@ namespace FFmpeg
     public int height;
     }
 
-    internal unsafe struct AVIOContext
+    internal unsafe partial struct AVIOContext
     {
     public AVClass* av_class;
     public byte* buffer;
@@ -2045,12 +2084,12 @@ namespace FFmpeg
     public long bytes_written;
     }
 
-    internal unsafe struct AVIODirContext
+    internal unsafe partial struct AVIODirContext
     {
     public URLContext* url_context;
     }
 
-    internal unsafe struct AVIODirEntry
+    internal unsafe partial struct AVIODirEntry
     {
     public sbyte* name;
     public int type;
@@ -2064,13 +2103,13 @@ namespace FFmpeg
     public long filemode;
     }
 
-    internal unsafe struct AVIOInterruptCB
+    internal unsafe partial struct AVIOInterruptCB
     {
     public void* callback;
     public void* opaque;
     }
 
-    internal unsafe struct AVInputFormat
+    internal unsafe partial struct AVInputFormat
     {
     public sbyte* name;
     public sbyte* long_name;
@@ -2094,7 +2133,7 @@ namespace FFmpeg
     public void* get_device_list;
     }
 
-    internal unsafe struct AVMasteringDisplayMetadata
+    internal unsafe partial struct AVMasteringDisplayMetadata
     {
     public AVRational display_primaries0;
     public AVRational display_primaries1;
@@ -2110,7 +2149,7 @@ namespace FFmpeg
     public int has_luminance;
     }
 
-    internal unsafe struct AVOption
+    internal unsafe partial struct AVOption
     {
     public sbyte* name;
     public sbyte* help;
@@ -2124,14 +2163,14 @@ namespace FFmpeg
     public sbyte* unit;
     }
 
-    internal unsafe struct AVOptionRanges
+    internal unsafe partial struct AVOptionRanges
     {
     public AVOptionRange** range;
     public int nb_ranges;
     public int nb_components;
     }
 
-    internal unsafe struct AVOutputFormat
+    internal unsafe partial struct AVOutputFormat
     {
     public sbyte* name;
     public sbyte* long_name;
@@ -2160,7 +2199,7 @@ namespace FFmpeg
     public void* check_bitstream;
     }
 
-    internal unsafe struct AVPacket
+    internal unsafe partial struct AVPacket
     {
     public AVBufferRef* buf;
     public long pts;
@@ -2178,14 +2217,14 @@ namespace FFmpeg
     public AVRational time_base;
     }
 
-    internal unsafe struct AVPacketSideData
+    internal unsafe partial struct AVPacketSideData
     {
     public byte* data;
     public nuint size;
     public AVPacketSideDataType type;
     }
 
-    internal unsafe struct AVPixFmtDescriptor
+    internal unsafe partial struct AVPixFmtDescriptor
     {
     public sbyte* name;
     public byte nb_components;
@@ -2199,7 +2238,7 @@ namespace FFmpeg
     public sbyte* alias;
     }
 
-    internal unsafe struct AVProgram
+    internal unsafe partial struct AVProgram
     {
     public int id;
     public int flags;
@@ -2217,7 +2256,7 @@ namespace FFmpeg
     public int pts_wrap_behavior;
     }
 
-    internal unsafe struct AVStream
+    internal unsafe partial struct AVStream
     {
     public int index;
     public int id;
@@ -2240,7 +2279,7 @@ namespace FFmpeg
     public int pts_wrap_bits;
     }
 
-    internal unsafe struct AVSubtitle
+    internal unsafe partial struct AVSubtitle
     {
     public ushort format;
     public uint start_display_time;
@@ -2250,7 +2289,7 @@ namespace FFmpeg
     public long pts;
     }
 
-    internal unsafe struct AVChannelLayout
+    internal unsafe partial struct AVChannelLayout
     {
     public AVChannelOrder order;
     public int nb_channels;
@@ -2259,7 +2298,7 @@ namespace FFmpeg
     public void* opaque;
     }
 
-    internal unsafe struct AVHDRPlusColorTransformParams
+    internal unsafe partial struct AVHDRPlusColorTransformParams
     {
     public AVRational window_upper_left_corner_x;
     public AVRational window_upper_left_corner_y;
@@ -2316,14 +2355,14 @@ namespace FFmpeg
     public AVRational color_saturation_weight;
     }
 
-    internal unsafe struct AVFilterFormatsConfig
+    internal unsafe partial struct AVFilterFormatsConfig
     {
     public AVFilterFormats* formats;
     public AVFilterFormats* samplerates;
     public AVFilterChannelLayouts* channel_layouts;
     }
 
-    internal unsafe struct AVHDRPlusPercentile
+    internal unsafe partial struct AVHDRPlusPercentile
     {
     public byte percentage;
     public AVRational percentile;
@@ -2379,11 +2418,6 @@ namespace FFmpeg
 
     [OpaqueStruct]
     internal struct AVCodecInternal
-    {
-    }
-
-    [OpaqueStruct]
-    internal struct AVCodecTag
     {
     }
 
@@ -2444,6 +2478,41 @@ namespace FFmpeg
 
     [OpaqueStruct]
     internal struct URLContext
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct pp_mode
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct pp_context
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct SwrContext
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct SwsContext
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct AVBSFList
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct AVBPrint
+    {
+    }
+
+    [OpaqueStruct]
+    internal struct AVAudioFifo
     {
     }
 }

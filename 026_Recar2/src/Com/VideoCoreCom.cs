@@ -865,7 +865,7 @@ namespace Recar2.Com
 		{
 			switch (state)
 			{
-				case TrialState.Offer:
+				case TrialState.NonActivate:
 					if (MessageBox.Show("Activate trial version?",
 										"Recar2.SDK",
 										MessageBoxButtons.YesNo) == DialogResult.Yes)
@@ -873,7 +873,7 @@ namespace Recar2.Com
 						return true;
 					}
 					break;
-				case TrialState.DaysLeft:
+				case TrialState.Activated:
 					// The day count is truncated; for example, 2.9 days left shows as 2.
 					MessageBox.Show(string.Format("Trial version: days left: {0}.", (int)trailLeft.TotalDays),
 									"Recar2.SDK");

@@ -1,3 +1,4 @@
+using Dalledor.Imaging;
 using System.Runtime.CompilerServices;
 
 namespace Recar2.Algorithms;

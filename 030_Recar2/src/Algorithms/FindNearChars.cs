@@ -1,3 +1,4 @@
+using Dalledor.Primitives;
 using System.Runtime.CompilerServices;
 
 namespace Recar2.Algorithms;

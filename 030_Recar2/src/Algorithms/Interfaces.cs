@@ -3,6 +3,7 @@ using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 using Dalledor.Modeling;
 using Dalledor.Primitives;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.Models;
 
 namespace Recar2.Algorithms

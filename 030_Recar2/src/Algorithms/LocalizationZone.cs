@@ -1,3 +1,4 @@
+using Dalledor.Primitives;
 namespace Recar2.Algorithms;
 
 public sealed class LocalizationZone

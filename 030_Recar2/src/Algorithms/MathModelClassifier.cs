@@ -6,6 +6,7 @@ using Dalledor.Framework;
 using Dalledor.Modeling;
 using Recar2.Models;
 using MV = Dalledor.Verify;
+using Model = Dalledor.Modeling.Model;
 
 namespace Recar2.Algorithms
 {

@@ -1,6 +1,7 @@
 #region Using
 
 using Dalledor.Imaging;
+using Dalledor;
 using Dalledor.Verify;
 
 #endregion

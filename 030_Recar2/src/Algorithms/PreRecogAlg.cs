@@ -8,7 +8,6 @@ using Dalledor;
 using Dalledor.Imaging;
 using Dalledor.Primitives;
 using Dalledor.Verify;
-using Recar2.Algorithms.Cfg;
 
 
 #endregion

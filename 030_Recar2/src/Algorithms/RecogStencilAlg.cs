@@ -11,6 +11,7 @@ using Dalledor.IPL.Algorithms;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
 using Dalledor.Verify;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.Algorithms.Strategies;
 
 #endregion

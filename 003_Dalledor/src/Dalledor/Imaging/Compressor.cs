@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Diagnostics;
+using System.Runtime.InteropServices;
+using Rectangle = Dalledor.Primitives.Rectangle;
 
 namespace Dalledor.Imaging
 {
@@ -547,6 +549,34 @@ namespace Dalledor.Imaging
             finally
             {
                 source.UnlockData(srcScan);
+            }
+        }
+    
+
+        /// <summary>
+        /// Compresses packed pixels held in a managed array, pinned for the time of the call.
+        /// </summary>
+        public void ConvertToMatrix(Array source, int sourceStride, int width, int height, IImageMatrix target, CompressionParameters cparams)
+        {
+            ConvertToMatrix(source, 0, sourceStride, width, height, target, cparams);
+        }
+
+        /// <summary>
+        /// As above, starting sourceOffset elements into the array.
+        /// </summary>
+        public void ConvertToMatrix(Array source, int sourceOffset, int sourceStride, int width, int height, IImageMatrix target, CompressionParameters cparams)
+        {
+            if (source == null) throw new ArgumentNullException("source");
+
+            var handle = GCHandle.Alloc(source, GCHandleType.Pinned);
+            try
+            {
+                var pointer = handle.AddrOfPinnedObject() + Marshal.SizeOf(source.GetType().GetElementType()) * sourceOffset;
+                ConvertToMatrix(pointer, sourceStride, width, height, target, cparams);
+            }
+            finally
+            {
+                handle.Free();
             }
         }
     }

@@ -14,7 +14,7 @@ namespace Dalledor.Imaging
 		/// Delegates are held in static readonly fields so every use shares one instance that lives
 		/// for the whole process.
 		/// </summary>
-		internal static class Delegates
+		internal static unsafe class Delegates
 		{
 			public static readonly jpeg_data_reader read_image_direct  = JpegImage.read_image_direct;
 

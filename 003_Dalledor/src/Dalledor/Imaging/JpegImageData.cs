@@ -20,5 +20,15 @@ namespace Dalledor.Imaging
         /// <param name="height">The image height.</param>
         public JpegImageData(int width, int height)
             : base(width, height, JpegImageFormat.JpegDataFormat) { }
+
+        /// <summary>
+        /// The image size that the JPEG header names.
+        /// </summary>
+        public static Dalledor.Primitives.Size ComputeSize(byte[] data)
+        {
+            if (data == null) throw new System.ArgumentNullException("data");
+
+            return JpegImage.read_size(data);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Dalledor.Imaging.Jpeg.Native;
 
 using Dalledor.Primitives;
 

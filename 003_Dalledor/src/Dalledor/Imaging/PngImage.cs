@@ -9,7 +9,7 @@ namespace Dalledor.Imaging
 {
 	public static partial class PngImage
 	{
-		internal static class Delegates
+		internal static unsafe class Delegates
 		{
 			public static readonly png_data_writer write_image_direct = PngImage.write_image_direct;
 			public static readonly png_data_writer write_image_BGRX32 = PngImage.write_image_BGRX32;

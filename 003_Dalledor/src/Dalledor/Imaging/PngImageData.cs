@@ -18,5 +18,16 @@ namespace Dalledor.Imaging
         /// <param name="width">The image width.</param>
         /// <param name="height">The image height.</param>
         public PngImageData(int width, int height) : base(width, height, PngImageFormat.PngDataFormat){ }
+
+        /// <summary>
+        /// The image size that the PNG header (IHDR) names.
+        /// </summary>
+        public static unsafe Dalledor.Primitives.Size ComputeSize(byte[] data)
+        {
+            if (data == null) throw new System.ArgumentNullException("data");
+
+            fixed (byte* ptr = data)
+                return Dalledor.Imaging.Png.PngImage.GetImageSize(ptr, data.Length);
+        }
     }
 }

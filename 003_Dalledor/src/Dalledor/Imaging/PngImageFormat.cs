@@ -19,7 +19,7 @@ namespace Dalledor.Imaging
         /// Runs once, before first use of the class: creates the format and registers every Png
         /// converter, so any conversion involving Png is available once this type is touched.
         /// </summary>
-        static PngImageFormat()
+        unsafe static PngImageFormat()
         {
             _png = ImageDataFormat.CreateCompressedFormat("Png", true, false, new PngService());
             // Default level when DefaultCompressionLevel was never set; _interlaced keeps its
@@ -62,7 +62,7 @@ namespace Dalledor.Imaging
         /// <value>
         ///   The image format description.
         /// </value>
-        [Pure]
+        [System.Diagnostics.Contracts.Pure]
         public static ImageDataFormat PngDataFormat
         {
             get

@@ -1,6 +1,5 @@
 using System;
 using Dalledor.Primitives;
-using Dalledor.Imaging.Platform;
 
 namespace Dalledor.Imaging
 {
@@ -33,6 +32,17 @@ namespace Dalledor.Imaging
 		public DefaultReflector( ImageDataFormat format )
 			: base( format, format )
 		{
+		}
+
+		/// <summary>
+		/// Copies the compressed data, whose byte count the slice stride holds, into a buffer of
+		/// the target's own.
+		/// </summary>
+		protected override unsafe void ConvertCore( ImageData source, ImageData target )
+		{
+			int length = source.Slice0.Stride;
+			target.AllocateCompressedImageBuffer( ArrayImageDataBuffer.Allocator, source.Width, source.Height, length );
+			Buffer.MemoryCopy( source.Slice0.Pointer.ToPointer(), target.Slice0.Pointer.ToPointer(), length, length );
 		}
 	}
 

@@ -6,7 +6,7 @@ using Dalledor.Primitives;
 
 namespace Dalledor.Imaging
 {
-	internal static class Utility
+	internal static partial class Utility
 	{
 		/// <summary>
 		/// Copies Slice0.Stride bytes, which holds the length of compressed data.

@@ -4,6 +4,8 @@ using Dalledor;
 using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
+using IMatrix = Dalledor.Imaging.IMatrix;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 namespace Recar2.Algorithms
 {

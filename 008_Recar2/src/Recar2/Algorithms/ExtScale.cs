@@ -1,5 +1,6 @@
 using System.Globalization;
 using Dalledor.Primitives;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 namespace Recar2.Algorithms
 {

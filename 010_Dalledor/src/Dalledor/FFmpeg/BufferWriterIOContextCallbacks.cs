@@ -11,10 +11,17 @@ public sealed class BufferWriterIOContextCallbacks : IOContextCallbacks
     /// <summary>Возвращает интерфейс записи в буфер.</summary>
     private IBufferWriter<byte> BufferWriter { get; }
 
+    public BufferWriterIOContextCallbacks(IBufferWriter<byte> bufferWriter)
+    {
+        Verify.Argument.IsNotNull(bufferWriter, nameof(bufferWriter));
+
+        BufferWriter = bufferWriter;
+        write_packet_callback = WritePacket;
+    }
+
     /// <summary>
     /// Only writing is forwarded here; this type supplies no read or seek entry point.
     /// </summary>
-    [UnmanagedCallersOnly(CallConvs = new[] { typeof(System.Runtime.CompilerServices.CallConvCdecl) })]
     private static unsafe int WritePacket(void* opaque, byte* buf, int buf_size)
     {
         // Валидация параметров

@@ -8,7 +8,7 @@ namespace Dalledor.FFmpeg
 	/// <summary>
 	/// Represents chapter in file.
 	/// </summary>
-	public class Chapter : DisposableBase
+	public partial class Chapter : DisposableBase
 	{
 		#region Private fields
 		private readonly unsafe AVChapter* _chapter;

@@ -2,7 +2,6 @@ using Dalledor.FFmpeg.Common;
 using System;
 using System.Runtime.CompilerServices;
 using FFmpeg;
-using static FFmpeg.lib.avcodec;
 
 namespace Dalledor.FFmpeg
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using FFmpeg;
-using static FFmpeg.lib.avcodec;
 
 namespace Dalledor.FFmpeg
 {

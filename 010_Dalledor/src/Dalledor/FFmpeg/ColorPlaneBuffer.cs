@@ -1,5 +1,4 @@
 using System;
-using static FFmpeg.lib.avutil;
 
 namespace Dalledor.FFmpeg
 {

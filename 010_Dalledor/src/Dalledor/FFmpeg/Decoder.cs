@@ -309,7 +309,7 @@ public partial class Decoder :
 
     private DecodeLoopResult TryFetchPacket(out bool eof)
     {
-        var dequeueStatus = this.PacketQueue.Dequeue(_packet, _dequeuedPacketInfo, doNotWait: true);
+        var dequeueStatus = this.PacketQueue.Dequeue(_packet, _dequeuedPacketInfo, block: false);
 
         eof = false;
 
@@ -399,7 +399,7 @@ public partial class Decoder :
             result = this.CodecContext.SendPacket(eof ? null : _packet);
         }
 
-        if (result != SendPacketResult.InputRequired && result != SendPacketResult.ReachedEOF)
+        if (result != SendPacketResult.Success && result != SendPacketResult.ReachedEOF)
             throw new FFmpegException("DecoderCodecContext.SendPacket(): unexpected output.");
 
         return ProcessPacketResult.Proceed;

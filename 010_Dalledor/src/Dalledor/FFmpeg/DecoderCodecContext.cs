@@ -1,16 +1,13 @@
 using System;
 using System.Runtime.InteropServices;
 using FFmpeg;
-using static FFmpeg.lib.avcodec;
-using static FFmpeg.lib.avutil;
-using static FFmpeg.lib.avutil.Delegates;
 
 namespace Dalledor.FFmpeg
 {
     /// <summary>
     /// Represents a class that encapsulates an instance of <see cref="AVCodecContext"/> that is used to decode packets and produce frames.
     /// </summary>
-    public unsafe class DecoderCodecContext : CodecContext, IPacketConsumer, IFrameProducer
+    public unsafe partial class DecoderCodecContext : CodecContext, IPacketConsumer, IFrameProducer
     {
         /// <summary>
         /// Kept in a field so the delegate stays reachable while native code holds the function

@@ -1,5 +1,4 @@
 using FFmpeg;
-using static FFmpeg.lib.avdevice;
 
 namespace Dalledor.FFmpeg
 {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using FFmpeg;
 using Dalledor.FFmpeg.Common;
-using static FFmpeg.lib.avdevice;
 
 namespace Dalledor.FFmpeg
 {
@@ -182,8 +181,8 @@ namespace Dalledor.FFmpeg
             private static unsafe delegate* unmanaged[Cdecl]<AVOutputFormat*, AVOutputFormat*> GetNext(MediaType mediaType)
                 => mediaType switch
                 {
-                    MediaType.Video => av_output_video_device_next,
-                    MediaType.Audio => av_output_audio_device_next,
+                    MediaType.Video => lib.avdevice.av_output_video_device_next,
+                    MediaType.Audio => lib.avdevice.av_output_audio_device_next,
                     _ => throw new ArgumentException("Invalid media type.", nameof(mediaType)),
                 };
 
@@ -295,8 +294,8 @@ namespace Dalledor.FFmpeg
             private static unsafe delegate* unmanaged[Cdecl]<AVInputFormat*, AVInputFormat*> GetNext(MediaType mediaType)
                 => mediaType switch
                 {
-                    MediaType.Video => av_input_video_device_next,
-                    MediaType.Audio => av_input_audio_device_next,
+                    MediaType.Video => lib.avdevice.av_input_video_device_next,
+                    MediaType.Audio => lib.avdevice.av_input_audio_device_next,
                     _ => throw new ArgumentException("Invalid media type.", nameof(mediaType)),
                 };
 

@@ -1,7 +1,5 @@
 using Dalledor.FFmpeg.Common;
 using FFmpeg;
-using static FFmpeg.lib.avcodec;
-using static FFmpeg.lib.avutil;
 
 namespace Dalledor.FFmpeg
 {

@@ -7,7 +7,7 @@ namespace Dalledor.FFmpeg
 	/// <summary>
 	/// Represents an instance of a filter.
 	/// </summary>
-	public class FilterContext : DisposableBase, IOptionsContainer
+	public partial class FilterContext : DisposableBase, IOptionsContainer, IPointerProvider
 	{
 		#region Fields
 		private unsafe AVFilterContext* _context;

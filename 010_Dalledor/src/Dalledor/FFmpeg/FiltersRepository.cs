@@ -10,7 +10,7 @@ namespace Dalledor.FFmpeg
 	/// Provides access to available filters.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class FiltersRepository : IEnumerable<Filter>
+	public partial class FiltersRepository : IEnumerable<Filter>
 	{
 		#region Fields
 		private static unsafe Filter CreateWrapper(IntPtr ptr)
@@ -54,7 +54,7 @@ namespace Dalledor.FFmpeg
 		/// <summary>
 		/// Enumerates <see cref="Filter"/> instances in available filters.
 		/// </summary>
-		public struct Enumerator : IEnumerator<Filter>
+		public partial struct Enumerator : IEnumerator<Filter>
 		{
 			#region Private fields
 			private readonly StaticWrappersLookup<AVFilter, Filter> _lookup;

@@ -7,7 +7,7 @@ namespace Dalledor.FFmpeg
     /// Base wrapper over a native format context shared by input and output contexts; the native
     /// pointer, metadata and IO context are captured once at construction.
     /// </summary>
-    public abstract unsafe class FormatContext : DisposableBase, IOptionsContainer, IPointerProvider
+    public abstract unsafe partial class FormatContext : DisposableBase, IOptionsContainer, IPointerProvider
     {
         private global::FFmpeg.AVFormatContext* _context;
         private protected FormatContextMetadataPointer _metadataPointer;

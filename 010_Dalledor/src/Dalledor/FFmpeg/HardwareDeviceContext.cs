@@ -10,7 +10,7 @@ namespace Dalledor.FFmpeg;
 /// Provides access to the underlying HWDeviceContext and
 /// a reference-counted AVBufferRef containing it.
 /// </summary>
-public unsafe class HardwareDeviceContext : DisposableBase, IOptionsContainer, IPointerProvider
+public unsafe partial class HardwareDeviceContext : DisposableBase, IOptionsContainer, IPointerProvider
 {
     private AVBufferRef* _bufferRef;
     private readonly bool _ownsPointer;

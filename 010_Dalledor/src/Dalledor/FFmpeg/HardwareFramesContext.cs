@@ -7,7 +7,7 @@ namespace Dalledor.FFmpeg;
 /// Provides access to the underlying <c>AVHWFramesContext</c>
 /// and a reference-counted <c>AVBufferRef</c> containing it.
 /// </summary>
-public unsafe class HardwareFramesContext : DisposableBase
+public unsafe partial class HardwareFramesContext : DisposableBase
 {
     private AVBufferRef* _bufferRef;
     private int _initialPoolSize;

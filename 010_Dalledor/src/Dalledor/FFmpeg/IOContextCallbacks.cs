@@ -1,5 +1,6 @@
 using FFmpeg;
 using System;
+using System.Runtime.InteropServices;
 
 namespace Dalledor.FFmpeg
 {
@@ -14,12 +15,14 @@ namespace Dalledor.FFmpeg
         /// </summary>
         internal IOContextCallbacks()
         {
+            _handle = GCHandle.Alloc(this, GCHandleType.Weak);
         }
 
         /// <summary>
-        /// Every callback is an instance delegate, so no opaque state is passed to native code.
+        /// A weak handle to this object, passed to native code as the opaque state: instance
+        /// delegates ignore it, static callbacks turn it back into this object (ThisFromOpaque).
         /// </summary>
-        internal void* Opaque => null;
+        internal void* Opaque => (void*)GCHandle.ToIntPtr(_handle);
 
         /// <summary>
         /// The delegate is held here so it stays alive while native code holds its function
@@ -36,6 +39,8 @@ namespace Dalledor.FFmpeg
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (_handle.IsAllocated)
+                _handle.Free();
         }
     }
 

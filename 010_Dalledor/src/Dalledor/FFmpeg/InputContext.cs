@@ -10,7 +10,7 @@ namespace Dalledor.FFmpeg
     /// <summary>
     /// Input (demuxing, reading from the URL or stream) format context.
     /// </summary>
-    public sealed unsafe class InputContext : FormatContext
+    public sealed unsafe partial class InputContext : FormatContext
     {
         /// <summary>
         /// Null means pause support is not known.

@@ -8,7 +8,7 @@ namespace Dalledor.FFmpeg
     /// <summary>
     /// Readable media stream associated with <see cref="InputContext"/> container.
     /// </summary>
-    public sealed unsafe class InputMediaStream : MediaStream, IInputMediaStream
+    public sealed unsafe partial class InputMediaStream : MediaStream, IInputMediaStream
     {
         private IPacketReceiver[] _packetReceivers;
 

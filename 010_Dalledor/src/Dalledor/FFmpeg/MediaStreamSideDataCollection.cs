@@ -5,7 +5,7 @@ namespace Dalledor.FFmpeg;
 /// <summary>
 /// Side data read straight from the native stream; every access reflects current native state.
 /// </summary>
-public class MediaStreamSideDataCollection : PacketSideDataCollectionBase
+public partial class MediaStreamSideDataCollection : PacketSideDataCollectionBase
 {
     internal MediaStreamSideDataCollection(MediaStream stream)
     {

@@ -1,3 +1,6 @@
+using FFmpeg;
+using System.Runtime.CompilerServices;
+
 namespace Dalledor.FFmpeg;
 
 public sealed unsafe partial class Packet : IDisposable, ICloneable

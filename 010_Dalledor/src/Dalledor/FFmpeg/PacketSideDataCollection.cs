@@ -1,3 +1,8 @@
+using FFmpeg;
+using System.Collections;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
 namespace Dalledor.FFmpeg;
 
 public abstract unsafe partial class PacketSideDataCollectionBase : IReadOnlyList<PacketSideData>

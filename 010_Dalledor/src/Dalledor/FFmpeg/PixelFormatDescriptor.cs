@@ -1,3 +1,5 @@
+using FFmpeg;
+
 namespace Dalledor.FFmpeg;
 
 /// <summary>

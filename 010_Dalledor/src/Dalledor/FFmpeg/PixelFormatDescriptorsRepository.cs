@@ -1,3 +1,7 @@
+using FFmpeg;
+using System.Collections;
+using System.ComponentModel;
+
 namespace Dalledor.FFmpeg;
 
 [EditorBrowsable(EditorBrowsableState.Never)]

@@ -1,3 +1,6 @@
+using FFmpeg;
+using System.Runtime.CompilerServices;
+
 namespace Dalledor.FFmpeg;
 
 public readonly record struct ProducerReferenceTime(long WallClock, int Flags = 0)

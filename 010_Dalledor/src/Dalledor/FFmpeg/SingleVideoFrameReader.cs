@@ -134,7 +134,7 @@ namespace Dalledor.FFmpeg
 
                             // End of input, or any other failure before a packet of this stream
                             // arrives, ends the read with an exception.
-                            if (result != FFmpegResult.Success)
+                            if (result != ReadPacketStatus.Success)
                             {
                                 throw new FFmpegException("Failed to read packet.");
                             }
@@ -178,7 +178,7 @@ namespace Dalledor.FFmpeg
                 {
                     var result = codecContext.ReceiveFrame(videoFrame);
 
-                    if (result != FFmpegResult.Success)
+                    if (result != ReceiveFrameResult.Success)
                     {
                         throw new FFmpegException("Failed to decode image.");
                     }

@@ -7,11 +7,17 @@ namespace Dalledor.FFmpeg;
 /// <summary>Представляет обертку контрактов обратного вызова потоков, которая использует функциональность <see cref="Span{T}"/> для интеграции в операции. </summary>
 public abstract class SpanIOContextCallbacks : IOContextCallbacks
 {
+    protected SpanIOContextCallbacks()
+    {
+        read_packet_callback = ReadPacket;
+        write_packet_callback = WritePacket;
+        seek_callback = Seek;
+    }
+
     /// <summary>
     /// Entry point called from native code with the cdecl convention; exceptions must not escape
     /// into the native caller.
     /// </summary>
-    [UnmanagedCallersOnly(CallConvs = new[] { typeof(System.Runtime.CompilerServices.CallConvCdecl) })]
     private static unsafe int ReadPacket(void* opaque, byte* buf, int buf_size)
     {
         // Валидация параметров
@@ -27,7 +33,6 @@ public abstract class SpanIOContextCallbacks : IOContextCallbacks
         return callbacks.ReadPacket(new Span<byte>(buf, buf_size));
     }
 
-    [UnmanagedCallersOnly(CallConvs = new[] { typeof(System.Runtime.CompilerServices.CallConvCdecl) })]
     private static unsafe int WritePacket(void* opaque, byte* buf, int buf_size)
     {
         // Валидация параметров
@@ -41,7 +46,6 @@ public abstract class SpanIOContextCallbacks : IOContextCallbacks
         return callbacks.WritePacket(new ReadOnlySpan<byte>(buf, buf_size));
     }
 
-    [UnmanagedCallersOnly(CallConvs = new[] { typeof(System.Runtime.CompilerServices.CallConvCdecl) })]
     private static unsafe long Seek(void* opaque, long offset, int whence)
     {
         // Валидация параметров

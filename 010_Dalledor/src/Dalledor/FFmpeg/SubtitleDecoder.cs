@@ -7,7 +7,7 @@ namespace Dalledor.FFmpeg
     /// </summary>
     /// <seealso cref="DisposableBase"/>
     /// <seealso cref="IDecoder"/>
-    public class SubtitleDecoder : DisposableBase, IDecoder
+    public partial class SubtitleDecoder : DisposableBase, IDecoder
     {
         private readonly IDecoderCodecContextFactory _decoderCodecContextFactory;
         private IInputMediaStream _stream;

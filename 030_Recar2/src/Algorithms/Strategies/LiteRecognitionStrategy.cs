@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.Models;
 using Dalledor;
 using Dalledor.Diagnostics.Logs;

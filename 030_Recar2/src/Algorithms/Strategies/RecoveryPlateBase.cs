@@ -12,8 +12,6 @@ using Dalledor.IPL.Algorithms;
 using Dalledor.Primitives;
 using Dalledor.Verify;
 using Recar2.Algorithms.Preprocessing;
-using Recar2.Algorithms.Preprocessing.Labeling;
-using Recar2.Algorithms.Preprocessing.Recog;
 using Recar2.Models;
 
 namespace Recar2.Algorithms.Strategies

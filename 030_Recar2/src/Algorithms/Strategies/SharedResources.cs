@@ -2,8 +2,6 @@ using System;
 using Dalledor;
 using Dalledor.Modeling;
 using Dalledor.Verify;
-using Recar2.Algorithms.Preprocessing.Labeling;
-using Recar2.Enums;
 using Recar2.Models;
 
 namespace Recar2.Algorithms.Strategies

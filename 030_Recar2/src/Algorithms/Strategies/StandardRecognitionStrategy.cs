@@ -3,6 +3,7 @@ using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
 using Dalledor.Primitives;
 using Dalledor.Verify;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.Models;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using Dalledor;
 using Recar2.Algorithms.Preprocessing;
-using Recar2.Algorithms.Preprocessing.Labeling;
-using Recar2.Algorithms.Preprocessing.Recog;
 using Recar2.Models;
 using System.Collections.Generic;
 using System.Linq;

@@ -159,9 +159,9 @@ namespace Recar2.Algorithms
                     Defaults.UsePlateSizeSpecifiedLimitsInRecognitionStage);
 
                 RecognitionMethod recognitionMethod;
-                // When no RecognitionMethod was saved, it is inferred from localization. A
-                // Standard or unknown localization also overrides the detection type read above
-                // with motion detection.
+                // When no RecognitionMethod was saved, it is inferred from localization. Any
+                // localization but YOLO also overrides the detection type read above with motion
+                // detection.
                 if (reader.TryReadParameter(nameof(RecognitionMethod), out RecognitionMethod readRecognitionMethod))
                 {
                     recognitionMethod = readRecognitionMethod;
@@ -170,7 +170,6 @@ namespace Recar2.Algorithms
                 {
                     switch (processingStrategy.Localization)
                     {
-                        case LocalizationStrategy.Standard:
                         default:
                         {
                             recognitionMethod = Algorithms.RecognitionMethod.Standard;

@@ -48,6 +48,25 @@ namespace Recar2.Algorithms
 		}
 
 		/// <summary>
+		/// Reads a plate size saved by WriteCustomParameter; a missing child falls back to def, and
+		/// a missing attribute to def's value.
+		/// </summary>
+		public static PlateSize TryReadCustomParameter(this IObjectStorageReader reader, string name, PlateSize def)
+		{
+			var sizeStorageReader = reader.TryGetChildStorage(name);
+			if (sizeStorageReader == null)
+				return def;
+
+			return new PlateSize(
+				sizeStorageReader.TryReadAttribute("Mode", def.Mode),
+				new RectangleD(
+					sizeStorageReader.TryReadAttribute("X", def.Position.X),
+					sizeStorageReader.TryReadAttribute("Y", def.Position.Y),
+					sizeStorageReader.TryReadAttribute("Width", def.Position.Width),
+					sizeStorageReader.TryReadAttribute("Height", def.Position.Height)));
+		}
+
+		/// <summary>
 		/// Mode and the rectangle are flattened into attributes of a single child object.
 		/// </summary>
 		public static void WriteCustomParameter(this IObjectStorageWriter writer, string name, PlateSize size) {

@@ -7,6 +7,7 @@ namespace Recar2.Algorithms
     using System.Globalization;
     using System.Linq;
     using System.Text;
+    using Recar2.Algorithms.Preprocessing;
 
     /// <summary>
     /// Represents a decision regarding a recognized license plate.

@@ -3,7 +3,7 @@ namespace Recar2.Algorithms
 	using System.Collections.Generic;
 	using Dalledor;
 
-	internal static class Extensions
+	internal static partial class Extensions
 	{
 		/// <summary>
 		/// Walks from startIndex by step, which may be negative, and stops at either end of the

@@ -2,13 +2,10 @@ using System.Linq;
 
 using Dalledor;
 using Dalledor.IPL.Primitives;
-using Dalledor.Measurement;
 using Dalledor.Primitives;
 using Dalledor.Verify;
 
 using Recar2.Algorithms.Preprocessing;
-using Recar2.PlateStencil;
-using Recar2.PlateStencil.Classificators;
 
 namespace Recar2.Algorithms
 {
@@ -136,7 +133,7 @@ namespace Recar2.Algorithms
         /// the first position of the plate according to its allowed alphabet, the same symbol will fit
         /// any other digital place of the license plate despite its own restrictions.
         /// </remarks>
-        public static bool IsCorrectSymbol(this PlateStencil.PlateStencil stencil, string symbol, int position)
+        public static bool IsCorrectSymbol(this PlateStencil stencil, string symbol, int position)
         {
             Argument.IsNotNull(stencil, nameof(stencil));
             Argument.IsNeitherNullNorEmpty(symbol, nameof(symbol));

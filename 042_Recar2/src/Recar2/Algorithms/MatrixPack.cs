@@ -5,6 +5,7 @@ using Dalledor.Primitives;
 using Dalledor.Verify;
 
 using Recar2.Algorithms.Preprocessing;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 
 namespace Recar2.Algorithms

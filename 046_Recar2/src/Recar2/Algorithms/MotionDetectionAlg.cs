@@ -5,6 +5,7 @@ using Dalledor;
 using Dalledor.AppServices;
 using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
+using Recar2.Algorithms.Preprocessing;
 
 namespace Recar2.Algorithms
 {

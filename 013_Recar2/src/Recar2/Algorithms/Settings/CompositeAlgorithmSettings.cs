@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Dalledor;
 using Dalledor.Localization;
 using Dalledor.Setup.Settings;
@@ -156,9 +159,9 @@ public sealed class CompositeAlgorithmSettings : AlgorithmSettingsBase<Composite
                     return Enum.GetValues(typeof(LocalizationStrategy)).Cast<LocalizationStrategy>();
                 }
 
-                // Without a 64-bit process, HOG is removed from the localization choices while
+                // Without a 64-bit process, YOLO is removed from the localization choices while
                 // every other strategy stays.
-                return Enum.GetValues(typeof(LocalizationStrategy)).Cast<LocalizationStrategy>().Where(s => s != Algorithms.LocalizationStrategy.HOG);
+                return Enum.GetValues(typeof(LocalizationStrategy)).Cast<LocalizationStrategy>().Where(s => s != Algorithms.LocalizationStrategy.YoloLocalization);
             }
         }
 
@@ -171,9 +174,9 @@ public sealed class CompositeAlgorithmSettings : AlgorithmSettingsBase<Composite
                     return Enum.GetValues(typeof(VehicleDetectionType)).Cast<VehicleDetectionType>();
                 }
 
-                // In a 32-bit process vehicle detection offers only None, whatever other detection
+                // In a 32-bit process vehicle detection offers only motion detection, whatever other detection
                 // types exist.
-                return new List<VehicleDetectionType> { VehicleDetectionType.None };
+                return new List<VehicleDetectionType> { VehicleDetectionType.MotionDetectionStrategy };
             }
         }
 
@@ -186,8 +189,8 @@ public sealed class CompositeAlgorithmSettings : AlgorithmSettingsBase<Composite
                     return Enum.GetValues(typeof(RecognitionMethod)).Cast<RecognitionMethod>();
                 }
 
-                // In a 32-bit process the recognition method is limited to OCR.
-                return Enum.GetValues(typeof(RecognitionMethod)).Cast<RecognitionMethod>().Where(method => method == Algorithms.RecognitionMethod.OCR);
+                // In a 32-bit process the recognition method is limited to Standard.
+                return Enum.GetValues(typeof(RecognitionMethod)).Cast<RecognitionMethod>().Where(method => method == Algorithms.RecognitionMethod.Standard);
             }
         }
 

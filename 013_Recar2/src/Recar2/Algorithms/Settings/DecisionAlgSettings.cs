@@ -2,7 +2,6 @@ using System;
 using Dalledor;
 using Dalledor.Localization;
 using Dalledor.Setup.Settings;
-using Recar2.Algorithms.Cfg;
 
 
 namespace Recar2.Algorithms.Settings {

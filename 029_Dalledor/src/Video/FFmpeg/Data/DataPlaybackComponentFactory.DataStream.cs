@@ -17,7 +17,7 @@ namespace Dalledor.Video.FFmpeg.Data
         {
             private readonly DataPlaybackComponentFactory<T> _factory;
             private readonly MetadataContainer _metadataContainer;
-            private Framework.DataReceivedDelegate<T>[] _subscriptions;
+            private Dalledor.Framework.DataReceivedDelegate<T>[] _subscriptions;
 
             public DataStreamImpl(
                 IImageSource imageSource,
@@ -49,7 +49,7 @@ namespace Dalledor.Video.FFmpeg.Data
 
             private IDataStreamMetadataProvider<T> MetadataProvider { get; }
 
-            public IDisposable Subscribe(Framework.DataReceivedDelegate<T> onDataReceived)
+            public IDisposable Subscribe(Dalledor.Framework.DataReceivedDelegate<T> onDataReceived)
             {
                 Verify.Argument.IsNotNull(onDataReceived, nameof(onDataReceived));
                 Verify.State.IsNotDisposed(this, IsDisposed);
@@ -61,7 +61,7 @@ namespace Dalledor.Video.FFmpeg.Data
                 return new SubscriptionToken(this, onDataReceived);
             }
 
-            private void Unsubscribe(Framework.DataReceivedDelegate<T> onDataReceived) =>
+            private void Unsubscribe(Dalledor.Framework.DataReceivedDelegate<T> onDataReceived) =>
                 Framework.ImmutableArray.Remove(ref _subscriptions, onDataReceived);
 
             public void Publish(IPacketInfo packetInfo, T data)
@@ -95,9 +95,9 @@ namespace Dalledor.Video.FFmpeg.Data
             private sealed class SubscriptionToken : IDisposable
             {
                 private readonly DataStreamImpl _owner;
-                private Framework.DataReceivedDelegate<T> _onDataReceived;
+                private Dalledor.Framework.DataReceivedDelegate<T> _onDataReceived;
 
-                public SubscriptionToken(DataStreamImpl owner, Framework.DataReceivedDelegate<T> onDataReceived)
+                public SubscriptionToken(DataStreamImpl owner, Dalledor.Framework.DataReceivedDelegate<T> onDataReceived)
                 {
                     _owner = owner;
                     _onDataReceived = onDataReceived;

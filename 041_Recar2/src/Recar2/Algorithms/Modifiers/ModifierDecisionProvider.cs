@@ -1,4 +1,3 @@
-using Recar2.Algorithms.Errors;
 using System;
 using System.Collections.Generic;
 

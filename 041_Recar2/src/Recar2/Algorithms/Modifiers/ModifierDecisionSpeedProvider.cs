@@ -1,4 +1,3 @@
-using Recar2.Algorithms.Errors;
 using System.Collections.Generic;
 
 namespace Recar2.Algorithms.Modifiers

@@ -1,0 +1,11 @@
+namespace Dalledor.FFmpeg;
+
+/// <summary>
+/// What the playback components see of the playback they belong to.
+/// </summary>
+public interface IPlaybackContext
+{
+    object SyncRoot { get; }
+
+    bool IsStopRequested { get; }
+}

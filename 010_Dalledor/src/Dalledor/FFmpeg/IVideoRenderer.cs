@@ -1,0 +1,9 @@
+namespace Dalledor.FFmpeg;
+
+/// <summary>
+/// Shows the decoded video frames.
+/// </summary>
+public interface IVideoRenderer
+{
+    void RenderFrame(IPacketInfo packetInfo, VideoFrame frame);
+}

@@ -109,11 +109,11 @@ public sealed class Settings
         get
         {
             // This reads the live repository that RegisterSettings created last.
-            return Repository[nspace, name].GetValue();
+            return ((Dalledor.Setup.Settings.ISetting)Repository[nspace, name]).GetValue();
         }
         set
         {
-            Repository[nspace, name].SetValue(value);
+            ((Dalledor.Setup.Settings.ISetting)Repository[nspace, name]).SetValue(value);
         }
     }
 

@@ -227,21 +227,21 @@ namespace Recar2
                         () => _compositeSettings.IsVehicleTypeClassificationEnabled.Value,
                         val => _compositeSettings.IsVehicleTypeClassificationEnabled.Value = val),
                     "IsVehicleTypeClassificationEnabled", "IsVehicleTypeClassificationEnabled", null, true, string.Empty,
-                    defVal: CompositeAlgorithmParameters.Defaults.IsVehicleTypeClassificationEnabled);
+                    def: CompositeAlgorithmParameters.Defaults.IsVehicleTypeClassificationEnabled);
 
                 IsSpecialTransportClassificationEnabled = new BooleanSetting(
                     new GetAndSetSettingValueStorage<bool>(
                         () => _compositeSettings.IsSpecialTransportClassificationEnabled.Value,
                         val => _compositeSettings.IsSpecialTransportClassificationEnabled.Value = val),
                     "IsSpecialTransportClassificationEnabled", "IsSpecialTransportClassificationEnabled",
-                    null, true, string.Empty, defVal: CompositeAlgorithmParameters.Defaults.IsSpecialTransportClassificationEnabled);
+                    null, true, string.Empty, def: CompositeAlgorithmParameters.Defaults.IsSpecialTransportClassificationEnabled);
                 
                 IsInvertingColorsOnLprNet = new BooleanSetting(
                     new GetAndSetSettingValueStorage<bool>(
                         () => _compositeSettings.IsInvertingColorsOnLPRNet.Value,
                         val => _compositeSettings.IsInvertingColorsOnLPRNet.Value = val),
                     "IsInvertingColorsOnLprNet", "IsInvertingColorsOnLprNet", null, true, string.Empty, 
-                    defVal: CompositeAlgorithmParameters.Defaults.IsInvertingColorsOnLPRNet);
+                    def: CompositeAlgorithmParameters.Defaults.IsInvertingColorsOnLPRNet);
 
                 QuadWarp = new EnumSetting<QuadWarpType>(
                     new GetAndSetSettingValueStorage<QuadWarpType>(

@@ -532,7 +532,7 @@ namespace Recar2
             // and there is nothing to release.
             if (args.LinkedVideoFrames == null || args.LinkedVideoFrames.Count == 0)
             {
-                return Preallocated<LinkedVideoFrame>.EmptyArray;
+                return Dalledor.Framework.Preallocated<LinkedVideoFrame>.EmptyArray;
             }
 
             var result = new LinkedVideoFrame[args.LinkedVideoFrames.Count];

@@ -12,7 +12,7 @@ namespace Dalledor.Video.Controls
 		public ExtFrameImage(int slotId)
 		{
 			SlotId = slotId;
-			ScrollStyle = ScrollStyle.Hide;
+			ScrollStyle = ScrollStyle.NoScroll;
 			FrameValidation = true;
 		}
 

@@ -407,7 +407,7 @@ namespace Dalledor.Video.Controls
                 VideoGridSlot[] slots = _slots.ToArray();
                 // Listeners get a last changed event to a null layout with no new slots before the
                 // controls are detached and disposed.
-                OnVideoGridLayoutChanged(new VideoGridLayoutChangedEventArgs(VideoGridLayout, null, slots, Framework.Preallocated<VideoGridSlot>.EmptyArray));
+                OnVideoGridLayoutChanged(new VideoGridLayoutChangedEventArgs(VideoGridLayout, null, slots, Dalledor.Framework.Preallocated<VideoGridSlot>.EmptyArray));
 
                 DisposeCurrentLayout();
 

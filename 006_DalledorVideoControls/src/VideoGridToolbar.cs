@@ -81,7 +81,7 @@ namespace Dalledor.Video.Controls
                 base.OnSizeChanged(e);
             }
 
-            protected override void OnDeviceDpiChanged(DeviceDpiChangedEventArgs e)
+            protected internal override void OnDeviceDpiChanged(DeviceDpiChangedEventArgs e)
             {
                 ArrangeChildren();
                 base.OnDeviceDpiChanged(e);

@@ -9,6 +9,7 @@ using Dalledor.Widgets;
 
 namespace Dalledor.Video.Controls
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Group of toolbar buttons under a header row. Children are laid out left to right as squares
 	/// and the group's width follows them.

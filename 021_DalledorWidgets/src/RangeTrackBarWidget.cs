@@ -7,6 +7,7 @@ using Dalledor.Widgets.Primitives;
 
 namespace Dalledor.Widgets
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Horizontal slider with two thumbs selecting Value1 &lt;= Value2 within [Minimum, Maximum];
 	/// the span between the thumbs is drawn highlighted over a track line.

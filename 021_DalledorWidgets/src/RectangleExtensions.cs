@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using Dalledor.Widgets.Native;
+using Native;
 
 namespace Dalledor.Widgets
 {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Dalledor.GdiPlus;
-using Dalledor.Native;
+using Native;
 using Dalledor.OpenGL;
 
 namespace Dalledor.Widgets

@@ -20,10 +20,10 @@ namespace Dalledor.Widgets
             Y = y;
             Delta = delta;
         }
-        public MouseButtons Buttons { get; private set; }
-        public int X { get; private set; }
-        public int Y { get; private set; }
-        public int Delta { get; private set; }
+        public MouseButtons Buttons { get; internal set; }
+        public int X { get; internal set; }
+        public int Y { get; internal set; }
+        public int Delta { get; internal set; }
         /// <summary>
         /// Every value is replaced; anything not given goes back to its default instead of keeping
         /// the old value.

@@ -150,9 +150,9 @@ namespace Dalledor.Video.FFmpeg.WinForms
 
         private void DisplayParameters(RTSPParameters parameters)
         {
-            // Default is shown as all three transports allowed, matching how CaptureRTSPParameters
-            // maps all three checked back to Default.
-            if (parameters.Transport == RTSPTransport.Default)
+            // Any is shown as all three transports allowed, matching how CaptureRTSPParameters
+            // maps all three checked back to Any.
+            if (parameters.Transport == RTSPTransport.Any)
             {
                 _chkTCP.Checked = true;
                 _chkUDP.Checked = true;
@@ -188,8 +188,8 @@ namespace Dalledor.Video.FFmpeg.WinForms
 
         private RTSPParameters CaptureRTSPParameters()
         {
-            var transport = RTSPTransport.Default;
-            // When all three boxes are checked, the value stays Default instead of listing each
+            var transport = RTSPTransport.Any;
+            // When all three boxes are checked, the value stays Any instead of listing each
             // flag. This keeps the round trip with DisplayParameters stable.
             if (!_chkTCP.Checked || !_chkUDP.Checked || !_chkUDPMulticast.Checked)
             {

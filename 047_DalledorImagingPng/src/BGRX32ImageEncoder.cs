@@ -39,7 +39,7 @@ internal sealed unsafe class BGRX32ImageEncoder
                         dst[d + 2] = src[s];
                     }
 
-                    libpng.png_write_row(png, dst);
+                    libpng_writing.png_write_row(png, dst);
                 }
             }
         }

@@ -30,7 +30,7 @@ internal unsafe class DirectPackedImageEncoder : InternalImageEncoder
 
                 if (swapped == null)
                 {
-                    libpng.png_write_row(png, row);
+                    libpng_writing.png_write_row(png, row);
                     continue;
                 }
 
@@ -42,7 +42,7 @@ internal unsafe class DirectPackedImageEncoder : InternalImageEncoder
                         dst[i + 1] = row[i];
                     }
 
-                    libpng.png_write_row(png, dst);
+                    libpng_writing.png_write_row(png, dst);
                 }
             }
         }

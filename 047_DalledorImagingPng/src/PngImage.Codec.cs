@@ -63,7 +63,7 @@ public static partial class PngImage
 		libpng.png_set_compression_level(png, options.CompressionLevel);
 		libpng.png_set_IHDR(png, info, (uint)source.Width, (uint)source.Height, encoder.BitDepth, encoder.ColorType,
 			(int)options.InterlaceType, (int)options.CompressionType, (int)options.FilterType);
-		libpng.png_write_info(png, info);
+		libpng_writing.png_write_info(png, info);
 
 		if (encoder.SetBGR)
 			libpng.png_set_bgr(png);
@@ -72,7 +72,7 @@ public static partial class PngImage
 
 		encoder.WriteImage(png, passes, source);
 
-		libpng.png_write_end(png, info);
+		libpng_writing.png_write_end(png, info);
 	}
 
 	private static unsafe void EncodeCore(ImageData source, object output, void* writeCallback, void* flushCallback, InternalImageEncoder encoder, PngEncoderOptions? options)
@@ -172,14 +172,14 @@ public static partial class PngImage
 		int bitDepth, colorType, interlaceType, compressionType, filterType;
 
 		libpng.png_set_read_fn(png, ioPointer, readCallback);
-		libpng.png_read_info(png, info);
+		libpng_reading.png_read_info(png, info);
 		libpng.png_get_IHDR(png, info, &width, &height, &bitDepth, &colorType, &interlaceType, &compressionType, &filterType);
 
 		setup = pickTransform(colorType, bitDepth);
 		setup.Configure(png, info, bitDepth, colorType);
 
 		var passes = libpng.png_set_interlace_handling(png);
-		libpng.png_read_update_info(png, info);
+		libpng_reading.png_read_update_info(png, info);
 
 		return passes;
 	}
@@ -198,10 +198,10 @@ public static partial class PngImage
 		for (var pass = 0; pass < passes; pass++)
 		{
 			for (var y = 0; y < height; y++)
-				libpng.png_read_row(png, scan0 + (long)y * stride, null);
+				libpng_reading.png_read_row(png, scan0 + (long)y * stride, null);
 		}
 
-		libpng.png_read_end(png, null);
+		libpng_reading.png_read_end(png, null);
 
 		// PNG keeps 16-bit samples big-endian; Y16 image data holds them in machine order.
 		if (setup.TargetFormat == ImageDataFormat.Y16 && BitConverter.IsLittleEndian)

@@ -90,7 +90,7 @@ internal abstract unsafe class YUVImageEncoder
                         dst[d + 2] = ToComponent(yy, YUV_to_RGB.BUMultiplier * cu);
                     }
 
-                    libpng.png_write_row(png, dst);
+                    libpng_writing.png_write_row(png, dst);
                 }
             }
         }

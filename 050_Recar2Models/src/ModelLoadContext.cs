@@ -112,7 +112,7 @@ namespace Recar2.Models
             XElement specialNode = element.Element("Specialized");
             if (specialNode == null)
             {
-                MathModels = new MathModelsCollection(generalMathModel);
+                MathModels = new MathModelsCollection(generalMathModel, null);
                 return;
             }
 

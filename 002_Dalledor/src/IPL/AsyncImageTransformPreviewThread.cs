@@ -1,3 +1,4 @@
+using System.Threading;
 using Dalledor.AppServices;
 using Dalledor.Framework;
 using Dalledor.Imaging;

@@ -10,6 +10,7 @@ using Dalledor.Widgets.Primitives;
 
 namespace Dalledor.IPL
 {
+    using Math = System.Math;
     internal class CorrectDistortionTransformView : UserControl, IImageTransformParametersView<CorrectDistortionImageTransformParameters>
     {
         #region Public Events

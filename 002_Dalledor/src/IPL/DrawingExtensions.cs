@@ -3,6 +3,7 @@ using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 
 namespace Dalledor.IPL;
+using Math = System.Math;
 
 /// <summary>
 ///  Provides extension methods for drawing primitives and matrices.

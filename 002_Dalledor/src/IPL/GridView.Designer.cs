@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 namespace Dalledor.IPL;
 
 partial class GridView

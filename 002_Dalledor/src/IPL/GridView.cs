@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using Dalledor.Widgets;
 
 namespace Dalledor.IPL;

@@ -334,8 +334,8 @@ namespace Dalledor.IPL
         private readonly LinearContrastAlg _alg;
         private readonly Video.IImageProvider _source;
 
-        private readonly Imaging.IImageMatrix _matrix;
-        private readonly Imaging.IImageMatrix _transformedMatrix;
+        private readonly Dalledor.Imaging.IImageMatrix _matrix;
+        private readonly Dalledor.Imaging.IImageMatrix _transformedMatrix;
 
         private bool _updating;
 
@@ -349,9 +349,9 @@ namespace Dalledor.IPL
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.NumericUpDown _numK1;
         private System.Windows.Forms.GroupBox _grBoxBaseImage;
-        private Imaging.ScrollImage _baseImage;
+        private Dalledor.Imaging.ScrollImage _baseImage;
         private System.Windows.Forms.GroupBox _grBoxResImage;
-        private Imaging.ScrollImage _resImage;
+        private Dalledor.Imaging.ScrollImage _resImage;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.NumericUpDown _numXn;
         private System.Windows.Forms.ToolTip toolTip1;

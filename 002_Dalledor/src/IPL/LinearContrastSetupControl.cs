@@ -50,8 +50,8 @@ namespace Dalledor.IPL
                 }
                 else
                 {
-                    _matrix = new Imaging.Matrix();
-                    _transformedMatrix = new Imaging.Matrix();
+                    _matrix = new Dalledor.Imaging.Matrix();
+                    _transformedMatrix = new Dalledor.Imaging.Matrix();
                 }
             }
 
@@ -83,7 +83,7 @@ namespace Dalledor.IPL
             // A matrix of a usable type is returned as is. Otherwise one of the same size is
             // allocated, and ColorMatrix is preferred. If neither type is supported, an
             // ArgumentException is thrown.
-            if(original is Imaging.Matrix || original is ColorMatrix)
+            if(original is Dalledor.Imaging.Matrix || original is ColorMatrix)
             {
                 return original;
             }
@@ -93,9 +93,9 @@ namespace Dalledor.IPL
                 return new ColorMatrix(original.Width, original.Height);
             }
 
-            if(provider.MatrixSupported<Imaging.Matrix>())
+            if(provider.MatrixSupported<Dalledor.Imaging.Matrix>())
             {
-                return new Imaging.Matrix(original.Width, original.Height);
+                return new Dalledor.Imaging.Matrix(original.Width, original.Height);
             }
 
             throw new ArgumentException(Locale.Current.GetString(LocalizationScope.GetFullStringId(nameof(ArgumentException))), nameof(provider));

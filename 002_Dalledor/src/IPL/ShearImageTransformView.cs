@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Dalledor.IPL.Parameters;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Verify;
@@ -10,6 +9,7 @@ using Dalledor.Widgets.Primitives;
 using WidgetFlags = Dalledor.Widgets.WidgetFlags;
 
 namespace Dalledor.IPL;
+using Math = System.Math;
 
 /// <summary>
 /// A settings panel for the shear step. The checkbox gates all editing, and each axis pairs a

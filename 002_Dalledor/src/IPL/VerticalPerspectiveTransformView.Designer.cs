@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Windows.Forms;
 using Dalledor.Widgets;
 using System.ComponentModel;
 

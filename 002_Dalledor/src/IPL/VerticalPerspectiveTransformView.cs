@@ -1,9 +1,12 @@
+using System.Drawing;
+using System.Windows.Forms;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Widgets;
 using Dalledor.Widgets.Primitives;
 
 namespace Dalledor.IPL;
+using Math = System.Math;
 
 internal partial class VerticalPerspectiveTransformView : UserControl, IImageTransformParametersView<VerticalPerspectiveTransformParameters>
 {

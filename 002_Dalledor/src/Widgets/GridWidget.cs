@@ -6,6 +6,7 @@ using Dalledor.OpenGL;
 
 namespace Dalledor.Widgets
 {
+    using Math = System.Math;
     internal class GridWidgetParams
     {
         public int Offset { get; set; }

@@ -5,6 +5,7 @@ using Dalledor.Localization;
 
 namespace Dalledor.Widgets
 {
+    using Math = System.Math;
     /// <summary>
     /// Icon followed by up to two lines of text, the first in the upper half of the height and the
     /// second in the lower half.

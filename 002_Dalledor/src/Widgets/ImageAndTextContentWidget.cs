@@ -5,6 +5,7 @@ using Dalledor.Localization;
 
 namespace Dalledor.Widgets
 {
+    using Math = System.Math;
     /// <summary>
     /// Icon followed by one line of text, vertically centered in the widget.
     /// </summary>

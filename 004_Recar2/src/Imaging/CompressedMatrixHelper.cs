@@ -2,6 +2,8 @@ using Dalledor;
 using Dalledor.Imaging;
 using Dalledor.Imaging.Jpeg;
 using Dalledor.Imaging.Png;
+using JpegImage = Dalledor.Imaging.Jpeg.JpegImage;
+using PngImage = Dalledor.Imaging.Png.PngImage;
 using System;
 using System.IO;
 

@@ -3,6 +3,8 @@ using Dalledor.AppServices;
 using Dalledor.Imaging;
 using Dalledor.Imaging.Jpeg;
 using Dalledor.Imaging.Png;
+using JpegImage = Dalledor.Imaging.Jpeg.JpegImage;
+using PngImage = Dalledor.Imaging.Png.PngImage;
 using System;
 using System.IO;
 using System.Threading.Tasks;

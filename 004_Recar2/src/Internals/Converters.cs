@@ -14,29 +14,29 @@ namespace Internals
 	internal static class Converters
 	{
         /// <summary>
-        /// The strategy names differ between the two sides, so the pairing is fixed here. For
-        /// example Vega maps to Lite and Lite maps back to Vega.
+        /// The two sides are separate types, so the pairing is fixed here. For example Lite maps
+        /// to Lite and back.
         /// </summary>
-        public static ProcessingStrategy FromInternal(this LocalizationStrategy value)
+        public static ProcessingStrategy FromInternal(LocalizationStrategy value)
         {
 			switch (value)
 			{
-				case LocalizationStrategy.Altair: return ProcessingStrategy.PreLocalization;
-				case LocalizationStrategy.Vega: return ProcessingStrategy.Lite;
-				case LocalizationStrategy.Rigel: return ProcessingStrategy.YoloLocalization;
+				case LocalizationStrategy.PreLocalization: return ProcessingStrategy.PreLocalization;
+				case LocalizationStrategy.Lite: return ProcessingStrategy.Lite;
+				case LocalizationStrategy.YoloLocalization: return ProcessingStrategy.YoloLocalization;
 				// Any value outside the listed members, including an out-of-range cast integer,
 				// throws instead of falling back to a default strategy.
 				default: throw new ArgumentOutOfRangeException(nameof(value), value, null);
 			}
 		}
 
-        public static LocalizationStrategy ToInternal(this ProcessingStrategy value)
+        public static LocalizationStrategy ToInternal(ProcessingStrategy value)
         {
 			switch (value)
 			{
-				case ProcessingStrategy.PreLocalization: return LocalizationStrategy.Altair;
-				case ProcessingStrategy.Lite: return LocalizationStrategy.Vega;
-				case ProcessingStrategy.YoloLocalization: return LocalizationStrategy.Rigel;
+				case ProcessingStrategy.PreLocalization: return LocalizationStrategy.PreLocalization;
+				case ProcessingStrategy.Lite: return LocalizationStrategy.Lite;
+				case ProcessingStrategy.YoloLocalization: return LocalizationStrategy.YoloLocalization;
 				default: throw new ArgumentOutOfRangeException(nameof(value), value, null);
 			}
 		}
@@ -45,7 +45,7 @@ namespace Internals
 		/// Relative and Pixel have the same names on both sides, but the enums are separate types
 		/// and may have different underlying values, so the mapping goes by name.
 		/// </summary>
-		public static ZoneSizeMode FromInternal(this PlateSizeMode mode)
+		public static ZoneSizeMode FromInternal(PlateSizeMode mode)
         {
 			switch (mode)
 			{
@@ -55,7 +55,7 @@ namespace Internals
 			}
 		}
 
-        public static PlateSizeMode ToInternal(this ZoneSizeMode mode)
+        public static PlateSizeMode ToInternal(ZoneSizeMode mode)
         {
 			switch (mode)
 			{
@@ -69,7 +69,7 @@ namespace Internals
         /// The public and internal ZoneSearchMethod have the same name, so the internal one is
         /// qualified through the Algorithms alias.
         /// </summary>
-        public static ZoneSearchMethod FromInternal(this Algorithms.ZoneSearchMethod method)
+        public static ZoneSearchMethod FromInternal(Algorithms.ZoneSearchMethod method)
         {
 			switch (method)
 			{
@@ -78,7 +78,7 @@ namespace Internals
 				default: throw new ArgumentOutOfRangeException(nameof(method), method, null);
 			}
 		}
-		public static Algorithms.ZoneSearchMethod ToInternal(this ZoneSearchMethod method)
+		public static Algorithms.ZoneSearchMethod ToInternal(ZoneSearchMethod method)
 		{
 			switch (method)
 			{
@@ -88,29 +88,29 @@ namespace Internals
 			}
 		}
 
-		public static RecognitionMethod FromInternal(this Algorithms.RecognitionMethod method)
+		public static RecognitionMethod FromInternal(Algorithms.RecognitionMethod method)
         {
 			switch (method)
 			{
-				// The internal SystemStandard member corresponds to the public Standard member.
-				case Algorithms.RecognitionMethod.SystemStandard: return RecognitionMethod.Standard;
+				// The internal Standard member corresponds to the public Standard member.
+				case Algorithms.RecognitionMethod.Standard: return RecognitionMethod.Standard;
 				case Algorithms.RecognitionMethod.LPRNet: return RecognitionMethod.LPRNet;
 				case Algorithms.RecognitionMethod.StandardAndLPRNet: return RecognitionMethod.StandardAndLPRNet;
 				default: throw new ArgumentOutOfRangeException(nameof(method), method, null);
 			}
 		}
-		public static Algorithms.RecognitionMethod ToInternal(this RecognitionMethod method)
+		public static Algorithms.RecognitionMethod ToInternal(RecognitionMethod method)
 		{
 			switch (method)
 			{
-				case RecognitionMethod.Standard: return Algorithms.RecognitionMethod.SystemStandard;
+				case RecognitionMethod.Standard: return Algorithms.RecognitionMethod.Standard;
 				case RecognitionMethod.LPRNet: return Algorithms.RecognitionMethod.LPRNet;
 				case RecognitionMethod.StandardAndLPRNet: return Algorithms.RecognitionMethod.StandardAndLPRNet;
 				default: throw new ArgumentOutOfRangeException(nameof(method), method, null);
 			}
 		}
 
-		public static VehicleDetectionType FromInternal(this Algorithms.VehicleDetectionType method)
+		public static VehicleDetectionType FromInternal(Algorithms.VehicleDetectionType method)
 		{
 			switch(method)
 			{
@@ -130,7 +130,7 @@ namespace Internals
 			}
 		}
 
-		public static Algorithms.VehicleDetectionType ToInternal(this VehicleDetectionType method)
+		public static Algorithms.VehicleDetectionType ToInternal(VehicleDetectionType method)
 		{
 			switch (method)
 			{
@@ -151,17 +151,17 @@ namespace Internals
 		}
 
 		/// <summary>
-		/// Member names differ here: Standard maps to QuadWarp and Fast maps to FastQuadWarp.
+		/// Member names match here: QuadWarp maps to QuadWarp and FastQuadWarp to FastQuadWarp.
 		/// </summary>
-		public static QuadWarpType FromInternal(this Algorithms.QuadWarpType method)
+		public static QuadWarpType FromInternal(Algorithms.QuadWarpType method)
 		{
 			switch (method)
 			{
-				case Algorithms.QuadWarpType.Standard:
+				case Algorithms.QuadWarpType.QuadWarp:
 					{
 						return QuadWarpType.QuadWarp;
 					}
-					case Algorithms.QuadWarpType.Fast:
+					case Algorithms.QuadWarpType.FastQuadWarp:
 					{
 						return QuadWarpType.FastQuadWarp;
 					}
@@ -169,17 +169,17 @@ namespace Internals
 			}
 		}
 
-		public static Algorithms.QuadWarpType ToInternal(this QuadWarpType method)
+		public static Algorithms.QuadWarpType ToInternal(QuadWarpType method)
 		{
 			switch (method)
 			{
 				case QuadWarpType.QuadWarp:
 					{
-						return Algorithms.QuadWarpType.Standard;
+						return Algorithms.QuadWarpType.QuadWarp;
 					}
 				case QuadWarpType.FastQuadWarp:
 					{
-						return Algorithms.QuadWarpType.Fast;
+						return Algorithms.QuadWarpType.FastQuadWarp;
 					}
 				default: throw new ArgumentOutOfRangeException(nameof(method), method, null);
 			}
@@ -189,7 +189,7 @@ namespace Internals
 		/// All four confidence modes map by name. A new mode with no case throws
 		/// ArgumentOutOfRangeException at run time.
 		/// </summary>
-		public static ConfidenceCalcType FromInternal(this Algorithms.ConfidenceCalcType method)
+		public static ConfidenceCalcType FromInternal(Algorithms.ConfidenceCalcType method)
 		{
 			switch(method)
 			{
@@ -213,7 +213,7 @@ namespace Internals
 			}
 		}
 
-		public static Algorithms.ConfidenceCalcType ToInternal(this ConfidenceCalcType method)
+		public static Algorithms.ConfidenceCalcType ToInternal(ConfidenceCalcType method)
 		{
 			switch (method)
 			{

@@ -19,6 +19,10 @@ namespace Recar2.Core
         /// <summary>
         /// Видео камера контроля стоянки
         /// </summary>
-        ParkingMonitoring
+        ParkingMonitoring,
+        /// <summary>
+        /// Канал только для настройки: у него есть лишь настройки видеоисточника
+        /// </summary>
+        Config
     }
 }

@@ -14,6 +14,7 @@ using Recar2.ProcessUnit;
 namespace Recar2.Core
 {
 	using IKnownPlatesListProvider = Recar2.Algorithms.IKnownPlatesListProvider;
+	using KnownPlate = Recar2.Algorithms.KnownPlate;
 	using MovementDirection = Recar2.Algorithms.MovementDirection;
 
 	/// <summary>

@@ -13,6 +13,7 @@ using Recar2.Models;
 namespace Recar2.Core
 {
     using IStencilWeightsProvider = Recar2.Algorithms.IStencilWeightsProvider;
+    using PlateStencilData = Recar2.Algorithms.PlateStencilData;
 
     /// <summary>
     /// Репозиторий моделей.

@@ -12,7 +12,7 @@ namespace Recar2.ProcessUnit
         #endregion
 
         #region Constructor Distructor
-        public CompositeAdditionalDecisionsGenerator(IReadOnlyList<IAdditionalDecisionsGenerator> decisionsGenerators)
+        public CompositeAdditionalDecisionsGenerator(params IAdditionalDecisionsGenerator[] decisionsGenerators)
         {
             Verify.Argument.IsNotNull(decisionsGenerators, nameof(decisionsGenerators));
 

@@ -14,7 +14,7 @@ namespace Recar2.ProcessUnit
         #endregion
 
         #region Constructor Distructor
-        public CompositeDecisionAggregator(IEnumerable<IDecisionAggregator> decisionAggregators)
+        public CompositeDecisionAggregator(params IDecisionAggregator[] decisionAggregators)
         {
             Verify.Argument.IsNotNull(decisionAggregators, nameof(decisionAggregators));
 

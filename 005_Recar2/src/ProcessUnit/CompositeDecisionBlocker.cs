@@ -12,7 +12,7 @@ namespace Recar2.ProcessUnit
 	/// </summary>
 	internal sealed class CompositeDecisionBlocker : IDecisionBlocker
 	{
-		public CompositeDecisionBlocker (IEnumerable <IDecisionBlocker> decisionBlockers)
+		public CompositeDecisionBlocker (params IDecisionBlocker[] decisionBlockers)
 		{
 		    Argument.IsNotNull ( decisionBlockers, nameof (decisionBlockers));
             // Null entries are dropped and the list is copied once, so later changes to the source

@@ -13,7 +13,7 @@ namespace Recar2.ProcessUnit
 		/// Null modifiers are filtered out and the list is copied, so the source list can change
 		/// afterwards without effect.
 		/// </summary>
-		public CompositeDecisionModifier ( IReadOnlyList <IDecisionModifier> decisionModifiers)
+		public CompositeDecisionModifier ( params IDecisionModifier[] decisionModifiers)
 		{
 		    Argument.IsNotNull ( decisionModifiers, nameof (decisionModifiers));
             _decisionModifiers = decisionModifiers.Where ( m => m != null).ToList ();

@@ -26,10 +26,10 @@ namespace Recar2.ProcessUnit
 		{
 			Argument.IsNotNull ( decision, nameof (decision));
 			var p = _parametersProvider.Parameters;
-			// The last argument is true only in IfLessSimilarity mode; every other mode value
-			// passes false.
+			// The last argument is true only in Last mode, where blocked decisions count as earlier
+			// ones too; in First mode only unblocked decisions do.
 			var d = _decisionHelper.GetDecisionBlockedIsDuplicated (_videoChannel, decision,
-				p.BlockByPrevDecisionMode == BlockByPrevDecisionMode.IfLessSimilarity);
+				p.BlockByPrevDecisionMode == BlockByPrevDecisionMode.Last);
 			// A non-null result is the earlier decision this one repeats, and its number, time and
 			// similarity go into the reason text.
 			if ( d != null)

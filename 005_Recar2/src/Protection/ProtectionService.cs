@@ -341,7 +341,7 @@ namespace Recar2.Protection
 				throw new ProtectionException(ProtectionErrorCode.LicenseDateExpired);
 			}
 
-			DateTimeOffset? dateTimeOffset = new AssemblyInfo(Assembly.GetAssembly(typeof(Recar2.Core.Kernel))!).CommitDate;
+			DateTimeOffset? dateTimeOffset = new AssemblyInfo(Assembly.GetAssembly(typeof(ProtectionService))!).CommitDate;
 
 			// The update-period check applies only when the dongle has no time limit (MaxValue),
 			// i.e. not to trials. It is skipped when the build's commit date is unknown.

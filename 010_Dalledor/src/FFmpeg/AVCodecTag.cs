@@ -9,6 +9,7 @@ namespace FFmpeg
     internal struct AVCodecTag
     {
         public AVCodecID id;
-        public uint tag;
+        /// <summary>unsigned int tag (a FourCC or a WAVE id); read as the int the codec tag wrappers take.</summary>
+        public int tag;
     }
 }

@@ -7,7 +7,7 @@ namespace FFmpeg {
     /// system's library folders) with the major version its binding class is written for.
     /// postproc is optional; every other library is required.
     /// </summary>
-    internal static partial class lib {
+    internal static unsafe partial class lib {
         static lib() {
             var finder = LibraryFinder.GetDefault("FFMPEG");
 

@@ -631,7 +631,7 @@ internal sealed class NeuroNetFPU_double : NeuroNetBase<double>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	private static double Activate(double val)
 	{	// sigmoid shifted by -0.5
-		return 1.0d / (1.0d + Math.Exp(-val)) - 0.5d;
+		return 1.0d / (1.0d + System.Math.Exp(-val)) - 0.5d;
 	}
 
 
@@ -639,7 +639,7 @@ internal sealed class NeuroNetFPU_double : NeuroNetBase<double>
 	private static double ActivateFinal(double val)
 	{	// sigmoid
 		// The final layer uses the unshifted sigmoid, with range (0, 1).
-		return 1.0d / (1.0d + Math.Exp(-val));
+		return 1.0d / (1.0d + System.Math.Exp(-val));
 	}
 
 

@@ -293,7 +293,7 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
             outs = Subtract(outs, UnpackHigh(accum1, accum2));
             // Math.Exp is applied to each lane separately because SSE2 has no vector exponential.
             // Each lane then holds exp(-(sum + activity)) for one of the two neurons.
-            outs = Vector128.Create(Math.Exp(outs.GetElement(0)), Math.Exp(outs.GetElement(1)));
+            outs = Vector128.Create(System.Math.Exp(outs.GetElement(0)), System.Math.Exp(outs.GetElement(1)));
             outs = Divide(Vector128.Create(1.0), Add(Vector128.Create(1.0), outs));
             // Internal layer outputs are shifted down by 0.5, so they fall in (-0.5, 0.5) and not
             // (0, 1). For example, sum + activity = 0 gives exp(0) = 1, then 1 / (1 + 1) = 0.5,
@@ -337,7 +337,7 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
             // subtractions remove both partial sums.
             outs = SubtractScalar(outs, UnpackLow(accum, outs));
             outs = SubtractScalar(outs, UnpackHigh(accum, outs));
-            outs = CreateScalar(Math.Exp(outs.ToScalar()));
+            outs = CreateScalar(System.Math.Exp(outs.ToScalar()));
             outs = SubtractScalar(DivideScalar(CreateScalar(1.0), AddScalar(CreateScalar(1.0), outs)), CreateScalar(0.5));
 
             // Only one double is stored, so the padding slot after the last real output is not
@@ -398,7 +398,7 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
 
             outs = Subtract(outs, UnpackLow(accum1, accum2));
             outs = Subtract(outs, UnpackHigh(accum1, accum2));
-            outs = Vector128.Create(Math.Exp(outs.GetElement(0)), Math.Exp(outs.GetElement(1)));
+            outs = Vector128.Create(System.Math.Exp(outs.GetElement(0)), System.Math.Exp(outs.GetElement(1)));
             // There is no subtraction of 0.5 here: final outputs are plain sigmoid values.
             outs = Divide(Vector128.Create(1.0), Add(Vector128.Create(1.0), outs));
 
@@ -431,7 +431,7 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
             outs = SubtractScalar(Vector128.Create(0.0), LoadScalarVector128(acts));
             outs = SubtractScalar(outs, UnpackLow(accum, outs));
             outs = SubtractScalar(outs, UnpackHigh(accum, outs));
-            outs = CreateScalar(Math.Exp(outs.ToScalar()));
+            outs = CreateScalar(System.Math.Exp(outs.ToScalar()));
             // Unlike the internal-layer tail, the result is not shifted by 0.5.
             outs = DivideScalar(CreateScalar(1.0), AddScalar(CreateScalar(1.0), outs));
 

@@ -120,7 +120,7 @@ internal sealed class RCNReader : IStorageReader
         }
         while (count > 0);
 
-        return BitConverter.ToDouble(_buffer);
+        return BitConverter.ToDouble(_buffer, 0);
     }
 
     private void Skip(int count)
@@ -135,7 +135,7 @@ internal sealed class RCNReader : IStorageReader
 
             do
             {
-                var size = _stream.Read(_buffer, 0, Math.Min(count, _buffer.Length));
+                var size = _stream.Read(_buffer, 0, System.Math.Min(count, _buffer.Length));
 
                 if (size == 0)
                     throw new InvalidDataException();

@@ -143,7 +143,7 @@ namespace Dalledor.Widgets.Styles
             /// </summary>
             private static void GdiFillRectangle(IntPtr hdc, Rectangle rectangle, Color color)
             {
-                var hBrush = Native.Gdi32.CreateSolidBrush(Dalledor.Native.Macro.RGB(color.R, color.G, color.B));
+                var hBrush = Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
 
                 try
                 {
@@ -179,7 +179,7 @@ namespace Dalledor.Widgets.Styles
                 Native.Gdi32.Polyline(hdc, points, polygon.Length);
                 Native.Gdi32.EndPath(hdc);
 
-                var hBrush = Native.Gdi32.CreateSolidBrush(Dalledor.Native.Macro.RGB(color.R, color.G, color.B));
+                var hBrush = Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
 
                 try
                 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Dalledor;
 using Dalledor.Diagnostics.Logs;
-using Dalledor.Diagnostics.Logs.Tracing;
+using static Dalledor.Diagnostics.Logs.Tracing;
 using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;

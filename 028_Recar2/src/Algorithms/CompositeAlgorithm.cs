@@ -1,5 +1,6 @@
 namespace Recar2.Algorithms;
 
+using System.Threading;
 using Dalledor;
 using Dalledor.AppServices;
 using Dalledor.Diagnostics.Logs;

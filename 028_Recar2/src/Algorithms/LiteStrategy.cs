@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalledor;
 using Dalledor.Diagnostics.Logs;
-using Dalledor.Diagnostics.Logs.Tracing;
+using static Dalledor.Diagnostics.Logs.Tracing;
 using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;

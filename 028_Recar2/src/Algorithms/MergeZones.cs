@@ -1,5 +1,6 @@
 namespace Recar2.Algorithms;
 
+using System.Linq;
 using Dalledor.Primitives;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using AlgConstants = Recar2.IXRINO.AlgConstants;
 using System;
 
 namespace Recar2.Algorithms

@@ -1,3 +1,5 @@
+using Dalledor.Framework;
+
 namespace Recar2.Algorithms;
 
 internal static class ListUtility

@@ -1,4 +1,5 @@
 using System;
+using AlgConstants = Recar2.IXRINO.AlgConstants;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Dalledor;

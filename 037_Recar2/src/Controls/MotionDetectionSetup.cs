@@ -13,6 +13,8 @@ using Dalledor.Setup;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Settings;
 using Recar2.Algorithms.UI;
+using MotionDetectionAlgSettings = Recar2.Algorithms.UI.MotionDetectionAlgSettings;
+using Recar2.Algorithms.UI.Video.Algorithm;
 using Recar2.Controls;
 using Recar2.Core;
 using Recar2.Core.UI;

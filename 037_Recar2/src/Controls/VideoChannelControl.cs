@@ -15,6 +15,7 @@ using Dalledor.Setup;
 using Dalledor.Video;
 using Recar2.Algorithms;
 using Recar2.Algorithms.UI;
+using IImageSource = Dalledor.Video.IImageSource;
 using Recar2.Controls;
 using Recar2.Core;
 using Recar2.Core.Forms;

@@ -9,7 +9,6 @@ using Dalledor.Localization.WinForms;
 using Dalledor.Video;
 using Dalledor.Video.FFmpeg;
 using Dalledor.Video.IPConf;
-using Dalledor.Video.IPConf.WinForms;
 using Dalledor.Video.Services;
 using Recar2.Core;
 using Recar2.Onvif;

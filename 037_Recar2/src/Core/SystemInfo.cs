@@ -5,7 +5,6 @@ namespace Recar2.Core
     using System.Globalization;
     using System.Management;
     using Dalledor.Diagnostics.Logs;
-    using Recar2.Shared;
 
     public static class SystemInfo
     {

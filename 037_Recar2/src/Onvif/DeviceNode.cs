@@ -90,7 +90,7 @@ namespace Recar2.Onvif
 				if (Profiles != null && Profiles.Count > 0)
 				{
 					_defaultStreamUri = await media.GetMediaUriAsync(
-						Profiles[0].Token, StreamType.RtpUnicast, TransportProtocol.UDP).ConfigureAwait(false);
+						Profiles[0].Token, Dalledor.Onvif.StreamType.RTPUnicast, TransportProtocol.UDP).ConfigureAwait(false);
 
 					// Ready is set before the snapshot fetch, so a failed preview never turns a
 					// working camera into Error.

@@ -94,7 +94,7 @@ namespace Dalledor.Localization
 
             return descriptor.GetDisplayName(value);
         }
-        public static IStringSource GetDisplayName(object value)
+        public static IStringSource GetDisplayName(this object value)
         {
             Verify.Argument.IsNotNull(value, nameof(value));
             var valueType = value.GetType();

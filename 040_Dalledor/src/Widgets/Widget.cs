@@ -9,7 +9,9 @@ using Native;
 
 namespace Dalledor.Widgets
 {	
-	public class Widget
+	using Math = System.Math;
+
+	public partial class Widget
 	{
 		#region Fields
 
@@ -411,12 +413,15 @@ namespace Dalledor.Widgets
 					if (_host != null)
 					{
 						DetachFromHost(_host);
+						_host.DeviceDpiChanged -= OnHostDeviceDpiChanged;
 					}
 
 					_host = value;
 
 					if (_host != null)
 					{
+						_lastDeviceDpi = _host.DeviceDpi;
+						_host.DeviceDpiChanged += OnHostDeviceDpiChanged;
 						AttachToHost(_host);
 					}
 

@@ -39,6 +39,13 @@ namespace Dalledor.Widgets
         public event EventHandler RenderContextChanged;
 
         /// <summary>
+        /// Occurs when the DPI of the control has changed.
+        /// </summary>
+        public event EventHandler DeviceDpiChanged;
+
+        private int _deviceDpi;
+
+        /// <summary>
         /// Raises the <see cref="RenderContextChanging"/> event.
         /// </summary>
         /// <param name="e">
@@ -77,6 +84,18 @@ namespace Dalledor.Widgets
             Control.Invalidated += OnControlInvalidated;
             Control.Paint += OnControlPaint;
             Control.Disposed += OnControlDisposed;
+            // A Form gets DpiChanged while a child control gets DpiChangedAfterParent, so only one
+            // of the two is subscribed; Detach has to make the same choice.
+            Form form = control as Form;
+            if (form != null)
+            {
+                form.DpiChanged += OnFormDpiChanged;
+            }
+            else
+            {
+                control.DpiChangedAfterParent += OnControlDpiChangedAfterParent;
+            }
+            _deviceDpi = control.DeviceDpi;
 
             // A null-object render context stands in until a real one is set, so RenderContext is
             // never null.
@@ -90,6 +109,25 @@ namespace Dalledor.Widgets
         /// A <see cref="Control"/> instance for the widget host.
         /// </value>
         public Control Control { get; }
+
+        /// <summary>
+        /// Gets the current DPI of the control's device.
+        /// </summary>
+        public int DeviceDpi
+        {
+            get
+            {
+                return _deviceDpi;
+            }
+            private set
+            {
+                if (_deviceDpi != value)
+                {
+                    _deviceDpi = value;
+                    DeviceDpiChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
 
         /// <summary>
         /// Gets a collection of invalid rectangle regions for the widget host.
@@ -138,6 +176,15 @@ namespace Dalledor.Widgets
             // control.
             Control.Invalidated -= OnControlInvalidated;
             Control.Paint -= OnControlPaint;
+            Form form = Control as Form;
+            if (form != null)
+            {
+                form.DpiChanged -= OnFormDpiChanged;
+            }
+            else
+            {
+                Control.DpiChangedAfterParent -= OnControlDpiChangedAfterParent;
+            }
 
             _invalidRegions.Clear();
         }
@@ -199,6 +246,16 @@ namespace Dalledor.Widgets
         private void OnControlDisposed(object sender, EventArgs e)
         {
             (RenderContext as IDisposable)?.Dispose();
+        }
+
+        private void OnControlDpiChangedAfterParent(object sender, EventArgs e)
+        {
+            DeviceDpi = Control.DeviceDpi;
+        }
+
+        private void OnFormDpiChanged(object sender, DpiChangedEventArgs e)
+        {
+            DeviceDpi = e.DeviceDpiNew;
         }
     }
 }

@@ -22,6 +22,17 @@ namespace Dalledor.Diagnostics
     public partial class ExceptionForm : Form
     {
         /// <summary>
+        /// Control.DeviceDpi, which mono's WinForms lacks (MissingMethodException); there the
+        /// default 96 DPI stands for it. Used by the form and by ExceptionDisplay.
+        /// </summary>
+        private static int DeviceDpiOf(Control control) => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi(control) : 96;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static int ControlDeviceDpi(Control control) => control.DeviceDpi;
+
+        private new int DeviceDpi => DeviceDpiOf(this);
+
+        /// <summary>
         /// End colours of a vertical gradient. _gradients holds one pair per style value.
         /// </summary>
         private readonly struct LinearGradientColors
@@ -42,6 +53,8 @@ namespace Dalledor.Diagnostics
         /// </summary>
         private sealed class ExceptionDisplay : Control
         {
+            private new int DeviceDpi => DeviceDpiOf(this);
+
             /// <summary>
             /// Keeps RGB and scales alpha by 0.11, so the large style image shows as a faint
             /// watermark. A fully opaque pixel comes out at about 28 of 255.

@@ -1,5 +1,6 @@
 using Dalledor.Localization;
 using Dalledor.Setup.Settings;
+using Recar2.Algorithms.Settings;
 using Dalledor.Verify;
 
 namespace Recar2.Algorithms.UI

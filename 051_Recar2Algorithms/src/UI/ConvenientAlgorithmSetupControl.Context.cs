@@ -1,10 +1,7 @@
 using System.Windows.Forms;
 
 using Dalledor;
-using Dalledor.Drawing;
-using Dalledor.IO;
 using Dalledor.Setup;
-using Dalledor.Widgets.UI;
 
 namespace Recar2.Algorithms.UI;
 

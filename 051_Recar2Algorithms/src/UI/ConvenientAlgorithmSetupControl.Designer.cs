@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using Dalledor.Drawing;
-using Dalledor.Widgets.UI;
 
 using Recar2.UI;
 

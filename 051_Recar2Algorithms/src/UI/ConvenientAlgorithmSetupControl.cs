@@ -4,20 +4,16 @@ using System.Windows.Forms;
 
 using Dalledor;
 using Dalledor.AppServices;
-using Dalledor.Collections;
-using Dalledor.Drawing;
 using Dalledor.Framework;
 using Dalledor.GdiPlus;
 using Dalledor.Imaging;
 using Dalledor.Imaging.Widgets;
-using Dalledor.IO;
 using Dalledor.IPL.UI.Widgets;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Primitives;
 using Dalledor.Setup;
 using Dalledor.Widgets;
-using Dalledor.Widgets.UI;
 
 using Recar2.Algorithms.Extra.Widgets;
 

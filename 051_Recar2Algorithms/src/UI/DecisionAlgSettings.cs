@@ -5,6 +5,7 @@ namespace Recar2.Algorithms.UI
     using Dalledor;
     using Dalledor.Localization;
     using Dalledor.Setup.Settings;
+    using Recar2.Algorithms.Settings;
 
     /// <summary>
     /// Decision algorithm settings.

@@ -1,6 +1,7 @@
 using System.Drawing;
 using Dalledor;
 using Dalledor.Imaging;
+using Image = System.Drawing.Image;
 using Dalledor.Localization;
 
 namespace Recar2.Algorithms.UI

@@ -1,5 +1,6 @@
 using System.Drawing;
 using Dalledor.Imaging;
+using Image = System.Drawing.Image;
 using Dalledor.Localization;
 using Dalledor.Video;
 using Dalledor;

@@ -9,7 +9,6 @@ using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Setup;
 using Dalledor.Verify;
-using Dalledor.Video.UI;
 
 using Recar2.UI;
 

@@ -11,7 +11,6 @@ using Dalledor.Imaging;
 using Dalledor.Localization.WinForms;
 using Dalledor.Setup;
 using Dalledor.Verify;
-using Dalledor.Video.UI;
 
 using Recar2.UI;
 

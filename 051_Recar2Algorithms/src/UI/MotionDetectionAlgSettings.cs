@@ -1,8 +1,7 @@
 using Dalledor;
 using Dalledor.Localization;
 using Dalledor.Setup.Settings;
-using Recar2.Convenient;
-using Recar2.MotionDetection;
+using Recar2.Algorithms.Settings;
 
 namespace Recar2.Algorithms.UI
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Dalledor.Imaging;
 using Dalledor.Localization;
-using Dalledor.UI;
 using Recar2.UI;
 
 namespace Recar2.Algorithms.UI

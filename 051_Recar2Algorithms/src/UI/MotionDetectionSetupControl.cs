@@ -1,4 +1,5 @@
 using System;
+using Recar2.Algorithms.UI.Video.Algorithm;
 using System.Drawing;
 using System.Windows.Forms;
 using Dalledor;
@@ -10,7 +11,6 @@ using Dalledor.IPL.Primitives;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 using Dalledor.Setup;
-using Dalledor.UI;
 using Dalledor.Video;
 using Dalledor.Verify;
 using Recar2.UI;

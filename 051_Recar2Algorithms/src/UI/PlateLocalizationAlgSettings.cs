@@ -4,6 +4,7 @@ namespace Recar2.Algorithms.UI
    using Dalledor.Localization;
    using Dalledor.Setup.Controls;
    using Dalledor.Setup.Settings;
+   using Recar2.Algorithms.Settings;
    using Dalledor.Verify;
 
 

@@ -1,6 +1,6 @@
 using Dalledor.Localization;
 using Dalledor.Setup.Settings;
-using Recar2.Convenient.ParametersManager;
+using Recar2.Algorithms.Settings;
 
 namespace Recar2.Algorithms.UI
 {

@@ -2,6 +2,7 @@ using Dalledor;
 using Dalledor.Localization;
 using Dalledor.Setup.Controls;
 using Dalledor.Setup.Settings;
+using Recar2.Algorithms.Settings;
 
 namespace Recar2.Algorithms.UI
 {

@@ -94,7 +94,7 @@ public static class Gradient
     /// <param name="matrix">Матрица яркостей изображения.</param>
     /// <param name="mask">Маска.</param>
     /// <param name="gradient">Выходной градиент.</param>
-    public static unsafe void Horizontal(Matrix matrix, BinaryMatrix mask, short[] gradient)
+    public static unsafe void Horizontal(Matrix matrix, Dalledor.IPL.Primitives.BinaryMatrix mask, short[] gradient)
     {
         Verify.Argument.IsNotNull(matrix, nameof(matrix));
         Verify.Argument.IsNotNull(mask, nameof(mask));

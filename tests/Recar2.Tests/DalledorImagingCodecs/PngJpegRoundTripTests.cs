@@ -119,5 +119,39 @@ namespace Recar2.Tests.DalledorImagingCodecs
 
 			Assert.Throws<LibPngException>(() => CompressedImageServices.GetService(PngImage.DataFormat).ParseHeader(png));
 		}
+
+		[Fact]
+		public void TruncatedPngFailsWithLibPngException()
+		{
+			var png = PngImage.EncodeToArray(MakeFrame(ImageDataFormat.BGR24, 3));
+			var truncated = new byte[png.Length - 30];
+			Array.Copy(png, truncated, truncated.Length);
+
+			Assert.Throws<LibPngException>(() => Decode(Wrap(truncated, PngImage.DataFormat), ImageDataFormat.BGR24, 3));
+		}
+
+		[Fact]
+		public void DataWithoutJpegImageFailsWithJpegLibException()
+		{
+			var bytes = new byte[64];
+			bytes[0] = 0xFF;
+			bytes[1] = 0xD8;
+
+			Assert.Throws<JpegLibException>(() => CompressedImageServices.GetService(JpegImage.DataFormat).ParseHeader(bytes));
+		}
+
+		private sealed class FullDiskStream : System.IO.MemoryStream
+		{
+			public override void Write(byte[] buffer, int offset, int count) => throw new System.IO.IOException("Disk full.");
+		}
+
+		[Fact]
+		public void FailingOutputStreamSurfacesItsErrorFromThePngEncoder()
+		{
+			var frame = MakeFrame(ImageDataFormat.BGR24, 3);
+
+			var error = Assert.Throws<System.IO.IOException>(() => PngImage.Encode(frame, new FullDiskStream()));
+			Assert.Equal("Disk full.", error.Message);
+		}
 	}
 }

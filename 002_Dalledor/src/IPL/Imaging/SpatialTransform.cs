@@ -5,6 +5,7 @@ using Dalledor.Verify;
 
 namespace Dalledor.IPL.Imaging
 {
+    using Math = System.Math;
     /// <summary>
     /// Класс с методами для пространственного преобразования изображений.
     /// </summary>

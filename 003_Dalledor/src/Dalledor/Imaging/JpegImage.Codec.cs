@@ -48,11 +48,11 @@ namespace Dalledor.Imaging
 						jpeglib.jpeg_set_colorspace( cinfo, (J_COLOR_SPACE) options.ColorSpace );
 
 					jpeglib.jpeg_set_quality( cinfo, options != null ? options.Quality : JpegImageFormat.DefaultCompressionQuality, Constants.TRUE );
-					jpeglib.jpeg_start_compress( cinfo, Constants.TRUE );
+					jpeglib_writing.jpeg_start_compress( cinfo, Constants.TRUE );
 
 					writer( cinfo, imageData );
 
-					jpeglib.jpeg_finish_compress( cinfo );
+					jpeglib_writing.jpeg_finish_compress( cinfo );
 				}
 				finally
 				{
@@ -68,7 +68,7 @@ namespace Dalledor.Imaging
 
 		private static unsafe void write_row( jpeg_compress_struct* cinfo, byte* row )
 		{
-			jpeglib.jpeg_write_scanlines( cinfo, &row, 1 );
+			jpeglib_writing.jpeg_write_scanlines( cinfo, &row, 1 );
 		}
 
 		/// <summary>
@@ -182,7 +182,7 @@ namespace Dalledor.Imaging
 			while ( dinfo->output_scanline < dinfo->output_height )
 			{
 				var row = target + (long) dinfo->output_scanline * targetStride;
-				jpeglib.jpeg_read_scanlines( dinfo, &row, 1 );
+				jpeglib_reading.jpeg_read_scanlines( dinfo, &row, 1 );
 			}
 		}
 
@@ -203,14 +203,14 @@ namespace Dalledor.Imaging
 				{
 					jpeglib.jpeg_mem_src( dinfo, data, (nuint) length );
 
-					if ( jpeglib.jpeg_read_header( dinfo, Constants.TRUE ) != Constants.JPEG_HEADER_OK )
+					if ( jpeglib_reading.jpeg_read_header( dinfo, Constants.TRUE ) != Constants.JPEG_HEADER_OK )
 						throw new JpegLibException( "JPEG header not found." );
 
 					dinfo->out_color_space = ToLibraryOrder( colorSpace, components );
 
-					jpeglib.jpeg_start_decompress( dinfo );
+					jpeglib_reading.jpeg_start_decompress( dinfo );
 					read_rows( dinfo, target, targetStride );
-					jpeglib.jpeg_finish_decompress( dinfo );
+					jpeglib_reading.jpeg_finish_decompress( dinfo );
 				}
 				finally
 				{
@@ -243,7 +243,7 @@ namespace Dalledor.Imaging
 					{
 						jpeglib.jpeg_mem_src( dinfo, ptr, (nuint) data.Length );
 
-						if ( jpeglib.jpeg_read_header( dinfo, Constants.TRUE ) != Constants.JPEG_HEADER_OK )
+						if ( jpeglib_reading.jpeg_read_header( dinfo, Constants.TRUE ) != Constants.JPEG_HEADER_OK )
 							throw new JpegLibException( "JPEG header not found." );
 					}
 

@@ -34,13 +34,13 @@ namespace Dalledor.Imaging
 				libpng.png_set_compression_level( png, options != null ? options.CompressionLevel : PngImageFormat.DefaultCompressionLevel );
 				libpng.png_set_IHDR( png, info, (uint) imageData.Width, (uint) imageData.Height, bitDepth, colorType,
 					interlace ? Constants.PNG_INTERLACE_ADAM7 : Constants.PNG_INTERLACE_NONE, Constants.PNG_COMPRESSION_TYPE_DEFAULT, Constants.PNG_FILTER_TYPE_DEFAULT );
-				libpng.png_write_info( png, info );
+				libpng_writing.png_write_info( png, info );
 
 				var passes = libpng.png_set_interlace_handling( png );
 
 				writer( png, passes, imageData );
 
-				libpng.png_write_end( png, info );
+				libpng_writing.png_write_end( png, info );
 			}
 			finally
 			{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Recar2.Algorithms.ResizeAlgorithm;
 using Dalledor.Primitives;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 namespace Recar2.Algorithms
 {

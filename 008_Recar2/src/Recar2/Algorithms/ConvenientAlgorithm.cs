@@ -6,6 +6,7 @@ using Dalledor.AppServices;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 namespace Recar2.Algorithms
 {
@@ -226,7 +227,7 @@ namespace Recar2.Algorithms
 					_cachedMatrixSize,
 					parameters.RealPlateSize1,
 					parameters.RealPlateSize2,
-					CompositeParametersProvider.Parameters.ProcessingStrategy.Localization == LocalizationStrategy.Neuronet ? 1 : parameters.MatrixesCount,
+					CompositeParametersProvider.Parameters.ProcessingStrategy.Localization == LocalizationStrategy.YoloLocalization ? 1 : parameters.MatrixesCount,
 					parameters,
 					recogParameters
 				);

@@ -1,10 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
 using Dalledor.Primitives;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 namespace Recar2.Algorithms
 {
-	internal static class Extensions
+	internal static partial class Extensions
 	{
 		private const double PlateZoneSizeTolerance = 0.09;
 

@@ -2,6 +2,7 @@ using System;
 using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 
 namespace Recar2.Algorithms
 {
@@ -81,7 +82,7 @@ namespace Recar2.Algorithms
 					predictedMinSize = new Size((int)(plateSize.Position.Width * matrixSize.Width),
 						(int)(plateSize.Position.Height * matrixSize.Height));
 					break;
-				case PlateSizeMode.Absolute:
+				case PlateSizeMode.Pixel:
 					predictedMinSize = new Size((int)plateSize.Position.Width, (int)plateSize.Position.Height);
 					break;
 				default:

@@ -17,7 +17,7 @@ internal static unsafe partial class Allocator {
 
 		// The terminator is as wide as the largest single character, so multi-byte encodings such
 		// as UTF-16 get a full-width null.
-		int bytes = encoding.IsSingleByte ? 1 : Math.Max(1, encoding.GetMaxByteCount(1));
+		int bytes = encoding.IsSingleByte ? 1 : System.Math.Max(1, encoding.GetMaxByteCount(1));
 		int size = encoding.GetByteCount(value);
 		sbyte* result = (sbyte*) Memory.Allocate((nuint) (size + bytes));
 

@@ -39,7 +39,7 @@ public class AudioPlaybackComponent : PlaybackComponentBase<Decoder>
         try
         {
             _frameQueue  = new(capacity: options.FrameQueueCapacity);
-            _decoder     = new(codecContextFactory: decoderFactory,
+            _decoder     = new(decoderCodecContextFactory: decoderFactory,
                                packetInfoProvider: packetInfoProvider ?? PacketInfoProvider.Default,
                                packetQueue:        PacketQueue,
                                frameQueue:         _frameQueue);
@@ -63,8 +63,8 @@ public class AudioPlaybackComponent : PlaybackComponentBase<Decoder>
         // Each finished frame advances the clock, see OnFramePlayback.
         _audioRenderer.FrameCompleted += OnFramePlayback;
 
-        _decoderThread   = CreateDecoderThread(essentialityFlag: options.DecoderThreadPriority);
-        _presenterThread = CreatePresenterThread(essentialityFlag: options.PresenterThreadPriority);
+        _decoderThread   = CreateDecoderThread(priority: options.DecoderThreadPriority);
+        _presenterThread = CreatePresenterThread(priority: options.PresenterThreadPriority);
 
         // A speed change on the clock is passed to the renderer so sound and clock keep the same
         // rate.
@@ -244,7 +244,7 @@ public class AudioPlaybackComponent : PlaybackComponentBase<Decoder>
                     case PlaybackComponentStatus.WaitingForSeek:
                     {
                         var update = WaitForStateUpdateNoEnter(syncRoot);
-                        if (update == StateUpdate.Terminated)
+                        if (update == StateUpdate.Aborted)
                         {
                             return;
                         }
@@ -271,7 +271,7 @@ public class AudioPlaybackComponent : PlaybackComponentBase<Decoder>
                     }
                     case PlaybackComponentStatus.ReachedEOF:
                     {
-                        if (WaitForStateUpdate() == StateUpdate.Terminated)
+                        if (WaitForStateUpdate() == StateUpdate.Aborted)
                         {
                             return;
                         }

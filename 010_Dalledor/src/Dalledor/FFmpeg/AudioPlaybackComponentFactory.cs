@@ -34,7 +34,7 @@ public class AudioPlaybackComponentFactory : PlaybackComponentFactory
     /// </remarks>
     protected virtual InputMediaStream? PickStream(IReadOnlyList<InputContext> inputContexts)
         => PickStreamDefault(inputContexts,
-                             type: MediaType.Audio);
+                             mediaType: MediaType.Audio);
 
     /// <summary>
     ///     When overridden in a derived class returns an <see cref="AudioPlaybackOptions"/> instance which is used

@@ -11,7 +11,7 @@ public sealed class BufferWriterIOContextCallbacks : IOContextCallbacks
     /// <summary>Возвращает интерфейс записи в буфер.</summary>
     private IBufferWriter<byte> BufferWriter { get; }
 
-    public BufferWriterIOContextCallbacks(IBufferWriter<byte> bufferWriter)
+    public unsafe BufferWriterIOContextCallbacks(IBufferWriter<byte> bufferWriter)
     {
         Verify.Argument.IsNotNull(bufferWriter, nameof(bufferWriter));
 

@@ -270,7 +270,7 @@ public partial class Clock
             long time = GetTicks();
             if (_serial == serial)
             {
-                if (Math.Abs((_isPaused ? _pts : GetPts(time)) - syncTo.Ticks) < threshold.Ticks)
+                if (System.Math.Abs((_isPaused ? _pts : GetPts(time)) - syncTo.Ticks) < threshold.Ticks)
                 {
                     return false;
                 }

@@ -3,7 +3,7 @@ using FFmpeg;
 
 namespace Dalledor.FFmpeg;
 
-public class Codec
+public partial class Codec
 {
     private readonly unsafe AVCodec* _codec;
 

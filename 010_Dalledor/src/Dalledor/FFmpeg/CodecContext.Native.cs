@@ -9,11 +9,18 @@ public unsafe partial class CodecContext
 {
     public bool IsOpen => _context != null && lib.avcodec.avcodec_is_open(_context) != 0;
 
-    public void Open(CodecContextOpenOptions options)
+    /// <summary>
+    /// Opens the codec the context was allocated for; null options keep the context's settings.
+    /// </summary>
+    public void Open(CodecContextOpenOptions? options)
     {
-        Verify.Argument.IsNotNull(options, nameof(options));
-
         var context = SafeGetUnopenedPointer();
+        if (options == null)
+        {
+            Library.ThrowOnError(lib.avcodec.avcodec_open2(context, null, null));
+            return;
+        }
+
         context->thread_count = options.ThreadCount;
         context->thread_type = (int)options.ThreadType;
 

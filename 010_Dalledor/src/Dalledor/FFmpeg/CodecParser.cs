@@ -3,7 +3,7 @@ using FFmpeg;
 
 namespace Dalledor.FFmpeg;
 
-public unsafe class CodecParser {
+public unsafe partial class CodecParser {
 	private readonly AVCodecParser* _parser;
 
 	/// <summary>

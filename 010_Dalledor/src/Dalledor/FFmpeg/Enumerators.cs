@@ -117,7 +117,7 @@ public partial class ProtocolsSequence {
     }
 }
 
-public sealed partial class SupportedHardwareDeviceTypesSequence {
+public sealed unsafe partial class SupportedHardwareDeviceTypesSequence {
     public partial struct Enumerator {
         public bool MoveNext() {
             if (_completed)

@@ -106,8 +106,8 @@ public static partial class Library
     /// </summary>
     public static LoadedModulesInfo LoadedModules { get; } = new LoadedModulesInfo();
 
-    public static ProtocolsSequence InputProtocols { get; } = new ProtocolsSequence(isOutput: false);
-    public static ProtocolsSequence OutputProtocols { get; } = new ProtocolsSequence(isOutput: true);
+    public static ProtocolsSequence InputProtocols { get; } = new ProtocolsSequence(output: false);
+    public static ProtocolsSequence OutputProtocols { get; } = new ProtocolsSequence(output: true);
 
     public static CodecsRepository Codecs { get; } = new CodecsRepository();
     public static CodecDescriptorsRepository CodecDescriptors { get; } = new CodecDescriptorsRepository();

@@ -27,7 +27,7 @@ namespace Dalledor.FFmpeg
 			Filter = Library.Filters.GetRequiredFilter(context->filter);
 			Class = Library.ClassesLookup.GetRequiredWrapper(context->av_class);
 			Options = new ObjectOptions(this);
-			Children = new ChildObjects(this, null);
+			Children = new ChildObjects(this, (InstanceLookupDelegate?)null);
 
 			// A context that belongs to a graph is not finalized here; releasing the graph
 			// releases the context.

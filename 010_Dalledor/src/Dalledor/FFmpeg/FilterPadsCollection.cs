@@ -7,7 +7,7 @@ namespace Dalledor.FFmpeg
 	/// <summary>
 	/// Represents a collection of <see cref="FilterPad"/> instances.
 	/// </summary>
-	public sealed class FilterPadsCollection : IReadOnlyList<FilterPad>
+	public sealed partial class FilterPadsCollection : IReadOnlyList<FilterPad>
 	{
 		#region Fields
 		/// <summary>

@@ -3,7 +3,8 @@ using FFmpeg;
 namespace Dalledor.FFmpeg
 {
     // The release of the native format context: an input is closed (avformat_close_input), an
-    // output's context freed (avformat_free_context); the interrupt callback goes with it.
+    // output's file closed (avio_closep) and its context freed (avformat_free_context); the
+    // interrupt callback goes with it.
     public abstract unsafe partial class FormatContext
     {
         protected override void Dispose(bool disposing)
@@ -14,9 +15,16 @@ namespace Dalledor.FFmpeg
             if (context != null)
             {
                 if (Mode == FormatContextMode.Input)
+                {
                     lib.avformat.avformat_close_input(&context);
+                }
                 else
+                {
+                    // An output opened on a URL owns the IO context avio_open2 made for it.
+                    if ((context->flags & (int)FormatContextFlags.CustomIO) == 0 && (context->oformat->flags & 0x0001 /* AVFMT_NOFILE */) == 0)
+                        lib.avformat.avio_closep(&context->pb);
                     lib.avformat.avformat_free_context(context);
+                }
             }
 
             if (disposing)

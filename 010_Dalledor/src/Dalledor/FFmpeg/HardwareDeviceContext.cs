@@ -30,7 +30,7 @@ public unsafe partial class HardwareDeviceContext : DisposableBase, IOptionsCont
         Class = Library.ClassesLookup.GetRequiredWrapper(Pointer->av_class);
             
         Options = new ObjectOptions(this);
-        Children = new ChildObjects(this, null);
+        Children = new ChildObjects(this, (InstanceLookupDelegate?)null);
         // Read once at construction, since the device type does not change during the context's
         // lifetime.
         HardwareDeviceType = (HardwareDeviceType) Pointer->type;

@@ -6,4 +6,8 @@ namespace Dalledor.FFmpeg;
 public interface IAsyncRequest
 {
     AsyncRequestCompletion TryNotifyCompleted();
+
+    bool TryNotifyCanceled();
+
+    bool TryNotifyError(System.Exception exception);
 }

@@ -11,6 +11,10 @@ public interface IAudioRenderer
 
     bool IsPaused { get; set; }
 
+    TimeRange PlaybackRange { get; set; }
+
+    double Rate { get; set; }
+
     AudioBufferState GetBufferState();
 
     void RenderFrame(IPacketInfo packetInfo, AudioFrame frame);

@@ -26,9 +26,11 @@ namespace Dalledor.FFmpeg
                 throw new OutOfMemoryException();
             }
 
-            Class = Library.ClassesLookup.GetRequiredWrapper(_context->av_class);
+            // avio_alloc_context leaves av_class unset (FFmpeg 5.1), so a context over callbacks
+            // may have no class.
+            Class = Library.ClassesLookup.GetWrapper(_context->av_class);
             Options = new ObjectOptions(this);
-            Children = new ChildObjects(this, null);
+            Children = new ChildObjects(this, (InstanceLookupDelegate?)null);
         }
 
         protected override void Dispose(bool disposing)

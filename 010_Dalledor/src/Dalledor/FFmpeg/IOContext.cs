@@ -47,7 +47,7 @@ namespace Dalledor.FFmpeg
             // Fails if the context's av_class has no registered wrapper.
             Class = Library.ClassesLookup.GetRequiredWrapper(context->av_class);
             Options = new ObjectOptions(this);
-            Children = new ChildObjects(this, null);
+            Children = new ChildObjects(this, (InstanceLookupDelegate?)null);
         }
 
         internal AVIOContext* Pointer => _context;

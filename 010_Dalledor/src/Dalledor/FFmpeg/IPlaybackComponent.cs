@@ -7,6 +7,8 @@ namespace Dalledor.FFmpeg;
 /// </summary>
 public interface IPlaybackComponent : IDisposable
 {
+    event EventHandler PlaybackCompleted;
+
     MediaType MediaType { get; }
 
     IInputMediaStream Stream { get; }

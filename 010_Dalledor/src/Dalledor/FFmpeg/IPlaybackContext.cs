@@ -8,4 +8,6 @@ public interface IPlaybackContext
     object SyncRoot { get; }
 
     bool IsStopRequested { get; }
+
+    AsyncRequestReceiver<SeekRequest> SeekRequest { get; }
 }

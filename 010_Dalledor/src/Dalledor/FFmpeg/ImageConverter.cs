@@ -26,7 +26,7 @@ public partial class ImageConverter : DisposableBase, IPointerProvider, IOptions
     public ImageConverter()
     {
         Options = new ObjectOptions(this);
-        Children = new ChildObjects(this, null);
+        Children = new ChildObjects(this, (InstanceLookupDelegate?)null);
     }
 
     /// <summary>

@@ -76,3 +76,43 @@ namespace Dalledor.FFmpeg
         }
     }
 }
+
+namespace Dalledor.FFmpeg
+{
+    // Pausing and resuming a network stream (av_read_pause, av_read_play). Where pause support is
+    // unknown, the demuxer's answer decides it; a demuxer without support stays playing.
+    public sealed unsafe partial class InputContext
+    {
+        private const int AVERROR_ENOSYS = -38;
+
+        public void Pause()
+        {
+            var context = SafeGetPointer();
+            if (_pauseSupported == false || IsPaused)
+                return;
+
+            int ret = global::FFmpeg.lib.avformat.av_read_pause(context);
+            if (ret == AVERROR_ENOSYS)
+            {
+                _pauseSupported = false;
+                return;
+            }
+
+            Library.ThrowOnError(ret);
+            _pauseSupported = true;
+            IsPaused = true;
+        }
+
+        public void Play()
+        {
+            var context = SafeGetPointer();
+            if (!IsPaused)
+                return;
+
+            int ret = global::FFmpeg.lib.avformat.av_read_play(context);
+            if (ret != AVERROR_ENOSYS)
+                Library.ThrowOnError(ret);
+            IsPaused = false;
+        }
+    }
+}

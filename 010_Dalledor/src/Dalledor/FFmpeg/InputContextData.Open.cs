@@ -115,7 +115,7 @@ namespace Dalledor.FFmpeg
         {
             public OpenResult Open(AVFormatContext** context, AVInputFormat* inputFormat, AVDictionary** options)
             {
-                var ioContext = new IOContext(new StreamIOContextCallbacks(Stream, LeaveOpen), false);
+                var ioContext = IOContext.ForInputStream(Stream, LeaveOpen);
                 (*context)->pb = ioContext.Pointer;
                 (*context)->flags |= (int) FormatContextFlags.CustomIO;
                 return new OpenResult(lib.avformat.avformat_open_input(context, null, inputFormat, options), ioContext, true);

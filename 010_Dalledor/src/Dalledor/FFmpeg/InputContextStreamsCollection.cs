@@ -8,7 +8,7 @@ namespace Dalledor.FFmpeg
     /// <summary>
     /// Collection for easy iteration over <see cref="InputMediaStream"/> combined with an already opened <see cref="InputContext"/>.
     /// </summary>
-    public sealed unsafe class InputContextStreamsCollection : IReadOnlyList<InputMediaStream>
+    public sealed unsafe partial class InputContextStreamsCollection : IReadOnlyList<InputMediaStream>
     {
         /// <summary>
         /// Grows as the demuxer reports new streams and is replaced as a whole, never changed in

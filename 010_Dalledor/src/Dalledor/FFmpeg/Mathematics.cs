@@ -1,5 +1,5 @@
 namespace Dalledor.FFmpeg {
-    public static class Mathematics {
+    public static partial class Mathematics {
         /// <summary>
         /// These are double-precision literals; Pi_2 is Pi divided by 2 and Log2_10 is 1 divided by
         /// log10 of 2.

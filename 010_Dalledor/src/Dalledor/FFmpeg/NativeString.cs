@@ -6,7 +6,7 @@ namespace Dalledor.FFmpeg {
     /// Being a ref struct keeps the unmanaged string pointer on the stack, so it cannot be stored
     /// beyond the native call that uses it. No release of _memory appears in this type.
     /// </summary>
-    internal ref struct NativeString {
+    internal ref partial struct NativeString {
         private unsafe void* _memory;
 
         public unsafe NativeString(string @string) {

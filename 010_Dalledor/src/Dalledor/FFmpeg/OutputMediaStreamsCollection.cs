@@ -6,7 +6,7 @@ namespace Dalledor.FFmpeg;
 /// <summary>
 /// Represents a collection of media streams contained in an output media stream container.
 /// </summary>
-public sealed class OutputMediaStreamsCollection : IReadOnlyList<OutputMediaStream>
+public sealed partial class OutputMediaStreamsCollection : IReadOnlyList<OutputMediaStream>
 {
     /// <summary>
     /// Streams are kept in creation order, so an index here matches the order in which streams were

@@ -52,3 +52,25 @@ public sealed unsafe partial class Packet
             lib.avcodec.av_packet_free(&packet);
     }
 }
+
+public sealed unsafe partial class Packet
+{
+    /// <summary>
+    /// Makes this packet a new reference to <paramref name="source"/>'s data.
+    /// </summary>
+    internal void CopyReferenceFrom(AVPacket* source)
+    {
+        var packet = SafeGetPointer();
+        lib.avcodec.av_packet_unref(packet);
+        Library.ThrowOnError(lib.avcodec.av_packet_ref(packet, source));
+    }
+}
+
+public sealed unsafe partial class Packet
+{
+    /// <summary>
+    /// Converts the packet's timestamps and duration from one time base to another (av_packet_rescale_ts).
+    /// </summary>
+    public void RescaleTimestamps(Rational from, Rational to)
+        => lib.avcodec.av_packet_rescale_ts(SafeGetPointer(), from.ToNative(), to.ToNative());
+}

@@ -427,5 +427,10 @@ namespace Dalledor.FFmpeg
 		P416le = 205,
 		NB = 206,
 		Nb = 206,
+		// The names the wrapper's callers also use for these formats.
+		Unknown = None,
+		Y8 = GRAY8,
+		_BGR0 = BGR0,
+		_RGB0 = RGB0,
 	}
 }

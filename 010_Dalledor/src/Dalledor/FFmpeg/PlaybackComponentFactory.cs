@@ -26,7 +26,7 @@ namespace Dalledor.FFmpeg
             for (int i = 0; i < count; ++i)
             {
                 InputContext inputContext = inputContexts[i];
-                StreamListDescriptor streamDescriptor = inputContext.Streams;
+                InputContextStreamsCollection streamDescriptor = inputContext.Streams;
                 InputMediaStream stream = streamDescriptor.TryFind(mediaType);
 
                 if (stream != null)

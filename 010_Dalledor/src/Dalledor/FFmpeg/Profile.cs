@@ -10,7 +10,7 @@ public unsafe class Profile
     {
         _profile = profile;
         // A null native name becomes an empty string, so ToString never returns null.
-        Name = profile->name.AsManagedString() ?? "";
+        Name = Utility.AsManagedString(profile->name) ?? "";
     }
 
     internal AVProfile* Pointer => _profile;

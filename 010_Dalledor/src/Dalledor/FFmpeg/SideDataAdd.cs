@@ -36,3 +36,50 @@ public partial class MediaStreamSideDataCollection
         return new PacketSideData((nint)data, size, type);
     }
 }
+
+public abstract unsafe partial class PacketSideDataCollectionBase
+{
+    /// <summary>
+    /// Reads the first side data of the type through <paramref name="extract"/>; false when there is none.
+    /// </summary>
+    private bool TryGetDataCore<T>(AVPacketSideDataType type, delegate*<AVPacketSideData*, T> extract, out T value)
+    {
+        var data = TryFindDataCore(type);
+        if (data is null)
+        {
+            value = default!;
+            return false;
+        }
+
+        value = extract(data);
+        return true;
+    }
+}
+
+public partial class FrameSideDataCollection
+{
+    /// <summary>
+    /// The frame's side data of the type (av_frame_get_side_data), or null.
+    /// </summary>
+    private unsafe AVFrameSideData* TryFindDataCore(AVFrameSideDataType type)
+    {
+        Verify.State.IsNotDisposed(_frame, _frame.IsDisposed, "Frame is disposed.");
+        return lib.avutil.av_frame_get_side_data(_frame.Pointer, type);
+    }
+
+    /// <summary>
+    /// Reads the frame's side data of the type through <paramref name="extract"/>; false when there is none.
+    /// </summary>
+    private unsafe bool TryGetDataCore<T>(AVFrameSideDataType type, delegate*<AVFrameSideData*, T> extract, out T value)
+    {
+        var data = TryFindDataCore(type);
+        if (data == null)
+        {
+            value = default!;
+            return false;
+        }
+
+        value = extract(data);
+        return true;
+    }
+}

@@ -8,7 +8,7 @@ namespace Dalledor.FFmpeg
     /// Decodes the first picture of the chosen image stream from a source and returns it in a
     /// VideoFrame, either newly allocated or reused from the caller.
     /// </summary>
-    public class SingleVideoFrameReader : DisposableBase
+    public partial class SingleVideoFrameReader : DisposableBase
     {
         /// <summary>
         /// Receives at most one packet. It is used to pull the attached picture of a stream that

@@ -7,7 +7,7 @@ namespace Dalledor.FFmpeg;
 /// <summary>Представляет обертку контрактов обратного вызова потоков, которая использует функциональность <see cref="Span{T}"/> для интеграции в операции. </summary>
 public abstract class SpanIOContextCallbacks : IOContextCallbacks
 {
-    protected SpanIOContextCallbacks()
+    protected unsafe SpanIOContextCallbacks()
     {
         read_packet_callback = ReadPacket;
         write_packet_callback = WritePacket;

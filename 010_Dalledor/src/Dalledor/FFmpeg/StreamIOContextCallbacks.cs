@@ -49,7 +49,7 @@ namespace Dalledor.FFmpeg
         private byte[] GetBuffer(int buf_size)
         {
             if (_managed_buffer == null || _managed_buffer.Length < buf_size)
-                _managed_buffer = new byte[Math.Max(4 * 1024, buf_size)];
+                _managed_buffer = new byte[System.Math.Max(4 * 1024, buf_size)];
 
             return _managed_buffer;
         }

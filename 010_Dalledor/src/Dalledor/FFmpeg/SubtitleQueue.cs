@@ -86,7 +86,7 @@ public sealed unsafe class SubtitleQueue : IDisposable
             var entry = _entries[_windex];
             entry.Subtitle.MoveDataFrom(subtitle);
             entry.Subtitle.UpdateRects();
-            packetInfoContainer.CopyTo(entry.PacketInfo, move: true);
+            packetInfoContainer.CopyTo(entry.PacketInfo, resetTarget: true);
 
             _windex = (_windex + 1) % _entries.Length;
             _count++;
@@ -120,7 +120,7 @@ public sealed unsafe class SubtitleQueue : IDisposable
 
             var entry = _entries[_windex];
             subtitle.MoveDataTo(entry.Subtitle);
-            packetInfoContainer.CopyTo(entry.PacketInfo, move: true);
+            packetInfoContainer.CopyTo(entry.PacketInfo, resetTarget: true);
 
             _windex = (_windex + 1) % _entries.Length;
             _count++;
@@ -168,7 +168,7 @@ public sealed unsafe class SubtitleQueue : IDisposable
                 entry.Subtitle.MoveDataTo(subtitle);
                 // A null container discards the packet info, but the slot is still reset below.
                 if (packetInfoContainer is not null)
-                    entry.PacketInfo.CopyTo(packetInfoContainer, move: true);
+                    entry.PacketInfo.CopyTo(packetInfoContainer, resetTarget: true);
 
                 entry.PacketInfo.Reset();
 
@@ -214,7 +214,7 @@ public sealed unsafe class SubtitleQueue : IDisposable
 
                 entry.Subtitle.MoveDataTo(subtitle);
                 if (packetInfoContainer is not null)
-                    entry.PacketInfo.CopyTo(packetInfoContainer, move: true);
+                    entry.PacketInfo.CopyTo(packetInfoContainer, resetTarget: true);
 
                 entry.PacketInfo.Reset();
 

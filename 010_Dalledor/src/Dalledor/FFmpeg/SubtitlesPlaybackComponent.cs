@@ -226,7 +226,7 @@ namespace Dalledor.FFmpeg
                             Monitor.PulseAll(lockObject);
 
                             // Wait until seek operation or termination request is performed.
-                            if (WaitForStateUpdate() == StateUpdate.Terminate)
+                            if (WaitForStateUpdate() == StateUpdate.Aborted)
                                 return;
                             break;
 
@@ -237,7 +237,7 @@ namespace Dalledor.FFmpeg
                             // operation from outside code.
 
                             // Wait until seek operation or termination request is performed.
-                            if (WaitForStateUpdate() == StateUpdate.Terminate)
+                            if (WaitForStateUpdate() == StateUpdate.Aborted)
                                 return;
 
                             // If seek operation was initiated

@@ -10,7 +10,7 @@ namespace Dalledor.FFmpeg
     /// Shared helpers bridging FFmpeg native data and .NET types: time conversion, null-terminated
     /// strings and lists, flag bits, disposal and thread joins.
     /// </summary>
-    static class Utility
+    static partial class Utility
     {
         /// <summary>
         /// Converts a time in AV_TIME_BASE units to a TimeSpan; AV_NOPTS_VALUE maps to

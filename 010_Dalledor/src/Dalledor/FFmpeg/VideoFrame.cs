@@ -6,7 +6,7 @@ namespace Dalledor.FFmpeg
     /// <summary>
     /// Stores a video (data and its properties) in an uncompressed form.
     /// </summary>
-    public class VideoFrame : Frame
+    public partial class VideoFrame : Frame
     {
         /// <summary>
         /// Wraps an existing native frame; ownsPointer decides whether this instance frees it on

@@ -254,7 +254,7 @@ namespace Dalledor.FFmpeg
                                 // SeekPerformed -> status is switched to Seeking
                                 // Stop -> exit
                                 var state = this.WaitForStateUpdateNoEnter(lockObject);
-                                if (state == StateUpdate.Terminate)
+                                if (state == StateUpdate.Aborted)
                                     return;
 
                                 // After a seek the EOF result from before is void, so the next
@@ -275,7 +275,7 @@ namespace Dalledor.FFmpeg
                             Monitor.PulseAll(lockObject);
 
                             // Wait until seek operation or termination request is performed.
-                            if (this.WaitForStateUpdateNoEnter(lockObject) == StateUpdate.Terminate)
+                            if (this.WaitForStateUpdateNoEnter(lockObject) == StateUpdate.Aborted)
                                 return;
                             break;
 
@@ -286,7 +286,7 @@ namespace Dalledor.FFmpeg
                             // operation from outside code.
 
                             // Wait until seek operation or termination request is performed.
-                            if (this.WaitForStateUpdateNoEnter(lockObject) == StateUpdate.Terminate)
+                            if (this.WaitForStateUpdateNoEnter(lockObject) == StateUpdate.Aborted)
                                 return;
 
                             // If seek operation was initiated

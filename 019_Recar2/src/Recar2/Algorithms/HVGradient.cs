@@ -1,4 +1,5 @@
 using Dalledor.IPL.Primitives;
+using Dalledor.Imaging;
 using Dalledor.Verify;
 
 namespace Recar2.Algorithms

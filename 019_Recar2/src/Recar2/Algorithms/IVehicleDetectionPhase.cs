@@ -1,4 +1,5 @@
 using Dalledor.IPL.Primitives;
+using Dalledor.Imaging;
 using Dalledor.Primitives;
 using Recar2;
 using System.Collections.Generic;

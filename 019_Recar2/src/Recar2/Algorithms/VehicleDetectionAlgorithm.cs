@@ -1,6 +1,8 @@
 using Dalledor.Diagnostics.Logs;
 using Dalledor.IPL.Primitives;
+using Dalledor.Imaging;
 using Dalledor.Modeling;
+using Model = Dalledor.Modeling.Model;
 using Dalledor.Primitives;
 using Dalledor.Verify;
 using System;

@@ -1,6 +1,5 @@
 using Dalledor;
 using Dalledor.AppServices;
-using Dalledor.Core;
 using Dalledor.Framework;
 using Dalledor.Imaging;
 

@@ -1,6 +1,8 @@
 using Dalledor.AppServices;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.IPL.Primitives;
+using Dalledor.Imaging;
+using Recar2.Algorithms.Preprocessing;
 using Dalledor.Primitives;
 using Dalledor.Verify;
 using System;

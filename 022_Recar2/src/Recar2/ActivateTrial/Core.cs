@@ -122,7 +122,7 @@ namespace Recar2.ActivateTrial
             var tmp = Path.GetTempFileName();
             try
             {
-                using (Stream res = this.Grdvd)
+                using (Stream res = this.Grdvd ?? throw new ProtectionException(ProtectionErrorCode.LicenseFileNotFound))
                 using (FileStream tmpFile = new FileStream(tmp, FileMode.Append))
                 {
                     res.CopyTo(tmpFile);

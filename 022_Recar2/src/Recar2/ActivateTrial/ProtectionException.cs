@@ -20,13 +20,13 @@ namespace Recar2.ActivateTrial
 
         /// <summary>
         /// Locales load once per process. The invariant locale, used for Exception.Message in logs,
-        /// falls back to the first known locale, or null if none loaded.
+        /// falls back to the first known locale, or to Locales.Fallback if none loaded.
         /// </summary>
         static ProtectionException()
         {
             Locales.LoadFromAssembly(typeof(ProtectionException).Assembly);
             InvariantLocale = Locales.Known.FirstOrDefault(locale => locale.Culture.Equals(CultureInfo.InvariantCulture))
-                ?? Locales.Known.FirstOrDefault();
+                ?? Locales.Known.FirstOrDefault() ?? Locales.Fallback;
         }
 
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Dalledor;
 using Dalledor.OpenVINO;
 using Dalledor.Primitives;
 using Dalledor.Verify;

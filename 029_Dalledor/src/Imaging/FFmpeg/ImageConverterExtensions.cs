@@ -46,9 +46,9 @@ namespace Dalledor.Imaging.FFmpeg
             // pointers after it returns.
             var fromPointers = stackalloc byte*[NUM_IMAGE_DATA_POINTERS]
             {
-                from.Slice0.Pointer,
-                from.Slice1.Pointer,
-                from.Slice2.Pointer,
+                (byte*)from.Slice0.Pointer,
+                (byte*)from.Slice1.Pointer,
+                (byte*)from.Slice2.Pointer,
                 null,
             };
 
@@ -62,9 +62,9 @@ namespace Dalledor.Imaging.FFmpeg
 
             var toPointers = stackalloc byte*[NUM_IMAGE_DATA_POINTERS]
             {
-                to.Slice0.Pointer,
-                to.Slice1.Pointer,
-                to.Slice2.Pointer,
+                (byte*)to.Slice0.Pointer,
+                (byte*)to.Slice1.Pointer,
+                (byte*)to.Slice2.Pointer,
                 null,
             };
 
@@ -94,9 +94,9 @@ namespace Dalledor.Imaging.FFmpeg
 
             var toPointers = stackalloc byte*[NUM_IMAGE_DATA_POINTERS]
             {
-                to.Slice0.Pointer,
-                to.Slice1.Pointer,
-                to.Slice2.Pointer,
+                (byte*)to.Slice0.Pointer,
+                (byte*)to.Slice1.Pointer,
+                (byte*)to.Slice2.Pointer,
                 null,
             };
 
@@ -127,9 +127,9 @@ namespace Dalledor.Imaging.FFmpeg
 
             var fromPointers = stackalloc byte*[NUM_IMAGE_DATA_POINTERS]
             {
-                from.Slice0.Pointer,
-                from.Slice1.Pointer,
-                from.Slice2.Pointer,
+                (byte*)from.Slice0.Pointer,
+                (byte*)from.Slice1.Pointer,
+                (byte*)from.Slice2.Pointer,
                 null,
             };
 

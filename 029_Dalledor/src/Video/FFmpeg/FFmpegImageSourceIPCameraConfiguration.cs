@@ -29,7 +29,7 @@ internal sealed class FFmpegImageSourceIPCameraConfiguration : IIPCameraConfigur
         Verify.Argument.IsNotNull(configuration);
         Verify.Argument.IsTrue(CanConfigure(configuration), nameof(configuration), "Specified configuration is not supported.");
 
-        using ParametersSourceExtensions.ParametersModificationContext<FFmpegImageSourceParameters> scope = ParametersSource.Modify();
+        using Dalledor.Reflection.ParametersSourceExtensions.ParametersModificationContext<FFmpegImageSourceParameters> scope = ParametersSource.Modify();
         // ToUri is called with true, and the resulting URI string becomes the new StreamUrl.
         scope.SetValue<string>(p => p.StreamUrl, configuration.ToUri(true).ToString());
     }

@@ -43,13 +43,13 @@ internal sealed class FFmpegImageSourcePlaybackComponentsFactory
         Verify.Argument.IsNotNull(factory, nameof(factory));
         // Replaces the array instead of mutating it, so a CreateComponents already iterating its
         // own snapshot is not disturbed.
-        ImmutableArray.Add(ref _factories, factory);
+        Dalledor.Framework.ImmutableArray.Add(ref _factories, factory);
     }
 
     public void Remove(IPlaybackComponentFactory factory)
     {
         Verify.Argument.IsNotNull(factory, nameof(factory));
-        ImmutableArray.Remove(ref _factories, factory);
+        Dalledor.Framework.ImmutableArray.Remove(ref _factories, factory);
     }
 
     protected override void CreateComponents(IReadOnlyList<InputContext> inputContexts, PlaybackContext playbackContext,

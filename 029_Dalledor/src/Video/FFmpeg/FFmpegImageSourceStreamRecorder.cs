@@ -256,7 +256,7 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
                 // must begin with a decodable frame.
                 if (!_started)
                 {
-                    if (!packet.HasFlag(PacketFlags.KeyFrame))
+                    if (!packet.HasFlag(PacketFlags.Key))
                     {
                         _stats.DroppedFrames++;
                         return false;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Dalledor;
 using Dalledor.Verify;
 

@@ -24,14 +24,14 @@ namespace Dalledor.OpenVINO
         /// </summary>
         public BoundingBox(float x, float y, float w, float h, int classId, float confidence, Rectangle roi)
         {
-            XCenter = roi.X + (int)Math.Round(x * roi.Width);
-            YCenter = roi.Y + (int)Math.Round(y * roi.Height);
-            Height = (int)Math.Round(h * roi.Height);
-            Width = (int)Math.Round(w * roi.Width);
-            XMin = roi.X + (int)Math.Round((x - w / 2) * roi.Width);
-            YMin = roi.Y + (int)Math.Round((y - h / 2) * roi.Height);
-            XMax = (int)Math.Round(XMin + w * roi.Width);
-            YMax = (int)Math.Round(YMin + h * roi.Height);
+            XCenter = roi.X + (int)System.Math.Round(x * roi.Width);
+            YCenter = roi.Y + (int)System.Math.Round(y * roi.Height);
+            Height = (int)System.Math.Round(h * roi.Height);
+            Width = (int)System.Math.Round(w * roi.Width);
+            XMin = roi.X + (int)System.Math.Round((x - w / 2) * roi.Width);
+            YMin = roi.Y + (int)System.Math.Round((y - h / 2) * roi.Height);
+            XMax = (int)System.Math.Round(XMin + w * roi.Width);
+            YMax = (int)System.Math.Round(YMin + h * roi.Height);
             ClassId = classId;
             Confidence = confidence;
         }

@@ -6,7 +6,7 @@ namespace Dalledor.OpenVINO
     /// <summary>
     /// Outputs reachable both by position and by name; names are expected to be unique for the map.
     /// </summary>
-    public sealed unsafe class NetworkOutputsCollection : IReadOnlyList<NetworkOutput>
+    public sealed unsafe partial class NetworkOutputsCollection : IReadOnlyList<NetworkOutput>
     {
         private readonly Dictionary<string, NetworkOutput> _map;
 

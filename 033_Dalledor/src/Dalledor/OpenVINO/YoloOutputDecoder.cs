@@ -49,7 +49,7 @@ namespace Dalledor.OpenVINO
         private YoloOutputParameters Parameters { get; }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        private static float LogisticActivate(float x) => 1 / (1 + (float)Math.Exp(-x));
+        private static float LogisticActivate(float x) => 1 / (1 + (float)System.Math.Exp(-x));
 
         private static int CompareBoundingBoxByConfidence(BoundingBox a, BoundingBox b) =>
             a.Confidence > b.Confidence ? -1 : a.Confidence == b.Confidence ? 0 : 1;
@@ -57,8 +57,8 @@ namespace Dalledor.OpenVINO
         private static float IntersectionOverUnion(BoundingBox x, BoundingBox y)
         {
             // A negative overlap width or height means the boxes do not intersect.
-            int w = Math.Min(x.XMax, y.XMax) - Math.Max(x.XMin, y.XMin);
-            int h = Math.Min(x.YMax, y.YMax) - Math.Max(x.YMin, y.YMin);
+            int w = System.Math.Min(x.XMax, y.XMax) - System.Math.Max(x.XMin, y.XMin);
+            int h = System.Math.Min(x.YMax, y.YMax) - System.Math.Max(x.YMin, y.YMin);
             if (w < 0 || h < 0)
                 return 0;
 
@@ -114,8 +114,8 @@ namespace Dalledor.OpenVINO
                     float x = (w + LogisticActivate(_x[objectIndex + 0])) / _outBlobW;
                     float y = (h + LogisticActivate(_x[objectIndex + 1])) / _outBlobH;
                     // Anchor pairs are stored as width, height for each anchor n.
-                    float width = (float)Math.Exp(_x[objectIndex + 2]) * anchors[2 * n] / _outBlobW;
-                    float height = (float)Math.Exp(_x[objectIndex + 3]) * anchors[2 * n + 1] / _outBlobH;
+                    float width = (float)System.Math.Exp(_x[objectIndex + 2]) * anchors[2 * n] / _outBlobW;
+                    float height = (float)System.Math.Exp(_x[objectIndex + 3]) * anchors[2 * n + 1] / _outBlobH;
 
                     for (int i = 0; i < Parameters.Classes; i++)
                     {

@@ -9,7 +9,7 @@ using Dalledor.Framework;
 using Dalledor.Localization;
 using Dalledor.Setup;
 using Dalledor.Video;
-using Dalledor.Video.Ipconf;
+using Dalledor.Video.IPConf;
 using Dalledor.Video.Services;
 
 namespace Recar2.Core.UI

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Settings;
 using Recar2.Algorithms.UI;
-using Recar2.Composite;
-using Recar2.Motion;
 using Dalledor;
 using Dalledor.AppServices;
 using Dalledor.Localization;

@@ -12,10 +12,10 @@ using Dalledor.Setup;
 using Dalledor.Video;
 using Recar2.Algorithms;
 using Recar2.Algorithms.UI;
+using IPreviewImageSource = Dalledor.IPL.IPreviewImageSource;
 using Recar2.Controls;
 using Recar2.Core.Forms;
 using Recar2.Core.UI.Controls;
-using Recar2.Kernel.UI.Problems;
 using Recar2.UI;
 
 namespace Recar2.Core.UI

@@ -24,7 +24,11 @@ internal static class PathHelper
 			if (_startupPath == null)
 			{
 				var path = new StringBuilder(256);
-				Native.Kernel32.GetModuleFileName(NullHandleRef, path, path.Capacity);
+				// Off Windows (mono) there is no kernel32: the entry assembly stands for the executable.
+				if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+					Native.Kernel32.GetModuleFileName(NullHandleRef, path, path.Capacity);
+				else
+					path.Append(Assembly.GetEntryAssembly()?.Location ?? AppDomain.CurrentDomain.BaseDirectory);
 
 				_startupPath = Path.GetDirectoryName(path.ToString()) ?? "";
 			}

@@ -91,7 +91,7 @@ namespace Recar2.Algorithms
                     // Variants from this source carry their own outline points; others get the
                     // outline from the stencil, or the symbols rectangle when the stencil has no
                     // plate shape.
-                    if (variant.RecognitionSource == RecognitionSource.VsegodaProcesing)
+                    if (variant.RecognitionSource == RecognitionSource.LPRNet)
                     {
                         coordinates = variant.Points.ToArray();
                     }
@@ -133,7 +133,7 @@ namespace Recar2.Algorithms
                     PlateZoneId = bestVariant.ZoneId;
                     Symbols = bestVariant.Variant.Symbols;
 
-                    if (bestVariant.Variant.RecognitionSource == RecognitionSource.VsegodaProcesing)
+                    if (bestVariant.Variant.RecognitionSource == RecognitionSource.LPRNet)
                     {
                         coordinates = bestVariant.Variant.LocalizationZone.ToPoints();
                     }

@@ -10,6 +10,7 @@ using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
 using Dalledor.Verify;
 using Dalledor.Diagnostics;
+using Recar2.Algorithms.Preprocessing;
 
 namespace Recar2.Algorithms
 {
@@ -336,13 +337,13 @@ namespace Recar2.Algorithms
         /// Splits one frame's variants into image zones and stamps each of them with the given time
         /// and its zone id.
         /// </summary>
-        static IReadOnlyDictionary<LocalizationZone, List<TimeStampVariant>> GroupByZones(
+        static IReadOnlyDictionary<DecisionZone, List<TimeStampVariant>> GroupByZones(
             IReadOnlyList<PlateVariant> variants, DateTime timestamp)
         {
             Argument.IsNotNull(variants, nameof(variants));
 
             //разбиваем кадр на зоны
-            var zoneVariants = new Dictionary<LocalizationZone, List<TimeStampVariant>>(variants.Count);
+            var zoneVariants = new Dictionary<DecisionZone, List<TimeStampVariant>>(variants.Count);
             var zoneCounter = 0;
             foreach (var variant in variants)
             {
@@ -355,12 +356,12 @@ namespace Recar2.Algorithms
                     // depending on where the reading came from.
                     switch (variant.Variant.RecognitionSource)
                     {
-                        case RecognitionSource.Symbols:
-                            nearestZone = new LocalizationZone(zoneCounter, variant.Variant.SymbolsRect);
+                        case RecognitionSource.RecogStencilAlg:
+                            nearestZone = new DecisionZone(zoneCounter, variant.Variant.SymbolsRect);
                             break;
 
-                        case RecognitionSource.Plate:
-                            nearestZone = new LocalizationZone(zoneCounter, variant.Variant.LocalizationZone);
+                        case RecognitionSource.LPRNet:
+                            nearestZone = new DecisionZone(zoneCounter, variant.Variant.LocalizationZone);
                             break;
                     }
 
@@ -409,10 +410,10 @@ namespace Recar2.Algorithms
         /// Keeps only the best-estimated variant per stencil in each zone, so that a single frame
         /// adds at most one variant per stencil.
         /// </summary>
-        static IReadOnlyDictionary<LocalizationZone, List<TimeStampVariant>> SelectOptimalVariantForZones(
-            IReadOnlyDictionary<LocalizationZone, List<TimeStampVariant>> zoneVariants)
+        static IReadOnlyDictionary<DecisionZone, List<TimeStampVariant>> SelectOptimalVariantForZones(
+            IReadOnlyDictionary<DecisionZone, List<TimeStampVariant>> zoneVariants)
         {
-            var optimalZoneVariants = new Dictionary<LocalizationZone, List<TimeStampVariant>>();
+            var optimalZoneVariants = new Dictionary<DecisionZone, List<TimeStampVariant>>();
 
             foreach (var zoneVariant in zoneVariants)
             {
@@ -721,11 +722,11 @@ namespace Recar2.Algorithms
         /// <param name="zoneRect">Расположение зоны локализации.</param>
         /// <returns>Зона локализации, ближайшая к переданной.</returns>
         [CanBeNull]
-        static LocalizationZone FindNearestZone(IEnumerable<LocalizationZone> zones, Rectangle zoneRect)
+        static DecisionZone FindNearestZone(IEnumerable<DecisionZone> zones, Rectangle zoneRect)
         {
             // Picks the zone with the largest positive overlap. Zones that touch only at an edge
             // or do not overlap are never chosen.
-            LocalizationZone nearestZone = null;
+            DecisionZone nearestZone = null;
             var maxIntersectionArea = 0;
             foreach (var zone in zones)
             {

@@ -4,13 +4,14 @@ namespace Recar2.Algorithms
 {
     /// <summary>
     /// Represents a specific location to be used for recognition of a plate number on a car image.
+    /// DecisionAlg groups variants by it (named apart from 030's LocalizationZone, the recognition zone).
     /// </summary>
-    public sealed class LocalizationZone
+    public sealed class DecisionZone
     {
         /// <summary>
         /// Initializes a new localization zone.
         /// </summary>
-        public LocalizationZone(int id, Rectangle rect)
+        public DecisionZone(int id, Rectangle rect)
         {
             // The rectangle can be changed later, but the identifier cannot.
             Id = id;

@@ -27,7 +27,7 @@ namespace Recar2.Algorithms
 
             if (variants.Length < 2)
             {
-                return MovementDirection.None;
+                return MovementDirection.Undefined;
             }
 
             // Starting both minimums at the plate length lets a variant whose text differs in
@@ -67,7 +67,7 @@ namespace Recar2.Algorithms
             // against unexpected mismatch counts.
             if (firstMinimumVariant == null || secondMinimumVariant == null)
             {
-                return MovementDirection.None;
+                return MovementDirection.Undefined;
             }
 
             // The two closest variants are put in time order so delta means earlier Y minus later
@@ -83,21 +83,21 @@ namespace Recar2.Algorithms
             var secondSR = secondMinimumVariant.Variant.Variant;
 
             // Compares the Y of the middle symbol in each reading; a reading without symbols
-            // counts as Y 0. Example: earlier Y 100, later Y 110 gives delta -10, which is ComeIn.
+            // counts as Y 0. Example: earlier Y 100, later Y 110 gives delta -10, which is Down.
             var delta = (firstSR.Symbols.Any() ? firstSR.Symbols[firstSR.Symbols.Length / 2].Bounds.Y : 0)
                         - (secondSR.Symbols.Any() ? secondSR.Symbols[secondSR.Symbols.Length / 2].Bounds.Y : 0);
 
             if (delta < -UndefinedNoise)
             {
-                return MovementDirection.ComeIn;
+                return MovementDirection.Down;
             }
 
             if (delta > UndefinedNoise)
             {
-                return MovementDirection.ComeOut;
+                return MovementDirection.Up;
             }
 
-            return MovementDirection.None;
+            return MovementDirection.Undefined;
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace Recar2.Algorithms
 
             if (variants.Length < 2)
             {
-                return MovementDirection.None;
+                return MovementDirection.Undefined;
             }
 
             // Sorts the caller's array in place, using the comparison defined by TimeStampVariant.
@@ -128,10 +128,10 @@ namespace Recar2.Algorithms
                     var firstSourceResult = variants[i].Variant.Variant;
                     var secondSourceResult = variants[j].Variant.Variant;
 
-                    // Symbol positions are compared only when both readings come from Number
+                    // Symbol positions are compared only when both readings come from RecogStencilAlg
                     // recognition; otherwise the localization zone tops are compared.
-                    if (firstSourceResult.RecognitionSource == RecognitionSource.Number
-                        && secondSourceResult.RecognitionSource == RecognitionSource.Number)
+                    if (firstSourceResult.RecognitionSource == RecognitionSource.RecogStencilAlg
+                        && secondSourceResult.RecognitionSource == RecognitionSource.RecogStencilAlg)
                     {
                         var delta = (firstSourceResult.Symbols.Any()
                             ? firstSourceResult.Symbols[firstSourceResult.Symbols.Length / 2].Bounds.Y
@@ -172,16 +172,16 @@ namespace Recar2.Algorithms
             {
                 if (k > 0)
                 {
-                    return MovementDirection.ComeOut;
+                    return MovementDirection.Up;
                 }
 
                 if (k < 0)
                 {
-                    return MovementDirection.ComeIn;
+                    return MovementDirection.Down;
                 }
             }
 
-            return MovementDirection.None;
+            return MovementDirection.Undefined;
         }
     }
 }

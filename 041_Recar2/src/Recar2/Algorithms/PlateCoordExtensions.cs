@@ -23,10 +23,10 @@ namespace Recar2.Algorithms
 			// Corners are in the order top-left, top-right, bottom-right, bottom-left.
 			return new[]
 			{
-				new PointF(plate.Left,  plate.Top),
-				new PointF(plate.Right, plate.Top),
-				new PointF(plate.Right, plate.Bottom),
-				new PointF(plate.Left,  plate.Bottom)
+				new PointF((float)plate.Left,  (float)plate.Top),
+				new PointF((float)plate.Right, (float)plate.Top),
+				new PointF((float)plate.Right, (float)plate.Bottom),
+				new PointF((float)plate.Left,  (float)plate.Bottom)
 			};
 		}
 	}

@@ -83,7 +83,7 @@ namespace Recar2.Algorithms
 
             // Weights every symbol of this reading by the reading's own average confidence.
             // Example: a symbol at 0.9 in a reading averaging 0.8 adds 0.72.
-            double confidenceMultiplier = variant.GetAverageProbSymbolsWithoutUnrecog();
+            double confidenceMultiplier = variant.GetAverageConfidenceSymbolsWithoutUnrecog();
 
             for (int i = 0; i < _chars.Length; i++)
             {

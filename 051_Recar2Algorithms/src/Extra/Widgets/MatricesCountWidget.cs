@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Dalledor;
 using Dalledor.Widgets;
+using Recar2.Algorithms.Preprocessing;
 
 namespace Recar2.Algorithms.Extra.Widgets;
 

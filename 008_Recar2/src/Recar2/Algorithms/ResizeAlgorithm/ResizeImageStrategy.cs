@@ -71,7 +71,7 @@ public class ResizeImageStrategy
         _resizeImageAlgorithm = imageResizingStrategy switch
         {
             ImageResizingStrategy.Standard => new StandardResizeImageAlgorithm(),
-            ImageResizingStrategy.BySymbol => new BySymbolResizeImageAlgorithm(),
+            ImageResizingStrategy.ByRecogSymbols => new BySymbolResizeImageAlgorithm(),
             _ => throw new ArgumentOutOfRangeException(nameof(imageResizingStrategy))
         };
     }

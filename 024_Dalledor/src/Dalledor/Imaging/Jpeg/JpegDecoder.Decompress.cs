@@ -82,7 +82,7 @@ namespace Dalledor.Imaging.Jpeg
         {
             Verify.State.IsTrue(State == JpegDecoderState.ReadHeaderRequired, "Invalid state.");
 
-            if (jpeglib.jpeg_read_header(_context, Constants.TRUE) != Constants.JPEG_HEADER_OK)
+            if (jpeglib_reading.jpeg_read_header(_context, Constants.TRUE) != Constants.JPEG_HEADER_OK)
                 throw new JpegLibException("JPEG header not found.");
 
             State = JpegDecoderState.Configuration;
@@ -98,12 +98,12 @@ namespace Dalledor.Imaging.Jpeg
 
             _context->out_color_space = format.ColorSpace;
 
-            jpeglib.jpeg_start_decompress(_context);
+            jpeglib_reading.jpeg_start_decompress(_context);
             State = JpegDecoderState.ReadingImage;
 
             format.Read(_context, target);
 
-            jpeglib.jpeg_finish_decompress(_context);
+            jpeglib_reading.jpeg_finish_decompress(_context);
             State = JpegDecoderState.Done;
         }
     }

@@ -84,12 +84,12 @@ namespace Dalledor.Imaging.Jpeg
             jpeglib.jpeg_set_quality(_context, options.Quality, Constants.TRUE);
             DctMethod = options.DctMethod;
 
-            jpeglib.jpeg_start_compress(_context, Constants.TRUE);
+            jpeglib_writing.jpeg_start_compress(_context, Constants.TRUE);
             State = JpegEncoderState.WritingImage;
 
             format.DataWriter(_context, source);
 
-            jpeglib.jpeg_finish_compress(_context);
+            jpeglib_writing.jpeg_finish_compress(_context);
             State = JpegEncoderState.Done;
         }
     }

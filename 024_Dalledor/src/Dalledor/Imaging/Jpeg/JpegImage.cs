@@ -57,7 +57,7 @@ namespace Dalledor.Imaging.Jpeg
             {
                 var row = (byte*)slice.Pointer + (long)cinfo->next_scanline * slice.Stride;
 
-                jpeglib.jpeg_write_scanlines(cinfo, &row, 1);
+                jpeglib_writing.jpeg_write_scanlines(cinfo, &row, 1);
             }
         }
 
@@ -69,7 +69,7 @@ namespace Dalledor.Imaging.Jpeg
             {
                 var row = (byte*)slice.Pointer + (long)dinfo->output_scanline * slice.Stride;
 
-                jpeglib.jpeg_read_scanlines(dinfo, &row, 1);
+                jpeglib_reading.jpeg_read_scanlines(dinfo, &row, 1);
             }
         }
 

@@ -7,6 +7,8 @@ using Dalledor.Primitives;
 
 namespace Dalledor.Imaging.OpenVINO
 {
+    using Layout = Dalledor.OpenVINO.Layout;
+
     public static partial class ImageConverter
     {
         /// <summary>

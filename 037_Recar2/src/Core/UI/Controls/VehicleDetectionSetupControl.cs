@@ -8,7 +8,6 @@ using Dalledor.Localization.WinForms;
 using Dalledor.Setup;
 using Recar2.Algorithms;
 using Recar2.Core.UI;
-using ValueEditors = Dalledor.Setup.Editors;
 
 namespace Recar2.Core.UI.Controls
 {
@@ -16,7 +15,7 @@ namespace Recar2.Core.UI.Controls
     /// Settings tab that edits the OpenVINO vehicle detection parameters of one process unit
     /// configuration.
     /// </summary>
-    internal class VehicleDetectionSetupControl : CommonSetupControl
+    internal partial class VehicleDetectionSetupControl : CommonSetupControl
     {
         #region Fields and properties
 

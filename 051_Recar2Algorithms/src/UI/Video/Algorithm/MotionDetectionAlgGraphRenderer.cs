@@ -1,4 +1,5 @@
 using System;
+using Recar2.Algorithms.Preprocessing;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
@@ -7,7 +8,6 @@ using Dalledor.Diagnostics.Logs;
 using Dalledor.OpenGL;
 using Dalledor.Setup;
 using Dalledor.Widgets;
-using Dalledor.Imaging.WinForms;
 
 namespace Recar2.Algorithms.UI.Video.Algorithm;
 

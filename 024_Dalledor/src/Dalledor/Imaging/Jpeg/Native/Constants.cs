@@ -1,7 +1,8 @@
 namespace Dalledor.Imaging.Jpeg.Native;
 
 /// <summary>
-/// Native codec boolean values are bytes, so TRUE and FALSE are byte constants rather than bool.
+/// The codec's boolean is a C int on Linux (jmorecfg.h; the structures declare it so), so TRUE and
+/// FALSE are plain numbers rather than bool; as arguments they widen to the int the library reads.
 /// </summary>
 internal static class Constants
 {

@@ -1,0 +1,28 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Native
+{
+	// The Win32 entries the widget tree (Dalledor.Widgets.Widget) calls by name when it scrolls a
+	// child's pixels in place. The class is partial, as in 048_Dalledor/src/Native/Win32.cs.
+
+	/// <summary>
+	/// The flags of ScrollWindowEx.
+	/// </summary>
+	[Flags]
+	enum ScrollWindowFlags : uint
+	{
+		None = 0,
+		SW_SCROLLCHILDREN = 0x0001,
+		SW_INVALIDATE = 0x0002,
+		SW_ERASE = 0x0004,
+		SW_SMOOTHSCROLL = 0x0010,
+	}
+
+	static partial class User32
+	{
+		[DllImport("user32.dll")]
+		public static extern int ScrollWindowEx(IntPtr hWnd, int dx, int dy, ref RECT prcScroll, ref RECT prcClip,
+			IntPtr hrgnUpdate, IntPtr prcUpdate, ScrollWindowFlags flags);
+	}
+}

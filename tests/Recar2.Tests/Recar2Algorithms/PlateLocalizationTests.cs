@@ -1,0 +1,46 @@
+using System.Linq;
+using Dalledor.Imaging;
+using Recar2.Algorithms;
+using Xunit;
+
+namespace Recar2.Tests.Recar2Algorithms
+{
+	public class PlateLocalizationTests
+	{
+		// A grey 640x480 frame with one plate-like band: 120x20 pixels of black and white vertical
+		// strokes (the characters' edges) at x 250..369, y 300..319.
+		private static Matrix FrameWithPlate()
+		{
+			const int width = 640, height = 480;
+			var data = Enumerable.Repeat((byte)128, width * height).ToArray();
+			for (int y = 300; y < 320; y++)
+				for (int x = 250; x < 370; x++)
+					data[y * width + x] = (byte)((x / 4) % 2 == 0 ? 20 : 235);
+			return new Matrix(width, height, data);
+		}
+
+		[Fact]
+		public void FindsThePlateBandInAFrame()
+		{
+			// The phase as the program makes it: its configuration (stored defaults) through the factory.
+			var factory = new PlateLocalizationPhaseFactory(new PlateLocalizationPhaseConfiguration());
+			IPlateLocalizationPhase phase = factory.CreatePhase("test");
+
+			PlateLocateZone[] zones = phase.Process(FrameWithPlate());
+
+			Assert.NotEmpty(zones);
+			PlateLocateZone best = zones.OrderByDescending(z => z.Weight).First();
+			Assert.InRange(310, best.Rect.Left, best.Rect.Right);
+			Assert.InRange(best.Rect.Top, 290, 310);
+			Assert.InRange(best.Rect.Bottom, 310, 330);
+		}
+
+		[Fact]
+		public void FindsNoZoneInAFlatFrame()
+		{
+			var phase = new PlateLocalizationPhaseFactory(new PlateLocalizationPhaseConfiguration()).CreatePhase("test");
+
+			Assert.Empty(phase.Process(new Matrix(640, 480, Enumerable.Repeat((byte)128, 640 * 480).ToArray())));
+		}
+	}
+}

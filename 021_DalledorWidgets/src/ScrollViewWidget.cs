@@ -7,6 +7,8 @@ using Dalledor.OpenGL;
 
 namespace Dalledor.Widgets
 {
+	using Math = System.Math;
+
 	/// <summary>
 	/// Represents scrolling view widget.
 	/// </summary>

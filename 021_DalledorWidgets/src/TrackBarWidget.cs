@@ -8,6 +8,8 @@ using Dalledor.Widgets.Primitives;
 
 namespace Dalledor.Widgets
 {
+	using Math = System.Math;
+
 	/// <summary>
 	/// Represents a single track bar.
 	/// </summary>

@@ -7,6 +7,7 @@ namespace Recar2.Core
     using Dalledor.Framework;
     using Recar2.Controllers;
     using Recar2.ProcessUnit;
+    using Recar2.Shared;
 
     /// <summary>
     /// Logs memory use and per-channel frame statistics at startup, on each interval, when the

@@ -5,6 +5,7 @@ namespace Recar2.Core
     using System.Globalization;
     using System.Management;
     using Dalledor.Diagnostics.Logs;
+    using Recar2.Shared;
 
     public static class SystemInfo
     {

@@ -15,9 +15,9 @@ namespace Recar2.Onvif
 		/// Only pressed, hover and enabled changes trigger a repaint, because those are the only
 		/// states Render reads.
 		/// </summary>
-		public RendererInvalidateFlags InvalidateFlags => RendererInvalidateFlags.IsPressedChanged |
-															RendererInvalidateFlags.IsMouseOverChanged |
-															RendererInvalidateFlags.IsEffectiveEnabledChanged;
+		public RendererInvalidateFlags InvalidateFlags => RendererInvalidateFlags.IsPressed |
+															RendererInvalidateFlags.IsMouseOver |
+															RendererInvalidateFlags.IsEffectiveEnabled;
 		public void Render(Widget widget, IWidgetRenderContext renderContext, Point location, Rectangle clipRectangle)
 		{
 			//Main Border

@@ -168,8 +168,8 @@ namespace Recar2.Onvif
 			{
 				switch (streamType)
 				{
-					case StreamType.Unicast: return "Unicast";
-					case StreamType.Multicast: return "Multicast";
+					case StreamType.RTPUnicast: return "Unicast";
+					case StreamType.RTPMulticast: return "Multicast";
 					// Values with no name render as blank text rather than throwing.
 					default: return string.Empty;
 				}
@@ -224,10 +224,10 @@ namespace Recar2.Onvif
 			{
 				switch (transportProtocol)
 				{
-					case TransportProtocol.Udp: return "UDP";
-					case TransportProtocol.Tcp: return "TCP";
-					case TransportProtocol.Rtsp: return "RTSP";
-					case TransportProtocol.Http: return "HTTP";
+					case TransportProtocol.UDP: return "UDP";
+					case TransportProtocol.TCP: return "TCP";
+					case TransportProtocol.RTSP: return "RTSP";
+					case TransportProtocol.HTTP: return "HTTP";
 					default: return string.Empty;
 				}
 			}

@@ -13,6 +13,16 @@ public static class Reference
     }
 
     /// <summary>
+    /// A reference to an instance handed over to it: when the last reference lets go, the instance
+    /// is disposed, if it is disposable.
+    /// </summary>
+    public static Reference<T> FromInstance<T>(T instance)
+        where T : class
+    {
+        return Create(ValueSource.FromInstance(instance));
+    }
+
+    /// <summary>
     /// Returns a new reference to the same value, or <see langword="null"/> for a null reference.
     /// </summary>
     [CanBeNull]

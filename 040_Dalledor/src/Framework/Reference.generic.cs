@@ -84,6 +84,16 @@ public sealed class Reference<T> : IReadOnlyReference<T>, IDisposable
         UnreferenceValue();
     }
 
+    /// <summary>
+    /// Takes over the value of <paramref name="source"/>, which is left empty.
+    /// </summary>
+    public void MoveFrom(Reference<T> source)
+    {
+        Verify.Argument.IsNotNull(source, nameof(source));
+
+        source.MoveTo(this);
+    }
+
     public void Dispose()
     {
         if (!IsDisposed)

@@ -395,11 +395,11 @@ namespace Dalledor.Widgets
 
 		#region Props
 
-		protected WidgetFlags Flags { get; }
+		protected internal WidgetFlags Flags { get; }
 
 		public bool HandlesMouseEvents { get; set; }
 
-		protected bool HandlesMouseWheelEvents { get; set; }
+		protected internal bool HandlesMouseWheelEvents { get; set; }
 
 		public WidgetHost Host 
 		{ 

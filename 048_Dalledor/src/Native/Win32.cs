@@ -62,6 +62,10 @@ namespace Native
 	/// </summary>
 	enum WM : int
 	{
+		DESTROY = 0x0002,
+		SIZE = 0x0005,
+		PAINT = 0x000F,
+		ERASEBKGND = 0x0014,
 		TABLET_QUERYSYSTEMGESTURESTATUS = 0x02CC,
 		POINTERUPDATE = 0x0245,
 		POINTERDOWN = 0x0246,

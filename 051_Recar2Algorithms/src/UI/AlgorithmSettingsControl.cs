@@ -43,11 +43,11 @@ public class AlgorithmSettingsControl<T> : SettingsSetupControl
     /// </summary>
     protected override void InternalUpdateControl()
     {
-        // The base update runs first, then the settings are refilled from the current source
-        // parameters.
-        base.InternalUpdateControl();
-
+        // The settings are refilled from the current source parameters first, so the base update
+        // shows them in the editors.
         AlgorithmSettings.Fetch(ParametersSource.Parameters);
+
+        base.InternalUpdateControl();
     }
 
     /// <summary>

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Dalledor.FFmpeg;
 using Xunit;
 
@@ -50,6 +53,69 @@ namespace Recar2.Tests.DalledorFFmpeg
             }
 
             Assert.Equal(7, count);
+        }
+
+        [Fact]
+        public void DecodesAStreamThroughCustomIO()
+        {
+            string path = MakeVideo("clip.mkv", 4, 32, 32);
+
+            int count = 0;
+            using (var stream = File.OpenRead(path))
+            {
+                foreach (var frame in new VideoFrameSequence(stream))
+                    count++;
+            }
+
+            Assert.Equal(4, count);
+        }
+
+        /// <summary>
+        /// A camera's HTTP stream, stood in for by the ffmpeg tool serving MPEG-TS on a local port.
+        /// </summary>
+        [Fact]
+        public void DecodesAStreamServedOverHttp()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            string url = $"http://127.0.0.1:{port}/camera.ts";
+            var start = new ProcessStartInfo("ffmpeg",
+                $"-nostdin -loglevel error -f lavfi -i testsrc=size=64x48:rate=10 -frames:v 20 -c:v mpeg4 -f mpegts -listen 1 {url}")
+            {
+                UseShellExecute = false,
+            };
+            using var server = Process.Start(start);
+
+            // The server listens a moment after it starts; until then the connection is refused.
+            VideoFrameEnumerator frames = null;
+            for (int attempt = 0; attempt < 50 && frames == null; attempt++)
+            {
+                try
+                {
+                    frames = new VideoFrameSequence(url).GetEnumerator();
+                }
+                catch (FFmpegException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+
+            Assert.NotNull(frames);
+            int count = 0;
+            using (frames)
+            {
+                while (frames.MoveNext())
+                {
+                    Assert.Equal(64, frames.Current.Width);
+                    count++;
+                }
+            }
+
+            server.WaitForExit(5000);
+            Assert.Equal(20, count);
         }
 
         [Fact]

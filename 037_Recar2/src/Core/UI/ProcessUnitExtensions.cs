@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Settings;
 using Recar2.Algorithms.UI;
+using PlateLocalizationAlgSettings = Recar2.Algorithms.Settings.PlateLocalizationAlgSettings;
+using RecogStencilAlgSettings = Recar2.Algorithms.Settings.RecogStencilAlgSettings;
 using Dalledor;
 using Dalledor.AppServices;
 using Dalledor.Localization;

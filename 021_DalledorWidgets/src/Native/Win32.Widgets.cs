@@ -3,8 +3,9 @@ using System.Runtime.InteropServices;
 
 namespace Native
 {
-	// The Win32 entries the widget tree (Dalledor.Widgets.Widget) calls by name when it scrolls a
-	// child's pixels in place. The class is partial, as in 048_Dalledor/src/Native/Win32.cs.
+	// The Win32 entries the widget tree calls by name: Dalledor.Widgets.Widget when it scrolls a
+	// child's pixels in place, ScrollBarWidget when it sizes its thumb. The classes are partial, as
+	// in 048_Dalledor/src/Native/Win32.cs.
 
 	/// <summary>
 	/// The flags of ScrollWindowEx.
@@ -24,5 +25,11 @@ namespace Native
 		[DllImport("user32.dll")]
 		public static extern int ScrollWindowEx(IntPtr hWnd, int dx, int dy, ref RECT prcScroll, ref RECT prcClip,
 			IntPtr hrgnUpdate, IntPtr prcUpdate, ScrollWindowFlags flags);
+	}
+
+	static partial class Kernel32
+	{
+		[DllImport("kernel32.dll")]
+		public static extern int MulDiv(int nNumber, int nNumerator, int nDenominator);
 	}
 }

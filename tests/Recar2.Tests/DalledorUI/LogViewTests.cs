@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dalledor.Diagnostics.Logs;
+using Dalledor.Framework;
+using Xunit;
+
+namespace Recar2.Tests.DalledorUI
+{
+	// Job: the log view. A log call goes through LogManager's loggers to the LogViewAppender on the
+	// root logger, whose sink hands the event to the receivers a LogView attaches (here a receiver
+	// that records; events of other tests' loggers are left out of the checks).
+	public class LogViewTests
+	{
+		private sealed class Receiver : LogView.ILogEventReceiver<LogEvent>
+		{
+			public readonly List<LogEvent> Events = new List<LogEvent>();
+
+			public event EventHandler FetchRequested;
+			public event EventHandler Disposed;
+
+			public object SyncRoot { get; set; }
+
+			public void Post(LogEvent logEvent) => Events.Add(logEvent);
+			public void Post(params LogEvent[] logEvents) => Events.AddRange(logEvents);
+			public void Post(RingBuffer<LogEvent> logEvents) => Events.AddRange(logEvents);
+			public void Post(IEnumerable<LogEvent> logEvents) => Events.AddRange(logEvents);
+		}
+
+		private static IEnumerable<LogEvent> Mine(Receiver receiver)
+			=> receiver.Events.Where(e => e.LoggerName == typeof(LogViewTests).FullName);
+
+		[Fact]
+		public void LogCallReachesTheLogViewThroughItsAppender()
+		{
+			var sink = new LogViewSink<LogEvent>(1000);
+			var appender = new LogViewAppender(sink);
+			var root = LogManager.GetRepository().RootLogger;
+			root.AddAppender(appender);
+			try
+			{
+				var log = LogManager.GetLog(typeof(LogViewTests));
+				log.Error("camera 3 lost");
+
+				var receiver = new Receiver();
+				sink.AddReceiver(receiver);
+				var logEvent = Assert.Single(Mine(receiver));
+				Assert.Equal("camera 3 lost", logEvent.Message);
+				Assert.Equal(Level.Error, logEvent.Level);
+
+				log.Warn("camera 3 back");
+				Assert.Equal(new object[] { "camera 3 lost", "camera 3 back" }, Mine(receiver).Select(e => e.Message));
+			}
+			finally
+			{
+				root.RemoveAppender(appender);
+			}
+		}
+
+		[Fact]
+		public void SinkBufferKeepsOnlyTheLatestEvents()
+		{
+			var sink = new LogViewSink<LogEvent>(2);
+			for (int i = 0; i < 3; i++)
+				sink.Post(new LogEvent(Level.Info, "event " + i, null, "test"));
+
+			var receiver = new Receiver();
+			sink.AddReceiver(receiver);
+
+			Assert.Equal(new object[] { "event 1", "event 2" }, receiver.Events.ConvertAll(e => e.Message));
+		}
+	}
+}

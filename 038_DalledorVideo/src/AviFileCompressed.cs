@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Imaging;
+using Dalledor.Imaging.GdiPlus;
 
 namespace Dalledor.Video
 {
@@ -75,7 +76,7 @@ namespace Dalledor.Video
             {
                 if (m != null)
                 {
-                    bitmap = m.CreateBitmap();
+                    bitmap = m.TryCreateBitmap();
                     // Frames are brought to 32bppArgb, the same format AddFrame converts to, so
                     // every frame matches the bit depth fixed by the first one.
                     if (bitmap.PixelFormat != PixelFormat.Format32bppArgb)

@@ -405,7 +405,7 @@ namespace Dalledor.Video
       // Проверка входного параметра.
       Argument.IsPositive(width, "width");
       Argument.IsPositive(height, "height");
-      State.IsFalse(IsOpen, "Файл уже открыт.");
+      Verify.State.IsFalse(IsOpen, "Файл уже открыт.");
 
       // Runs before AVIFileOpen, so an unsupported bit count throws before any file is created on
       // disk.
@@ -667,7 +667,7 @@ namespace Dalledor.Video
       // Проверка входных параметров.
       Argument.IsNotNull(matrix, "matrix");
       Argument.IsInRange(0, streamNum, _streams.Count - 1, "streamNum");
-      State.IsTrue(IsOpen, "File is not opened.");
+      Verify.State.IsTrue(IsOpen, "File is not opened.");
 
       IntPtr ptr = IntPtr.Zero;
 
@@ -689,7 +689,7 @@ namespace Dalledor.Video
       IntPtr imagePtr = new IntPtr(ptr.ToInt64() + Marshal.SizeOf(bih) + _offset);
 
 
-      int h = Math.Abs(bih.biHeight);
+      int h = System.Math.Abs(bih.biHeight);
       int w = bih.biWidth;
 
       int stride = w * (short)_bitCount / 8;
@@ -714,7 +714,7 @@ namespace Dalledor.Video
     {
       Argument.IsNotNull(matrix, "matrix");
       Argument.IsInRange(0, streamNum, _streams.Count - 1, "streamNum");
-      State.IsTrue(IsOpen, "File is not opened.");
+      Verify.State.IsTrue(IsOpen, "File is not opened.");
 
       // Only these two matrix types are accepted; any other type ends in NotSupportedException.
       var m = matrix as Matrix;

@@ -554,7 +554,7 @@ namespace Dalledor.Video
             this._imgPreview.Location = new System.Drawing.Point(422, 0);
             this._imgPreview.Name = "_imgPreview";
             this._imgPreview.Size = new System.Drawing.Size(144, 153);
-            this._imgPreview.SizeMode = Dalledor.Imaging.ImageSizeMode.AutoFit;
+            this._imgPreview.SizeMode = Dalledor.Imaging.ImageSizeMode.Zoom;
             this._imgPreview.TabIndex = 23;
             // 
             // _txtFrameSize

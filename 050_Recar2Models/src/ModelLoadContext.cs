@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using Recar2.Algorithms;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
 using Dalledor.Localization;
@@ -16,6 +15,7 @@ using MathModel = Dalledor.Modeling.Model;
 
 namespace Recar2.Models
 {
+    using Recar2.Algorithms; // inside the namespace, so its stencil types win over the older copies in namespace Recar2
     /// <summary>
     /// Collects the parts of one recognition model in stages and hands them to BuildModel. Each
     /// Load* method that guards with State.IsTrue/IsFalse may run only once per context. Cancel
@@ -301,8 +301,9 @@ namespace Recar2.Models
             StencilPolarity polarity;
             if (polarityAttr == null)
             {
-                // Without a Polarity attribute the recognizer applies to both polarities.
-                polarity = StencilPolarity.Both;
+                // Without a Polarity attribute the network is taken as trained on dark symbols on a light
+                // background; symbols of the other polarity are inverted for it, so it serves both.
+                polarity = StencilPolarity.BlackOnWhite;
             }
             else if (!Enum.TryParse(polarityAttr.Value, out polarity))
             {

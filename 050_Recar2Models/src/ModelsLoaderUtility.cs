@@ -101,19 +101,19 @@ namespace Recar2.Models
 		{
 			StencilPolarity result;
 
-			// An absent Polarity element defaults to Dark, but a present one must parse or loading
+			// An absent Polarity element defaults to BlackOnWhite (dark symbols), but a present one must parse or loading
 			// fails.
 			if (polarityNode != null)
 			{
 				var stencilPolarity = (string) polarityNode.Attribute("Value");
-				// Enum.TryParse also accepts numeric strings and is case-sensitive here, so "dark"
+				// Enum.TryParse also accepts numeric strings and is case-sensitive here, so "blackonwhite"
 				// is rejected while "0" is not.
 				if (stencilPolarity == null || !Enum.TryParse(stencilPolarity, out result))
 					throw new ModelFormatException("Model stencil description '" + stencilId + "' contains incorrect polarity description.");
 			}
 			else
 			{
-				result = StencilPolarity.Dark;
+				result = StencilPolarity.BlackOnWhite;
 			}
 
 			return result;

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Dalledor;
 using Dalledor.Primitives;
-using Recar2.Algorithms;
 
 namespace Recar2.Models
 {
+    using Recar2.Algorithms; // inside the namespace, so its stencil types win over the older copies in namespace Recar2
     public sealed class PlateStencilDataCollection : IReadOnlyList<PlateStencilData>
     {
         /// <summary>

@@ -1,8 +1,8 @@
 using Dalledor.Primitives;
-using Recar2.Algorithms;
 
 namespace Recar2.Models
 {
+    using Recar2.Algorithms; // inside the namespace, so its stencil types win over the older copies in namespace Recar2
     /// <summary>
     /// Mutable template turned into an immutable StencilSymbol; each call builds a new symbol from
     /// the current values.

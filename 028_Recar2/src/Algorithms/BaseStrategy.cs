@@ -10,6 +10,8 @@ using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
 
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms;
 
 /// <summary>
@@ -53,15 +55,15 @@ internal sealed class BaseStrategy : IProcessingStrategy
 
     // Stencil recognition alone goes straight to the zones found above; the corner detector and
     // neural network are skipped.
-    if (recognitionMethod.HasFlag(RecognitionMethod.Recognition) &&
-        !recognitionMethod.HasFlag(RecognitionMethod.LpRNet))
+    if (recognitionMethod.HasFlag(RecognitionMethod.Standard) &&
+        !recognitionMethod.HasFlag(RecognitionMethod.LPRNet))
       return Resources.RecognitionPhase.Recognize(context, matrixPack, plateZones);
 
     Func<SRVariant[]> getRecogVariants = null;
     Func<SRVariant[]> getLprVariants = null;
     Func<SRVariant[]> getLprWhiteOnBlackVariants = null;
 
-    if (recognitionMethod.HasFlag(RecognitionMethod.LpRNet))
+    if (recognitionMethod.HasFlag(RecognitionMethod.LPRNet))
     {
       Matrix transformedMatrix = Resources.ROITransormAlg.TransformMatrix(matrixPack.Matrix, mask);
 
@@ -74,7 +76,7 @@ internal sealed class BaseStrategy : IProcessingStrategy
 
       getLprVariants =
         () => SharedResources.ProcessLpr(Resources.LprNetPhase, context, matrixPack, cornerResult,
-          _allocator, Log, quadWarpType, confidenceCalcType, invertColors: false);
+          _allocator, Log, quadWarpType, confidenceCalcType, whiteOnBlack: false);
 
       if (invertingColorsOnLPRNet)
       {
@@ -85,7 +87,7 @@ internal sealed class BaseStrategy : IProcessingStrategy
             cornerResult, _allocator, Log, quadWarpType, confidenceCalcType, true);
       }
 
-      if (recognitionMethod.HasFlag(RecognitionMethod.Recognition))
+      if (recognitionMethod.HasFlag(RecognitionMethod.Standard))
         getRecogVariants = () => Resources.RecognitionPhase.Recognize(context, matrixPack,
           cornerResult?.Select(res => res.Bounds).ToArray());
     }

@@ -8,6 +8,7 @@ using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
+using Recar2.Algorithms.Preprocessing;
 
 /// <summary>
 /// Front end over the recognition phases: runs plate recognition at one or more scales, maps

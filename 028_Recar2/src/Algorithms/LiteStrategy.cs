@@ -9,6 +9,8 @@ using Dalledor.Imaging;
 using Dalledor.IPL.Primitives;
 using Dalledor.Primitives;
 
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms;
 
 /// <summary>
@@ -57,15 +59,15 @@ internal sealed class LiteStrategy : IProcessingStrategy
     SRVariant[] lprVariants = null;
     SRVariant[] lprWhiteOnBlackVariants = null;
 
-    if (recognitionMethod.HasFlag(RecognitionMethod.Recognition) &&
-        !recognitionMethod.HasFlag(RecognitionMethod.LpRNet))
+    if (recognitionMethod.HasFlag(RecognitionMethod.Standard) &&
+        !recognitionMethod.HasFlag(RecognitionMethod.LPRNet))
       return Resources.RecognitionPhase.Recognize(context, matrixPack, plateZones);
 
     Func<SRVariant[]> getRecogVariants = null;
     Func<SRVariant[]> getLprVariants = null;
     Func<SRVariant[]> getLprWhiteOnBlackVariants = null;
 
-    if (recognitionMethod.HasFlag(RecognitionMethod.LpRNet))
+    if (recognitionMethod.HasFlag(RecognitionMethod.LPRNet))
     {
       Matrix transformedMatrix = Resources.ROITransormAlg.TransformMatrix(matrixPack.Matrix, mask);
 
@@ -78,7 +80,7 @@ internal sealed class LiteStrategy : IProcessingStrategy
 
       getLprVariants =
         () => SharedResources.ProcessLpr(Resources.LprNetPhase, context, matrixPack, cornerResult,
-          _allocator, Log, quadWarpType, confidenceCalcType, invertColors: false);
+          _allocator, Log, quadWarpType, confidenceCalcType, whiteOnBlack: false);
 
       if (invertingColorsOnLPRNet)
       {
@@ -89,7 +91,7 @@ internal sealed class LiteStrategy : IProcessingStrategy
             cornerResult, _allocator, Log, quadWarpType, confidenceCalcType, true);
       }
 
-      if (recognitionMethod.HasFlag(RecognitionMethod.Recognition))
+      if (recognitionMethod.HasFlag(RecognitionMethod.Standard))
         getRecogVariants = () => Resources.RecognitionPhase.Recognize(context, matrixPack,
           cornerResult?.Select(res => res.Bounds).ToArray());
     }

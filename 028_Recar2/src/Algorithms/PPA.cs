@@ -1,3 +1,5 @@
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms
 {
     /// <summary>

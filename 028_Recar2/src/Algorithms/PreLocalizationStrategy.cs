@@ -9,6 +9,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Dalledor.IPL.Primitives;
 
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms;
 
 /// <summary>
@@ -68,7 +70,7 @@ internal sealed class PreLocalizationStrategy : IProcessingStrategy
 
 		// With RecogNet alone the corner and LPR steps are skipped and the located plates are
 		// recognised directly.
-		if (method.HasFlag(RecognitionMethod.RecogNet) &&
+		if (method.HasFlag(RecognitionMethod.Standard) &&
 			!method.HasFlag(RecognitionMethod.LPRNet))
 			return
 				Resources.RecognitionPhase.Recognize(context, matrixPack, zoneBounds);
@@ -94,7 +96,7 @@ internal sealed class PreLocalizationStrategy : IProcessingStrategy
 				getLprWhiteOnBlackVariants = () => SharedResources.ProcessLpr(Resources.LprNetPhase, context, matrixPack,
 				cornerResult, _allocator, Log, quadWarpType, confCalcType, true);
 
-			if (method.HasFlag(RecognitionMethod.RecogNet))
+			if (method.HasFlag(RecognitionMethod.Standard))
 				getRecogVariants =
 					() => Resources.RecognitionPhase.Recognize(
 						context, matrixPack, cornerResult?.Select(res => res.Bounds).ToArray());

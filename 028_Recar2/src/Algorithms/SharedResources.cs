@@ -10,6 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms;
 
 /// <summary>

@@ -2,6 +2,8 @@ using Dalledor;
 using Dalledor.Verify;
 using System;
 
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms;
 
 /// <summary>

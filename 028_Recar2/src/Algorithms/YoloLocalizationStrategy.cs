@@ -8,6 +8,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Point=Dalledor.Primitives.Point;
 
+using Recar2.Algorithms.Preprocessing;
+
 namespace Recar2.Algorithms;
 
 /// <summary>
@@ -70,7 +72,7 @@ internal sealed class YoloLocalizationStrategy
 
 		// Unlike the pre-localization path, RecogNet here always reads the corner bounds and runs
 		// alongside LPR.
-		if (method.HasFlag(RecognitionMethod.RecogNet))
+		if (method.HasFlag(RecognitionMethod.Standard))
 			getRecogVariants =
 				() => Resources.RecognitionPhase.Recognize(
 					context, matrixPack, cornerResult?.Select(res => res.Bounds).ToArray());

@@ -78,7 +78,7 @@ namespace Recar2.Algorithms
                     order,
                     bounds,
                     0.99,
-                    Symbol.RecogSource.MathModel
+                    Symbol.RecogSource.Model
                     );
             }
 

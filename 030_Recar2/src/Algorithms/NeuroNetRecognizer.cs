@@ -184,8 +184,8 @@ namespace Recar2.Algorithms
         {
             switch (polarity)
             {
-                case StencilPolarity.BlackBackground: return Polarity.InvertedMonochrome;
-                case StencilPolarity.WhiteBackground: return Polarity.Monochrome;
+                case StencilPolarity.WhiteOnBlack: return Polarity.InvertedMonochrome;
+                case StencilPolarity.BlackOnWhite: return Polarity.Monochrome;
                 default: throw new ArgumentOutOfRangeException(nameof(polarity), polarity, null);
             }
         }

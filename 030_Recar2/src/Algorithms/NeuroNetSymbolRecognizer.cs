@@ -138,7 +138,7 @@ namespace Recar2.Algorithms
             }
 
             // завершаем процесс распознавания
-            return new Symbol(info.Char, order, bounds, info.Confidence, Symbol.RecogSource.NeuroNetSymbolRecognizer);
+            return new Symbol(info.Char, order, bounds, info.Confidence, Symbol.RecogSource.Neuronet);
         }
 
         #endregion

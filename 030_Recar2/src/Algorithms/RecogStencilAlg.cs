@@ -196,11 +196,11 @@ namespace Recar2.Algorithms
             {
                 // The threshold range comes from the frame's own darkest and brightest pixel, or
                 // from masked pixels only when a mask is given.
-                matrix.MinMax(out threeMin, out threeMax);
+                Analyzing.MinMax(matrix, out threeMin, out threeMax);
             }
             else
             {
-                matrix.MinMax(mask, out threeMin, out threeMax);
+                Analyzing.MinMax(matrix, mask, out threeMin, out threeMax);
             }
 
             var parameters = ParametersProvider.Parameters;

@@ -178,8 +178,8 @@ namespace Recar2.Algorithms
         public IReadOnlyCollection<PlateStencilData> GetStencils(StencilPolarity polarity) =>
             polarity switch
             {
-                StencilPolarity.BlackCharsOnLightBackground => _blackOnWhiteStencils,
-                StencilPolarity.LightCharsOnBlackBackground => _whiteOnBlackStencils,
+                StencilPolarity.BlackOnWhite => _blackOnWhiteStencils,
+                StencilPolarity.WhiteOnBlack => _whiteOnBlackStencils,
                 _ => throw new ArgumentException("Invalid stencil polarity.", nameof(polarity))
             };
 
@@ -201,10 +201,10 @@ namespace Recar2.Algorithms
 
                 switch (stencil.Polarity)
                 {
-                    case StencilPolarity.BlackCharsOnLightBackground:
+                    case StencilPolarity.BlackOnWhite:
                         (_blackOnWhiteStencils ??= new()).Add(stencil);
                         break;
-                    case StencilPolarity.LightCharsOnBlackBackground:
+                    case StencilPolarity.WhiteOnBlack:
                         (_whiteOnBlackStencils ??= new()).Add(stencil);
                         break;
                 }

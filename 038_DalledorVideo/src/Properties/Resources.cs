@@ -63,5 +63,24 @@ namespace Dalledor.Video.Properties
             g.FillRectangle(Brushes.Goldenrod, 1, 3, 6, 3);
             g.FillRectangle(Brushes.Gold, 1, 5, 14, 9);
         });
+
+        /// <summary>A triangle, 32x32: the start button of the video navigator (034).</summary>
+        internal static Bitmap start32 => Draw32(g =>
+            g.FillPolygon(Brushes.ForestGreen, new[] { new Point(9, 5), new Point(27, 16), new Point(9, 27) }));
+
+        /// <summary>A square, 32x32: the stop button of the video navigator (034).</summary>
+        internal static Bitmap stop32 => Draw32(g => g.FillRectangle(Brushes.Firebrick, 7, 7, 18, 18));
+
+        private static Bitmap Draw32(System.Action<Graphics> paint)
+        {
+            var bitmap = new Bitmap(32, 32);
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                g.SmoothingMode = SmoothingMode.AntiAlias;
+                g.Clear(Color.Transparent);
+                paint(g);
+            }
+            return bitmap;
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace Dalledor.Video
         public BaslerSource()
             : base()
         {
-            _streamType.SetValue(StreamType.MJPG);
+            _streamType.SetValue(Dalledor.Video.StreamType.MJPG);
 
             // These defaults give the script "cgi-bin/mjpeg?buffer=0&mode=Live".
             Params = new BaslerParams

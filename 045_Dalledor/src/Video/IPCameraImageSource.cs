@@ -629,7 +629,7 @@ namespace Dalledor.Video
 				stream.Seek(pos, SeekOrigin.Begin);
 			}
 
-			var imageDataFormat = JpegImage.DataFormat;
+			var imageDataFormat = Dalledor.Imaging.Jpeg.JpegImage.DataFormat;
 
 			// Read content.
 			var content = ReadStreamToEnd(stream);

@@ -90,7 +90,7 @@ namespace Dalledor.Video
 
         public MicroDigitalSource()
         {
-            _streamType.SetValue(StreamType.MJPG);
+            _streamType.SetValue(Dalledor.Video.StreamType.MJPG);
             // This image script overrides the value set in the base class.
             ImageScript.SetValue("cgi-bin/fwstream.cgi?FwCgiVer=0x0001&AppKey=0x0123&FwModId=0&PortId=0&PauseTime=5");
         }

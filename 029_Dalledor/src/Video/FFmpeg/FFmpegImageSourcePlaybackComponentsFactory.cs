@@ -119,7 +119,7 @@ internal sealed class FFmpegImageSourcePlaybackComponentsFactory
 
     private sealed class DelegatedClockSyncFactory : IClockSyncFactory, IServiceObserver<IClockSyncFactory>
     {
-        private IClockSyncFactory _clockSyncFactory = ClockSyncFactory.Default;
+        private IClockSyncFactory _clockSyncFactory = Dalledor.FFmpeg.ClockSyncFactory.Default;
 
         public DelegatedClockSyncFactory(IImageSourceServices services)
         {
@@ -130,7 +130,7 @@ internal sealed class FFmpegImageSourcePlaybackComponentsFactory
         {
             // A null service resets to the default factory, so calls are always forwarded
             // somewhere.
-            _clockSyncFactory = service ?? ClockSyncFactory.Default;
+            _clockSyncFactory = service ?? Dalledor.FFmpeg.ClockSyncFactory.Default;
         }
 
         public IDisposable? CreateClockSyncIfRequired(IReadOnlyList<IPlaybackComponent> playbackComponents)

@@ -12,7 +12,7 @@ public class VideoFrameMetadataProvider : IVideoFrameMetadataProvider, IServiceO
 {
   #region Init
 
-  static readonly DateTimeOffset UnixEraStart = DateTimeOffset.UnixEpoch;
+  static readonly DateTimeOffset UnixEraStart = new DateTimeOffset(1970, 1, 1, 0, 0, 0, TimeSpan.Zero);
 
   /// <summary>
   /// Initializes a new instance of the <see cref="VideoFrameMetadataProvider"/> class.

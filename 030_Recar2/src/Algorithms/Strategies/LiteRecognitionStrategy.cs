@@ -61,7 +61,7 @@ namespace Recar2.Algorithms.Strategies
                     
                     // Если мы среди зон задетекченых на LocalizationPreList ищем только первую лучшую,
                     // то выходим из этого цикла. А если ищем среди всех то нет.
-                    if (parameters.ZoneSearchMethod == ZoneSearchMethod.First)
+                    if (parameters.ZoneSearchMethod == ZoneSearchMethod.FirstGood)
                         break;
                 }
 
@@ -136,7 +136,7 @@ namespace Recar2.Algorithms.Strategies
                             context.LocZoneIndex,
                             context.LocZone.Bounds,
                             recoveredPlate.Symbols,
-                            estimate);
+                            estimate, RecognitionSource.RecogStencilAlg);
                     }
                 }
                 finally
@@ -151,7 +151,7 @@ namespace Recar2.Algorithms.Strategies
         IReadOnlyList<RecoveredPlate> ProcessZoneAllPolarities(RecogZoneContext context)
         {
             IReadOnlyList<RecoveredPlate> blackOnWhiteResult = null;
-            if (context.HasStencilsOfPolarity(StencilPolarity.BlackCharsOnLightBackground))
+            if (context.HasStencilsOfPolarity(StencilPolarity.BlackOnWhite))
             {
                 // Symbol boxes are cached on the zone for each polarity, so later models reuse
                 // them instead of searching again.
@@ -165,11 +165,11 @@ namespace Recar2.Algorithms.Strategies
                     context.LocZoneEx.SetCoordSymbols(context.PreRecogSymbolCoords);
                 }
 
-                blackOnWhiteResult = ProcessZonePolarity(context, StencilPolarity.BlackCharsOnLightBackground);
+                blackOnWhiteResult = ProcessZonePolarity(context, StencilPolarity.BlackOnWhite);
             }
 
             IReadOnlyList<RecoveredPlate> whiteOnBlackResult = null;
-            if (context.HasStencilsOfPolarity(StencilPolarity.LightCharsOnBlackBackground))
+            if (context.HasStencilsOfPolarity(StencilPolarity.WhiteOnBlack))
             {
                 // Inverts the matrix in place, so any use of ZoneMatrix after this point sees the
                 // inverted image.
@@ -185,7 +185,7 @@ namespace Recar2.Algorithms.Strategies
                     context.PreRecogSymbolCoords = context.LocZoneEx.InvertCoordSymbols;
                 }
 
-                whiteOnBlackResult = ProcessZonePolarity(context, StencilPolarity.LightCharsOnBlackBackground);
+                whiteOnBlackResult = ProcessZonePolarity(context, StencilPolarity.WhiteOnBlack);
             }
 
             return ListUtility.Merge(blackOnWhiteResult, whiteOnBlackResult);

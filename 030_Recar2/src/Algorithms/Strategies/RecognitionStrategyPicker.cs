@@ -29,14 +29,14 @@ namespace Recar2.Algorithms.Strategies
 
 		public IRecognitionStrategy PickStrategy(ProcessingContext context)
 		{
-			// Neutral localization shares the standard strategy; any other value throws
+			// YOLO localization shares the standard strategy; any other value throws
 			// NotSupportedException instead of silently falling back.
 			switch (context.Strategy.Localization)
 			{
 				case LocalizationStrategy.Lite:
 					return LiteRecognitionStrategy;
-				case LocalizationStrategy.Neutral:
-				case LocalizationStrategy.Standard:
+				case LocalizationStrategy.YoloLocalization:
+				case LocalizationStrategy.PreLocalization:
 					return StandardRecognitionStrategy;
 				default:
 					throw new NotSupportedException($"Unknown strategy: {context.Strategy}");

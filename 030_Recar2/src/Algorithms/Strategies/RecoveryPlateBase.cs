@@ -254,7 +254,7 @@ namespace Recar2.Algorithms.Strategies
 				Parallel.For(0, symbolsBounds.Count, position =>
 				{
 					results[position] = RecognizeSymbol(context, layout, symbolRecognizer, symbolsBounds[position], position, minimumSymbolConfidence);
-					if (prerecogPositions.Contains(position)) results[position].Source = Symbol.RecogSource.PreRecog;
+					if (prerecogPositions.Contains(position)) results[position].Source = Symbol.RecogSource.Prerecog;
 				});
 			}
 			else
@@ -262,7 +262,7 @@ namespace Recar2.Algorithms.Strategies
 				for (var position = 0; position < symbolsBounds.Count; position++)
 				{
 					results[position] = RecognizeSymbol(context, layout, symbolRecognizer, symbolsBounds[position], position, minimumSymbolConfidence);
-					if (prerecogPositions.Contains(position)) results[position].Source = Symbol.RecogSource.PreRecog;
+					if (prerecogPositions.Contains(position)) results[position].Source = Symbol.RecogSource.Prerecog;
 				}
 			}
 

@@ -64,9 +64,9 @@ namespace Recar2.Algorithms.Strategies
 
 						variants.AddRange(vars);
 
-						// With ValidOnly, zone search for this model stops at the first zone that
+						// With FirstGood, zone search for this model stops at the first zone that
 						// produced variants.
-						if (parameters.ZoneSearchMethod == ZoneSearchMethod.ValidOnly)
+						if (parameters.ZoneSearchMethod == ZoneSearchMethod.FirstGood)
 							break;
 					}
 				}
@@ -137,7 +137,7 @@ namespace Recar2.Algorithms.Strategies
 							var plateStencil     = new PlateStencil(plate.Stencil, plate.Layout.Symbols, weight);
 							var estimate         = new VariantEstimate(plate.Confidence, weight);
 
-							yield return new(plateStencil, context.LocZoneIndex, context.LocZone.Bounds, plate.Symbols, estimate, RecognitionSource.Standard, null);
+							yield return new(plateStencil, context.LocZoneIndex, context.LocZone.Bounds, plate.Symbols, estimate, RecognitionSource.RecogStencilAlg, null);
 						}
 					}
 					finally
@@ -186,7 +186,7 @@ namespace Recar2.Algorithms.Strategies
 				// Candidate boxes are relative to the zone, so the zone origin is added to get
 				// image coordinates.
 				context.PreRecogSymbols = Array.ConvertAll(preRecogSymbols,
-					prs => new Symbol(prs.Class, null, new(offsetX + prs.Left, offsetY + prs.Top, prs.Right - prs.Left, prs.Bottom - prs.Top), PrerecogConfidence, Symbol.RecogSource.PreRecog));
+					prs => new Symbol(prs.Class, null, new(offsetX + prs.Left, offsetY + prs.Top, prs.Right - prs.Left, prs.Bottom - prs.Top), PrerecogConfidence, Symbol.RecogSource.Prerecog));
 
 				context.PreRecogSymbolCoords = Array.ConvertAll(context.PreRecogSymbols, s => s.Bounds);
 			}
@@ -202,15 +202,15 @@ namespace Recar2.Algorithms.Strategies
 			IReadOnlyList<RecoveredPlate> directPlates = null;
 			IReadOnlyList<RecoveredPlate> invertedPlates = null;
 
-			if (context.HasStencilsOfPolarity(StencilPolarity.Direct))
-				directPlates = ProcessZonePolarity(context, StencilPolarity.Direct);
+			if (context.HasStencilsOfPolarity(StencilPolarity.BlackOnWhite))
+				directPlates = ProcessZonePolarity(context, StencilPolarity.BlackOnWhite);
 
-			if (context.HasStencilsOfPolarity(StencilPolarity.Inverted))
+			if (context.HasStencilsOfPolarity(StencilPolarity.WhiteOnBlack))
 			{
 				// Inversion must follow the direct pass; it changes the matrix in place for the
 				// inverted stencils.
 				context.InvertZoneMatrix();
-				invertedPlates = ProcessZonePolarity(context, StencilPolarity.Inverted);
+				invertedPlates = ProcessZonePolarity(context, StencilPolarity.WhiteOnBlack);
 			}
 
 			return ListUtility.Merge(directPlates, invertedPlates);

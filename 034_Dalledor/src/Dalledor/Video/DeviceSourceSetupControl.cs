@@ -379,7 +379,7 @@ namespace Dalledor.Video
 
         private void InitializeComponent()
         {
-            components = new Container();
+            components = new System.ComponentModel.Container();
             _devColumnName = new ColumnHeader();
             _devColumnUsed = new ColumnHeader();
             _groupNoCardSelected = new GroupBox();

@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using Dalledor.Verify;
 using Dalledor.Framework;
 using Dalledor.Imaging;

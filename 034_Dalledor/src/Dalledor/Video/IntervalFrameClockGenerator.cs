@@ -130,7 +130,7 @@ namespace Dalledor.Video
             _stopwatch.Restart();
             try
             {
-                while (!_exitEvent.WaitOne(Math.Max(delay, MIN_PAUSE), true))
+                while (!_exitEvent.WaitOne(System.Math.Max(delay, MIN_PAUSE), true))
                 {
                     if (Step != null)
                         Step(this, EventArgs.Empty);

@@ -713,7 +713,7 @@ namespace Dalledor.Video
 
 		void InitializeComponent()
 		{
-			components = new Container();
+			components = new System.ComponentModel.Container();
 		}
 
 		#region Nested Types

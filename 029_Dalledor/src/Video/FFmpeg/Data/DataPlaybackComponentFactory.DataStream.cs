@@ -56,13 +56,13 @@ namespace Dalledor.Video.FFmpeg.Data
 
                 // The array is replaced rather than mutated, so Publish can iterate a snapshot
                 // while others subscribe or cancel.
-                Framework.ImmutableArray.Add(ref _subscriptions, onDataReceived);
+                Dalledor.Framework.ImmutableArray.Add(ref _subscriptions, onDataReceived);
 
                 return new SubscriptionToken(this, onDataReceived);
             }
 
             private void Unsubscribe(Dalledor.Framework.DataReceivedDelegate<T> onDataReceived) =>
-                Framework.ImmutableArray.Remove(ref _subscriptions, onDataReceived);
+                Dalledor.Framework.ImmutableArray.Remove(ref _subscriptions, onDataReceived);
 
             public void Publish(IPacketInfo packetInfo, T data)
             {

@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using Dalledor.Imaging;
+using Dalledor.Video;
+using Stubs.IpCamera;
+using Xunit;
+
+namespace Recar2.Tests.DalledorVideo
+{
+	// A camera source's setup and a video channel fed from a camera: IPCameraSourceProvider sets
+	// a source up from a camera's connection (the stand-in camera at 127.0.0.1), and the started
+	// source fills the attached matrix with the camera's JPEG frames.
+#pragma warning disable CS0618
+	public class IPCameraSourceTests
+	{
+		[Fact]
+		public void ConfiguredSourceReceivesTheCamerasFrames()
+		{
+			using (var camera = new IpCameraStandIn("admin", "secret"))
+			{
+				var provider = new IPCameraSourceProvider();
+				var connection = new IPCameraConnectionConfiguration("http", camera.Address, "axis-cgi/jpg/image.cgi?resolution=64x48", "admin", "secret");
+				Assert.True(provider.Supports(connection));
+
+				var source = (IPCameraSource)provider.CreateVideoSource();
+				provider.Configure(source, connection);
+				Assert.Equal(camera.Address, source.CameraAddress.Value);
+
+				var matrix = new ColorMatrix();
+				source.AttachMatrix(matrix);
+				using (var received = new ManualResetEventSlim())
+				{
+					source.MatrixUpdated += (s, e) => received.Set();
+					source.Open();
+					((IVideoSource)source).Start();
+					Assert.True(received.Wait(TimeSpan.FromSeconds(10)));
+					source.Close();
+				}
+
+				Assert.Equal(64, matrix.Width);
+				Assert.Equal(48, matrix.Height);
+				Assert.Contains(camera.Requests, r => r.StartsWith("/axis-cgi/jpg/image.cgi", StringComparison.Ordinal));
+				source.Dispose();
+			}
+		}
+
+		[Fact]
+		public void ConnectionOverAnotherProtocolIsRefused()
+		{
+			var provider = new IPCameraSourceProvider();
+			var connection = new IPCameraConnectionConfiguration("rtsp", "127.0.0.1", "stream", null, null);
+			Assert.False(provider.Supports(connection));
+			Assert.Throws<ArgumentException>(() => provider.Configure(provider.CreateVideoSource(), connection));
+		}
+	}
+#pragma warning restore CS0618
+}

@@ -32,6 +32,10 @@ namespace Dalledor.Widgets
         /// <summary>
         /// Paints itself in OnRender (ToolbarWidget's background).
         /// </summary>
-        OwnerDraw = 1 << 6
+        OwnerDraw = 1 << 6,
+        /// <summary>
+        /// Holds and lays out child widgets (VideoGridToolbar's widget of button groups).
+        /// </summary>
+        Container = 1 << 7
     }
 }

@@ -31,14 +31,14 @@ namespace Recar2.Core
                         Description = "Не учитывать информацию о направлении движения при сверке решений."
                     };
 
-                // The range is 0 to 2000 inclusive, and 0 is explicitly accepted through
-                // allowZero.
+                // The range is 0 to 2000 inclusive; in safe mode a value outside it is clamped
+                // to the nearer bound.
                 DecisionHistoryLength =
                     new IntegerSetting(
                         nameof(DecisionHistoryLength),
                         "Максимальный размер списка принятых решений.",
-                        format: "{0}",
-                        min: 0, max: 2000, defaults.DecisionHistoryLength, allowZero: true)
+                        formatString: "{0}",
+                        min: 0, max: 2000, defaults.DecisionHistoryLength, safeMode: true)
                     {
                         Description = "Максимальный размер списка принятых решений."
                     };

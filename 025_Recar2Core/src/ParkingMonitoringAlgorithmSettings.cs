@@ -26,8 +26,8 @@ namespace Recar2.Core
                 FramesForEntry = new IntegerSetting(
                     "FramesForEntry",
                     "Количество кадров на обнаружения въезда.",
-                    format: "{0}",
-                    min: 1, max: 100, defaults.FramesForEntry, allowZero: true)
+                    formatString: "{0}",
+                    min: 1, max: 100, defaults.FramesForEntry, safeMode: true)
                 {
                     Description = "Количество кадров на обнаружения въезда.",
                 };
@@ -36,8 +36,8 @@ namespace Recar2.Core
                 FramesWithPlateForEntry = new IntegerSetting(
                     "FramesWithPlateForEntry",
                     "Количество кадров с номером для обнаружения въезда.",
-                    format: "{0}",
-                    min: 1, max: 100, defaults.FramesWithPlateForEntry, allowZero: true)
+                    formatString: "{0}",
+                    min: 1, max: 100, defaults.FramesWithPlateForEntry, safeMode: true)
                 {
                     Description = "Количество кадров с номером для обнаружения въезда.",
                 };
@@ -46,8 +46,8 @@ namespace Recar2.Core
                 FramesForExit = new IntegerSetting(
                     "FramesForExit",
                     "Количество кадров на обнаружения выезда.",
-                    format: "{0}",
-                    min: 1, max: 100, defaults.FramesForExit, allowZero: true)
+                    formatString: "{0}",
+                    min: 1, max: 100, defaults.FramesForExit, safeMode: true)
                 {
                     Description = "Количество кадров на обнаружения выезда.",
                 };
@@ -56,8 +56,8 @@ namespace Recar2.Core
                 FramesWithoutPlateForExit = new IntegerSetting(
                     "FramesWithoutPlateForExit",
                     "Количество кадров без номера для обнаружения выезда.",
-                    format: "{0}",
-                    min: 1, max: 100, defaults.FramesWithoutPlateForExit, allowZero: true)
+                    formatString: "{0}",
+                    min: 1, max: 100, defaults.FramesWithoutPlateForExit, safeMode: true)
                 {
                     Description = "Количество кадров без номера для обнаружения выезда.",
                 };

@@ -946,7 +946,7 @@ namespace Dalledor.IPL
             _imgPreview.MinimumZoomSize = new Size(15, 15);
             _imgPreview.Name = "_imgPreview";
             _imgPreview.Scale = 0;
-            _imgPreview.ScrollStyle = ScrollStyle.None;
+            _imgPreview.ScrollStyle = ScrollStyle.NoScroll;
             _imgPreview.Size = new Size(384, 288);
             _imgPreview.SizeMode = ImageSizeMode.Zoom;
             _imgPreview.TabIndex = 37;

@@ -123,11 +123,11 @@ namespace Dalledor.IPL
 
         private void ChangeMatrixNeedVideoSource(IImageProvider imageProvider)
         {
-            // Primary needs Matrix support; Color prefers ColorMatrix and falls back to Matrix;
+            // Matrix needs Matrix support; ColorMatrix prefers ColorMatrix and falls back to Matrix;
             // otherwise it throws. Existing matrices of the right type are kept.
             switch (PreferredMatrixType)
             {
-                case MatrixType.Primary:
+                case MatrixType.Matrix:
                     if (imageProvider.MatrixSupported(typeof(Matrix)))
                     {
                         if (_matrix == null || !(_matrix is Matrix))
@@ -139,7 +139,7 @@ namespace Dalledor.IPL
                     else
                         throw new InvalidOperationException("Input videosource not supported necessary matrix type.");
                     break;
-                case MatrixType.Color:
+                case MatrixType.ColorMatrix:
                     if (imageProvider.MatrixSupported(typeof(ColorMatrix)))
                     {
                         if (_matrix == null || !(_matrix is ColorMatrix))
@@ -182,7 +182,7 @@ namespace Dalledor.IPL
         {
             get
             {
-                if (PreferredMatrixType == MatrixType.Primary) return new Type[] { typeof(Matrix) };
+                if (PreferredMatrixType == MatrixType.Matrix) return new Type[] { typeof(Matrix) };
                 return _supportedTypes;
             }
         }
@@ -191,9 +191,9 @@ namespace Dalledor.IPL
         {
             switch (PreferredMatrixType)
             {
-                case MatrixType.Primary:
+                case MatrixType.Matrix:
                     return new Matrix();
-                case MatrixType.Color:
+                case MatrixType.ColorMatrix:
                     return new ColorMatrix();
                 default:
                     return base.CreatePreferredMatrix();

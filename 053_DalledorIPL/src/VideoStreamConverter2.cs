@@ -158,7 +158,7 @@ namespace Dalledor.IPL
                         var algprovider = new DummyImageProvider2( 
                             AlgProviders, 
                             alg, 
-                            OnlyBWMatrix ? MatrixType.Bw : MatrixType.Any )
+                            OnlyBWMatrix ? MatrixType.Matrix : MatrixType.ColorMatrix )
                         {
 							OriginalImageProvider = _input
 						};

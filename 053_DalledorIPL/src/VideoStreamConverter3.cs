@@ -32,9 +32,9 @@ namespace Dalledor.IPL
             get { return _preferredMatrixType; }
             set
             {
-                // Only Primary and Color are accepted. A change reattaches to Input so matrices of
+                // Only Matrix and ColorMatrix are accepted. A change reattaches to Input so matrices of
                 // the new type are created and handed to it.
-                Argument.IsTrue(value == MatrixType.Primary || value == MatrixType.Color,
+                Argument.IsTrue(value == MatrixType.Matrix || value == MatrixType.ColorMatrix,
                     "value", "Поддерживаются только Matrix и ColorMatrix.");
                 if (_preferredMatrixType != value)
                 {
@@ -102,7 +102,7 @@ namespace Dalledor.IPL
         {
             _output = new OutputVideoSource();
             // Colour frames are preferred unless changed.
-            _preferredMatrixType = MatrixType.Color;
+            _preferredMatrixType = MatrixType.ColorMatrix;
         }
 
         private void UpdateOutputMatrix(MatrixUpdatedEventArgs args)
@@ -143,7 +143,7 @@ namespace Dalledor.IPL
         }
 
         /// <summary>
-        /// Primary needs Matrix support; Color prefers ColorMatrix and falls back to Matrix.
+        /// Matrix needs Matrix support; ColorMatrix prefers ColorMatrix and falls back to Matrix.
         /// Otherwise InvalidOperationException leaves AttachToSource. Matrices already of the
         /// chosen type are kept.
         /// </summary>
@@ -151,7 +151,7 @@ namespace Dalledor.IPL
         {
             switch (PreferredMatrixType)
             {
-                case MatrixType.Primary:
+                case MatrixType.Matrix:
                     if (imageProvider.MatrixSupported(typeof(Matrix)))
                     {
                         if (_matrix == null || !(_matrix is Matrix))
@@ -163,7 +163,7 @@ namespace Dalledor.IPL
                     else
                         throw new InvalidOperationException("Input videosource does not support required matrix type.");
                     break;
-                case MatrixType.Color:
+                case MatrixType.ColorMatrix:
                     if (imageProvider.MatrixSupported(typeof(ColorMatrix)))
                     {
                         if (_matrix == null || !(_matrix is ColorMatrix))

@@ -236,7 +236,7 @@ namespace Dalledor.OpenGL
             if (status == 0)
             {
                 Native.glGetShaderiv(shader, INFO_LOG_LENGTH, out var length);
-                var log = new StringBuilder(Math.Max(length, 1));
+                var log = new StringBuilder(System.Math.Max(length, 1));
                 Native.glGetShaderInfoLog(shader, log.Capacity, out _, log);
                 Native.glDeleteShader(shader);
                 throw new KhronosException(NO_ERROR, "Shader compilation failed: " + log);
@@ -275,7 +275,7 @@ namespace Dalledor.OpenGL
             if (status == 0)
             {
                 Native.glGetProgramiv(program, INFO_LOG_LENGTH, out var length);
-                var log = new StringBuilder(Math.Max(length, 1));
+                var log = new StringBuilder(System.Math.Max(length, 1));
                 Native.glGetProgramInfoLog(program, log.Capacity, out _, log);
                 Native.glDeleteProgram(program);
                 throw new KhronosException(NO_ERROR, "Program link failed: " + log);

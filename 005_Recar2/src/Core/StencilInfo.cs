@@ -4,6 +4,8 @@ using Recar2.Models;
 
 namespace Recar2.Core;
 
+using PlateStencilData = Recar2.Algorithms.PlateStencilData;
+
 /// <summary>
 /// Представляет класс, определяющий информацию о настраиваемом шаблоне распознавания.
 /// </summary>

@@ -13,6 +13,12 @@ using Dalledor.Video;
             return new DispatchVideoSource();
         }
 
+        public Dalledor.Setup.ISetupControl CreateSetupControl(Dalledor.Video.IVideoSource source)
+        {
+            // The COM caller feeds the source its frames; it has no settings to set up.
+            return null;
+        }
+
         public string Description
         {
             get

@@ -67,7 +67,7 @@ internal sealed class BaseStrategy : IProcessingStrategy
     {
       Matrix transformedMatrix = Resources.ROITransormAlg.TransformMatrix(matrixPack.Matrix, mask);
 
-      IReadOnlyList<PlateCornersDetectionResult> cornerResult = Resources.CornersDetectionPhase.Process(transformedMatrix, new OpenVinoProcessMetaData(PlateStencilType.All, plateZones.Select(x=> new BoundDetection(x, 1))));
+      IReadOnlyList<PlateCornersDetectionResult> cornerResult = Resources.CornersDetectionPhase.Process(transformedMatrix, new OpenVinoProcessMetaData(PlateStencilType.Undefined, plateZones.Select(x=> new BoundDetection(x, 1))));
       
       // A null corner result is let through, but an empty one means no plate survived corner
       // detection and nothing is read.

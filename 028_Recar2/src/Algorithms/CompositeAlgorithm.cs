@@ -1,5 +1,6 @@
 namespace Recar2.Algorithms;
 
+using System.Linq;
 using System.Threading;
 using Dalledor;
 using Dalledor.AppServices;
@@ -130,7 +131,7 @@ public sealed class CompositeAlgorithm : IDisposable
 	{
 		// Source and target are the same matrix with an empty rectangle and default scale, so
 		// variants need no coordinate mapping back.
-		return new MatrixPack(matrix, matrix, Rectangle.Empty, Scale.Default);
+		return new MatrixPack(matrix, matrix, Rectangle.Empty, Preprocessing.Scale.Default);
 	}
 
 	/// <summary>
@@ -196,10 +197,10 @@ public sealed class CompositeAlgorithm : IDisposable
 					var maxSize = clsParameters.RealPlateSize2.Position.Size;
 					switch (clsParameters.RealPlateSize1.Mode)
 					{
-						case PlateSizeMode.Normalized:
+						case PlateSizeMode.Relative:
 							Log.Debug($"{Requester}: plate size: min: {minSize.Width:0.000} x {minSize.Height:0.000} ({(int)(minSize.Width * matrix.Width)} x {(int)(minSize.Height * matrix.Height)}), max: {maxSize.Width:0.000} x {maxSize.Height:0.000} ({(int)(maxSize.Width * matrix.Width)} x {(int)(maxSize.Height * matrix.Height)}).");
 							break;
-						case PlateSizeMode.Absolute:
+						case PlateSizeMode.Pixel:
 							Log.Debug($"{Requester}: plate size: min: {minSize.Width} x {minSize.Height}, max: {maxSize.Width} x {maxSize.Height}.");
 							break;
 						default:
@@ -273,7 +274,7 @@ public sealed class CompositeAlgorithm : IDisposable
 				_isFirstFrameWithMotion = false;
 			}
 		}
-		catch (Exception exception) when (!exception.IsCritical() && exception is not ArgumentNullException and not ArgumentException)
+		catch (Exception exception) when (!Dalledor.ExceptionExtensions.IsCritical(exception) && exception is not ArgumentNullException and not ArgumentException)
 		{
 			Log.Error($"{context.Requester}: {nameof(CompositeAlgorithm)}.{nameof(Recognize)}() failed.", exception);
 		}
@@ -413,7 +414,7 @@ public sealed class CompositeAlgorithm : IDisposable
 
 	/// <summary>
 	/// A disposed recognition, plate detection or corners phase yields no variants instead of an
-	/// exception.
+	/// exception, and so does a strategy whose phases could not run (null).
 	/// </summary>
 	private SRVariant[] CalculateVariants(ProcessingContext context, MatrixPack mpack, [CanBeNull] BinaryMatrix? mask)
 	{
@@ -437,7 +438,7 @@ public sealed class CompositeAlgorithm : IDisposable
 
 		return _strategyPicker
 			.PickStrategy(context)
-			.CalculateVariants(context, mpack, mask);
+			.CalculateVariants(context, mpack, mask) ?? Preallocated<SRVariant>.EmptyArray;
 	}
 
 	private static void LogVariants(ProcessingContext context, IReadOnlyCollection<PlateVariant> variants)

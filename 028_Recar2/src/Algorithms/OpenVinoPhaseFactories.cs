@@ -97,7 +97,7 @@ public sealed class SpecialTransportClassifyFactory : IPhaseFactory<ISpecialTran
 /// </summary>
 internal static class OpenVinoInference
 {
-	public static float[][]? Run(OpenVinoModel? model, ImageData image, Rectangle roi)
+	public static float[][]? Run(OpenVinoModel? model, ImageData image, Rectangle roi, ImageConversionFlags flags = ImageConversionFlags.None)
 	{
 		if (model is null || model.IsDisposed || (model.ExecutableNetwork is null && !model.TryInitialize()))
 			return null;
@@ -105,7 +105,7 @@ internal static class OpenVinoInference
 		var network = model.CnnNetwork!;
 		using var inferRequest = model.ExecutableNetwork!.CreateInferRequest();
 		using (var inputBlob = inferRequest.GetBlob(network.Inputs[0].Name))
-			ImageConverter.Convert(image, ref roi, inputBlob, 0);
+			ImageConverter.Convert(image, ref roi, inputBlob, 0, flags);
 
 		inferRequest.Infer();
 
@@ -147,12 +147,18 @@ internal sealed class VehicleTypeClassifier : OpenVinoClassifier<VehicleTypeClas
 		Verify.Argument.IsNotNull(frameReference, nameof(frameReference));
 
 		var image = frameReference.Value;
-		var zone = (options ?? new OpenVinoClassifierOptions()).RecognitionZoneF;
+		options ??= new OpenVinoClassifierOptions();
+		var zone = options.RecognitionZoneF;
 		var roi = Rectangle.Intersect(
 			new Rectangle((int)(zone.X * image.Width), (int)(zone.Y * image.Height), (int)(zone.Width * image.Width), (int)(zone.Height * image.Height)),
 			ImageConverter.FullImageROI(image));
 
-		return Classify(image, roi);
+		// A format the caller has the classifier read as Y8 is read by its luma plane.
+		var flags = options.FormatConverter?.Invoke(image.Format) == ImageDataFormat.Y8
+			? ImageConversionFlags.IgnoreColorForYUVPlanarFormats
+			: ImageConversionFlags.None;
+
+		return Classify(image, roi, flags);
 	}
 
 	public override VehicleTypeClassificationResult Process(IReadOnlyReference<ImageData> image, OpenVinoProcessMetaData? metaData = null)
@@ -165,12 +171,12 @@ internal sealed class VehicleTypeClassifier : OpenVinoClassifier<VehicleTypeClas
 	/// The first output scores the types, the second (if any) the sides, each in the order of the enums after
 	/// Undefined.
 	/// </summary>
-	private VehicleTypeClassificationResult Classify(ImageData image, Rectangle roi)
+	private VehicleTypeClassificationResult Classify(ImageData image, Rectangle roi, ImageConversionFlags flags = ImageConversionFlags.None)
 	{
 		if (roi.Width <= 0 || roi.Height <= 0)
 			return VehicleTypeClassificationResult.Undefined;
 
-		var outputs = OpenVinoInference.Run(Model, image, roi);
+		var outputs = OpenVinoInference.Run(Model, image, roi, flags);
 		if (outputs is null)
 		{
 			Log.Warn($"{Requester}: vehicle type model is not available.");

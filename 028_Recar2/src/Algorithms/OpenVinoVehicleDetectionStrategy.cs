@@ -29,7 +29,7 @@ namespace Recar2.Algorithms
             {
                 // The phase is read on every call, so it may be absent now and set later; nothing
                 // is cached here.
-                Log.Error($"{nameof(OpenVinoVehicleDetectionPhase)} not found.");
+                Log.Error($"{nameof(SharedResources.OpenVinoVehicleDetectionPhase)} not found.");
                 return default;
             }
 

@@ -81,7 +81,7 @@ internal sealed class PreLocalizationStrategy : IProcessingStrategy
 			var cornerResult =
 				Resources.CornersDetectionPhase.Process(
 					tMatrix,
-					new(PlateStencilType.Default, zoneBounds.Select(x => new BoundDetection(x, 1))));
+					new(PlateStencilType.Undefined, zoneBounds.Select(x => new BoundDetection(x, 1))));
 
 			// A null corner result does not stop here; it flows on and ProcessLpr returns null for
 			// it.

@@ -85,7 +85,7 @@ internal sealed class SharedResources
 
 	/// <summary>
 	/// Guesses the layout from the box aspect: below 3 (e.g. 200x100 = 2) is two lines, above 3 is
-	/// BlackPlates, exactly 3 stays Default.
+	/// OneLine, exactly 3 stays Undefined.
 	/// </summary>
 	private static PlateStencilType CheckPlateLines(PlateCornersDetectionResult plateCornersDetectionResult)
 	{
@@ -95,14 +95,14 @@ internal sealed class SharedResources
 			return PlateStencilType.TwoLines;
 		
 		if (aspect > 3)
-			return PlateStencilType.BlackPlates;
+			return PlateStencilType.OneLine;
 		
-		return PlateStencilType.Default;
+		return PlateStencilType.Undefined;
 	}
 
 	/// <summary>
-	/// Returns null for null or empty detections and an empty array when cancelled. Default layout
-	/// reads nothing, since the switch handles only BlackPlates and TwoLines.
+	/// Returns null for null or empty detections and an empty array when cancelled. Undefined layout
+	/// reads nothing, since the switch handles only OneLine and TwoLines.
 	/// </summary>
 	public static SRVariant[]? ProcessLpr(
 		ILprNetPhase lprNetPhase,
@@ -144,7 +144,7 @@ internal sealed class SharedResources
 			using var imFixed = new Reference<ImageData>();
 			using var imHalf = new Reference<ImageData>();
 			// Warps the plate quad to 150x50; imFixed is overwritten again in the TwoLines case.
-			if (quadWarpType == QuadWarpType.FirstVersion)
+			if (quadWarpType == QuadWarpType.QuadWarp)
 				QuadWarp.Transform(im, imFixed, (QuadF)new Quad(points), new QuadF(0, 0, 150, 50), allocator);
 			else
 				FastQuadWarp.RunTransform(im, imFixed, new(points), new Size(150, 50), allocator);
@@ -152,14 +152,14 @@ internal sealed class SharedResources
 			var batch = new List<PlateRecognitionResult>();
 
 			var stencilType = plateCornersDetectionResult.PlateStencilType;
-			if (plateCornersDetectionResult.PlateStencilType is PlateStencilType.Default)
+			if (plateCornersDetectionResult.PlateStencilType is PlateStencilType.Undefined)
 				stencilType = CheckPlateLines(plateCornersDetectionResult);
 			
 			switch (stencilType)
 			{
-				case PlateStencilType.BlackPlates:
+				case PlateStencilType.OneLine:
 				{
-					if (quadWarpType == QuadWarpType.FirstVersion)
+					if (quadWarpType == QuadWarpType.QuadWarp)
 						QuadWarp.Transform(im, imHalf, new Quad(points), new Quad(0, 0, 150, 50), new ImageDataAllocator());
 					else
 						FastQuadWarp.RunTransform(im, imHalf, new(points), new Size(150, 50), new ImageDataAllocator());
@@ -171,19 +171,19 @@ internal sealed class SharedResources
 				{
 					// A two-line plate is warped to 300x100, and each half is then scaled to the
 					// 150x50 recogniser input.
-					if (quadWarpType == QuadWarpType.FirstVersion)
+					if (quadWarpType == QuadWarpType.QuadWarp)
 						QuadWarp.Transform(im, imFixed, new Quad(points), new Quad(0, 0, 300, 100), new ImageDataAllocator());
 					else
 						FastQuadWarp.RunTransform(im, imFixed, new(points), new Size(300, 100), new ImageDataAllocator());
 
-					if (quadWarpType == QuadWarpType.FirstVersion)
+					if (quadWarpType == QuadWarpType.QuadWarp)
 						QuadWarp.Transform(imFixed.Value, imHalf, new Quad(0, 0, 300, 50), new Quad(0, 0, 150, 50), new ImageDataAllocator());
 					else
 						FastQuadWarp.RunTransform(imFixed.Value, imHalf, new Quad(0, 0, 300, 50), new Size(150, 50), new ImageDataAllocator());
 					var first = lprNetPhase.Process(imHalf, stencilType).ToList();
 
 					// The lower half starts at row 49, overlapping the upper half by one row.
-					if (quadWarpType == QuadWarpType.FirstVersion)
+					if (quadWarpType == QuadWarpType.QuadWarp)
 						QuadWarp.Transform(imFixed.Value, imHalf, new Quad(0, 49, 300, 50), new Quad(0, 0, 150, 50), new ImageDataAllocator());
 					else
 						FastQuadWarp.RunTransform(imFixed.Value, imHalf, new Quad(0, 49, 300, 50), new Size(150, 50), new ImageDataAllocator());
@@ -245,7 +245,7 @@ internal sealed class SharedResources
 					plateCornersDetectionResult.Bounds,
 					res.Symbols,
 					new(detectionConfidence, res.WeightModel),
-					RecognitionSource.Lpr,
+					RecognitionSource.LPRNet,
 					plateCornersDetectionResult.Points);
 				variants.Add(srVariant);
 			}
@@ -255,18 +255,18 @@ internal sealed class SharedResources
 	}
 
 	/// <summary>
-	/// Example with plate 0.9, corners 0.8, zone 0.6: Multiplication 0.432, MultiplicationAverage
-	/// 0.63, ArithmeticMean about 0.767. Unknown types use the plate confidence alone.
+	/// Example with plate 0.9, corners 0.8, zone 0.6: Multiplied 0.432, MultipliedAverage
+	/// 0.63, Average about 0.767. Unknown types use the plate confidence alone.
 	/// </summary>
 	private static double GetConfidence(ConfidenceCalcType confidenceCalcType, double plateConfidence, float cornerDetectionConfidence,
 		float localizationZoneConfidence) =>
 		confidenceCalcType switch
 		{
-			ConfidenceCalcType.Multiplication => plateConfidence * cornerDetectionConfidence *
+			ConfidenceCalcType.Multiplied => plateConfidence * cornerDetectionConfidence *
 				localizationZoneConfidence,
-			ConfidenceCalcType.MultiplicationAverage => plateConfidence *
+			ConfidenceCalcType.MultipliedAverage => plateConfidence *
 				(cornerDetectionConfidence + localizationZoneConfidence) / 2,
-			ConfidenceCalcType.ArithmeticMean => (plateConfidence + cornerDetectionConfidence +
+			ConfidenceCalcType.Average => (plateConfidence + cornerDetectionConfidence +
 				localizationZoneConfidence) / 3,
 			_ => plateConfidence
 		};

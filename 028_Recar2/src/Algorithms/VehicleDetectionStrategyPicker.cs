@@ -24,8 +24,8 @@ namespace Recar2.Algorithms
             // locked, so concurrent first calls may each build one.
             return vehicleDetectionStrategy.VehicleDetectionType switch
             {
-                VehicleDetectionType.OpenVino       => _openVinoVehicleDetectionStrategy ??= new OpenVinoVehicleDetectionStrategy(Resources),
-                VehicleDetectionType.CombineDetect  => _сombineVehicleDetectionStrategy ??= new СombineVehicleDetectionStrategy(Resources),
+                VehicleDetectionType.OpenVinoVehicleDetectionStrategy       => _openVinoVehicleDetectionStrategy ??= new OpenVinoVehicleDetectionStrategy(Resources),
+                VehicleDetectionType.CombineVehicleDetectionStrategy  => _сombineVehicleDetectionStrategy ??= new СombineVehicleDetectionStrategy(Resources),
                 _ => _motionDetectionStrategy ??= new MotionDetectionStrategy(Resources)
             };
         }

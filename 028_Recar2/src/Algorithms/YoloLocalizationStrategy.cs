@@ -50,7 +50,7 @@ internal sealed class YoloLocalizationStrategy
 
 		var cornerResult =
 			Resources.CornersDetectionPhase.Process(tMatrix,
-				new OpenVinoProcessMetaData(PlateStencilType.Default, bounds
+				new OpenVinoProcessMetaData(PlateStencilType.Undefined, bounds
 					.Select(d => new BoundDetection(d.Bounds, d.Confidence))));
 		if (cornerResult != null && cornerResult.Count == 0 ||
 			context.CancellationToken.IsCancellationRequested)

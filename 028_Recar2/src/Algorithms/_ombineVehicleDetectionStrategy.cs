@@ -35,7 +35,7 @@ namespace Recar2.Algorithms
 
             if (motionDetectionPhase is null)
             {
-                Log.Error($"{nameof(MotionDetectionPhase)} not found.");
+                Log.Error($"{nameof(SharedResources.MotionDetectionPhase)} not found.");
                 return default;
             }
 
@@ -44,7 +44,7 @@ namespace Recar2.Algorithms
             // Фаза не объявлена.
             if (openVinoVehicleDetectionPhase is null)
             {
-                Log.Error($"{nameof(OpenVinoVehicleDetectionPhase)} not found.");
+                Log.Error($"{nameof(SharedResources.OpenVinoVehicleDetectionPhase)} not found.");
                 return default;
             }
             // Only the motion phase's presence flag is used; its other fields are not returned,

@@ -186,8 +186,8 @@ namespace Dalledor.OpenGL
           // Padding scales with font height; example: Height 12 gives factor 2, left 2, right 3,
           // so the width shrinks by 5.
           float paddingFactor = Height / (float)6;
-          var leftPadding = (int)Math.Ceiling(1 * paddingFactor);
-          var rightPadding = (int)Math.Ceiling(paddingFactor * 1.5);
+          var leftPadding = (int)System.Math.Ceiling(1 * paddingFactor);
+          var rightPadding = (int)System.Math.Ceiling(paddingFactor * 1.5);
 
           bounds.X += leftPadding;
           bounds.Width -= leftPadding + rightPadding;

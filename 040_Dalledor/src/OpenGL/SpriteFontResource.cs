@@ -47,8 +47,8 @@ namespace Dalledor.OpenGL
 			{
 				foreach (var c in GetCharacters())
 				{
-					var width = (int)Math.Ceiling(graphics.MeasureString(c.ToString(), Font, PointF.Empty, format).Width);
-					var size = new Size(Math.Max(width, 1), height);
+					var width = (int)System.Math.Ceiling(graphics.MeasureString(c.ToString(), Font, PointF.Empty, format).Width);
+					var size = new Size(System.Math.Max(width, 1), height);
 					if (x + size.Width > AtlasWidth)
 					{
 						x = 0;

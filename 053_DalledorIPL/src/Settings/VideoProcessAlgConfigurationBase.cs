@@ -63,9 +63,10 @@ namespace Dalledor.IPL.Settings
         }
 
         /// <summary>
-        /// Sets the field and counts a new version when the value differs.
+        /// Sets the field and counts a new version when the value differs. Callers may name the
+        /// property; nothing reads the name.
         /// </summary>
-        protected void UpdateValue<T>(ref T field, T value)
+        protected void UpdateValue<T>(ref T field, T value, string propertyName = null)
         {
             lock (_sync)
             {

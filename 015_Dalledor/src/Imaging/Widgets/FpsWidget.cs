@@ -6,7 +6,6 @@ namespace Dalledor.Imaging.Widgets
 	using System.Globalization;
 	using System.Windows.Forms;
 	using Dalledor.Framework;
-	using Dalledor.Framework.WinForms;
 	using Dalledor.GdiPlus;
 	using Dalledor.OpenGL;
 	using Dalledor.Widgets;

@@ -309,13 +309,13 @@ namespace Dalledor.Imaging.Widgets
         /// <summary>
         /// Picks a chain that matches the host's context: double buffering for GDI+, single
         /// buffering for OpenGL. It returns null when there is no context, when the context type is
-        /// None, or when the OpenGL context is below the minimum version.
+        /// Null, or when the OpenGL context is below the minimum version.
         /// </summary>
         private static IBufferChain CreateBufferChain(
             ImageDataDisplayWidget widget, WidgetHost host)
         {
             IWidgetRenderContext currentContext = host?.RenderContext;
-            if (currentContext == null || currentContext.Type == WidgetRenderContextType.None) { return null; }
+            if (currentContext == null || currentContext.Type == WidgetRenderContextType.Null) { return null; }
 
             if (currentContext is GdiPlusRenderContext gdiPlusContext)
             {

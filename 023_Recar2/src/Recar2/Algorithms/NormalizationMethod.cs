@@ -18,5 +18,10 @@ public enum NormalizationMethod
 	/// <summary>
 	/// Softmax с последующим логарифмированием.
 	/// </summary>
-	LogSoftmax = 2
+	LogSoftmax = 2,
+
+	/// <summary>
+	/// Значения приводятся к диапазону [0, 1].
+	/// </summary>
+	UnitRange = 3
 }

@@ -13,5 +13,10 @@ public enum PixelMode
 	/// <summary>
 	/// Относительное значение смещения нового значения пикселя к предыдущему.
 	/// </summary>
-	Relative
+	Relative,
+
+	/// <summary>
+	/// Каналы пикселя в порядке RGB.
+	/// </summary>
+	RGB
 }

@@ -8,6 +8,14 @@ namespace Dalledor.Imaging
         Packed,
         Planar,
         Indexed,
-        Compressed
+        Compressed,
+        /// <summary>
+        /// A whole image file that GDI+'s Bitmap decodes, held in Slice0 as one block of Stride bytes.
+        /// </summary>
+        Bitmap,
+        /// <summary>
+        /// Raw bytes held in Slice0 as one block of Stride bytes, compact rows one after another.
+        /// </summary>
+        NativeRawByteContinuousCompactRowsArray
     }
 }

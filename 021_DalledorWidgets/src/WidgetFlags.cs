@@ -9,6 +9,8 @@ namespace Dalledor.Widgets
     public enum WidgetFlags
     {
         None,
+        NoFlags = None,
+        Default = None,
         /// <summary>
         /// The scroll optimization can be switched off from the child side or the parent side on
         /// its own.
@@ -36,6 +38,10 @@ namespace Dalledor.Widgets
         /// <summary>
         /// Holds and lays out child widgets (VideoGridToolbar's widget of button groups).
         /// </summary>
-        Container = 1 << 7
+        Container = 1 << 7,
+        /// <summary>
+        /// Starts visible (every widget does).
+        /// </summary>
+        Visible = 1 << 8
     }
 }

@@ -35,7 +35,7 @@ namespace Dalledor.Video.IPConf
 		{
 			return navigation switch
 			{
-				WizardStepNavigation.Previous or WizardStepNavigation.Finish => Task.FromResult (View.ValidateUserInput ()),
+				WizardStepNavigation.Leave or WizardStepNavigation.Finish => Task.FromResult (View.ValidateUserInput ()),
 				_ => CompletedTasks.True,
 			};
 		}

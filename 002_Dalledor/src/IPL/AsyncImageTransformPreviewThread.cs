@@ -113,8 +113,8 @@ public class AsyncImageTransformPreviewThread
             Name = "Image Transform Preview Thread",
             IsBackground = true,
         };
-        // Stays NotConfigured until the first transform finishes.
-        _transformResult = ImageTransformResult.NotConfigured;
+        // Stays InvalidConfiguration (no parameters applied yet) until the first transform finishes.
+        _transformResult = ImageTransformResult.InvalidConfiguration;
         ParametersProvider.ParametersChanged += OnParametersChanged;
         // If the thread cannot start, the handler is removed again so the provider does not hold
         // an object that will never work.
@@ -373,7 +373,7 @@ public class AsyncImageTransformPreviewThread
             // works.
             var status = factory.Transform(_current.Value, transformed, ImageDataAllocator);
             TransformResult = status;
-            if (status is ImageTransformResult.Ok)
+            if (status is ImageTransformResult.Success)
             {
                 try
                 {

@@ -83,14 +83,14 @@ namespace Dalledor.IPL
         {
           Dock = System.Windows.Forms.DockStyle.Fill
         },
-        Smooth = context.PreviewRenderContextType == WidgetRenderContextType.Ogl,
+        Smooth = context.PreviewRenderContextType == WidgetRenderContextType.OpenGL,
         BackColor = context.PreviewImageBackground
       };
       ((System.Collections.ObjectModel.Collection<IWidgetBehavior>) ((Widget) this._previewImageWidget).Behaviors).Add((IWidgetBehavior) new ImageDataDisplayWidgetZoomBehavior());
       ((System.Collections.ObjectModel.Collection<IWidgetBehavior>) ((Widget) this._previewImageWidget).Behaviors).Add((IWidgetBehavior) new ImageDataDisplayWidgetPanBehavior());
       // The grid is parented to the image widget so it zooms and pans together with the picture;
       // its visibility comes from the GridView toggle.
-      this._gridWidget = new GridWidget((IGridOptions) null)
+      this._gridWidget = new GridWidget((GridWidgetParams) null)
       {
         Parent = (Widget) this._previewImageWidget,
         Layout = new WidgetLayout()
@@ -231,7 +231,7 @@ namespace Dalledor.IPL
 
     /// <summary>
     /// The equals sign is shown only when the thread reports that the transform left the image
-    /// unchanged (Identity).
+    /// unchanged (NoTransformRequired).
     /// </summary>
     private void OnTransformResultChanged(object sender, EventArgs e)
     {
@@ -252,7 +252,7 @@ namespace Dalledor.IPL
         }
       }
       else
-        this._equalsSign.IsVisible = this._previewThread.TransformResult == ImageTransformResult.Identity;
+        this._equalsSign.IsVisible = this._previewThread.TransformResult == ImageTransformResult.NoTransformRequired;
     }
 
     private static LocalizationScope LocalizationScope { get; } = new LocalizationScope("Dalledor.IPL.ImageTransformPreviewView");

@@ -15,6 +15,22 @@ namespace Dalledor.IPL
   {
     private readonly Dictionary<Type, Func<IImageTransformParameters, Control>> _viewFactories = new Dictionary<Type, Func<IImageTransformParameters, Control>>();
 
+    /// <summary>
+    /// Starts with the editors of the transforms of the default repository (their views are
+    /// internal to this library); a caller may replace or remove any of them.
+    /// </summary>
+    public ImageTransformSetupContext()
+    {
+      this.RegisterViewFactory<CorrectDistortionImageTransformParameters>(p => new CorrectDistortionTransformView(p));
+      this.RegisterViewFactory<VerticalPerspectiveTransformParameters>(p => new VerticalPerspectiveTransformView(p));
+      this.RegisterViewFactory<HorizontalPerspectiveTransformParameters>(p => new HorizontalPerspectiveTransformView(p));
+      this.RegisterViewFactory<BoundsImageTransformParameters>(p => new BoundsImageTransformView(p));
+      this.RegisterViewFactory<RotateImageTransformParameters>(p => new RotateImageTransformView(p));
+      this.RegisterViewFactory<ScaleImageTransformParameters>(p => new ScaleImageTransformView(p));
+      this.RegisterViewFactory<ShearImageTransformParameters>(p => new ShearImageTransformView(p));
+      this.RegisterViewFactory<LinearContrastTransformParameters>(p => new LinearContrastTransformView(p));
+    }
+
     [CanBeNull]
     public Reference<IImageDataAllocator> ImageDataAllocatorReference { get; set; }
 

@@ -819,7 +819,7 @@ namespace Recar2.Core
                             _bestStateRefreshIntervalFrameCount++;
                         }
                         catch (Exception exception)
-                        when (!exception.IsCritical() && !(exception is ThreadAbortException) && !(exception is OperationCanceledException))
+                        when (!Dalledor.ExceptionExtensions.IsCritical(exception) && !(exception is ThreadAbortException) && !(exception is OperationCanceledException))
                         {
                             Log.Error("ProcThread fail.", exception);
                         }

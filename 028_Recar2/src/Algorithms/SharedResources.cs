@@ -225,7 +225,7 @@ internal sealed class SharedResources
 						                                    res.ModelId ?? string.Empty, new(0, 0, 512, 112),
 						                                    new List<StencilSymbolLayout>
 						                                    {
-							                                    new(StencilPolarity.Black,
+							                                    new(StencilPolarity.BlackOnWhite,
 							                                        new List<StencilLine>
 							                                        {
 								                                        new(0, symbs)

@@ -36,7 +36,7 @@ namespace Recar2.Algorithms
         ///     Ресурсы, используемые стратегиями распознавателей.
         /// </summary>
         [NotNull]
-        private SharedResources Resources { get; }
+        private Strategies.SharedResources Resources { get; }
 
         /// <summary>
         ///     Выбиратель распознавательной стратегии.
@@ -70,7 +70,7 @@ namespace Recar2.Algorithms
 
             ParametersProvider = parametersProvider;
             Requester = requester;
-            Resources = new SharedResources(modelProvider, stencilWeightsProvider);
+            Resources = new Strategies.SharedResources(modelProvider, stencilWeightsProvider);
             StrategyPicker = new RecognitionStrategyPicker(Resources);
         }
 

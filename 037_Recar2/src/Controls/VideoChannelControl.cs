@@ -76,7 +76,7 @@ namespace Recar2.Controls
                 _videoSource = value;
                 _btnSetupSource.Enabled = _videoSource != null;
                 _btnTransform.Enabled = _videoSource != null;
-                _btnPlateSizeSetup.Enabled = _videoSource != null && _videoChannel.Intended != ChannelIntend.Surveillance;
+                _btnPlateSizeSetup.Enabled = _videoSource != null && _videoChannel.Intended != ChannelIntend.VideoView;
                 UpdateVideoSourceInfo();
             }
         }
@@ -133,8 +133,8 @@ namespace Recar2.Controls
             _sourcesMenu  = new VideoSourcesMenu(_kernel, _kernel.AdvancedMode);
             _sourcesMenu.SelectedVideoSourceChanged += OnVideoSourceSelected;
 
-            _btnSetupAlgs.Enabled         = videoChannel.Intended != ChannelIntend.Surveillance;
-            _chkSurveillanceOnly.Enabled = videoChannel.Intended != ChannelIntend.Surveillance;
+            _btnSetupAlgs.Enabled         = videoChannel.Intended != ChannelIntend.VideoView;
+            _chkSurveillanceOnly.Enabled = videoChannel.Intended != ChannelIntend.VideoView;
 
             _reconnectionFeature = _videoChannel.Features.Get<ReconnectionFeature>();
 

@@ -164,12 +164,12 @@ namespace Recar2.Controls
             ShowVideoItem.Enabled = true;
             // Video output channels do no recognition, so motion, surveillance-only, capture zone
             // and algorithm setup are disabled for them.
-            ShowMotionGraphItem.Enabled = channel.Intended != ChannelIntend.VideoOutput;
-            SurveillanceOnlyItem.Enabled = channel.Intended != ChannelIntend.VideoOutput;
+            ShowMotionGraphItem.Enabled = channel.Intended != ChannelIntend.VideoView;
+            SurveillanceOnlyItem.Enabled = channel.Intended != ChannelIntend.VideoView;
             SetupVideoSourceItem.Enabled = true;
-            SetupPlateSizeItem.Enabled = channel.Intended != ChannelIntend.VideoOutput;
+            SetupPlateSizeItem.Enabled = channel.Intended != ChannelIntend.VideoView;
             SetupVideoTransformationItem.Enabled = true;
-            SetupAlgorithmsItem.Enabled = channel.Intended != ChannelIntend.VideoOutput;
+            SetupAlgorithmsItem.Enabled = channel.Intended != ChannelIntend.VideoView;
             // The flag is only overwritten when a modifier provider exists. Otherwise it keeps the
             // value from the previously shown channel.
             if (channel?.ProcessUnit?.DecisionModifierProvider is IModifierDecisionProvider modifierDecisionProvider)
@@ -178,7 +178,7 @@ namespace Recar2.Controls
             }
             // The speed setup item needs both a non-output channel and a registered
             // "SpeedMeasureFactory" modifier.
-            SetupSpeedMeasureItem.Enabled = channel.Intended != ChannelIntend.VideoOutput && _speedMeasureModifierEnabled;
+            SetupSpeedMeasureItem.Enabled = channel.Intended != ChannelIntend.VideoView && _speedMeasureModifierEnabled;
             ShowExtraVideoWindowItem.Enabled = true;
             _itemChannelLog.Enabled = true;
             ShowWidgetsNeverItem.Enabled = true;
@@ -217,7 +217,7 @@ namespace Recar2.Controls
             SetupSpeedMeasureItem.Enabled = channelHaveSource && _speedMeasureModifierEnabled;
             // Both conditions are re-checked here so that a null channel disables the item without
             // dereferencing it.
-            SetupPlateSizeItem.Enabled = VideoChannel is not null && VideoChannel.Intended != ChannelIntend.VideoOutput;
+            SetupPlateSizeItem.Enabled = VideoChannel is not null && VideoChannel.Intended != ChannelIntend.VideoView;
             ShowChannelNameItem.Checked = Controller.ShowChannelName;
             ShowLastRecognizedPlateItem.Checked = Controller.ShowRecognizedNumber;
             ShowBlockedPlateItem.Checked = Controller.ShowBlockedNumber;

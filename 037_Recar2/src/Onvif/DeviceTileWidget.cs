@@ -83,7 +83,7 @@ namespace Recar2.Onvif
 				Parent = this,
 				HandlesMouseEvents = false,
 				State = deviceNode.State,
-				IsVisible = deviceNode.State != DeviceNodeState.Discovered
+				IsVisible = deviceNode.State != DeviceNodeState.Unknown
 			};
 
 			_hover = new HoverOverlay()
@@ -109,7 +109,7 @@ namespace Recar2.Onvif
 
 			// Updates.
 			_message.State = deviceNode.State;
-			_message.IsVisible = deviceNode.State != DeviceNodeState.Discovered;
+			_message.IsVisible = deviceNode.State != DeviceNodeState.Unknown;
 		}
 
 		/// <summary>
@@ -204,7 +204,7 @@ namespace Recar2.Onvif
 			BeginInvoke(new MethodInvoker(() =>
 			{
 				_message.State = DeviceNode.State;
-				_message.IsVisible = DeviceNode.State != DeviceNodeState.Discovered;
+				_message.IsVisible = DeviceNode.State != DeviceNodeState.Unknown;
 			}));
 		}
 

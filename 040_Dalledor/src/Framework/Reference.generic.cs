@@ -94,6 +94,28 @@ public sealed class Reference<T> : IReadOnlyReference<T>, IDisposable
         source.MoveTo(this);
     }
 
+    /// <summary>
+    /// Takes over the value of <paramref name="source"/>, whose value type derives from
+    /// <typeparamref name="T"/>; the source is left empty.
+    /// </summary>
+    public void MoveFrom<TSource>(Reference<TSource> source)
+        where TSource : T
+    {
+        Verify.Argument.IsNotNull(source, nameof(source));
+
+        var valueSource = source._valueSource;
+        if (valueSource != null)
+        {
+            ReferenceValue(new DerivedValueSource<TSource>(valueSource));
+        }
+        else
+        {
+            UnreferenceValue();
+        }
+
+        source.UnreferenceValue();
+    }
+
     public void Dispose()
     {
         if (!IsDisposed)
@@ -101,6 +123,24 @@ public sealed class Reference<T> : IReadOnlyReference<T>, IDisposable
             UnreferenceValue();
             IsDisposed = true;
         }
+    }
+
+    /// <summary>
+    /// Holds a value source of a derived type as a source of <typeparamref name="T"/>.
+    /// </summary>
+    private sealed class DerivedValueSource<TSource> : IValueSource<T>
+        where TSource : T
+    {
+        public DerivedValueSource(IValueSource<TSource> valueSource)
+        {
+            _valueSource = valueSource;
+        }
+
+        public T AddReference() => _valueSource.AddReference();
+
+        public void Release() => _valueSource.Release();
+
+        private readonly IValueSource<TSource> _valueSource;
     }
 
     private IValueSource<T>? _valueSource;

@@ -156,7 +156,7 @@ namespace Recar2.Algorithms.UI
 			Verify.Argument.IsNotNull( requester, nameof( requester ) );
 			Requester = requester;
 			// OpenGL is the default render context; it can be changed until the context is frozen.
-			RenderContextType = WidgetRenderContextType.OpenGl;
+			RenderContextType = WidgetRenderContextType.OpenGL;
 		}
 
 		private static IImageMatrixSerializer CreateDefaultImageMatrixSerializer()

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -316,7 +317,7 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
                 // The labels follow the unit of the first plate size only; the second is assumed
                 // to use the same mode.
                 case PlateSizeMode.Relative: _lblMinimal.Text = Locale.Current.GetString(LocalizationScope + "MinimalInPercent"); _lblMaximal.Text = Locale.Current.GetString(LocalizationScope + "MaximalInPercent"); break;
-                case PlateSizeMode.Absolute: _lblMinimal.Text = Locale.Current.GetString(LocalizationScope + "MinimalInPixel"); _lblMaximal.Text = Locale.Current.GetString(LocalizationScope + "MaximalInPixel"); break;
+                case PlateSizeMode.Pixel: _lblMinimal.Text = Locale.Current.GetString(LocalizationScope + "MinimalInPixel"); _lblMaximal.Text = Locale.Current.GetString(LocalizationScope + "MaximalInPixel"); break;
                 default                    : throw new ArgumentOutOfRangeException();
             }
 
@@ -369,7 +370,7 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
                     _txtRealZone1Height.Increment = 0.1m;
                     _txtRealZone1Height.DecimalPlaces = 1;
                     break;
-                case PlateSizeMode.Absolute:
+                case PlateSizeMode.Pixel:
                     _txtRealZone1Width.Maximum = 9999;
                     _txtRealZone1Width.DefaultValue = ConvenientAlgorithmParameters.Default.PlateSize1InPixels.Width;
                     _txtRealZone1Width.Increment = 1;
@@ -397,7 +398,7 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
                     _txtRealZone2Height.Increment = 0.1m;
                     _txtRealZone2Height.DecimalPlaces = 1;
                     break;
-                case PlateSizeMode.Absolute:
+                case PlateSizeMode.Pixel:
                     _txtRealZone2Width.Maximum = 9999;
                     _txtRealZone2Width.DefaultValue = ConvenientAlgorithmParameters.Default.PlateSize2InPixels.Width;
                     _txtRealZone2Width.Increment = 1;
@@ -627,8 +628,8 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
 
     private void UpdateMatricesCount()
     {
-        SizeD sizeMin = _minSizePlateController.GetPlate(PlateSizeMode.Absolute)?.Position.Size ?? Dalledor.Primitives.SizeF.Empty;
-        SizeD sizeMax = _maxSizePlateController.GetPlate(PlateSizeMode.Absolute)?.Position.Size ?? Dalledor.Primitives.SizeF.Empty;
+        SizeD sizeMin = _minSizePlateController.GetPlate(PlateSizeMode.Pixel)?.Position.Size ?? Dalledor.Primitives.SizeF.Empty;
+        SizeD sizeMax = _maxSizePlateController.GetPlate(PlateSizeMode.Pixel)?.Position.Size ?? Dalledor.Primitives.SizeF.Empty;
 
         // If either plate has no absolute size, for example with no image, the previous scale
         // preview is left as it is.
@@ -639,8 +640,8 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
 
         // Scales are asked for in absolute pixels with an empty image size, so the preview depends
         // only on the two plate sizes and the matrix count.
-        IEnumerable<ExtScale>? extScales = _auxConvenientAlgorithm!.GetScales(Dalledor.Primitives.Size.Empty, new PlateSize(PlateSizeMode.Absolute, new RectangleD(PointD.Empty, sizeMin)),
-            new PlateSize(PlateSizeMode.Absolute, new RectangleD(PointD.Empty, sizeMax)), (int)_txtMatrixesCount.Value, 
+        IEnumerable<ExtScale>? extScales = _auxConvenientAlgorithm!.GetScales(Dalledor.Primitives.Size.Empty, new PlateSize(PlateSizeMode.Pixel, new RectangleD(PointD.Empty, sizeMin)),
+            new PlateSize(PlateSizeMode.Pixel, new RectangleD(PointD.Empty, sizeMax)), (int)_txtMatrixesCount.Value, 
             Context.Configuration.Parameters, Context.RecogConfiguration.Parameters);
 
         _rootWidget.MatricesCountWidget.MatrixScales = extScales.Select(s => new Scale(s.X, s.Y)).ToArray();

@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Recar2.Tests.CarControlFramework
 {
+    using Utility = global::CarControl.Framework.Utility;
+
     public class PathValidationTests
     {
         [Fact]

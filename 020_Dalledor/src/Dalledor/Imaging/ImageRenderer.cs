@@ -8,5 +8,11 @@ namespace Dalledor.Imaging
     GDI,
     GDIPlus,
     D3D,
+    /// <summary>
+    /// Left to the control: it takes GDI+ (the default branch of GetRenderer).
+    /// </summary>
+    Auto,
+    Default = Auto,
+    Gdi = GDI,
   }
 }

@@ -14,5 +14,8 @@ namespace Dalledor.Imaging
     /// Listed after Zoom as a separate fill-style mode.
     /// </summary>
     ZoomFill,
+    Fit = Zoom,
+    StretchImage = Stretch,
+    CenterImageTakeUnusedSpace = Center,
   }
 }

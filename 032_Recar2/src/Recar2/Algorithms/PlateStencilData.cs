@@ -31,7 +31,7 @@ public class PlateStencilData: IEquatable<PlateStencilData>
         Regex = string.IsNullOrWhiteSpace(regexPattern) ? null : new Regex(regexPattern, RegexOptions.Compiled);
     }
     
-    public PlateStencilData(string id, string modelId, StencilPlate? stencilPlate, IReadOnlyList<StencilSymbolLayout> symbolsLayouts, StencilPolarity polarity, string? regexPattern = null)
+    public PlateStencilData(string id, string modelId, StencilPlate? stencilPlate, IReadOnlyList<StencilSymbolLayout> symbolsLayouts, StencilPolarity polarity = StencilPolarity.BlackOnWhite, string? regexPattern = null)
         : this(id, modelId, stencilPlate, symbolsLayouts, polarity, new[] { string.Empty }, regexPattern) { }
 
     public string Id { get; }

@@ -176,7 +176,7 @@ namespace Recar2.Controllers.Widgets
     {
       // Non-lane video export channels never get recognition events; these channels are also cast
       // to VideoChannel, so other implementations would throw.
-      if (videoChannel.Intended != ChannelIntend.NonlaneVideoExport)
+      if (videoChannel.Intended != ChannelIntend.VideoView)
         ((VideoChannel)videoChannel).NumberRecognized += OnVideoChannelNumberRecognized;
 
       base.AttachToVideoChannel(videoChannel);
@@ -184,7 +184,7 @@ namespace Recar2.Controllers.Widgets
 
     protected override void DetachFromVideoChannel(IVideoChannel videoChannel)
     {
-      if (videoChannel.Intended != ChannelIntend.NonlaneVideoExport)
+      if (videoChannel.Intended != ChannelIntend.VideoView)
         ((VideoChannel)videoChannel).NumberRecognized -= OnVideoChannelNumberRecognized;
 
       base.DetachFromVideoChannel(videoChannel);
@@ -202,7 +202,7 @@ namespace Recar2.Controllers.Widgets
       get
       {
         // Draws only on lane channels that have a process unit attached.
-        return VideoChannel != null && (VideoChannel.Intended == ChannelIntend.LaneDataExport || VideoChannel.Intended == ChannelIntend.LaneVideoExport) &&
+        return VideoChannel != null && (VideoChannel.Intended == ChannelIntend.VideoProcess || VideoChannel.Intended == ChannelIntend.ParkingMonitoring) &&
           (VideoChannel as VideoChannel)?.ProcessUnit != null;
       }
     }
@@ -264,7 +264,7 @@ namespace Recar2.Controllers.Widgets
 
       var text = _displayedDecision.Text;
       var layoutRectangle = new Rectangle(location, Size);
-      var textSize = spriteFont.MeasureString(text, layoutRectangle.Size, TextFormatFlags.Default);
+      var textSize = spriteFont.MeasureString(text, layoutRectangle);
 
       var textBorder = new Rectangle(location, new Size(textSize.Width + 6, textSize.Height + 6));
       Shapes.FillRectangle(textBorder, Background);

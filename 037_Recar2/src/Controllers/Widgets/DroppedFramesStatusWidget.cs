@@ -25,7 +25,7 @@ namespace Recar2.Controllers.Widgets
       get
       {
         return VideoChannel != null && 
-          (VideoChannel.Intended == ChannelIntend.LaneDataExport || VideoChannel.Intended == ChannelIntend.LaneVideoExport) &&
+          (VideoChannel.Intended == ChannelIntend.VideoProcess || VideoChannel.Intended == ChannelIntend.ParkingMonitoring) &&
           ((VideoChannel)VideoChannel).ProcessUnit != null;
       }
     }

@@ -24,7 +24,7 @@ namespace Recar2.Controllers.Widgets
       get
       {
         if (VideoChannel == null ||
-          (VideoChannel.Intended != ChannelIntend.LaneDataExport && VideoChannel.Intended != ChannelIntend.LaneVideoExport))
+          (VideoChannel.Intended != ChannelIntend.VideoProcess && VideoChannel.Intended != ChannelIntend.ParkingMonitoring))
           return null;
         return ((VideoChannel)VideoChannel).ProcessUnit;
       }

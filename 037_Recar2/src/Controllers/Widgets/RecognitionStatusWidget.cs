@@ -66,8 +66,8 @@ namespace Recar2.Controllers.Widgets
                 // rendering.
                 switch (VideoChannel?.Intended)
                 {
-                    case ChannelIntend.Playback:
-                    case ChannelIntend.Recognition:
+                    case ChannelIntend.VideoProcess:
+                    case ChannelIntend.ParkingMonitoring:
                         return true;
 
                     default:
@@ -89,8 +89,8 @@ namespace Recar2.Controllers.Widgets
             var processUnit = (VideoChannel as VideoChannel)?.ProcessUnit;
             if (processUnit != null)
             {
-                // A stopped unit is shown as Undefined, so no progress segments are drawn.
-                var stage = processUnit.IsStarted ? processUnit.BestAverageStage : ProcessUnitStage.Undefined;
+                // A stopped unit is shown as NotActive, so no progress segments are drawn.
+                var stage = processUnit.IsStarted ? processUnit.BestAverageStage : ProcessUnitStage.NotActive;
 
                 switch (context)
                 {
@@ -121,11 +121,11 @@ namespace Recar2.Controllers.Widgets
             // Green rises by 25 per segment: 150, 175, 200, 225 for indices 0 to 3.
             Color GetStageColor(int value) => Color.FromArgb(0, 150 + (value * 100 / 4), 0);
 
-            if ((int)stage > (int)ProcessUnitStage.Start)
+            if ((int)stage > (int)ProcessUnitStage.NoMotion)
             {
-                // Segments count the stages after Start, so the enum values above Start must stay
+                // Segments count the stages after NoMotion, so the enum values above NoMotion must stay
                 // consecutive and number at most four to fit the bar.
-                var nstages = (int)stage - (int)ProcessUnitStage.Start;
+                var nstages = (int)stage - (int)ProcessUnitStage.NoMotion;
 
                 // Integer division: a 100-pixel width gives 25-pixel segments, each inset by 1
                 // pixel on both sides, so 23 pixels are filled.
@@ -168,9 +168,9 @@ namespace Recar2.Controllers.Widgets
                 return Color.FromArgb(0, 150 + (value * 100 / 4), 0);
             }
 
-            if ((int)stage > (int)ProcessUnitStage.Start)
+            if ((int)stage > (int)ProcessUnitStage.NoMotion)
             {
-                var nstages = (int)stage - (int)ProcessUnitStage.Start;
+                var nstages = (int)stage - (int)ProcessUnitStage.NoMotion;
 
                 int stageWidth = bounds.Width / 4;
 

@@ -1,4 +1,5 @@
 using System.Drawing;
+using Dalledor.Framework;
 using Dalledor.GdiPlus;
 using Dalledor.Imaging;
 using Dalledor.Imaging.Widgets;

@@ -144,7 +144,7 @@ namespace Recar2.Controllers.Widgets
 
                 // Measured on every frame; the 8 pixels of padding keep the text off the
                 // background edges.
-                var stringSize = font.MeasureString(channelName, bounds.Size, TextFormatFlags.Default).Width + 8;
+                var stringSize = font.MeasureString(channelName, bounds).Width + 8;
 
                 if (stringSize < bounds.Width)
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Dalledor;
+using Dalledor.Framework;
 using Dalledor.Widgets;
 
 namespace Recar2.Controllers.Widgets

@@ -53,8 +53,8 @@ namespace Recar2.Core.UI
 				// gets a form width of 640 at default DPI.
 				var formWidthIndent  = DpiConverter.DefaultToCurrent.RescaleX(40);
 				var formHeightIndent = DpiConverter.DefaultToCurrent.RescaleY(90);
-				var formWidth  = setupControl.Width  + formWidthIndent;
-				var formHeight = setupControl.Height + formHeightIndent;
+				var formWidth  = ((Control)setupControl).Width  + formWidthIndent;
+				var formHeight = ((Control)setupControl).Height + formHeightIndent;
 				using (var setupForm = new SingleControlSetupForm(setupControl) {Font = SystemFonts.MessageBoxFont, HelpButton = false, TopMost = true})
 				{
 					// Без проверки строка далее могла вызывать краш TypeInitializationException !!!
@@ -74,7 +74,7 @@ namespace Recar2.Core.UI
 			finally
 			{
 				// The control is disposed even when showing the dialog throws.
-				setupControl.Dispose();
+				((Control)setupControl).Dispose();
 			}
 		}
 	}

@@ -326,7 +326,7 @@ namespace Recar2.Core.UI
       }
 
       // The last plate is restored only for channels not intended as MainToRecognize.
-      if (ShowRecognizedNumber && videoChannel.Intended != ChannelIntend.MainToRecognize)
+      if (ShowRecognizedNumber && videoChannel.Intended != ChannelIntend.VideoProcess)
       {
         UpdatePlateImage(FetchLastVideoChannelDecision(VideoChannel));
       }

@@ -27,9 +27,9 @@ namespace Recar2.Core.UI
 		{
 			Verify.Argument.IsNotNull(kernel, nameof(kernel));
 			return new ISetupControl[] {
-				new Controls.SetupVideoControl(kernel, configuration, helpProvider),
-				new Controls.SetupModelsAndStencils(kernel.ModelsSettings),
-				new Controls.SetupOpenVinoModels (kernel.OpenVinoModelsSettings),
+				new Recar2.Controls.SetupVideoControl(kernel, configuration, helpProvider),
+				new Recar2.Controls.SetupModelsAndStencils(kernel.ModelsSettings),
+				new Recar2.Controls.SetupOpenVinoModels (kernel.OpenVinoModelsSettings),
 
 			};
 		}

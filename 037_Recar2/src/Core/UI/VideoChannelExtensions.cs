@@ -176,7 +176,7 @@ namespace Recar2.Core.UI
             }
             finally
             {
-                control.Dispose();
+                ((Control)control).Dispose();
             }
         }
 
@@ -210,7 +210,7 @@ namespace Recar2.Core.UI
             }
             finally
             {
-                control.Dispose();
+                ((Control)control).Dispose();
             }
         }
 
@@ -240,9 +240,9 @@ namespace Recar2.Core.UI
         /// </summary>
         private static IEnumerable<ISetupControl> GetAlgSetupControls(VideoChannel videoChannel)
         {
-            if (videoChannel.Intended == ChannelIntend.Surveillance
-                || videoChannel.Intended == ChannelIntend.Combined
-                || videoChannel.Intended == ChannelIntend.Parking)
+            if (videoChannel.Intended == ChannelIntend.VideoProcess
+                || videoChannel.Intended == ChannelIntend.ImageProcess
+                || videoChannel.Intended == ChannelIntend.ParkingMonitoring)
             {
                 // The general page is skipped when there is no process unit. The later
                 // process-unit branches do not make this check.
@@ -252,12 +252,12 @@ namespace Recar2.Core.UI
                 }
             }
 
-            if (videoChannel.Intended == ChannelIntend.Parking)
+            if (videoChannel.Intended == ChannelIntend.ParkingMonitoring)
             {
                 yield return new ParkingMonitoringAlgorithmSetup(videoChannel.ProcessUnitConfiguration);
             }
 
-            if (videoChannel.Intended == ChannelIntend.Surveillance || videoChannel.Intended == ChannelIntend.Parking)
+            if (videoChannel.Intended == ChannelIntend.VideoProcess || videoChannel.Intended == ChannelIntend.ParkingMonitoring)
             {
                 // The vehicle detection page is offered only in a 64-bit process, where a pointer
                 // is 8 bytes.
@@ -272,8 +272,8 @@ namespace Recar2.Core.UI
                 }
             }
 
-            if (videoChannel.Intended == ChannelIntend.Surveillance || videoChannel.Intended == ChannelIntend.Combined
-                                                                    || videoChannel.Intended == ChannelIntend.Parking)
+            if (videoChannel.Intended == ChannelIntend.VideoProcess || videoChannel.Intended == ChannelIntend.ImageProcess
+                                                                    || videoChannel.Intended == ChannelIntend.ParkingMonitoring)
             {
                 foreach (var control in videoChannel.ProcessUnit.GetSetupControls(videoChannel.Kernel.AdvancedMode))
                 {
@@ -281,8 +281,8 @@ namespace Recar2.Core.UI
                 }
             }
 
-            // Video-processing pages apply to surveillance channels only.
-            if (videoChannel.Intended == ChannelIntend.Surveillance)
+            // Video-processing pages apply to video processing channels only.
+            if (videoChannel.Intended == ChannelIntend.VideoProcess)
             {
                 foreach (var control in videoChannel.ProcessUnit.GetSetupControlsForVideoProcessing())
                 {

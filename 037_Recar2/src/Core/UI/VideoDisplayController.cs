@@ -325,7 +325,7 @@ namespace Recar2.Core.UI
         ImageSubscription = videoChannel.VideoStreams.Transformed.Subscribe(OnFrameReceived);
       }
 
-      if (ShowRecognizedNumber && videoChannel.Intended != ChannelIntend.MainToRecognize)
+      if (ShowRecognizedNumber && videoChannel.Intended != ChannelIntend.VideoProcess)
       {
         // The reference is disposed only after UpdatePlate has used its value.
         using (var decisionReference = new Reference<Decision>())

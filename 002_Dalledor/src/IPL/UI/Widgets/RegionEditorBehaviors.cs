@@ -67,7 +67,7 @@ namespace Dalledor.IPL.UI.Widgets
                 if (MinimumSize.Width != 0)
                 {
                     int width = position.X - prev.Position.X;
-                    if (Math.Abs(width) < MinimumSize.Width)
+                    if (System.Math.Abs(width) < MinimumSize.Width)
                         position = new Point(prev.Position.X + (width < 0 ? -1 : +1) * MinimumSize.Width, position.Y);
                 }
             }
@@ -76,7 +76,7 @@ namespace Dalledor.IPL.UI.Widgets
                 if (MinimumSize.Height != 0)
                 {
                     int height = position.Y - prev.Position.Y;
-                    if (Math.Abs(height) < MinimumSize.Height)
+                    if (System.Math.Abs(height) < MinimumSize.Height)
                         position = new Point(position.X, prev.Position.Y + (height < 0 ? -1 : +1) * MinimumSize.Height);
                 }
             }
@@ -87,7 +87,7 @@ namespace Dalledor.IPL.UI.Widgets
                 if (MinimumSize.Width != 0)
                 {
                     int width = position.X - next.Position.X;
-                    if (Math.Abs(width) < MinimumSize.Width)
+                    if (System.Math.Abs(width) < MinimumSize.Width)
                         position = new Point(next.Position.X + (width < 0 ? -1 : +1) * MinimumSize.Width, position.Y);
                 }
             }
@@ -96,7 +96,7 @@ namespace Dalledor.IPL.UI.Widgets
                 if (MinimumSize.Height != 0)
                 {
                     int height = position.Y - next.Position.Y;
-                    if (Math.Abs(height) < MinimumSize.Height)
+                    if (System.Math.Abs(height) < MinimumSize.Height)
                         position = new Point(position.X, next.Position.Y + (height < 0 ? -1 : +1) * MinimumSize.Height);
                 }
             }
@@ -120,7 +120,7 @@ namespace Dalledor.IPL.UI.Widgets
         /// </summary>
         private static bool IsHorizontal(Point p1, VertexWidget w2)
         {
-            return Math.Abs(p1.X - w2.Position.X) > Math.Abs(p1.Y - w2.Position.Y);
+            return System.Math.Abs(p1.X - w2.Position.X) > System.Math.Abs(p1.Y - w2.Position.Y);
         }
 
         private static void FindPrevNext(RegionWidget root, VertexWidget widget, out VertexWidget? prev, out VertexWidget? next)

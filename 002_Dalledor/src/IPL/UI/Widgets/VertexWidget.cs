@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Windows.Forms;
 using Dalledor.OpenGL;
 using Dalledor.Widgets;
 
@@ -134,7 +135,7 @@ namespace Dalledor.IPL.UI.Widgets
         {
             // Only a press with the left button alone starts a move; any other button or a chord
             // is left to the base handling.
-            if (args.Buttons == WidgetMouseButtons.Left)
+            if (args.Buttons == MouseButtons.Left)
             {
                 _mouseDownLocation = args.Location;
                 IsMoving = true;
@@ -147,7 +148,7 @@ namespace Dalledor.IPL.UI.Widgets
         {
             base.OnMouseMove(args);
 
-            if (IsMoving && args.Buttons == WidgetMouseButtons.Left)
+            if (IsMoving && args.Buttons == MouseButtons.Left)
             {
                 // Delta is measured from the press point in widget coordinates, not from the last
                 // move; once the listener repositions the widget, each move again reports the
@@ -175,9 +176,9 @@ namespace Dalledor.IPL.UI.Widgets
             // Runs to segments inclusive, so the last vertex repeats the first and closes the fan.
             for (var i = 0; i <= segments; i++)
             {
-                var theta = 2 * Math.PI * i / segments;
-                var x = (float)Math.Cos(theta) * r;
-                var y = (float)Math.Sin(theta) * r;
+                var theta = 2 * System.Math.PI * i / segments;
+                var x = (float)System.Math.Cos(theta) * r;
+                var y = (float)System.Math.Sin(theta) * r;
                 Gl.Vertex2(cx + x, cy + y);
             }
         }
@@ -215,7 +216,7 @@ namespace Dalledor.IPL.UI.Widgets
             }
             else if (context is OpenGLRenderContext)
             {
-                var radius = Math.Min(Width, Height) / 2f;
+                var radius = System.Math.Min(Width, Height) / 2f;
                 var centerX = location.X + Width / 2f;
                 var centerY = location.Y + Height / 2f;
 

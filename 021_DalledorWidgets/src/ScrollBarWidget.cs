@@ -70,11 +70,11 @@ namespace Dalledor.Widgets
 			switch (orientation)
 			{
 				case Orientation.Horizontal:
-					Height = SystemInformation.GetHorizontalScrollBarHeightForDpi(DeviceDpi);
+					Height = DpiSystemInformation.GetHorizontalScrollBarHeightForDpi(DeviceDpi);
 					break;
 
 				case Orientation.Vertical:
-					Width = SystemInformation.GetVerticalScrollBarWidthForDpi(DeviceDpi);
+					Width = DpiSystemInformation.GetVerticalScrollBarWidthForDpi(DeviceDpi);
 					break;
 			}
 
@@ -347,7 +347,7 @@ namespace Dalledor.Widgets
 			switch (Orientation)
 			{
 				case Orientation.Horizontal:
-					int arrowWidth = SystemInformation.GetHorizontalScrollBarArrowWidthForDpi(DeviceDpi);
+					int arrowWidth = DpiSystemInformation.GetHorizontalScrollBarArrowWidthForDpi(DeviceDpi);
 					// Thumb travel is the track length minus the thumb, so offset 0 maps to
 					// Minimum and full travel to Maximum.
 					int thumbBasis = Width - (arrowWidth * 2) - thumbSize;
@@ -360,7 +360,7 @@ namespace Dalledor.Widgets
 					break;
 
 				case Orientation.Vertical:
-					int arrowHeight = SystemInformation.VerticalScrollBarArrowHeightForDpi(DeviceDpi);
+					int arrowHeight = DpiSystemInformation.VerticalScrollBarArrowHeightForDpi(DeviceDpi);
 					int thumbBasis2 = Height - (arrowHeight * 2) - thumbSize;
 					int thumbOffset2 = CalcThumbOffset(thumbBasis2);
 
@@ -388,8 +388,8 @@ namespace Dalledor.Widgets
 		{
 			int basis = Orientation switch
 						{
-							Orientation.Horizontal => Width - (2 * SystemInformation.GetHorizontalScrollBarArrowWidthForDpi(DeviceDpi)),
-							Orientation.Vertical => Height - (2 * SystemInformation.VerticalScrollBarArrowHeightForDpi(DeviceDpi)),
+							Orientation.Horizontal => Width - (2 * DpiSystemInformation.GetHorizontalScrollBarArrowWidthForDpi(DeviceDpi)),
+							Orientation.Vertical => Height - (2 * DpiSystemInformation.VerticalScrollBarArrowHeightForDpi(DeviceDpi)),
 							_ => 0
 						};
 

@@ -443,8 +443,8 @@ namespace Dalledor.Widgets
 		{
 			// Scrollbar thickness follows the system metric for the new DPI, and layout is redone
 			// before the base handler propagates the change.
-			VerticalScrollbar.Width = SystemInformation.GetVerticalScrollBarWidthForDpi(DeviceDpi);
-			HorizontalScrollBar.Height = SystemInformation.GetHorizontalScrollBarHeightForDpi(DeviceDpi);
+			VerticalScrollbar.Width = DpiSystemInformation.GetVerticalScrollBarWidthForDpi(DeviceDpi);
+			HorizontalScrollBar.Height = DpiSystemInformation.GetHorizontalScrollBarHeightForDpi(DeviceDpi);
 			UpdateLayout();
 
 			base.OnDeviceDpiChanged(e);

@@ -14,6 +14,12 @@ using Recar2.UI;
 
 namespace Recar2.Controls
 {
+    // 004's enums of the same names in namespace Recar2 would hide the algorithms' ones here.
+    using ProcessingStrategy = Recar2.Algorithms.ProcessingStrategy;
+    using RecognitionMethod = Recar2.Algorithms.RecognitionMethod;
+    using VehicleDetectionType = Recar2.Algorithms.VehicleDetectionType;
+    using ZoneSearchMethod = Recar2.Algorithms.ZoneSearchMethod;
+
     internal sealed partial class GeneralAlgSetup : CommonSetupControl
     {
         private readonly ProcessUnitConfigurationContext _context;
@@ -38,13 +44,13 @@ namespace Recar2.Controls
 
             _cmbZoneSearchMethod.DataSource = Enums.GetItems<ZoneSearchMethod>(Locale.Current);
             _cmbBlockFromDecision.DataSource = Enums.GetItems<BlockByPrevDecisionMode>(Locale.Current);
-            // In a 32-bit process the NeuralNetwork strategy is left out. Only listed items can be
+            // In a 32-bit process the YoloLocalization strategy is left out. Only listed items can be
             // selected, and so only they can be applied.
             _cmbLocalizationStrategy.DataSource = Environment.Is64BitProcess
                 ? Enums.GetItems<LocalizationStrategy>(Locale.Current)
                 : Enums
                     .GetItems<LocalizationStrategy>(Locale.Current)
-                    .Where(item => item.Value != LocalizationStrategy.NeuralNetwork)
+                    .Where(item => item.Value != LocalizationStrategy.YoloLocalization)
                     .ToArray();
 
             // In a 32-bit process LPRNet is the only recognition method offered.
@@ -55,12 +61,12 @@ namespace Recar2.Controls
                     .Where(item => item.Value == RecognitionMethod.LPRNet)
                     .ToArray();
 
-            // In a 32-bit process Backlight is the only detection type offered.
+            // In a 32-bit process MotionDetectionStrategy is the only detection type offered.
             _cbxDetectionStrategy.DataSource = Environment.Is64BitProcess
                 ? Enums.GetItems<VehicleDetectionType>(Locale.Current)
                 : Enums
                     .GetItems<VehicleDetectionType>(Locale.Current)
-                    .Where(item => item.Value == VehicleDetectionType.Backlight)
+                    .Where(item => item.Value == VehicleDetectionType.MotionDetectionStrategy)
                     .ToArray();
 
             _trkProbabilityThreshold.BackColor = UIUtils.TrackBarOnTabBackColor;
@@ -272,8 +278,8 @@ namespace Recar2.Controls
                     minAllowRecogSymbolCount: p.MinAllowRecogSymbolCount,
                     maxAllowUnrecogSymbolCount: p.MaxAllowUnrecogSymbolCount,
                     symbolRecogMinProbability: p.SymbolRecogMinProbability,
-                    segmKDX: p.SegmKDX,
-                    segmKDY: p.SegmKDY,
+                    segmKdx: p.SegmKDX,
+                    segmKdy: p.SegmKDY,
                     replaceStencilSymbPosition: p.ReplaceStencilSymbPosition,
                     thSymbolsIntersection: p.ThSymbolsIntersection,
                     recognitionBrightStep: p.RecognitionBrightStep,
@@ -311,7 +317,7 @@ namespace Recar2.Controls
                     allowedUnrecognizedSymbolCount: p.AllowedUnrecognizedSymbolCount,
                     usePlateSizeSpecifiedLimitsInRecognitionStage: p.UsePlateSizeSpecifiedLimitsInRecognitionStage,
                     recognitionMethod: _cmbRecognitionMethod.SelectedItem.ToEnum<RecognitionMethod>(),
-                    isInvertingColorsOnLPRNet: p.IsInvertingColorsOnLPRNet,
+                    isInvertingColorsOnLprNet: p.IsInvertingColorsOnLPRNet,
                     quadWarpType: p.QuadWarpType,
                     confidenceCalcType: p.ConfidenceCalcType
                 );

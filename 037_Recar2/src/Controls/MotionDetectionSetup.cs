@@ -193,7 +193,7 @@ namespace Recar2.Controls
 			{
 				try
 				{
-					Image img = _picMotionGraph.Image;
+					System.Drawing.Image img = _picMotionGraph.Image;
 					// The bitmap is recreated only when the picture box is resized; the old image
 					// is detached before disposal so the box never paints a disposed bitmap.
 					if (img == null || img.Width != _picMotionGraph.Width || img.Height != _picMotionGraph.Height)
@@ -315,9 +315,9 @@ namespace Recar2.Controls
 		private void _cmbMotionDetectMethod_SelectedIndexChanged(object sender, EventArgs args)
 		{
 			var method = Enums.ToEnum<MotionDetectMethod>(_cmbMotionDetectMethod.SelectedItem);
-			// Only Videostream and VideostreamAxisSum use thresholds and the graph; other methods
+			// Only VideoProcessing and VideoProcessingOrExternalPlugin use thresholds and the graph; other methods
 			// disable those controls and clear the image.
-			_useVideoProcessing = method == MotionDetectMethod.Videostream || method == MotionDetectMethod.VideostreamAxisSum;
+			_useVideoProcessing = method == MotionDetectMethod.VideoProcessing || method == MotionDetectMethod.VideoProcessingOrExternalPlugin;
 			if (_useVideoProcessing)
 			{
 				_trkCoefMinThreshold.Enabled = true;

@@ -31,7 +31,7 @@ namespace Recar2.Controls
             _controllers = new Dictionary<ExtFrameImage, FrameImageVideoDisplayController>();
 
             // Для корректной работы подсветки кнопки запуска/останова даем возможность задавать извне состояние IsProcessing
-            IsProcessing = _kernel.State == KernelState.Pending || _kernel.State == KernelState.Running;
+            IsProcessing = _kernel.State == KernelState.Starting || _kernel.State == KernelState.Started;
 
             // Убираем кнопки начала/останова записи
             ShowRecordingControls = false;
@@ -124,7 +124,7 @@ namespace Recar2.Controls
             await _kernel.StartAsync();
             // Reads the state after the await rather than assuming success, so a failed start
             // leaves the button unlit.
-            IsProcessing = _kernel.State == KernelState.Running;
+            IsProcessing = _kernel.State == KernelState.Started;
 
             base.OnProcessingStartRequested(e);
         }
@@ -133,7 +133,7 @@ namespace Recar2.Controls
         {
             await _kernel.StopAsync();
             // If the stop leaves the kernel running, the button stays lit.
-            IsProcessing = _kernel.State == KernelState.Running;
+            IsProcessing = _kernel.State == KernelState.Started;
 
             base.OnProcessingStopRequested(e);
         }

@@ -276,7 +276,7 @@ namespace Recar2.Controls
                 }                                
 
                 //нужно для определения пустой эмблемы
-                _cbxStencil.Items.Add(new StencilInfoItem(GetLocalizedString("AnotherStencil"), Algorithms.Plate.Undefined.Stencil));
+                _cbxStencil.Items.Add(new StencilInfoItem(GetLocalizedString("AnotherStencil"), Algorithms.Preprocessing.Plate.Undefined.Stencil));
                 _cbxStencil.SelectedIndex = 0;
             }
             catch (Exception ex) when (!ex.IsCritical())

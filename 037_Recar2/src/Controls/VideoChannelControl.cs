@@ -154,12 +154,12 @@ namespace Recar2.Controls
                 };
 
             // The linked-channels tab appears only when other channels exist. The directions tab
-            // appears only for non-identification channels that have direction data. The _panels
+            // appears only for non-parking channels that have direction data. The _panels
             // map lists all four panels, so missing headers just never look them up.
             if (_kernel.VideoChannels.Count > 1)
                 tabHeaders.Add(otherChannelTabHeader);
 
-            if (videoChannel.VehicleDirections != null && videoChannel.Intended != ChannelIntend.Identification)
+            if (videoChannel.VehicleDirections != null && videoChannel.Intended != ChannelIntend.ParkingMonitoring)
                 tabHeaders.Add(directionsTabHeader);
 
             _tabSelector.TabHeaders = tabHeaders;
@@ -198,9 +198,9 @@ namespace Recar2.Controls
             _mnuVideoChannelGroup.Opening += (s, e) => _mnuRemoveVideoChannelGroup.Enabled = VideoChannelGroup != null;
             _mnuVideoChannelGroup.Localize(new LocalizationScope(LocalizationScope + "Group"));
 
-            // Identification channels get precise frame-rate input. All other channels get the
-            // halftone mode.
-            _frameRateControl = new FrameRateControl(VideoChannel.Intended == ChannelIntend.Identification ? FrameRateControlMode.Precise : FrameRateControlMode.Halftone)
+            // Parking monitoring channels get the frame period input. All other channels get the
+            // frame rate input.
+            _frameRateControl = new FrameRateControl(VideoChannel.Intended == ChannelIntend.ParkingMonitoring ? FrameRateControlMode.Period : FrameRateControlMode.Rate)
                 {
                     Dock   = DockStyle.Fill,
                     Parent = _pnlFrameRate
@@ -380,8 +380,8 @@ namespace Recar2.Controls
             if (_videoChannel.VehicleDirections != null)
             {
                 SelectVehicleDirection(_cmbUndefinedDirection, VehicleDirection.Undefined);
-                SelectVehicleDirection(_cmbBottomToTopDirection, VehicleDirection.Up);
-                SelectVehicleDirection(_cmbTopToBottomDirection, VehicleDirection.Down);
+                SelectVehicleDirection(_cmbBottomToTopDirection, VehicleDirection.Exit);
+                SelectVehicleDirection(_cmbTopToBottomDirection, VehicleDirection.Entry);
             }
 
             if (_videoChannel.VehicleDirectionName != null)
@@ -1945,8 +1945,8 @@ namespace Recar2.Controls
                 new[]
                 {
                     new VehicleDirectionViewModel(VehicleDirection.Undefined),
-                    new VehicleDirectionViewModel(VehicleDirection.Down),
-                    new VehicleDirectionViewModel(VehicleDirection.Up),
+                    new VehicleDirectionViewModel(VehicleDirection.Entry),
+                    new VehicleDirectionViewModel(VehicleDirection.Exit),
                 });
 
             private VehicleDirectionViewModel(VehicleDirection vehicleDirection)

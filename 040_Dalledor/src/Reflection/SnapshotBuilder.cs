@@ -52,7 +52,8 @@ namespace Dalledor.Reflection
                     throw new InvalidOperationException("Specified instance does not look like a valid snapshot type (must have exactly 1 public constructor).");
                 var ctor = ctors[0];
                 var offsets = new Dictionary<PropertyInfo, int>();
-                var ctorParameters = ctor.GetParameters();
+                // A copy: mono hands out the constructor's own array, which the loop below changes.
+                var ctorParameters = (ParameterInfo?[])ctor.GetParameters().Clone();
                 var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
                 foreach (var property in properties)
                 {

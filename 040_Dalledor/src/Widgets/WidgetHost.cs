@@ -84,18 +84,16 @@ namespace Dalledor.Widgets
             Control.Invalidated += OnControlInvalidated;
             Control.Paint += OnControlPaint;
             Control.Disposed += OnControlDisposed;
-            // A Form gets DpiChanged while a child control gets DpiChangedAfterParent, so only one
-            // of the two is subscribed; Detach has to make the same choice.
-            Form form = control as Form;
-            if (form != null)
+            // Mono's WinForms has neither the DPI events nor Control.DeviceDpi: there the default
+            // 96 DPI stands for it.
+            if (IsMono)
             {
-                form.DpiChanged += OnFormDpiChanged;
+                _deviceDpi = 96;
             }
             else
             {
-                control.DpiChangedAfterParent += OnControlDpiChangedAfterParent;
+                AttachDpi(control);
             }
-            _deviceDpi = control.DeviceDpi;
 
             // A null-object render context stands in until a real one is set, so RenderContext is
             // never null.
@@ -176,6 +174,36 @@ namespace Dalledor.Widgets
             // control.
             Control.Invalidated -= OnControlInvalidated;
             Control.Paint -= OnControlPaint;
+            if (!IsMono)
+            {
+                DetachDpi();
+            }
+
+            _invalidRegions.Clear();
+        }
+
+        private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AttachDpi(Control control)
+        {
+            // A Form gets DpiChanged while a child control gets DpiChangedAfterParent, so only one
+            // of the two is subscribed; Detach has to make the same choice.
+            Form form = control as Form;
+            if (form != null)
+            {
+                form.DpiChanged += OnFormDpiChanged;
+            }
+            else
+            {
+                control.DpiChangedAfterParent += OnControlDpiChangedAfterParent;
+            }
+            _deviceDpi = control.DeviceDpi;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DetachDpi()
+        {
             Form form = Control as Form;
             if (form != null)
             {
@@ -185,8 +213,6 @@ namespace Dalledor.Widgets
             {
                 Control.DpiChangedAfterParent -= OnControlDpiChangedAfterParent;
             }
-
-            _invalidRegions.Clear();
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ using Recar2.Algorithms.Extra.Widgets;
 
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
+using Scale = Recar2.Algorithms.Preprocessing.Scale;
 using Size = System.Drawing.Size;
 
 namespace Recar2.Algorithms.UI;
@@ -862,12 +863,12 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
             Verify.Argument.IsNotNull(coordConverter, nameof(coordConverter));
             Verify.Argument.IsNotNull(fpsController, nameof(fpsController));
 
-            this.Layout.Dock = DockStyle.Fill;
+            this.Layout = new WidgetLayout { Dock = DockStyle.Fill };
 
             var padding = new Padding(5);
             DecisionsWidget = new DecisionsWidget(WidgetFlags.None)
             {
-                Layout =
+                Layout = new WidgetLayout
                 {
                     Anchor = AnchorStyles.Top | AnchorStyles.Right
                 }
@@ -879,7 +880,7 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
 
             MatricesCountWidget = new MatricesCountWidget(WidgetFlags.None)
             {
-                Layout =
+                Layout = new WidgetLayout
                 {
                     Anchor = AnchorStyles.Top | AnchorStyles.Right
                 }

@@ -437,12 +437,12 @@ namespace Recar2.Algorithms.UI
 			// _imgSpecialPoints
 			// 
 			this._imgSpecialPoints.CoordsFont = new System.Drawing.Font("Verdana", 8F);
-			this._imgSpecialPoints.DefaultMatrixType = Dalledor.Imaging.MatrixType.LoRes;
+			this._imgSpecialPoints.DefaultMatrixType = Dalledor.Imaging.MatrixType.Matrix;
 			this._imgSpecialPoints.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._imgSpecialPoints.FastDraw = false;
 			this._imgSpecialPoints.FooterFont = new System.Drawing.Font("Courier New", 20F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
 			this._imgSpecialPoints.FPSFont = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-			this._imgSpecialPoints.FramePixel = Dalledor.Imaging.FramePixel.Mark;
+			this._imgSpecialPoints.FramePixel = Dalledor.Imaging.FramePixel.Matrix;
 			this._imgSpecialPoints.FrameUpdate = false;
 			this._imgSpecialPoints.Location = new System.Drawing.Point(3, 19);
 			this._imgSpecialPoints.ManualUpdateRendererCache = true;
@@ -450,7 +450,7 @@ namespace Recar2.Algorithms.UI
 			this._imgSpecialPoints.MinimumZoomSize = new System.Drawing.Size(15, 15);
 			this._imgSpecialPoints.Name = "_imgSpecialPoints";
 			this._imgSpecialPoints.Renderer = Dalledor.Imaging.ImageRenderer.Gdi;
-			this._imgSpecialPoints.Scale = Dalledor.Imaging.ScaleDirection.Undefined;
+			this._imgSpecialPoints.Scale = 0;
 			this._imgSpecialPoints.Size = new System.Drawing.Size(366, 190);
 			this._imgSpecialPoints.SizeMode = Dalledor.Imaging.ImageSizeMode.StretchImage;
 			this._imgSpecialPoints.TabIndex = 1;
@@ -470,12 +470,12 @@ namespace Recar2.Algorithms.UI
 			// _imgScoThreshold
 			// 
 			this._imgScoThreshold.CoordsFont = new System.Drawing.Font("Verdana", 8F);
-			this._imgScoThreshold.DefaultMatrixType = Dalledor.Imaging.MatrixType.LoRes;
+			this._imgScoThreshold.DefaultMatrixType = Dalledor.Imaging.MatrixType.Matrix;
 			this._imgScoThreshold.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._imgScoThreshold.FastDraw = false;
 			this._imgScoThreshold.FooterFont = new System.Drawing.Font("Courier New", 20F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
 			this._imgScoThreshold.FPSFont = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-			this._imgScoThreshold.FramePixel = Dalledor.Imaging.FramePixel.Mark;
+			this._imgScoThreshold.FramePixel = Dalledor.Imaging.FramePixel.Matrix;
 			this._imgScoThreshold.FrameUpdate = false;
 			this._imgScoThreshold.Location = new System.Drawing.Point(3, 19);
 			this._imgScoThreshold.ManualUpdateRendererCache = true;
@@ -483,7 +483,7 @@ namespace Recar2.Algorithms.UI
 			this._imgScoThreshold.MinimumZoomSize = new System.Drawing.Size(15, 15);
 			this._imgScoThreshold.Name = "_imgScoThreshold";
 			this._imgScoThreshold.Renderer = Dalledor.Imaging.ImageRenderer.Gdi;
-			this._imgScoThreshold.Scale = Dalledor.Imaging.ScaleDirection.Undefined;
+			this._imgScoThreshold.Scale = 0;
 			this._imgScoThreshold.Size = new System.Drawing.Size(366, 190);
 			this._imgScoThreshold.SizeMode = Dalledor.Imaging.ImageSizeMode.StretchImage;
 			this._imgScoThreshold.TabIndex = 1;
@@ -503,12 +503,12 @@ namespace Recar2.Algorithms.UI
 			// _imgBackground
 			// 
 			this._imgBackground.CoordsFont = new System.Drawing.Font("Verdana", 8F);
-			this._imgBackground.DefaultMatrixType = Dalledor.Imaging.MatrixType.LoRes;
+			this._imgBackground.DefaultMatrixType = Dalledor.Imaging.MatrixType.Matrix;
 			this._imgBackground.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._imgBackground.FastDraw = false;
 			this._imgBackground.FooterFont = new System.Drawing.Font("Courier New", 20F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
 			this._imgBackground.FPSFont = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-			this._imgBackground.FramePixel = Dalledor.Imaging.FramePixel.Mark;
+			this._imgBackground.FramePixel = Dalledor.Imaging.FramePixel.Matrix;
 			this._imgBackground.FrameUpdate = false;
 			this._imgBackground.Location = new System.Drawing.Point(3, 19);
 			this._imgBackground.ManualUpdateRendererCache = true;
@@ -516,7 +516,7 @@ namespace Recar2.Algorithms.UI
 			this._imgBackground.MinimumZoomSize = new System.Drawing.Size(15, 15);
 			this._imgBackground.Name = "_imgBackground";
 			this._imgBackground.Renderer = Dalledor.Imaging.ImageRenderer.Gdi;
-			this._imgBackground.Scale = Dalledor.Imaging.ScaleDirection.Undefined;
+			this._imgBackground.Scale = 0;
 			this._imgBackground.Size = new System.Drawing.Size(366, 190);
 			this._imgBackground.SizeMode = Dalledor.Imaging.ImageSizeMode.StretchImage;
 			this._imgBackground.TabIndex = 1;
@@ -548,12 +548,12 @@ namespace Recar2.Algorithms.UI
 			// _imgDiff
 			// 
 			this._imgDiff.CoordsFont = new System.Drawing.Font("Verdana", 8F);
-			this._imgDiff.DefaultMatrixType = Dalledor.Imaging.MatrixType.LoRes;
+			this._imgDiff.DefaultMatrixType = Dalledor.Imaging.MatrixType.Matrix;
 			this._imgDiff.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._imgDiff.FastDraw = false;
 			this._imgDiff.FooterFont = new System.Drawing.Font("Courier New", 20F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
 			this._imgDiff.FPSFont = new System.Drawing.Font("Microsoft Sans Serif", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-			this._imgDiff.FramePixel = Dalledor.Imaging.FramePixel.Mark;
+			this._imgDiff.FramePixel = Dalledor.Imaging.FramePixel.Matrix;
 			this._imgDiff.FrameUpdate = false;
 			this._imgDiff.Location = new System.Drawing.Point(3, 19);
 			this._imgDiff.ManualUpdateRendererCache = true;
@@ -561,7 +561,7 @@ namespace Recar2.Algorithms.UI
 			this._imgDiff.MinimumZoomSize = new System.Drawing.Size(15, 15);
 			this._imgDiff.Name = "_imgDiff";
 			this._imgDiff.Renderer = Dalledor.Imaging.ImageRenderer.Gdi;
-			this._imgDiff.Scale = Dalledor.Imaging.ScaleDirection.Undefined;
+			this._imgDiff.Scale = 0;
 			this._imgDiff.Size = new System.Drawing.Size(366, 190);
 			this._imgDiff.SizeMode = Dalledor.Imaging.ImageSizeMode.StretchImage;
 			this._imgDiff.TabIndex = 2;

@@ -142,8 +142,9 @@ namespace Recar2.Algorithms.UI
         }
 
         /// <summary>
-        /// The plate in <paramref name="mode"/>; null when there is none yet, or when it has to be
-        /// turned into the other mode and no image size is known.
+        /// The plate in <paramref name="mode"/>; null when there is none yet, when a size typed in
+        /// the fields is zero, or when it has to be turned into the other mode and no image size
+        /// is known.
         /// </summary>
         public PlateSize? GetPlate(PlateSizeMode mode)
         {
@@ -151,6 +152,9 @@ namespace Recar2.Algorithms.UI
                 return null;
 
             var plate = _plate.Value;
+            if (plate.Position.Width <= 0 || plate.Position.Height <= 0)
+                return null;
+
             if (plate.Mode == mode)
                 return plate;
 

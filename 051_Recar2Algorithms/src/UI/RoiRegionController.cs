@@ -62,7 +62,7 @@ namespace Recar2.Algorithms.UI
             // Only vertex moves raise RegionChanged.
             editablePolygon.VertexMoved += OnVertexMoved;
 
-            _regionController = new RegionController(RegionWidgetFlags.Closed);
+            _regionController = new RegionController(RegionWidgetFlags.None);
             _regionController.Widget.Behaviors.Add(new SyncBoundsToImageBehavior());
             _regionController.Widget.Behaviors.Add(_state);
             _regionController.Widget.Behaviors.Add(editablePolygon);

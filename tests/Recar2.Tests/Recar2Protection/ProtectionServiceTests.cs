@@ -27,12 +27,15 @@ namespace Recar2.Tests.Recar2Protection
 		// The service takes the single-instance mutex owned by the calling thread; mono keeps a named
 		// mutex while its owning thread lives, even once the handle is closed, so each attempt runs
 		// on a thread of its own.
-		private static ProtectionException Refusal(ProtectionServiceParameters parameters)
+		private static ProtectionException Refusal(ProtectionServiceParameters parameters) =>
+			Refusal(() => new ProtectionService(parameters).Dispose());
+
+		private static ProtectionException Refusal(Action create)
 		{
 			Exception error = null;
 			var thread = new System.Threading.Thread(() =>
 			{
-				try { new ProtectionService(parameters).Dispose(); }
+				try { create(); }
 				catch (Exception e) { error = e; }
 			});
 			thread.Start();
@@ -62,6 +65,17 @@ namespace Recar2.Tests.Recar2Protection
 
 			Assert.Equal(ProtectionErrorCode.GuardantNotDetected, error.ErrorCode);
 			Assert.False(error.IsSilent);
+		}
+
+		[Fact]
+		public void CreatingTheImageCoreWithoutADongleFailsWithTheLicenceError()
+		{
+			// As a program using the SDK's still-image core creates it: BaseCore's platform and
+			// runtime checks pass here, the protection service refuses, and the caller gets its
+			// error, not a kernel.
+			var error = Refusal(() => new ImageCore(ImageCoreParameters()).Dispose());
+
+			Assert.Equal(ProtectionErrorCode.GuardantNotDetected, error.ErrorCode);
 		}
 
 		[Fact]

@@ -76,7 +76,93 @@ public sealed class MotionDetectionAlgGraphRenderer : IDisposable
     }
 
     #endregion
+    #region Публичные методы
+
+    /// <summary>
+    /// Draws the last levels as bars, newest at the right edge, with frames in which motion was
+    /// found filled above their bar, and the minimum and maximum thresholds as lines.
+    /// </summary>
+    public void DrawGraph(Graphics graphics, Rectangle rect)
+    {
+        Dalledor.Verify.Argument.IsNotNull(graphics, nameof(graphics));
+
+        if (IsDisposed || rect.Width <= 0 || rect.Height <= 0)
+        {
+            return;
+        }
+
+        AllocateGdiResources();
+
+        var parameters = _algorithm.ParametersProvider.Parameters;
+
+        lock (_motionGraph)
+        {
+            // Bars and lines share one scale with 10% headroom over the highest of them; an
+            // infinite level (an all-false mask) does not count.
+            double ymax = System.Math.Max(parameters.CoefMinThreshold, parameters.CoefMaxThreshold);
+            for (var i = 0; i < _count; i++)
+            {
+                var level = _motionGraph[i].Level;
+                if (!double.IsNaN(level) && !double.IsInfinity(level) && level > ymax)
+                {
+                    ymax = level;
+                }
+            }
+
+            ymax *= 1.1;
+            if (ymax <= 0)
+            {
+                ymax = 1;
+            }
+
+            // Column step in pixels: width 640 gives 1, width 2500 gives 3.
+            var xcoeff = System.Math.Max(rect.Width / _motionGraph.Length + 1, 1);
+            var pos = _graphpos;
+
+            for (int x = rect.Width - 1, n = 0; x >= 0 && n < _count; x -= xcoeff, n++)
+            {
+                var point = _motionGraph[pos];
+                var level = double.IsNaN(point.Level) ? 0 : System.Math.Min(point.Level, ymax);
+                var y = rect.Height - (int)(rect.Height * level / ymax);
+                var px = rect.X + x;
+
+                if (point.DetectionResult.IsPresent && y > 0)
+                {
+                    graphics.DrawLine(_penAboveThreshold, px, rect.Y, px, rect.Y + y - 1);
+                }
+
+                graphics.DrawLine(_penThreshold, px, rect.Y + y, px, rect.Bottom - 1);
+
+                pos--;
+                if (pos < 0)
+                {
+                    pos = _motionGraph.Length - 1;
+                }
+            }
+
+            var y1 = rect.Y + rect.Height - (int)(rect.Height * parameters.CoefMinThreshold / ymax);
+            graphics.DrawLine(_penExpect1, rect.X, y1, rect.Right - 1, y1);
+
+            var y2 = rect.Y + rect.Height - (int)(rect.Height * parameters.CoefMaxThreshold / ymax);
+            graphics.DrawLine(_penExpect2, rect.X, y2, rect.Right - 1, y2);
+        }
+    }
+
+    #endregion
     #region Закрытые методы
+
+    private void AllocateGdiResources()
+    {
+        if (!_gdiResourcesAllocated)
+        {
+            _brushTextBackground = new SolidBrush(_colors.TextBackground);
+            _penExpect1 = new Pen(_colors.Expect1, 2);
+            _penExpect2 = new Pen(_colors.Expect2, 1);
+            _penAboveThreshold = new Pen(_colors.AboveThreshold);
+            _penThreshold = new Pen(_colors.Threshold);
+            _gdiResourcesAllocated = true;
+        }
+    }
 
     private static void SetGlColor(Color color)
     {

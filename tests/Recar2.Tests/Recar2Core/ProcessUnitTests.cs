@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Dalledor;
+using Dalledor.AppServices;
+using Dalledor.Diagnostics.Logs;
+using Dalledor.Framework;
+using Dalledor.Imaging;
+using Dalledor.IPL;
+using Dalledor.Video;
+using Recar2.Core;
+using Recar2.Models;
+using Xunit;
+
+namespace Recar2.Tests.Recar2Core
+{
+	using Recar2.Algorithms; // inside the namespace: the types the phases take, not the older ones in Recar2
+
+	// Recognition begins behind the licence check: the unit is made as the Kernel makes it for a
+	// channel, with the channel's configuration and the kernel's decision helper, here without
+	// plate models or OpenVINO models (none came with the parts).
+	public class ProcessUnitTests
+	{
+		private sealed class NoModels : IModelProvider, IStencilWeightsProvider, IOpenVinoModelsProvider
+		{
+			public IEnumerable<Model> PlateModels => Enumerable.Empty<Model>();
+			public Dalledor.Modeling.Model NoiseModelData => null;
+			public IReadOnlyDictionary<PlateStencilData, double> Weights => new Dictionary<PlateStencilData, double>();
+			public OpenVinoModel GetModel(string id) => null;
+			public IEnumerable<OpenVinoModel> GetModels() => Enumerable.Empty<OpenVinoModel>();
+			public IEnumerable<string> GetIdModels() => Enumerable.Empty<string>();
+			public float GetWeight(string id) => 0;
+		}
+
+		// The channel as the unit reads it: its log, name and intent.
+		private sealed class Channel : IVideoChannel
+		{
+			public event EventHandler ImageSourceChanged { add { } remove { } }
+			public event EventHandler PropertiesChanged { add { } remove { } }
+			public event EventHandler<SignalLostEventArgs> SignalLost { add { } remove { } }
+			public event EventHandler SignalReceived { add { } remove { } }
+			public ILog Log { get; } = Recar2.Core.Utils.GetLogForChannel(1);
+			public int Id => 1;
+			public IImageSource ImageSource => null;
+			public IVideoChannelVideoStreams VideoStreams => null;
+			public VideoChannelColorMode ColorMode { get; set; }
+			public ChannelIntend Intended => ChannelIntend.VideoProcess;
+			public string ChannelName { get; set; } = "Channel 1";
+			public VideoChannelMode Mode => VideoChannelMode.Tablet;
+			public VideoChannelGroup Group => null;
+			public bool SurveillanceOnly { get; set; }
+			public VehicleDirections VehicleDirections { get; } = new VehicleDirections();
+			public VehicleDirectionName VehicleDirectionName { get; } = new VehicleDirectionName();
+			public bool IsWorking => true;
+			public bool IsProcessing => true;
+			public IVideoChannelLinkedChannels LinkedChannels => null;
+			public bool IsDisposed => false;
+			public IParametersSource<ImageTransformParameters> ImageTransformParametersSource => null;
+			public void SetVideoSource(VideoSourceInfo vstype) => throw new NotSupportedException();
+			public void SetMotionState(bool state) { }
+			public void SetMotionDetectMethod(MotionDetectMethod method) => throw new NotSupportedException();
+			public MotionDetectMethod GetMotionDetectMethod() => throw new NotSupportedException();
+			public void RegisterFeature(Func<IVideoChannelContext, IVideoChannelFeature> createFeature) => throw new NotSupportedException();
+			public override string ToString() => ChannelName;
+		}
+
+		[Fact]
+		public void FramesOfTheChannelStreamGoThroughTheUnitsQueueAndCalc()
+		{
+			var channel = new Channel();
+			var configuration = new ProcessUnitConfiguration(channel.Mode);
+			var models = new NoModels();
+			var unit = new ProcessUnitFactory(new ProcessUnitInitParameters(channel)
+			{
+				Configuration = configuration,
+				DecisionHelper = new DecisionHelperFactory(new DecisionHelperConfiguration(), null).Create(),
+				ModelProvider = models,
+				StencilWeightsProvider = models,
+				OpenVinoModelsProvider = models
+			}).Create();
+			// A tablet channel takes motion from the camera's trigger, which VideoChannel hands on.
+			unit.SetMotionState(true);
+
+			var allocator = new ImageDataAllocator(new ImageDataAllocatorParameters());
+			var stream = new ImageSourceSubscriptions(allocator);
+			var motion = new ManualResetEventSlim();
+			unit.MotionDetected += (s, e) => { if (e.HaveMotion) motion.Set(); };
+			unit.Images = stream;
+			unit.Initialize();
+			unit.Start();
+			try
+			{
+				// A grey frame with one band of plate-like strokes.
+				var data = Enumerable.Repeat((byte)128, 640 * 480).ToArray();
+				for (int y = 300; y < 320; y++)
+					for (int x = 250; x < 370; x++)
+						data[y * 640 + x] = (byte)((x / 4) % 2 == 0 ? 20 : 235);
+				var frame = new Matrix(640, 480, data);
+				using (var image = frame.LockData())
+				using (var reference = Reference.FromInstance(image))
+				{
+					stream.Publish(reference, new MetadataContainer());
+				}
+
+				Assert.True(motion.Wait(TimeSpan.FromSeconds(20)));
+
+				// The image path (ImageCore.ProcessImage through the Kernel) on the same frame: the
+				// zone is searched, and without models no plate is read.
+				using (var decisions = unit.ProcessImage(frame))
+					Assert.Equal(0, decisions.Count);
+			}
+			finally
+			{
+				// As the channel detaches and drops it.
+				unit.Images = null;
+				unit.Deinit();
+				unit.Dispose();
+			}
+		}
+
+		[Fact]
+		public void AFullFrameQueueDropsTheOldestFrame()
+		{
+			// When recognition lags behind the camera, the unit's queue keeps the newest frames.
+			using (var queue = new FrameQueue(2))
+			using (var frame = new Reference<ProcessUnitFrameData>())
+			{
+				var start = DateTimeOffset.Now;
+				Assert.Equal(FrameQueueEnqueueResult.Added, queue.Enqueue(start, null, null));
+				Assert.Equal(FrameQueueEnqueueResult.Added, queue.Enqueue(start.AddSeconds(1), null, null));
+				Assert.Equal(FrameQueueEnqueueResult.AddedWithOverflow, queue.Enqueue(start.AddSeconds(2), null, null));
+
+				Assert.Equal(FrameQueueDequeueResult.Success, queue.Dequeue(frame, false));
+				Assert.Equal(start.AddSeconds(1), frame.Value.Timestamp);
+				Assert.Equal(FrameQueueDequeueResult.Success, queue.Dequeue(frame, false));
+				Assert.Equal(start.AddSeconds(2), frame.Value.Timestamp);
+				Assert.Equal(FrameQueueDequeueResult.NoData, queue.Dequeue(frame, false));
+			}
+		}
+	}
+}

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Dalledor;
+using Dalledor.Localization;
 using Dalledor.Setup;
 
 namespace Recar2.Controls
@@ -15,6 +16,10 @@ namespace Recar2.Controls
 	/// </summary>
 	internal sealed class SetupModelsAndStencils : CommonSetupControl
 	{
+		private static readonly LocalizationScope LocalizationScope = new LocalizationScope("Recar2.Controls.SetupModelsAndStencils");
+
+		private static string GetString(string id) => Locale.Current.GetString(LocalizationScope.GetFullStringId(id));
+
 		private readonly Core.ModelsSettings _settings;
 		private readonly Dictionary<Core.ModelInfo, ModelValues> _values = new Dictionary<Core.ModelInfo, ModelValues>();
 
@@ -28,7 +33,7 @@ namespace Recar2.Controls
 			_settings = settings;
 
 			InitializeComponent();
-			Text = "Модели и шаблоны";
+			Text = GetString("Title");
 		}
 
 		protected override void InternalUpdateControl()
@@ -149,17 +154,17 @@ namespace Recar2.Controls
 		{
 			_gridModels = CreateGrid();
 			_gridModels.Name = "_gridModels";
-			_gridModels.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "Вкл.", Width = 40 });
-			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Модель", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
-			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Приоритет", Width = 80 });
+			_gridModels.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = GetString("Enabled"), Width = 40 });
+			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Model"), ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Priority"), Width = 80 });
 			_gridModels.CellValueChanged += OnModelCellValueChanged;
 			_gridModels.CurrentCellDirtyStateChanged += OnModelCurrentDirtyStateChanged;
 			_gridModels.SelectionChanged += (s, e) => ShowStencils();
 
 			_gridStencils = CreateGrid();
 			_gridStencils.Name = "_gridStencils";
-			_gridStencils.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Шаблон", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
-			_gridStencils.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Вес", Width = 80 });
+			_gridStencils.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Stencil"), ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+			_gridStencils.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Weight"), Width = 80 });
 			_gridStencils.CellValueChanged += OnStencilCellValueChanged;
 
 			var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Vertical };

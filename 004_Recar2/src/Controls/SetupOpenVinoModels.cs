@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using Dalledor;
+using Dalledor.Localization;
 using Dalledor.Setup;
 using Recar2.Models;
 
@@ -16,6 +17,10 @@ namespace Recar2.Controls
 	/// </summary>
 	internal sealed class SetupOpenVinoModels : CommonSetupControl
 	{
+		private static readonly LocalizationScope LocalizationScope = new LocalizationScope("Recar2.Controls.SetupOpenVinoModels");
+
+		private static string GetString(string id) => Locale.Current.GetString(LocalizationScope.GetFullStringId(id));
+
 		private readonly Core.OpenVinoModelsSettings _settings;
 		private readonly Dictionary<OpenVinoModelInfo, ModelValues> _values = new Dictionary<OpenVinoModelInfo, ModelValues>();
 
@@ -38,7 +43,7 @@ namespace Recar2.Controls
 			_settings = settings;
 
 			InitializeComponent();
-			Text = "Модели OpenVINO";
+			Text = GetString("Title");
 		}
 
 		protected override void InternalUpdateControl()
@@ -217,7 +222,7 @@ namespace Recar2.Controls
 
 		private void InitializeComponent()
 		{
-			_deviceColumn = new DataGridViewComboBoxColumn { HeaderText = "Устройство", Width = 110 };
+			_deviceColumn = new DataGridViewComboBoxColumn { HeaderText = GetString("Device"), Width = 110 };
 			_deviceColumn.Items.AddRange(Enum.GetNames(typeof(OpenVinoDevice)));
 
 			_gridModels = new DataGridView
@@ -231,9 +236,9 @@ namespace Recar2.Controls
 				SelectionMode = DataGridViewSelectionMode.FullRowSelect
 			};
 			_gridModels.Name = "_gridModels";
-			_gridModels.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "Вкл.", Width = 40 });
-			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Модель", ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
-			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Вес", Width = 70 });
+			_gridModels.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = GetString("Enabled"), Width = 40 });
+			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Model"), ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
+			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Weight"), Width = 70 });
 			_gridModels.Columns.Add(_deviceColumn);
 			_gridModels.CellValueChanged += OnModelCellValueChanged;
 			_gridModels.CurrentCellDirtyStateChanged += OnModelCurrentDirtyStateChanged;
@@ -247,9 +252,9 @@ namespace Recar2.Controls
 				WrapContents = false
 			};
 
-			_btnAddParameter = new Button { Text = "Добавить параметр", AutoSize = true };
+			_btnAddParameter = new Button { Text = GetString("AddParameter"), AutoSize = true };
 			_btnAddParameter.Click += OnAddParameterClick;
-			_btnRemoveParameter = new Button { Text = "Удалить параметр", AutoSize = true };
+			_btnRemoveParameter = new Button { Text = GetString("RemoveParameter"), AutoSize = true };
 			_btnRemoveParameter.Click += OnRemoveParameterClick;
 
 			var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };

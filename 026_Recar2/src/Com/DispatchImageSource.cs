@@ -62,7 +62,7 @@ namespace Recar2.Com
 
 				var allocator = ImageDataAllocatorReference.Value;
 				// With no allocator or a failed allocation the frame is dropped silently.
-				if(allocator != null && allocator.TryAllocateCompatible(imageData, _imageDataReference)) {
+				if(allocator != null && allocator.TryAllocateCompatible(imageData, _imageDataReference, true)) {
 					// Timestamp is taken at dispatch time, not at capture time.
 					_metadata.SetValue(FrameMetadataKey.Timestamp, DateTimeOffset.Now);
 					try {

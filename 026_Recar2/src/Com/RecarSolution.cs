@@ -41,7 +41,7 @@ namespace Recar2.Com
     /// </summary>
     public void SaveImageToFile(string filename)
     {
-      if(_decisionContext.Value.ImageData!=null)
+      if(_decisionContext.Value.ImageData.HasValue)
         _imageSaveService.Save(_decisionContext.Value.ImageData.Value, filename);
     }
 

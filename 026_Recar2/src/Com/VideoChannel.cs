@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Dalledor;
@@ -29,9 +30,9 @@ namespace Recar2.Com
 		public bool IsProcess => _channel.IsProcessing;
 
 		/// <summary>
-		/// The default format is ".jpg", with the leading dot.
+		/// The default format is JPEG.
 		/// </summary>
-		public bool SaveCurrentImage(string filename) => SaveCurrentImage(filename, ".jpg");
+		public bool SaveCurrentImage(string filename) => SaveCurrentImage(filename, Recar2.Imaging.ImageFormats.JPEG.Name);
 
 		public bool SaveCurrentImage(string filename, string format)
 	    => Task.Run(async () => await _core.MakeImageSnapshotAsync(_channel.Id, filename, format)).Result;
@@ -39,7 +40,7 @@ namespace Recar2.Com
 		/// <summary>
 		/// Switches the channel to the COM-fed source; frames can be dispatched only after this.
 		/// </summary>
-		public void SetVideoSource() => _channel.SetVideoSource(_core.VideoManager.GetVideoSourceProvider<DispatchVideoSourceProvider>());
+		public void SetVideoSource() => _channel.SetVideoSource(_core.VideoManager.VideoSources.FirstOrDefault(vs => vs.Factory is DispatchImageSourceFactory));
 		/// <summary>
 		/// The address comes in as long for COM and is turned into a native pointer. If the
 		/// channel's source is not a DispatchImageSource, the frame is ignored.

@@ -40,8 +40,8 @@ namespace Dalledor.Widgets
         /// </summary>
         Container = 1 << 7,
         /// <summary>
-        /// Starts visible (every widget does).
+        /// Starts visible: every widget does, so no bit of its own.
         /// </summary>
-        Visible = 1 << 8
+        Visible = None
     }
 }

@@ -21,7 +21,7 @@ namespace Dalledor.Widgets
         [NotNull]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
-        public ControlWidgetAdapter Adapter { get; private set; }
+        public ControlWidgetAdapter Adapter { get; }
         /// <summary>
         /// Forwarded to the adapter; changing it swaps the render context used for the hosted
         /// widget tree.
@@ -39,24 +39,9 @@ namespace Dalledor.Widgets
         [Description("Улучшенная поддержка touch-дисплеев.")]
         public bool EnableTouchSupport
         {
-            get => _enableTouchSupport;
-            set
-            {
-                // The adapter takes touch support only when it is created: it is made again with
-                // the same render context type and root widget.
-                if (_enableTouchSupport != value)
-                {
-                    var widget = Adapter.RootWidget;
-                    var renderContextType = Adapter.RenderContextType;
-                    Adapter.RootWidget = null;
-                    Adapter.Dispose();
-                    Adapter = new ControlWidgetAdapter(this, value) { RenderContextType = renderContextType };
-                    Adapter.RootWidget = widget;
-                    _enableTouchSupport = value;
-                }
-            }
+            get => Adapter.EnableTouchSupport;
+            set => Adapter.EnableTouchSupport = value;
         }
-        private bool _enableTouchSupport;
         private bool _propagateEnabledState = true;
         [DefaultValue(true)]
         [Category("Behavior")]

@@ -40,17 +40,7 @@ namespace Dalledor.Widgets
             Control.SizeChanged += OnControlSizeChanged;
             Control.MouseDoubleClick += OnControlMouseDoubleClick;
 
-            if (enableTouchSupport)
-            {
-                _pointerHelper = new PointerHelper();
-                // Reading Control.Handle forces the window handle to be created if it does not
-                // exist yet.
-                _pointerHelper.AssignHandle(Control.Handle);
-
-                _pointerHelper.PointerDown += OnControlPointerDown;
-                _pointerHelper.PointerUp += OnControlPointerUp;
-                _pointerHelper.PointerUpdate += OnControlPointerUpdate;
-            }
+            EnableTouchSupport = enableTouchSupport;
 
             _host = new WidgetHost(control);
             // The field starts as its default value; if that default is GdiPlus, the setter skips
@@ -64,6 +54,38 @@ namespace Dalledor.Widgets
         public Control Control { get; }
 
         #region Properties
+
+        /// <summary>
+        /// Gets or sets whether pointer (touch) input is taken from the control's window.
+        /// </summary>
+        public Boolean EnableTouchSupport
+        {
+            get { return _pointerHelper != null; }
+            set
+            {
+                if (value && _pointerHelper == null)
+                {
+                    _pointerHelper = new PointerHelper();
+                    // Reading Control.Handle forces the window handle to be created if it does not
+                    // exist yet.
+                    _pointerHelper.AssignHandle(Control.Handle);
+
+                    _pointerHelper.PointerDown += OnControlPointerDown;
+                    _pointerHelper.PointerUp += OnControlPointerUp;
+                    _pointerHelper.PointerUpdate += OnControlPointerUpdate;
+                }
+                else if (!value && _pointerHelper != null)
+                {
+                    // The native window handle is released before the handlers are removed, so no
+                    // more pointer messages are routed to this object.
+                    _pointerHelper.ReleaseHandle();
+                    _pointerHelper.PointerDown -= OnControlPointerDown;
+                    _pointerHelper.PointerUp -= OnControlPointerUp;
+                    _pointerHelper.PointerUpdate -= OnControlPointerUpdate;
+                    _pointerHelper = null;
+                }
+            }
+        }
 
         /// <summary>
         /// Gets or sets the active render context.
@@ -421,16 +443,7 @@ namespace Dalledor.Widgets
                 Control.SizeChanged -= OnControlSizeChanged;
                 Control.MouseDoubleClick -= OnControlMouseDoubleClick;
 
-                if (_pointerHelper != null)
-                {
-                    // The native window handle is released before the handlers are removed, so no
-                    // more pointer messages are routed to this object.
-                    _pointerHelper.ReleaseHandle();
-                    _pointerHelper.PointerDown -= OnControlPointerDown;
-                    _pointerHelper.PointerUp -= OnControlPointerUp;
-                    _pointerHelper.PointerUpdate -= OnControlPointerUpdate;
-                    _pointerHelper = null;
-                }
+                EnableTouchSupport = false;
 
                 // The shared null instance stays in place and is never disposed.
                 if (!ReferenceEquals(_host.RenderContext, NullRenderContext.Instance))

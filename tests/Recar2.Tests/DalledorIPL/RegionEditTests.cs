@@ -9,8 +9,8 @@ namespace Recar2.Tests.DalledorIPL
 	// Job: editing a region on an image, as 051's RoiRegionController joins it: a RegionController
 	// with an EditablePolygonBehavior over a widget showing the image, the user dragging a vertex
 	// with the mouse through the widgets' own mouse handling (WidgetAdapter). The image's place is
-	// given as SyncBoundsToImageBehavior gives it (RegionBounds); a control-hosted tree can't be
-	// made under mono (see the report), so the adapter here only routes the mouse.
+	// given as SyncBoundsToImageBehavior gives it (RegionBounds); the adapter here only routes the
+	// mouse.
 	public class RegionEditTests
 	{
 		private sealed class MouseAdapter : WidgetAdapter

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Dalledor.AppServices;
 using Dalledor.Framework;
@@ -37,7 +38,10 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 					Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 64, 48));
 					frames.Publish(frame, new MetadataContainer());
 				}
-				Assert.NotNull(((PictureBox)screen.Controls.Find("_picMotionGraph", true)[0]).Image);
+				// The graph is drawn: at least the threshold lines stand out from the background.
+				var graph = (System.Drawing.Bitmap)((PictureBox)screen.Controls.Find("_picMotionGraph", true)[0]).Image;
+				var background = graph.GetPixel(0, 0);
+				Assert.Contains(Enumerable.Range(0, graph.Width * graph.Height), i => graph.GetPixel(i % graph.Width, i / graph.Width) != background);
 
 				Assert.True(setup.Apply());
 				setup.ControlHide();

@@ -14,8 +14,8 @@ namespace Recar2.Tests.Recar2Controls
 	// Job: a camera screen of 037's ONVIF wizard: a camera found by discovery (the ONVIF stand-in
 	// on 127.0.0.1, with a password) becomes a device node, as the wizard's sidebar makes it, and
 	// asks for authorization; the name and password typed into the authorization view and Connect
-	// bring it to Ready with its stream address. (The wizard form and its sidebar host widgets,
-	// which 040's WidgetHost can't do under mono, so the view is shown on a form of its own.)
+	// bring it to Ready with its stream address. (The wizard's sidebar draws its background through
+	// Windows' GDI, which mono lacks, so the view is shown on a form of its own.)
 	public class OnvifCameraScreenTests
 	{
 		private static void WaitFor(Func<bool> condition)

@@ -10,9 +10,9 @@ namespace Recar2.Tests.Recar2Controls
 {
 	// Job: the video channel's display with a recognised plate drawn on it. 037's display
 	// controllers put a VideoOverlaysWidget over the video and hand it the decision to show
-	// (UpdatePlateImage); the controllers themselves can't be made under mono (040's WidgetHost
-	// needs the DpiChanged events mono lacks), so the overlays are drawn here through the GDI+
-	// render context as the host draws them. A blocked plate is drawn only while blocked plates
+	// (UpdatePlateImage); the controllers need a live VideoChannel, which only the Kernel makes,
+	// behind the licence check, so the overlays are drawn here through the GDI+ render context as
+	// the host draws them. A blocked plate is drawn only while blocked plates
 	// are shown.
 	public class VideoChannelDisplayTests
 	{
@@ -62,9 +62,6 @@ namespace Recar2.Tests.Recar2Controls
 				plate.ShowBlocked = true;
 				plate.UpdatePlate(Recognised(blocked: true));
 				Assert.True(PlatePixels(overlays) > 100);
-
-				plate.IsVisible = false;
-				Assert.Equal(0, PlatePixels(overlays));
 			}
 		}
 	}

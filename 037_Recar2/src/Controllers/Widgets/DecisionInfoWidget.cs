@@ -174,7 +174,7 @@ namespace Recar2.Controllers.Widgets
 
     protected override void AttachToVideoChannel(IVideoChannel videoChannel)
     {
-      // Non-lane video export channels never get recognition events; these channels are also cast
+      // VideoView channels never get recognition events; these channels are also cast
       // to VideoChannel, so other implementations would throw.
       if (videoChannel.Intended != ChannelIntend.VideoView)
         ((VideoChannel)videoChannel).NumberRecognized += OnVideoChannelNumberRecognized;
@@ -201,7 +201,7 @@ namespace Recar2.Controllers.Widgets
     {
       get
       {
-        // Draws only on lane channels that have a process unit attached.
+        // Draws only on VideoProcess and ParkingMonitoring channels that have a process unit attached.
         return VideoChannel != null && (VideoChannel.Intended == ChannelIntend.VideoProcess || VideoChannel.Intended == ChannelIntend.ParkingMonitoring) &&
           (VideoChannel as VideoChannel)?.ProcessUnit != null;
       }

@@ -84,7 +84,7 @@ namespace Recar2.Controllers.Widgets
 
         protected override void AttachToVideoChannel(IVideoChannel videoChannel)
         {
-            // As in DecisionInfoWidget: non-lane video export channels get no recognitions.
+            // As in DecisionInfoWidget: VideoView channels get no recognitions.
             if (videoChannel.Intended != ChannelIntend.VideoView)
                 ((VideoChannel)videoChannel).NumberRecognized += OnVideoChannelNumberRecognized;
 

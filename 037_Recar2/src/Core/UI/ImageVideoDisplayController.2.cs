@@ -325,7 +325,7 @@ namespace Recar2.Core.UI
         ImageSubscription = videoChannel.VideoStreams.Transformed.Subscribe(OnFrameReceived);
       }
 
-      // The last plate is restored only for channels not intended as MainToRecognize.
+      // The last plate is restored only for channels not intended as VideoProcess.
       if (ShowRecognizedNumber && videoChannel.Intended != ChannelIntend.VideoProcess)
       {
         UpdatePlateImage(FetchLastVideoChannelDecision(VideoChannel));

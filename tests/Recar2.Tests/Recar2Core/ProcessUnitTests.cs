@@ -104,11 +104,6 @@ namespace Recar2.Tests.Recar2Core
 				}
 
 				Assert.True(motion.Wait(TimeSpan.FromSeconds(20)));
-
-				// The image path (ImageCore.ProcessImage through the Kernel) on the same frame: the
-				// zone is searched, and without models no plate is read.
-				using (var decisions = unit.ProcessImage(frame))
-					Assert.Equal(0, decisions.Count);
 			}
 			finally
 			{

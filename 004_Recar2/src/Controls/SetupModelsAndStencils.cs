@@ -178,7 +178,10 @@ namespace Recar2.Controls
 			ResumeLayout(false);
 		}
 
-		private static DataGridView CreateGrid() => new DataGridView
+		/// <summary>
+		/// A grid of the models pages: whole rows selected one at a time, no rows added or removed by the user.
+		/// </summary>
+		internal static DataGridView CreateGrid() => new DataGridView
 		{
 			Dock = DockStyle.Fill,
 			AllowUserToAddRows = false,

@@ -225,16 +225,7 @@ namespace Recar2.Controls
 			_deviceColumn = new DataGridViewComboBoxColumn { HeaderText = GetString("Device"), Width = 110 };
 			_deviceColumn.Items.AddRange(Enum.GetNames(typeof(OpenVinoDevice)));
 
-			_gridModels = new DataGridView
-			{
-				Dock = DockStyle.Fill,
-				AllowUserToAddRows = false,
-				AllowUserToDeleteRows = false,
-				AllowUserToResizeRows = false,
-				MultiSelect = false,
-				RowHeadersVisible = false,
-				SelectionMode = DataGridViewSelectionMode.FullRowSelect
-			};
+			_gridModels = SetupModelsAndStencils.CreateGrid();
 			_gridModels.Name = "_gridModels";
 			_gridModels.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = GetString("Enabled"), Width = 40 });
 			_gridModels.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = GetString("Model"), ReadOnly = true, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });

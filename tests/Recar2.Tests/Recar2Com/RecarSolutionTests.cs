@@ -19,36 +19,6 @@ namespace Recar2.Tests.Recar2Com
 	// NumberRecognizedEventArgs) and as a COM caller reads it from VideoCoreCom's NumberRecognized.
 	public class RecarSolutionTests
 	{
-		private sealed class Channel : Core.IVideoChannel
-		{
-			public event EventHandler ImageSourceChanged { add { } remove { } }
-			public event EventHandler PropertiesChanged { add { } remove { } }
-			public event EventHandler<SignalLostEventArgs> SignalLost { add { } remove { } }
-			public event EventHandler SignalReceived { add { } remove { } }
-			public ILog Log => null;
-			public int Id => 2;
-			public IImageSource ImageSource => null;
-			public IVideoChannelVideoStreams VideoStreams => null;
-			public VideoChannelColorMode ColorMode { get; set; }
-			public ChannelIntend Intended => ChannelIntend.VideoProcess;
-			public string ChannelName { get; set; } = "Channel 2";
-			public VideoChannelMode Mode => VideoChannelMode.Tablet;
-			public VideoChannelGroup Group => null;
-			public bool SurveillanceOnly { get; set; }
-			public VehicleDirections VehicleDirections => null;
-			public VehicleDirectionName VehicleDirectionName => null;
-			public bool IsWorking => true;
-			public bool IsProcessing => true;
-			public IVideoChannelLinkedChannels LinkedChannels => null;
-			public bool IsDisposed => false;
-			public IParametersSource<ImageTransformParameters> ImageTransformParametersSource => null;
-			public void SetVideoSource(VideoSourceInfo vstype) { }
-			public void SetMotionState(bool state) { }
-			public void SetMotionDetectMethod(MotionDetectMethod method) { }
-			public MotionDetectMethod GetMotionDetectMethod() => default;
-			public void RegisterFeature(Func<IVideoChannelContext, IVideoChannelFeature> createFeature) { }
-		}
-
 		[Fact]
 		public void TheCallerReadsThePlateAndSavingWithoutAFrameImageWritesNothing()
 		{
@@ -58,7 +28,7 @@ namespace Recar2.Tests.Recar2Com
 
 			using (var decisionReference = Reference.FromInstance(decision))
 			using (var noImage = new Reference<ImageData>())
-			using (var context = Reference.FromInstance(new DecisionContext(decisionReference, MovementDirection.BottomUp, noImage, new Channel())))
+			using (var context = Reference.FromInstance(new DecisionContext(decisionReference, MovementDirection.BottomUp, noImage, new Recar2.Tests.Recar2Core.TestVideoChannel(2))))
 			{
 				var solution = new RecarSolution(new NumberRecognizedEventArgs(1, context), string.Empty);
 

@@ -33,42 +33,10 @@ namespace Recar2.Tests.Recar2Core
 			public float GetWeight(string id) => 0;
 		}
 
-		// The channel as the unit reads it: its log, name and intent.
-		private sealed class Channel : IVideoChannel
-		{
-			public event EventHandler ImageSourceChanged { add { } remove { } }
-			public event EventHandler PropertiesChanged { add { } remove { } }
-			public event EventHandler<SignalLostEventArgs> SignalLost { add { } remove { } }
-			public event EventHandler SignalReceived { add { } remove { } }
-			public ILog Log { get; } = Recar2.Core.Utils.GetLogForChannel(1);
-			public int Id => 1;
-			public IImageSource ImageSource => null;
-			public IVideoChannelVideoStreams VideoStreams => null;
-			public VideoChannelColorMode ColorMode { get; set; }
-			public ChannelIntend Intended => ChannelIntend.VideoProcess;
-			public string ChannelName { get; set; } = "Channel 1";
-			public VideoChannelMode Mode => VideoChannelMode.Tablet;
-			public VideoChannelGroup Group => null;
-			public bool SurveillanceOnly { get; set; }
-			public VehicleDirections VehicleDirections { get; } = new VehicleDirections();
-			public VehicleDirectionName VehicleDirectionName { get; } = new VehicleDirectionName();
-			public bool IsWorking => true;
-			public bool IsProcessing => true;
-			public IVideoChannelLinkedChannels LinkedChannels => null;
-			public bool IsDisposed => false;
-			public IParametersSource<ImageTransformParameters> ImageTransformParametersSource => null;
-			public void SetVideoSource(VideoSourceInfo vstype) => throw new NotSupportedException();
-			public void SetMotionState(bool state) { }
-			public void SetMotionDetectMethod(MotionDetectMethod method) => throw new NotSupportedException();
-			public MotionDetectMethod GetMotionDetectMethod() => throw new NotSupportedException();
-			public void RegisterFeature(Func<IVideoChannelContext, IVideoChannelFeature> createFeature) => throw new NotSupportedException();
-			public override string ToString() => ChannelName;
-		}
-
 		[Fact]
 		public void FramesOfTheChannelStreamGoThroughTheUnitsQueueAndCalc()
 		{
-			var channel = new Channel();
+			var channel = new TestVideoChannel(1);
 			var configuration = new ProcessUnitConfiguration(channel.Mode);
 			var models = new NoModels();
 			var unit = new ProcessUnitFactory(new ProcessUnitInitParameters(channel)

@@ -55,19 +55,25 @@ namespace Recar2.Tests.DalledorFFmpeg
             Assert.Equal(7, count);
         }
 
+        /// <summary>
+        /// An mp4 keeps its index at the end, so FFmpeg asks the custom IO for the total size before
+        /// it reads a frame (AVSEEK_SIZE): from a .NET stream and from a byte array.
+        /// </summary>
         [Fact]
-        public void DecodesAStreamThroughCustomIO()
+        public void DecodesAnMp4ThroughCustomIO()
         {
-            string path = MakeVideo("clip.mkv", 4, 32, 32);
+            byte[] data = File.ReadAllBytes(MakeVideo("clip.mp4", 4, 32, 32));
 
             int count = 0;
-            using (var stream = File.OpenRead(path))
+            using (var stream = new MemoryStream(data))
             {
                 foreach (var frame in new VideoFrameSequence(stream))
                     count++;
             }
 
             Assert.Equal(4, count);
+            using (var reader = new SingleVideoFrameReader())
+                Assert.Equal(32, reader.ReadFrame(data).Width);
         }
 
         /// <summary>

@@ -105,8 +105,8 @@ namespace Dalledor.FFmpeg
                 case SEEK_END:
                     return callbacks.SeekTo(offset + callbacks._end_offset);
                 case SEEK_LEN:
-                    // SEEK_LEN returns the bytes remaining, not the segment length.
-                    return callbacks._end_offset - callbacks._position;
+                    // SEEK_LEN returns the segment length.
+                    return callbacks._end_offset - callbacks._offset;
                 default:
                     return -1;
             }

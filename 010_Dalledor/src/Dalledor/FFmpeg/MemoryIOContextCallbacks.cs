@@ -129,9 +129,8 @@ namespace Dalledor.FFmpeg
                 case SEEK_END:
                     return callbacks.SeekTo(offset + callbacks._length);
                 case SEEK_LEN:
-                    // For SEEK_LEN this returns the bytes left from the current position, not the
-                    // total length.
-                    return callbacks._length - callbacks._position;
+                    // For SEEK_LEN this returns the total length.
+                    return callbacks._length;
                 default:
                     // Unknown whence values return -1, which the native side treats as an error.
                     return -1;

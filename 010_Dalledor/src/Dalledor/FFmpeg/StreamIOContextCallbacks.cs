@@ -101,9 +101,8 @@ namespace Dalledor.FFmpeg
                     // SeekOrigin.
                     return callbacks.Stream.Seek(offset, (SeekOrigin)whence);
                 case SEEK_LEN:
-                    // Returns the bytes left from the current position, the same as the other
-                    // implementations.
-                    return callbacks.Stream.Length - callbacks.Stream.Position;
+                    // Returns the total size, as FFmpeg's AVSEEK_SIZE asks.
+                    return callbacks.Stream.Length;
                 default:
                     return -1;
             }

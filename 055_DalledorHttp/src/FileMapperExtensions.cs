@@ -27,8 +27,8 @@ namespace Dalledor.Http {
 
             // The root needs a trailing separator so the Substring below drops it too; with
             // "C:\web" a file "C:\web\a.css" gives "a.css", not "\a.css".
-            if (!rootDirectory.EndsWith("\\")) {
-                rootDirectory += "\\";
+            if (!rootDirectory.EndsWith(Path.DirectorySeparatorChar.ToString())) {
+                rootDirectory += Path.DirectorySeparatorChar;
             }
 
             var filePattern     = new WildcardPattern(fileNamePattern);

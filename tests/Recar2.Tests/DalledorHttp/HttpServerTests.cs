@@ -36,6 +36,8 @@ namespace Recar2.Tests.DalledorHttp
 			http.RegisterHttpHandler<PassHandler>("/api/pass");
 			http.RegisterHttpHandler<RawHandler>("/api/raw");
 			http.Files(Directory).Map("hello.txt", "/static/hello.txt");
+			File.WriteAllText(Path.Combine(Directory, "lanes.json"), "[1,2]");
+			http.Files(Directory).MapAll("*.json", "/data/*.json");
 			Container = builder.Build();
 
 			var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -147,6 +149,12 @@ namespace Recar2.Tests.DalledorHttp
 			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
 			Assert.Equal("application/json; charset=utf-8", response.ContentType);
 			Assert.Equal("{\"Number\":\"A123BC7f\",\"Lane\":2}", ReadBody(response));
+		}
+
+		[Fact]
+		public void FilesMappedByPatternAreServed()
+		{
+			Assert.Equal("[1,2]", ReadBody(Send("GET", "/data/lanes.json")));
 		}
 
 		[Fact]

@@ -162,8 +162,7 @@ namespace Dalledor.Video
             _cparams = cparams;
             _reader = reader;
             _matrix = matrixFactory();
-            // _position starts at -1, so this Reset is not skipped and frame 0 is read while the
-            // enumerator is being built.
+            // Reset leaves the enumerator before frame 0; the first MoveNext reads it.
             Reset();
         }
 
@@ -206,7 +205,7 @@ namespace Dalledor.Video
 
         public void Reset()
         {
-            Position = 0;
+            _position = -1;
         }
 
         #region Instance Fields

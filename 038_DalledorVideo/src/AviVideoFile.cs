@@ -759,16 +759,19 @@ namespace Dalledor.Video
       {
       case BitCount.Y8:
 
-        data = matrix.Data;
+        // The Y8 provider pads each row to the 4-byte stride of its header.
+        data = _formatProvider.GetFrameData(matrix);
 
         break;
       case BitCount.RGB24:
 
         int stride = 3 * _width;
+        // Rows are padded to 4 bytes, as in the header and on read.
+        stride += (4 - stride % 4) % 4;
 
         // Source rows are read from the last one upward, so the output is stored bottom-up.
         int src = matrix.Data.Length;
-        data = new byte[3 * matrix.Data.Length];
+        data = new byte[stride * Height];
         var src_data = matrix.Data;
 
         for (int i = 0; i < Height; i++)

@@ -105,7 +105,11 @@ namespace Dalledor.Video
 
         public ImageData CreateImageData(IntPtr buffer, Int32 width, Int32 height, Int32 size)
         {
-            return new ImageData(new ImageDataSlice(buffer, 3 * width), width, height, DataFormat);
+            // Rows are padded to 4 bytes and stored bottom-up, as CreateBIH declares: start at the
+            // last row and walk upward.
+            var stride = width * 3;
+            stride += (4 - (stride % 4)) % 4;
+            return new ImageData(new ImageDataSlice(buffer + stride * (height - 1), -stride), width, height, DataFormat);
         }
 
         public Byte[] GetFrameData(IImageMatrix matrix)
@@ -115,12 +119,19 @@ namespace Dalledor.Video
             // The matrix must be a ColorMatrix, otherwise the cast throws InvalidCastException.
             var data = ((ColorMatrix)matrix).Data;
 
-            var bytes = new Byte[3 * data.Length];
+            var width = matrix.Width;
+            var stride = width * 3;
+            stride += (4 - (stride % 4)) % 4;
+            var bytes = new Byte[stride * matrix.Height];
             var i = 0;
-            // Pixels are packed back to back in the order Data enumerates them, each as blue, green,
-            // red: the byte order of a 24-bit DIB and of ImageDataFormat.RGB24, which the reader uses.
-            foreach (var p in data)
+            // Rows are padded to 4 bytes and stored bottom-up, as CreateBIH declares; each pixel is
+            // blue, green, red: the byte order of a 24-bit DIB and of ImageDataFormat.RGB24, which
+            // the reader uses.
+            for (var k = 0; k < data.Length; k++)
             {
+                if (k % width == 0)
+                    i = (matrix.Height - 1 - k / width) * stride;
+                var p = data[k];
                 bytes[i++] = p.B;
                 bytes[i++] = p.G;
                 bytes[i++] = p.R;

@@ -851,8 +851,78 @@ namespace Dalledor.OpenVINO.Native
 				stack.Push(ieApi);
 
 				// Fills the static function-pointer fields of this class from the loaded main
-				// library.
-				Binder.BindMethods(ieApi, typeof(inference_engine_c_api));
+				// library. They are assigned in code: mono reflects these fields as another type than
+				// IntPtr and can't set them by reflection, so Binder would leave them null there.
+				ie_c_api_version = (delegate* unmanaged[Cdecl]<ie_version>)LoadRequired(ieApi, "ie_c_api_version");
+				ie_version_free = (delegate* unmanaged[Cdecl]<ie_version*, void>)LoadRequired(ieApi, "ie_version_free");
+				ie_param_free = (delegate* unmanaged[Cdecl]<ie_param*, void>)LoadRequired(ieApi, "ie_param_free");
+				ie_core_create = (delegate* unmanaged[Cdecl]<sbyte*, ie_core**, IEStatusCode>)LoadRequired(ieApi, "ie_core_create");
+				ie_core_free = (delegate* unmanaged[Cdecl]<ie_core**, void>)LoadRequired(ieApi, "ie_core_free");
+				ie_core_get_versions = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, ie_core_versions*, IEStatusCode>)LoadRequired(ieApi, "ie_core_get_versions");
+				ie_core_versions_free = (delegate* unmanaged[Cdecl]<ie_core_versions*, void>)LoadRequired(ieApi, "ie_core_versions_free");
+				ie_core_read_network = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, sbyte*, ie_network**, IEStatusCode>)LoadRequired(ieApi, "ie_core_read_network");
+				ie_core_read_network_from_memory = (delegate* unmanaged[Cdecl]<ie_core*, byte*, nuint, ie_blob*, ie_network**, IEStatusCode>)LoadRequired(ieApi, "ie_core_read_network_from_memory");
+				ie_core_load_network = (delegate* unmanaged[Cdecl]<ie_core*, ie_network*, sbyte*, ie_config*, ie_executable**, IEStatusCode>)LoadRequired(ieApi, "ie_core_load_network");
+				ie_core_set_config = (delegate* unmanaged[Cdecl]<ie_core*, ie_config*, sbyte*, IEStatusCode>)LoadRequired(ieApi, "ie_core_set_config");
+				ie_core_register_plugin = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, sbyte*, IEStatusCode>)LoadRequired(ieApi, "ie_core_register_plugin");
+				ie_core_register_plugins = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, IEStatusCode>)LoadRequired(ieApi, "ie_core_register_plugins");
+				ie_core_unregister_plugin = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, IEStatusCode>)LoadRequired(ieApi, "ie_core_unregister_plugin");
+				ie_core_add_extension = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, sbyte*, IEStatusCode>)LoadRequired(ieApi, "ie_core_add_extension");
+				ie_core_get_metric = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, sbyte*, ie_param*, IEStatusCode>)LoadRequired(ieApi, "ie_core_get_metric");
+				ie_core_get_config = (delegate* unmanaged[Cdecl]<ie_core*, sbyte*, sbyte*, ie_param*, IEStatusCode>)LoadRequired(ieApi, "ie_core_get_config");
+				ie_core_get_available_devices = (delegate* unmanaged[Cdecl]<ie_core*, ie_available_devices*, IEStatusCode>)LoadRequired(ieApi, "ie_core_get_available_devices");
+				ie_core_available_devices_free = (delegate* unmanaged[Cdecl]<ie_available_devices*, void>)LoadRequired(ieApi, "ie_core_available_devices_free");
+				ie_exec_network_free = (delegate* unmanaged[Cdecl]<ie_executable**, void>)LoadRequired(ieApi, "ie_exec_network_free");
+				ie_exec_network_create_infer_request = (delegate* unmanaged[Cdecl]<ie_executable*, ie_infer_request**, IEStatusCode>)LoadRequired(ieApi, "ie_exec_network_create_infer_request");
+				ie_exec_network_get_metric = (delegate* unmanaged[Cdecl]<ie_executable*, sbyte*, ie_param*, IEStatusCode>)LoadRequired(ieApi, "ie_exec_network_get_metric");
+				ie_exec_network_set_config = (delegate* unmanaged[Cdecl]<ie_executable*, ie_config*, IEStatusCode>)LoadRequired(ieApi, "ie_exec_network_set_config");
+				ie_exec_network_get_config = (delegate* unmanaged[Cdecl]<ie_executable*, sbyte*, ie_param*, IEStatusCode>)LoadRequired(ieApi, "ie_exec_network_get_config");
+				ie_infer_request_free = (delegate* unmanaged[Cdecl]<ie_infer_request**, void>)LoadRequired(ieApi, "ie_infer_request_free");
+				ie_infer_request_get_blob = (delegate* unmanaged[Cdecl]<ie_infer_request*, sbyte*, ie_blob**, IEStatusCode>)LoadRequired(ieApi, "ie_infer_request_get_blob");
+				ie_infer_request_set_blob = (delegate* unmanaged[Cdecl]<ie_infer_request*, sbyte*, ie_blob*, IEStatusCode>)LoadRequired(ieApi, "ie_infer_request_set_blob");
+				ie_infer_request_infer = (delegate* unmanaged[Cdecl]<ie_infer_request*, IEStatusCode>)LoadRequired(ieApi, "ie_infer_request_infer");
+				ie_infer_request_infer_async = (delegate* unmanaged[Cdecl]<ie_infer_request*, IEStatusCode>)LoadRequired(ieApi, "ie_infer_request_infer_async");
+				ie_infer_set_completion_callback = (delegate* unmanaged[Cdecl]<ie_infer_request*, ie_complete_call_back*, IEStatusCode>)LoadRequired(ieApi, "ie_infer_set_completion_callback");
+				ie_infer_request_wait = (delegate* unmanaged[Cdecl]<ie_infer_request*, long, IEStatusCode>)LoadRequired(ieApi, "ie_infer_request_wait");
+				ie_infer_request_set_batch = (delegate* unmanaged[Cdecl]<ie_infer_request*, nuint, IEStatusCode>)LoadRequired(ieApi, "ie_infer_request_set_batch");
+				ie_network_free = (delegate* unmanaged[Cdecl]<ie_network**, void>)LoadRequired(ieApi, "ie_network_free");
+				ie_network_get_name = (delegate* unmanaged[Cdecl]<ie_network*, sbyte**, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_name");
+				ie_network_get_inputs_number = (delegate* unmanaged[Cdecl]<ie_network*, nuint*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_inputs_number");
+				ie_network_get_input_name = (delegate* unmanaged[Cdecl]<ie_network*, nuint, sbyte**, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_input_name");
+				ie_network_get_input_precision = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, precision_e*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_input_precision");
+				ie_network_set_input_precision = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, precision_e, IEStatusCode>)LoadRequired(ieApi, "ie_network_set_input_precision");
+				ie_network_get_input_layout = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, layout_e*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_input_layout");
+				ie_network_set_input_layout = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, layout_e, IEStatusCode>)LoadRequired(ieApi, "ie_network_set_input_layout");
+				ie_network_get_input_dims = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, dimensions*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_input_dims");
+				ie_network_get_input_resize_algorithm = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, resize_alg_e*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_input_resize_algorithm");
+				ie_network_set_input_resize_algorithm = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, resize_alg_e, IEStatusCode>)LoadRequired(ieApi, "ie_network_set_input_resize_algorithm");
+				ie_network_get_color_format = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, colorformat_e*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_color_format");
+				ie_network_set_color_format = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, colorformat_e, IEStatusCode>)LoadRequired(ieApi, "ie_network_set_color_format");
+				ie_network_get_input_shapes = (delegate* unmanaged[Cdecl]<ie_network*, input_shapes*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_input_shapes");
+				ie_network_reshape = (delegate* unmanaged[Cdecl]<ie_network*, input_shapes, IEStatusCode>)LoadRequired(ieApi, "ie_network_reshape");
+				ie_network_get_outputs_number = (delegate* unmanaged[Cdecl]<ie_network*, nuint*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_outputs_number");
+				ie_network_get_output_name = (delegate* unmanaged[Cdecl]<ie_network*, nuint, sbyte**, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_output_name");
+				ie_network_get_output_precision = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, precision_e*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_output_precision");
+				ie_network_set_output_precision = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, precision_e, IEStatusCode>)LoadRequired(ieApi, "ie_network_set_output_precision");
+				ie_network_get_output_layout = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, layout_e*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_output_layout");
+				ie_network_set_output_layout = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, layout_e, IEStatusCode>)LoadRequired(ieApi, "ie_network_set_output_layout");
+				ie_network_get_output_dims = (delegate* unmanaged[Cdecl]<ie_network*, sbyte*, dimensions*, IEStatusCode>)LoadRequired(ieApi, "ie_network_get_output_dims");
+				ie_network_input_shapes_free = (delegate* unmanaged[Cdecl]<input_shapes*, void>)LoadRequired(ieApi, "ie_network_input_shapes_free");
+				ie_network_name_free = (delegate* unmanaged[Cdecl]<sbyte**, void>)LoadRequired(ieApi, "ie_network_name_free");
+				ie_blob_make_memory = (delegate* unmanaged[Cdecl]<tensor_desc*, ie_blob**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_make_memory");
+				ie_blob_make_memory_from_preallocated = (delegate* unmanaged[Cdecl]<tensor_desc*, void*, nuint, ie_blob**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_make_memory_from_preallocated");
+				ie_blob_make_memory_with_roi = (delegate* unmanaged[Cdecl]<ie_blob*, roi*, ie_blob**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_make_memory_with_roi");
+				ie_blob_make_memory_nv12 = (delegate* unmanaged[Cdecl]<ie_blob*, ie_blob*, ie_blob**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_make_memory_nv12");
+				ie_blob_make_memory_i420 = (delegate* unmanaged[Cdecl]<ie_blob*, ie_blob*, ie_blob*, ie_blob**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_make_memory_i420");
+				ie_blob_size = (delegate* unmanaged[Cdecl]<ie_blob*, int*, IEStatusCode>)LoadRequired(ieApi, "ie_blob_size");
+				ie_blob_byte_size = (delegate* unmanaged[Cdecl]<ie_blob*, int*, IEStatusCode>)LoadRequired(ieApi, "ie_blob_byte_size");
+				ie_blob_deallocate = (delegate* unmanaged[Cdecl]<ie_blob**, void>)LoadRequired(ieApi, "ie_blob_deallocate");
+				ie_blob_get_buffer = (delegate* unmanaged[Cdecl]<ie_blob*, void**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_get_buffer");
+				ie_blob_get_cbuffer = (delegate* unmanaged[Cdecl]<ie_blob*, void**, IEStatusCode>)LoadRequired(ieApi, "ie_blob_get_cbuffer");
+				ie_blob_get_dims = (delegate* unmanaged[Cdecl]<ie_blob*, dimensions*, IEStatusCode>)LoadRequired(ieApi, "ie_blob_get_dims");
+				ie_blob_get_layout = (delegate* unmanaged[Cdecl]<ie_blob*, layout_e*, IEStatusCode>)LoadRequired(ieApi, "ie_blob_get_layout");
+				ie_blob_get_precision = (delegate* unmanaged[Cdecl]<ie_blob*, precision_e*, IEStatusCode>)LoadRequired(ieApi, "ie_blob_get_precision");
+				ie_blob_free = (delegate* unmanaged[Cdecl]<ie_blob**, void>)LoadRequired(ieApi, "ie_blob_free");
 			}
 			catch
 			{
@@ -865,6 +935,18 @@ namespace Dalledor.OpenVINO.Native
 
 				throw;
 			}
+		}
+
+		/// <summary>
+		/// Returns the export's address; an absent export fails binding with MissingMethodException.
+		/// </summary>
+		private static IntPtr LoadRequired(Library library, string methodName)
+		{
+			IntPtr ptr = library.GetFunctionPointer(methodName);
+			if (ptr == IntPtr.Zero)
+				throw new MissingMethodException(nameof(inference_engine_c_api) + ": " + methodName + " not found.");
+
+			return ptr;
 		}
 
 		/// <summary>

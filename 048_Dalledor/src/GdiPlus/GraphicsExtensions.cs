@@ -7,9 +7,20 @@ namespace Dalledor.GdiPlus;
 [SupportedOSPlatform("windows")]
 public static class GraphicsExtensions
 {
+	private static readonly bool IsMono = System.Type.GetType("Mono.Runtime") != null;
+
 	public static void GdiFill(this Graphics graphics, Color color, Rectangle bounds)
 	{
 		Verify.Argument.IsNotNull(graphics);
+
+		// Mono maps gdi32 to libgdiplus, which has no CreateSolidBrush: there a GDI+ brush fills,
+		// with the alpha dropped as GDI drops it.
+		if (IsMono)
+		{
+			using var brush = new SolidBrush(Color.FromArgb(color.R, color.G, color.B));
+			graphics.FillRectangle(brush, bounds);
+			return;
+		}
 
 		// While the handle is out, the Graphics must not be drawn on; finally returns it even if
 		// the fill throws.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
@@ -54,6 +55,20 @@ namespace Recar2.Tests.DalledorUI
 			finally
 			{
 				root.RemoveAppender(appender);
+			}
+		}
+
+		// The view reads its DPI when it is made and when it lays out and paints its rows.
+		[Fact]
+		public void LogViewIsMadeAndPaintsItsBackground()
+		{
+			using (var view = new LogView { Size = new Size(120, 80) })
+			using (var bitmap = new Bitmap(120, 80))
+			{
+				view.CreateControl();
+				view.DrawToBitmap(bitmap, new Rectangle(0, 0, 120, 80));
+
+				Assert.Equal(view.BackColor.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
 			}
 		}
 

@@ -59,6 +59,23 @@ namespace Recar2.Tests.DalledorWidgets
 			Assert.Equal(new Padding(1, 0, 0, 0), slots[1].BorderThickness.GetValue(96));
 		}
 
+		// The grid sets each slot's control to its slot less the border, which it reads at the
+		// control's DPI, and reads the borders again at its own DPI when it paints.
+		[Fact]
+		public void GridPlacesEachChannelInsideItsSlotBorderAndPaints()
+		{
+			using (var grid = new VideoGrid(DefaultVideoGridControlFactory.Instance, KnownVideoGridLayouts.Regular2x2) { Size = new Size(200, 100) })
+			{
+				Assert.Equal(new[] { new Rectangle(1, 1, 98, 48), new Rectangle(101, 1, 98, 48), new Rectangle(1, 51, 98, 48), new Rectangle(101, 51, 98, 48) },
+					grid.Slots.Select(s => s.Control.Bounds));
+
+				grid.VideoGridLayout = KnownVideoGridLayouts.Regular1x1;
+				Assert.Equal(new Rectangle(0, 0, 200, 100), Assert.Single(grid.Slots).Control.Bounds);
+				using (var bitmap = new Bitmap(200, 100))
+					grid.DrawToBitmap(bitmap, new Rectangle(0, 0, 200, 100));
+			}
+		}
+
 		[Fact]
 		public void LargeBlockWiderThanTheGridIsRejected()
 		{

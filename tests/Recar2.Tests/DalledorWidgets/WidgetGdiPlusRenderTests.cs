@@ -7,7 +7,8 @@ using Xunit;
 namespace Recar2.Tests.DalledorWidgets
 {
 	// Job: a widget drawn through the GDI+ render context (the path that runs where OpenGL is not
-	// had). A translucent RectangleWidget fills only its own area, blended with what is under it.
+	// had). A translucent RectangleWidget fills only its own area, blended with what is under it;
+	// an opaque one takes GdiFill's plain fill (GDI+ under mono, where gdi32 has no brushes).
 	public class WidgetGdiPlusRenderTests
 	{
 		[Fact]
@@ -20,9 +21,11 @@ namespace Recar2.Tests.DalledorWidgets
 			{
 				graphics.Clear(Color.White);
 				var widget = new RectangleWidget { BackColor = Color.FromArgb(128, 0, 0, 255), Bounds = new Rectangle(0, 0, 10, 10) };
+				var opaque = new RectangleWidget { BackColor = Color.FromArgb(0, 128, 0), Bounds = new Rectangle(0, 0, 3, 3) };
 
 				context.Begin(new PaintEventArgs(graphics, new Rectangle(0, 0, 20, 20)));
 				widget.Render(context, new Point(5, 5), new Rectangle(0, 0, 20, 20));
+				opaque.Render(context, new Point(17, 17), new Rectangle(0, 0, 20, 20));
 				context.End();
 
 				var inside = bitmap.GetPixel(10, 10);
@@ -30,6 +33,7 @@ namespace Recar2.Tests.DalledorWidgets
 				Assert.InRange(inside.R, 100, 160);
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(2, 2).ToArgb());
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(16, 16).ToArgb());
+				Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), bitmap.GetPixel(18, 18).ToArgb());
 			}
 		}
 	}

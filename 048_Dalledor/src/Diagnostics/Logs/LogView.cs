@@ -1445,6 +1445,15 @@ namespace Dalledor.Diagnostics.Logs
 			return DpiUtility.Scale(value, DeviceDpi);
 		}
 
+		/// <summary>
+		/// Control.DeviceDpi, which mono's WinForms lacks (MissingMethodException); there the
+		/// default 96 DPI stands for it.
+		/// </summary>
+		private new int DeviceDpi => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi() : 96;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private int ControlDeviceDpi() => base.DeviceDpi;
+
 		private HitTestResult HitTest(int x, int y)
 		{
 			// Converts a client Y to a list row through the scroll offset. A Y inside row 3 maps
@@ -2276,8 +2285,8 @@ namespace Dalledor.Diagnostics.Logs
 
 		/// <summary>
 		/// Consecutive rows with the same background colour are merged into one fill, and
-		/// everything is clipped to the paint rectangle. Fills go through GDI on the HDC, which is
-		/// always released.
+		/// everything is clipped to the paint rectangle. Fills go through GdiFill, which takes and
+		/// releases the HDC for each (and fills through GDI+ under mono, whose gdi32 lacks them).
 		/// </summary>
 		private void PaintBackground(PaintEventArgs e)
 		{
@@ -2286,81 +2295,73 @@ namespace Dalledor.Diagnostics.Logs
 			int y = (int)(((long)firstItem * _itemHeight) - _scrollinfo.Position + _clientArea.Y);
 			int index = firstItem;
 			int top = y;
-			IntPtr hdc = e.Graphics.GetHdc();
-			try
+			// When the first damaged row lies past the list, the whole clip area is empty
+			// background.
+			if (firstItem >= _listLength)
 			{
-				// When the first damaged row lies past the list, the whole clip area is empty
-				// background.
-				if (firstItem >= _listLength)
-				{
-					// Список событий не заполнен
-					Gdi.FillRectangle(hdc, BackColor, e.ClipRectangle);
-					return;
-				}
-
-				// A color of an item background displayed now
-				Color currentColor = BackColor;
-
-				// The two markers bound the pending block of one colour. int.MinValue marks that
-				// no block has started.
-				int filledRectTop = int.MinValue;
-
-				int lastUnpaintedBlockTop = int.MinValue;
-
-				while (top <= right && index < _listLength)
-				{
-					// New item item background color
-					Color itemColor;
-					if (index == _selectedItemId)
-					{
-						itemColor = SystemColors.Highlight;
-					}
-					else
-					{
-						LogItem? item = GetItemByIndex(index);
-						LogItemStyle? style = (item is not null && item.IsReady) ? GetItemStyle(item) : null;
-						itemColor = style is not null ? style.BackColor : BackColor;
-					}
-					if (itemColor != currentColor)
-					{
-						if (lastUnpaintedBlockTop > filledRectTop)
-						{
-							FillClip(hdc, new Rectangle(_clientArea.X, lastUnpaintedBlockTop, _clientArea.Width, filledRectTop - lastUnpaintedBlockTop), e.ClipRectangle, currentColor);
-						}
-						lastUnpaintedBlockTop = top;
-						currentColor = itemColor;
-					}
-					filledRectTop = top + _itemHeight;
-					top = filledRectTop;
-					index++;
-				}
-
-				// Paint last item:
-				if (filledRectTop > lastUnpaintedBlockTop)
-				{
-					FillClip(hdc, new Rectangle(_clientArea.X, lastUnpaintedBlockTop, _clientArea.Width, filledRectTop - lastUnpaintedBlockTop), e.ClipRectangle, currentColor);
-				}
-
-				// Paint gap below last item:
-				top = (int)((long)_listLength * _itemHeight - _scrollinfo.Position + _clientArea.Y);
-				// Space below the last row is filled with the control's own BackColor.
-				if (top < _clientArea.Height)
-				{
-					FillClip(hdc, new Rectangle(_clientArea.X, top, _clientArea.Width, _clientArea.Height - top), e.ClipRectangle, BackColor);
-				}
+				// Список событий не заполнен
+				e.Graphics.GdiFill(BackColor, e.ClipRectangle);
+				return;
 			}
-			finally
+
+			// A color of an item background displayed now
+			Color currentColor = BackColor;
+
+			// The two markers bound the pending block of one colour. int.MinValue marks that
+			// no block has started.
+			int filledRectTop = int.MinValue;
+
+			int lastUnpaintedBlockTop = int.MinValue;
+
+			while (top <= right && index < _listLength)
 			{
-				e.Graphics.ReleaseHdc(hdc);
+				// New item item background color
+				Color itemColor;
+				if (index == _selectedItemId)
+				{
+					itemColor = SystemColors.Highlight;
+				}
+				else
+				{
+					LogItem? item = GetItemByIndex(index);
+					LogItemStyle? style = (item is not null && item.IsReady) ? GetItemStyle(item) : null;
+					itemColor = style is not null ? style.BackColor : BackColor;
+				}
+				if (itemColor != currentColor)
+				{
+					if (lastUnpaintedBlockTop > filledRectTop)
+					{
+						FillClip(e.Graphics, new Rectangle(_clientArea.X, lastUnpaintedBlockTop, _clientArea.Width, filledRectTop - lastUnpaintedBlockTop), e.ClipRectangle, currentColor);
+					}
+					lastUnpaintedBlockTop = top;
+					currentColor = itemColor;
+				}
+				filledRectTop = top + _itemHeight;
+				top = filledRectTop;
+				index++;
+			}
+
+			// Paint last item:
+			if (filledRectTop > lastUnpaintedBlockTop)
+			{
+				FillClip(e.Graphics, new Rectangle(_clientArea.X, lastUnpaintedBlockTop, _clientArea.Width, filledRectTop - lastUnpaintedBlockTop), e.ClipRectangle, currentColor);
+			}
+
+			// Paint gap below last item:
+			top = (int)((long)_listLength * _itemHeight - _scrollinfo.Position + _clientArea.Y);
+			// Space below the last row is filled with the control's own BackColor.
+			if (top < _clientArea.Height)
+			{
+				FillClip(e.Graphics, new Rectangle(_clientArea.X, top, _clientArea.Width, _clientArea.Height - top), e.ClipRectangle, BackColor);
 			}
 		}
 
-        private static void FillClip(IntPtr hdc, Rectangle bounds, Rectangle clip, Color color)
+        private static void FillClip(Graphics graphics, Rectangle bounds, Rectangle clip, Color color)
 		{
 			bounds.Intersect(clip);
 			if (bounds.Width > 0 && bounds.Height > 0)
 			{
-				Gdi.FillRectangle(hdc, color, bounds);
+				graphics.GdiFill(color, bounds);
 			}
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
 using Xunit;
@@ -58,17 +59,24 @@ namespace Recar2.Tests.DalledorUI
 			}
 		}
 
-		// The view reads its DPI when it is made and when it lays out and paints its rows.
+		// The view reads its DPI when it is made and when it lays out its rows, and paints each
+		// row's background and the space under the rows before their text.
 		[Fact]
-		public void LogViewIsMadeAndPaintsItsBackground()
+		public void LogViewIsMadeAndPaintsTheBackgroundOfEveryRow()
 		{
 			using (var view = new LogView { Size = new Size(120, 80) })
 			using (var bitmap = new Bitmap(120, 80))
 			{
+				var sink = new LogViewSink<LogEvent>(10);
+				view.AttachToDalledorLogs(sink);
+				sink.Post(new LogEvent(Level.Info, "camera 3 lost", null, "test"));
+				sink.Post(new LogEvent(Level.Warn, "camera 3 back", null, "test"));
 				view.CreateControl();
+				Application.DoEvents();
 				view.DrawToBitmap(bitmap, new Rectangle(0, 0, 120, 80));
 
-				Assert.Equal(view.BackColor.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
+				Assert.All(Enumerable.Range(0, 80), y => Assert.Equal(255, bitmap.GetPixel(2, y).A));
+				Assert.Equal(view.BackColor.ToArgb(), bitmap.GetPixel(2, 79).ToArgb());
 			}
 		}
 

@@ -2307,11 +2307,11 @@ namespace Dalledor.Diagnostics.Logs
 			// A color of an item background displayed now
 			Color currentColor = BackColor;
 
-			// The two markers bound the pending block of one colour. int.MinValue marks that
-			// no block has started.
+			// The two markers bound the pending block of one colour, which starts at the first
+			// row. int.MinValue marks that no row has been passed yet.
 			int filledRectTop = int.MinValue;
 
-			int lastUnpaintedBlockTop = int.MinValue;
+			int lastUnpaintedBlockTop = top;
 
 			while (top <= right && index < _listLength)
 			{
@@ -2329,7 +2329,7 @@ namespace Dalledor.Diagnostics.Logs
 				}
 				if (itemColor != currentColor)
 				{
-					if (lastUnpaintedBlockTop > filledRectTop)
+					if (filledRectTop > lastUnpaintedBlockTop)
 					{
 						FillClip(e.Graphics, new Rectangle(_clientArea.X, lastUnpaintedBlockTop, _clientArea.Width, filledRectTop - lastUnpaintedBlockTop), e.ClipRectangle, currentColor);
 					}

@@ -295,16 +295,7 @@ namespace Dalledor.Video.Controls
             }
         }
 
-        /// <summary>
-        /// Control.DeviceDpi, which mono's WinForms lacks (MissingMethodException); there the
-        /// default 96 DPI stands for it. Used by the grid and by its slots' controls.
-        /// </summary>
-        internal static int DeviceDpiOf(Control control) => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi(control) : 96;
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static int ControlDeviceDpi(Control control) => control.DeviceDpi;
-
-        private new int DeviceDpi => DeviceDpiOf(this);
+        private new int DeviceDpi => Dalledor.Diagnostics.ExceptionForm.DeviceDpiOf(this);
 
         /// <summary>
         /// Resolves the border thickness for the current DPI and clamps each side to zero or more,

@@ -61,7 +61,7 @@ namespace Dalledor.Video.Controls
             Rectangle bounds = slotGrid.GetSlotBounds(Geometry.X, Geometry.Width, Geometry.Y, Geometry.Height);
             if (Geometry.BorderThickness is IScalable<Padding> borderThickness)
             {
-                Padding padding = borderThickness.GetValue(VideoGrid.DeviceDpiOf(Control));
+                Padding padding = borderThickness.GetValue(Dalledor.Diagnostics.ExceptionForm.DeviceDpiOf(Control));
                 if (padding.Left > 0)
                 {
                     bounds.X += padding.Left;

@@ -23,9 +23,9 @@ namespace Dalledor.Diagnostics
     {
         /// <summary>
         /// Control.DeviceDpi, which mono's WinForms lacks (MissingMethodException); there the
-        /// default 96 DPI stands for it. Used by the form and by ExceptionDisplay.
+        /// default 96 DPI stands for it. Used by the form, ExceptionDisplay, LogView and VideoGrid.
         /// </summary>
-        private static int DeviceDpiOf(Control control) => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi(control) : 96;
+        internal static int DeviceDpiOf(Control control) => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi(control) : 96;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static int ControlDeviceDpi(Control control) => control.DeviceDpi;

@@ -26,13 +26,8 @@ public static partial class Scalable
         {
             public int GetValue(int dpi)
             {
-                // Mono's WinForms has no *ForDpi methods (MissingMethodException): there the width
-                // at 96 DPI is scaled.
-                return global::System.Type.GetType("Mono.Runtime") == null ? ForDpi(dpi) : SystemInformation.VerticalScrollBarWidth * dpi / 96;
+                return Widgets.DpiSystemInformation.GetVerticalScrollBarWidthForDpi(dpi);
             }
-
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private static int ForDpi(int dpi) => SystemInformation.GetVerticalScrollBarWidthForDpi(dpi);
         }
 
         private sealed class VerticalScrollBarArrowHeightImpl : IScalable<int>

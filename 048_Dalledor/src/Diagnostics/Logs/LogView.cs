@@ -1445,14 +1445,7 @@ namespace Dalledor.Diagnostics.Logs
 			return DpiUtility.Scale(value, DeviceDpi);
 		}
 
-		/// <summary>
-		/// Control.DeviceDpi, which mono's WinForms lacks (MissingMethodException); there the
-		/// default 96 DPI stands for it.
-		/// </summary>
-		private new int DeviceDpi => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi() : 96;
-
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		private int ControlDeviceDpi() => base.DeviceDpi;
+		private new int DeviceDpi => ExceptionForm.DeviceDpiOf(this);
 
 		private HitTestResult HitTest(int x, int y)
 		{

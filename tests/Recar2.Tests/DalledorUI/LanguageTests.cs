@@ -3,12 +3,15 @@ using System.Linq;
 using System.Windows.Forms;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
+using Dalledor.Setup;
+using Recar2.Protection;
 using Xunit;
 
 namespace Recar2.Tests.DalledorUI
 {
 	// Job: the language of the user interface. A control whose text is a %string id% takes the
-	// string of the current locale, and takes the new one when the language is switched.
+	// string of the current locale, and takes the new one when the language is switched; the
+	// product's own strings come from the English locale file embedded in the parts.
 	public class LanguageTests
 	{
 		private sealed class Strings : ILocaleSource
@@ -44,6 +47,17 @@ namespace Recar2.Tests.DalledorUI
 			{
 				Locale.Current = previous;
 			}
+		}
+
+		[Fact]
+		public void FormsAndErrorCodesTakeTheirTextsFromTheEmbeddedLocale()
+		{
+			using (var form = new BaseSetupForm())
+			{
+				Assert.Equal("Apply", form.Controls.Find("_btnApply", true).Single().Text);
+			}
+			Assert.Equal("The licence file is not found.",
+				new ProtectionException(ProtectionErrorCode.LicenseFileNotFound).DisplayMessage);
 		}
 	}
 }

@@ -10,8 +10,7 @@ namespace Recar2.Tests.DalledorIPL
 {
 	// Job: setting up an image transform on a preview, as ImageTransformSetupForm joins it: the
 	// setup view's edits go to a DeferredParametersSource over the channel's parameters, and the
-	// preview thread of ImageTransformPreviewView transforms the source frame with them. (The views
-	// themselves can't be made here: their icons are resources that never came.)
+	// preview thread of ImageTransformPreviewView transforms the source frame with them.
 	public class TransformPreviewTests
 	{
 		[Fact]

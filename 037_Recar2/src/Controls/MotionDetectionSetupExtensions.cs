@@ -19,7 +19,7 @@ namespace Recar2.Controls
         public static void SetNormalizeValue(this TrackBar track, decimal value)
         {
             Argument.IsNotNull(track, "track");
-            Argument.IsInRange(0.1M, value, 1.0M, "value");
+            Argument.IsInRange(0.0M, value, 1.0M, "value");
 
             // The product is truncated to int, so a fraction between two steps rounds toward zero.
             int trackValue = (int)(value * (decimal)(track.Maximum - track.Minimum)) - track.Minimum;

@@ -22,7 +22,7 @@ namespace Recar2.Tests.Recar2Core
 	// plate models or OpenVINO models (none came with the parts).
 	public class ProcessUnitTests
 	{
-		private sealed class NoModels : IModelProvider, IStencilWeightsProvider, IOpenVinoModelsProvider
+		internal sealed class NoModels : IModelProvider, IStencilWeightsProvider, IOpenVinoModelsProvider
 		{
 			public IEnumerable<Model> PlateModels => Enumerable.Empty<Model>();
 			public Dalledor.Modeling.Model NoiseModelData => null;

@@ -26,7 +26,7 @@ namespace Recar2.Tests.Recar2Core
 		public ILog Log { get; }
 		public int Id { get; }
 		public IImageSource ImageSource => null;
-		public IVideoChannelVideoStreams VideoStreams => null;
+		public IVideoChannelVideoStreams VideoStreams { get; set; }
 		public VideoChannelColorMode ColorMode { get; set; }
 		public ChannelIntend Intended => ChannelIntend.VideoProcess;
 		public string ChannelName { get; set; }

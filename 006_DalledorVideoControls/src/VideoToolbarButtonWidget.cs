@@ -115,8 +115,15 @@ namespace Dalledor.Video.Controls
 			var rectangle = new Rectangle(location, Size);
 
 			// A checked button stays highlighted even when disabled. Hover highlights only an
-			// enabled button.
-			if ((IsMouseDirectlyOver && IsEnabled) || IsChecked)
+			// enabled button. Mono maps gdi32 to libgdiplus, which has no CreatePen: there GDI+
+			// draws the same border and fill.
+			if (((IsMouseDirectlyOver && IsEnabled) || IsChecked) && Type.GetType("Mono.Runtime") != null)
+			{
+				graphics.GdiFill(IsPressed ? Color.FromArgb(27, 27, 28) : Color.FromArgb(45, 45, 48), rectangle);
+				using var borderPen = new Pen(Color.FromArgb(51, 153, 255));
+				graphics.DrawRectangle(borderPen, location.X, location.Y, Width - 1, Height - 1);
+			}
+			else if ((IsMouseDirectlyOver && IsEnabled) || IsChecked)
 			{
 				// The native Rectangle call draws the 1-pixel border and the fill in one step
 				// through the device context. The HDC must be released before the Graphics object

@@ -76,6 +76,19 @@ namespace Recar2.Tests.DalledorWidgets
 			}
 		}
 
+		// The grid control's toolbar paints its groups, and the checked layout button (1x1) with
+		// its blue border.
+		[Fact]
+		public void ToolbarPaintsTheCheckedLayoutButton()
+		{
+			using (var control = new VideoGridControl())
+			using (var bitmap = new Bitmap(control.Toolbar.Width, control.Toolbar.Height))
+			{
+				control.Toolbar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+				Assert.Contains(Enumerable.Range(0, 120).Select(x => bitmap.GetPixel(x, bitmap.Height / 2)), c => c.ToArgb() == Color.FromArgb(51, 153, 255).ToArgb());
+			}
+		}
+
 		[Fact]
 		public void LargeBlockWiderThanTheGridIsRejected()
 		{

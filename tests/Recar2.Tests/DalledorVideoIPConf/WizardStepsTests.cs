@@ -1,8 +1,12 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Threading;
+using System.Windows.Forms;
+using Dalledor.Imaging;
 using Dalledor.Video;
 using Dalledor.Video.IPConf;
+using Stubs.IpCamera;
 using Stubs.Onvif;
 using Xunit;
 
@@ -10,7 +14,8 @@ namespace Recar2.Tests.DalledorVideoIPConf
 {
 	// The wizard's steps from an address to a tested connection string (part 007), driven as
 	// IPCameraConnectionWizard drives them (CanNavigate, then OnNavigation), against the ONVIF
-	// camera stand-in on a loopback address of its own (127.x.y.z).
+	// camera stand-in on a loopback address of its own (127.x.y.z), and from a camera model chosen
+	// in the list (part 039's view, 007's database) to a string the HTTP camera stand-in serves.
 	public class WizardStepsTests
 	{
 		private static void OnSta(Action action)
@@ -23,6 +28,8 @@ namespace Recar2.Tests.DalledorVideoIPConf
 			if (error != null)
 				throw new Exception("On the UI thread: " + error.Message, error);
 		}
+
+		private static T Find<T>(Control view, string name) where T : Control => (T)view.Controls.Find(name, true).Single();
 
 		[Fact]
 		public void StepsTakeTheAddressToATestedConnectionString()
@@ -42,9 +49,11 @@ namespace Recar2.Tests.DalledorVideoIPConf
 					Assert.True(authorization.CanNavigate(WizardStepNavigation.Leave).GetAwaiter().GetResult());
 					authorization.OnNavigation(WizardStepNavigation.Leave);
 
-					// The address step (its view needs the designer resources the build lacks) and
-					// the model step leave this in the context: the address and its scan, run with
-					// the credentials and scanners of the address search view.
+					// The address step and the model step leave this in the context: the address and
+					// its scan, run with the credentials and scanners of the address search view. (The
+					// address step runs the scan awaited in a modal progress dialog; mono resumes such
+					// an await only on the first thread of the process that made controls, which a
+					// test thread is not.)
 					context.Address = host;
 					context.AddressScanResult = new NetworkScanner(new IServiceScanner[]
 						{ new PingServiceScanner(), new HttpServiceScanner(), new RtspServiceScanner(), new OnvifServiceScanner() })
@@ -84,6 +93,63 @@ namespace Recar2.Tests.DalledorVideoIPConf
 				Assert.Equal("rtsp", context.Protocol);
 				Assert.Null(context.Port);
 				Assert.Equal("live?user=admin&pwd=secret&ch=0", context.RelativeUrl);
+			}
+		}
+
+		[Fact]
+		public void ModelChosenFromTheListGivesAStringTheCameraServes()
+		{
+			using (var camera = new IpCameraStandIn())
+			using (var context = new ConfigurationContext(ConfigurationTarget.VideoSource, new StreamCaptureMethod[0], null) { Address = "127.0.0.1" })
+			{
+				OnSta(() =>
+				{
+					var model = new SelectCameraModelStep(context);
+					var connectionString = new SelectConnectionStringStep(context);
+					using (var form = new Form())
+					{
+						// As the wizard shows a step: the view is put in the form, which loads its list.
+						model.View.Parent = form;
+						form.Show();
+						model.OnNavigation(WizardStepNavigation.Enter);
+						// The user searches the list for the model; its maker and it are selected.
+						Find<TextBox>(model.View, "_txtSearch").Text = "M1011";
+						model.OnNavigation(WizardStepNavigation.Leave);
+
+						connectionString.View.Parent = form;
+						connectionString.OnNavigation(WizardStepNavigation.Enter);
+						// The stand-in listens on a port of its own, which the user sets as the custom port.
+						Find<CheckBox>(connectionString.View, "_chkUseCutomPort").Checked = true;
+						Find<NumericUpDown>(connectionString.View, "_numCustomPort").Value = camera.Port;
+						connectionString.OnNavigation(WizardStepNavigation.Leave);
+					}
+				});
+
+				Assert.Equal("Axis", context.CameraModel.Manufacturer.Name);
+				Assert.Equal("M1011", context.CameraModel.Name);
+				Assert.Equal("http", context.Protocol);
+				Assert.Equal("axis-cgi/mjpg/video.cgi?resolution=640x480", context.RelativeUrl);
+
+				// A camera source set up from the wizard's connection, as its capture step does, shows the camera's frames.
+#pragma warning disable CS0618
+				var provider = new IPCameraSourceProvider();
+				var source = (IPCameraSource)provider.CreateVideoSource();
+#pragma warning restore CS0618
+				provider.Configure(source, context.GetConfiguration());
+				var matrix = new ColorMatrix();
+				source.AttachMatrix(matrix);
+				using (var received = new ManualResetEventSlim())
+				{
+					source.MatrixUpdated += (s, e) => received.Set();
+					source.Open();
+					((IVideoSource)source).Start();
+					Assert.True(received.Wait(TimeSpan.FromSeconds(10)));
+					source.Close();
+				}
+				source.Dispose();
+
+				Assert.Equal(640, matrix.Width);
+				Assert.Contains("/axis-cgi/mjpg/video.cgi?resolution=640x480", camera.Requests);
 			}
 		}
 	}

@@ -10,7 +10,7 @@ namespace Dalledor.Widgets
     /// </summary>
     internal static class DpiSystemInformation
     {
-        private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+        internal static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
 
         public static int GetHorizontalScrollBarHeightForDpi(int dpi) =>
             IsMono ? Scale(SystemInformation.HorizontalScrollBarHeight, dpi) : HorizontalScrollBarHeight(dpi);

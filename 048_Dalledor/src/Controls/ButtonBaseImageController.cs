@@ -43,12 +43,20 @@ internal sealed class ButtonBaseImageController : IIconResourceController
         // This runs before DefaultImageSize is assigned, so any icon it requests asks for size 0.
         IconResource = iconResource;
         DefaultImageSize = defaultImageSize;
-        button.DpiChangedAfterParent += OnDpiChangedAfterParent;
+        // Mono's WinForms has no DPI events: there none is attached.
+        if (!Widgets.DpiSystemInformation.IsMono)
+            AttachDpi(button);
         button.Disposed += OnButtonDisposed;
         // Sets the image at the real size, including when a null resource made the setter skip the
         // update.
         UpdateImage();
     }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private void AttachDpi(ButtonBase button) => button.DpiChangedAfterParent += OnDpiChangedAfterParent;
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private void DetachDpi(ButtonBase button) => button.DpiChangedAfterParent -= OnDpiChangedAfterParent;
 
     private void OnDpiChangedAfterParent(object? sender, EventArgs e)
     {
@@ -60,7 +68,8 @@ internal sealed class ButtonBaseImageController : IIconResourceController
     /// </summary>
     private void OnButtonDisposed(object? sender, EventArgs e)
     {
-        Button.DpiChangedAfterParent -= OnDpiChangedAfterParent;
+        if (!Widgets.DpiSystemInformation.IsMono)
+            DetachDpi(Button);
         Button.Disposed -= OnButtonDisposed;
     }
 
@@ -68,7 +77,7 @@ internal sealed class ButtonBaseImageController : IIconResourceController
     {
         if (Button.IsDisposed)
             return;
-        int deviceDpi = Button.DeviceDpi;
+        int deviceDpi = Diagnostics.ExceptionForm.DeviceDpiOf(Button);
         // The size is scaled before dividing to limit truncation: 16 at 144 DPI gives 24 and at
         // 120 DPI gives 20. A null resource clears the image.
         Button.Image = IconResource?.GetIcon(DefaultImageSize * deviceDpi / 96);

@@ -26,17 +26,24 @@ internal sealed class ToolStripImageController : IIconResourceController
         set
         {
             // The handler moves from the old owner to the new one. Only the current owner then
-            // triggers redraws, and a former owner keeps no handler pointing here.
+            // triggers redraws, and a former owner keeps no handler pointing here. Mono's WinForms
+            // has no DPI events: there none is attached.
             if (!ReferenceEquals(_owner, value))
             {
-                if (_owner is not null)
-                    _owner.DpiChangedAfterParent -= OnOwnerDpiChangedAfterParent;
+                if (_owner is not null && !Widgets.DpiSystemInformation.IsMono)
+                    DetachDpi(_owner);
                 _owner = value;
-                if (_owner is not null)
-                    _owner.DpiChangedAfterParent += OnOwnerDpiChangedAfterParent;
+                if (_owner is not null && !Widgets.DpiSystemInformation.IsMono)
+                    AttachDpi(_owner);
             }
         }
     }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private void AttachDpi(ToolStrip owner) => owner.DpiChangedAfterParent += OnOwnerDpiChangedAfterParent;
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    private void DetachDpi(ToolStrip owner) => owner.DpiChangedAfterParent -= OnOwnerDpiChangedAfterParent;
 
     private IIconResource? _iconResource;
 
@@ -103,7 +110,7 @@ internal sealed class ToolStripImageController : IIconResourceController
         // is set.
         if (Item.Owner is null)
             return;
-        int deviceDpi = Item.Owner.DeviceDpi;
+        int deviceDpi = Diagnostics.ExceptionForm.DeviceDpiOf(Item.Owner);
         // For example, 16 at 192 DPI gives 32. A null resource clears the image.
         Item.Image = IconResource?.GetIcon(DefaultImageSize * deviceDpi / 96);
     }

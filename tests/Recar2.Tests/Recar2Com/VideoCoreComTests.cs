@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Recar2.Com;
 using Recar2.Protection;
 using Xunit;
@@ -44,6 +45,30 @@ namespace Recar2.Tests.Recar2Com
 			// The caller's next calls are refused, not run on a half-built core.
 			Assert.IsType<InvalidOperationException>(startError);
 			Assert.IsType<InvalidOperationException>(dispatchError);
+		}
+
+		// The caller's log window: the log view with its tool strip, whose buttons take their icons
+		// at the window's DPI, and the setup form of its filter.
+		[Fact]
+		public void ACallerShowsAndHidesTheLogWindow()
+		{
+			IVideoCore core = new VideoCoreCom();
+			core.ShowLogForm();
+			var form = Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<Recar2.UI.LogForm>());
+			Assert.True(form.Visible);
+			core.HideLogForm();
+			Assert.True(form.IsDisposed);
+			core.Dispose();
+
+			// The setup form of its filter, as the tool strip's Filter button makes it. WinForms hands
+			// what its load throws to Application.ThreadException.
+			Exception loadError = null;
+			System.Threading.ThreadExceptionEventHandler onError = (_, e) => loadError = e.Exception;
+			System.Windows.Forms.Application.ThreadException += onError;
+			using (var filterForm = new Dalledor.Diagnostics.Logs.ConfigurableFilterForm(new Dalledor.Diagnostics.Logs.ConfigurableFilter()))
+				filterForm.Show();
+			System.Windows.Forms.Application.ThreadException -= onError;
+			Assert.Null(loadError);
 		}
 	}
 }

@@ -111,6 +111,8 @@ namespace Dalledor.Diagnostics.Logs
 			_updating = false;
 		}
 
+		private new int DeviceDpi => ExceptionForm.DeviceDpiOf(this);
+
 		protected override void OnLoad(EventArgs e)
 		{
 			_lstLevels.SmallImageList = null;

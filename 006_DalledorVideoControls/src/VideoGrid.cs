@@ -432,7 +432,7 @@ namespace Dalledor.Video.Controls
             public BorderPaintContext(Graphics graphics, Rectangle clip, Color normalColor, Color selectedColor)
             {
                 Graphics = graphics;
-                Hdc = graphics.GetHdc();
+                Hdc = Widgets.DpiSystemInformation.IsMono ? IntPtr.Zero : graphics.GetHdc();
                 Clip = clip;
                 NormalColor = normalColor;
                 SelectedColor = selectedColor;
@@ -445,6 +445,7 @@ namespace Dalledor.Video.Controls
                 NullPen = IntPtr.Zero;
                 CurrentBrush = IntPtr.Zero;
                 CurrentPen = IntPtr.Zero;
+                PartColor = normalColor;
             }
 
             private static void DeleteObject(ref IntPtr @object)
@@ -550,6 +551,14 @@ namespace Dalledor.Video.Controls
 
             public void DrawRectangleBorder(Rectangle bounds, bool isSelected)
             {
+                // Mono maps gdi32 to libgdiplus, which has no CreatePen, CreateSolidBrush or
+                // Rectangle: there GDI+ draws the same borders on the Graphics, with no HDC taken.
+                if (Widgets.DpiSystemInformation.IsMono)
+                {
+                    using var pen = new Pen(isSelected ? SelectedColor : NormalColor);
+                    Graphics.DrawRectangle(pen, bounds.X - 1, bounds.Y - 1, bounds.Width + 1, bounds.Height + 1);
+                    return;
+                }
                 if (isSelected)
                 {
                     SetSelectedPen();
@@ -567,6 +576,11 @@ namespace Dalledor.Video.Controls
 
             public void PrepareComplexBorder(bool isSelected)
             {
+                if (Widgets.DpiSystemInformation.IsMono)
+                {
+                    PartColor = isSelected ? SelectedColor : NormalColor;
+                    return;
+                }
                 if (isSelected)
                 {
                     SetSelectedBrush();
@@ -584,6 +598,11 @@ namespace Dalledor.Video.Controls
                 bounds.Intersect(Clip);
                 if (bounds.Width > 0 && bounds.Height > 0)
                 {
+                    if (Widgets.DpiSystemInformation.IsMono)
+                    {
+                        Graphics.GdiFill(PartColor, bounds);
+                        return;
+                    }
                     // The +1 makes up for the excluded edge and the null pen, which together would
                     // leave the fill one pixel short.
                     Gdi32.Rectangle(Hdc, bounds.X, bounds.Y, bounds.Right + 1, bounds.Bottom + 1);
@@ -620,6 +639,7 @@ namespace Dalledor.Video.Controls
             private IntPtr NullPen;
             private IntPtr CurrentBrush;
             private IntPtr CurrentPen;
+            private Color PartColor;
         }
     }
 }

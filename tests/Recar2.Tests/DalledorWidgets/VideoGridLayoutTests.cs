@@ -76,6 +76,26 @@ namespace Recar2.Tests.DalledorWidgets
 			}
 		}
 
+		// Each slot is bordered in the grid's back colour, the selected one (the first normal
+		// slot) in SelectedBorderColor; the grid keeps painting across layout changes. At 400x300
+		// x=0 is the left border of 2x2's selected slot and of the partial layout's large slot,
+		// x=200 the left border of 2x2's slot 1 and of the partial layout's selected slot 0.
+		[Fact]
+		public void GridPaintsSlotBordersWithTheSelectedSlotInSelectedColor()
+		{
+			using (var grid = new VideoGrid(DefaultVideoGridControlFactory.Instance, KnownVideoGridLayouts.Regular2x2) { Size = new Size(400, 300) })
+			using (var bitmap = new Bitmap(400, 300))
+			{
+				foreach (var (layout, left, middle) in new[] { (KnownVideoGridLayouts.Regular2x2, grid.SelectedBorderColor, grid.BackColor), (KnownVideoGridLayouts.Partial4x4With2x2, grid.BackColor, grid.SelectedBorderColor), (KnownVideoGridLayouts.Regular2x2, grid.SelectedBorderColor, grid.BackColor) })
+				{
+					grid.VideoGridLayout = layout;
+					grid.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 300));
+					Assert.Equal(left.ToArgb(), bitmap.GetPixel(0, 30).ToArgb());
+					Assert.Equal(middle.ToArgb(), bitmap.GetPixel(200, 30).ToArgb());
+				}
+			}
+		}
+
 		// The grid control's toolbar paints its groups, and the checked layout button (1x1) with
 		// its blue border.
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -82,6 +83,35 @@ namespace Recar2.Tests.CarControlFramework
                 Assert.Equal("opens the gate", edited.Metadata.Comment);
                 Assert.IsType<NeverTriggerActivator>(edited.Activator);
                 Assert.Equal(new[] { "second.wav", "first.wav" }, edited.Actions.Select(a => ((SoundConfiguration)a.Configuration).Value));
+            }
+        }
+
+        // The Add/Remove buttons sit clear of their lists at the designed size (mono scaled the lists
+        // over them), and an action added through Add comes back from the dialog.
+        [Fact]
+        public void AddActionButtonIsUncoveredAndAddsAnAction()
+        {
+            var activators = new ActivatorFactoriesRepository(new IActivatorFactory[] { new NeverTriggerActivatorFactory() });
+            using (var form = new TriggerForm(activators, new ConditionFactoriesRepository(new IConditionFactory[0]),
+                new ActionFactoriesRepository(new IActionFactory[] { new SoundActionFactory() })))
+            {
+                form.Show();
+                Application.DoEvents();
+
+                foreach (var name in new[] { "_btnAddCondition", "_btnRemoveCondition", "_btnAddAction", "_btnRemoveAction" })
+                {
+                    var button = Field<Button>(form, name);
+                    Assert.True(button.Visible);
+                    Assert.False(button.Bounds.IntersectsWith(button.Parent.Controls.OfType<ItemsControl>().Single().Bounds), name);
+                    Assert.Same(button, button.Parent.GetChildAtPoint(new Point(button.Left + button.Width / 2, button.Top + button.Height / 2)));
+                }
+
+                Field<Button>(form, "_btnAddAction").PerformClick();
+                Field<ContextMenuStrip>(form, "_mnuActions").Items.OfType<ToolStripMenuItem>().Single().PerformClick();
+                Field<Button>(form, "_btnOK").PerformClick();
+
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal("default", ((SoundConfiguration)Assert.Single(form.Actions).Configuration).Value);
             }
         }
     }

@@ -38,6 +38,13 @@ namespace CarControl.Framework.Triggers
             InitializeComponent();
             this.Localize(LocalizationScope);
 
+            // Mono's lists (AutoScaleMode.Font) keep their first font's metrics and would scale
+            // past their Add/Remove buttons on the font change below; Windows leaves them as designed.
+            if (Dalledor.Widgets.DpiSystemInformation.IsMono)
+            {
+                _lstConditions.AutoScaleMode = _lstActions.AutoScaleMode = AutoScaleMode.None;
+            }
+
             // Set after InitializeComponent and localization so the designer font does not
             // override it.
             Font = SystemFonts.MessageBoxFont;

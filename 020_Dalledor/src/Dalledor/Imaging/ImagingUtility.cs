@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
+using Dalledor.Imaging.GdiPlus;
 using Dalledor.Primitives;
 using Rectangle = System.Drawing.Rectangle;
 
@@ -15,6 +17,13 @@ namespace Dalledor.Imaging
 		/// </summary>
 		public static void DrawBitmap(Graphics graphics, Bitmap bitmap, int x, int y)
 		{
+			// Under mono gdi32 is libgdiplus, which has no CreateCompatibleDC or BitBlt.
+			if (Dalledor.Widgets.DpiSystemInformation.IsMono)
+			{
+				graphics.DrawImage(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height), new Rectangle(x, y, bitmap.Width, bitmap.Height), GraphicsUnit.Pixel);
+				return;
+			}
+
 			IntPtr hdc = IntPtr.Zero;
 			IntPtr hdcMem = IntPtr.Zero;
 			IntPtr handleNew = IntPtr.Zero;
@@ -58,6 +67,12 @@ namespace Dalledor.Imaging
 		/// <param name="smooth">Указывает на необходимость сглаживания растянутого изображения (если масштабирование есть).</param>
 		public static unsafe void DrawMatrix(Graphics graphics, Matrix matrix, Rectangle srcRect, Rectangle destRect, bool smooth)
 		{
+			if (Dalledor.Widgets.DpiSystemInformation.IsMono)
+			{
+				DrawMatrixGdiPlus(graphics, matrix, srcRect, destRect, smooth);
+				return;
+			}
+
 			int scrMatrixWidth = matrix.Width;
 			int scrMatrixHeight = matrix.Height;
 			int matrixStride = matrix.Stride;
@@ -175,6 +190,12 @@ namespace Dalledor.Imaging
 		/// <param name="smooth">Указывает на необходимость сглаживания растянутого изображения (если масштабирование есть).</param>
 		public static unsafe void DrawMatrix(Graphics graphics, ColorMatrix matrix, Rectangle srcRect, Rectangle destRect, bool smooth)
 		{
+			if (Dalledor.Widgets.DpiSystemInformation.IsMono)
+			{
+				DrawMatrixGdiPlus(graphics, matrix, srcRect, destRect, smooth);
+				return;
+			}
+
 			int scrMatrixWidth = matrix.Width;
 			int scrMatrixHeight = matrix.Height;
 			int matrixStride = matrix.Stride;
@@ -265,6 +286,27 @@ namespace Dalledor.Imaging
 			finally
 			{
 				graphics.ReleaseHdc(hdc);
+			}
+		}
+
+		/// <summary>
+		/// Under mono gdi32 is libgdiplus, which has no SetStretchBltMode or StretchDIBits: the
+		/// fragment is drawn through GDI+ from a bitmap of it, with the modes the GDI+ renderer uses.
+		/// </summary>
+		private static void DrawMatrixGdiPlus(Graphics graphics, IImageMatrix matrix, Rectangle srcRect, Rectangle destRect, bool smooth)
+		{
+			using (Bitmap bitmap = matrix.TryCreateBitmap(srcRect))
+			{
+				if (bitmap == null)
+					return;
+
+				InterpolationMode interpolationMode = graphics.InterpolationMode;
+				PixelOffsetMode pixelOffsetMode = graphics.PixelOffsetMode;
+				graphics.InterpolationMode = smooth ? InterpolationMode.Bilinear : InterpolationMode.NearestNeighbor;
+				graphics.PixelOffsetMode = PixelOffsetMode.Half;
+				graphics.DrawImage(bitmap, destRect);
+				graphics.InterpolationMode = interpolationMode;
+				graphics.PixelOffsetMode = pixelOffsetMode;
 			}
 		}
 	}

@@ -67,6 +67,8 @@ public class ColorButton : Button
         base.OnMouseUp(mevent);
     }
 
+    private new int DeviceDpi => Diagnostics.ExceptionForm.DeviceDpiOf(this);
+
     private static uint ToNative(Color color)
     {
         return Native.Macro.RGB(color.R, color.G, color.B);
@@ -104,6 +106,23 @@ public class ColorButton : Button
         pixelOfset = pixelOfset.Scale(DeviceDpi);
         arrowOffset = arrowOffset.Scale(DeviceDpi);
         arrowSize = arrowSize.Scale(DeviceDpi);
+
+        // Mono maps gdi32 to libgdiplus, which has no GDI pens, brushes or paths: there GDI+ draws
+        // the same swatch, separator and arrow.
+        if (GraphicsExtensions.IsMono)
+        {
+            var box = new Rectangle(clientBounds.X + boxOffset, clientBounds.Y + boxOffset, clientBounds.Width - boxOffset - pixelOfset, clientBounds.Height - boxOffset * 2);
+            using var brush = new SolidBrush(Color.FromArgb(_color.R, _color.G, _color.B));
+            graphics.FillRectangle(brush, box);
+            graphics.DrawRectangle(Pens.Black, box.X, box.Y, box.Width - 1, box.Height - 1);
+            graphics.DrawLine(SystemPens.ControlDark, clientBounds.Width - arrowOffset, boxOffset, clientBounds.Width - arrowOffset, clientBounds.Height - boxOffset - 1);
+            graphics.DrawLine(SystemPens.ControlLightLight, clientBounds.Width - arrowOffset + 1, boxOffset, clientBounds.Width - arrowOffset + 1, clientBounds.Height - boxOffset - 1);
+            if (arrowSize % 2 == 0) arrowSize++;
+            var x = clientBounds.Width - (arrowOffset + arrowSize * 2) / 2;
+            var y = (clientBounds.Height - arrowSize) / 2;
+            graphics.FillPolygon(Brushes.Black, new Point[] { new(x, y), new(x + arrowSize * 2 - 1, y), new(x + arrowSize - 1, y + arrowSize) });
+            return;
+        }
 
         // While the HDC is held the Graphics must not be used, so it is released in finally even
         // if drawing throws.

@@ -1,3 +1,7 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Dalledor.Controls;
 using Dalledor.Setup;
 using Dalledor.Setup.Controls;
 using Dalledor.Setup.Settings;
@@ -34,6 +38,28 @@ namespace Recar2.Tests.DalledorUI
 			restored.LoadFromConfig(new MemoryStorageReader(storage));
 
 			Assert.Equal(42, restored.Value);
+		}
+
+		// The colour editor's button paints its swatch (GDI+ under mono, where gdi32 has no pens
+		// or brushes) in the setting's colour.
+		[Fact]
+		public void ColorSettingPaintsItsColourInTheButton()
+		{
+			var setting = new ColorSetting("Marker", "Marker", Color.FromArgb(200, 30, 60));
+			using (var form = new Form { ClientSize = new Size(400, 120) })
+			using (var page = new SettingsSetupControl(new ISetting[] { setting }) { Dock = DockStyle.Fill })
+			{
+				form.Controls.Add(page);
+				((ISetupControl)page).BeforeSetup();
+				form.Show();
+				Application.DoEvents();
+				var button = page.GetParameterControl(setting).Controls.OfType<ColorButton>().Single();
+				using (var bitmap = new Bitmap(button.Width, button.Height))
+				{
+					button.DrawToBitmap(bitmap, new Rectangle(Point.Empty, button.Size));
+					Assert.Equal(setting.Value.ToArgb(), bitmap.GetPixel(button.Width / 3, button.Height / 2).ToArgb());
+				}
+			}
 		}
 
 		[Fact]

@@ -409,8 +409,11 @@ namespace Dalledor.Widgets
 			else
 			{
 				// Thumb proportional to the visible page: track 200, LargeChange 10, range 90
-				// gives 200*10/100 = 20. MulDiv rounds and avoids intermediate overflow.
-				result = Native.Kernel32.MulDiv(basis, LargeChange, (Maximum - Minimum) + LargeChange);
+				// gives 200*10/100 = 20. MulDiv rounds and avoids intermediate overflow; mono's kernel32
+				// has no MulDiv, so there the same is computed in double.
+				result = DpiSystemInformation.IsMono
+					? (int)System.Math.Round((double)basis * LargeChange / ((Maximum - Minimum) + LargeChange), MidpointRounding.AwayFromZero)
+					: Native.Kernel32.MulDiv(basis, LargeChange, (Maximum - Minimum) + LargeChange);
 				if (result < minSize)
 				{
 					result = minSize;

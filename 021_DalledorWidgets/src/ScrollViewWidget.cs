@@ -318,9 +318,10 @@ namespace Dalledor.Widgets
 			const WidgetFlags backFore = WidgetFlags.Opaque;
 
 			//
-			// Native GDI drawing functions don't support alpha, so they are used only for opaque colors.
+			// Native GDI drawing functions don't support alpha, so they are used only for opaque colors,
+			// and not under mono, whose gdi32 (libgdiplus) lacks them: there the managed brushes below fill.
 			//
-			if (color.A == 255)
+			if (color.A == 255 && !DpiSystemInformation.IsMono)
 			{
 				// The HDC must be released in the finally block below before the Graphics object
 				// can be used again.

@@ -198,6 +198,18 @@ namespace Dalledor.Widgets.Styles
             /// </summary>
             private void RenderGdi(Widget widget, Rectangle bounds, Rectangle clipRectangle, Graphics graphics)
             {
+                // Mono's gdi32 (libgdiplus) has no brushes or paths: there the same fills go through GDI+.
+                if (DpiSystemInformation.IsMono)
+                {
+                    graphics.GdiFill(ColorTable.Background, Rectangle.Intersect(clipRectangle, bounds));
+                    GetArrowPolygon(bounds, _triangle);
+                    using (var brush = new SolidBrush(GetArrowColor(widget)))
+                    {
+                        graphics.FillPolygon(brush, _triangle);
+                    }
+                    return;
+                }
+
                 // While the HDC is held, the Graphics object must not be used. The finally block
                 // always hands it back.
                 var hdc = graphics.GetHdc();

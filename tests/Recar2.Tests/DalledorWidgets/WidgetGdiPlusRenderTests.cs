@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Dalledor.Widgets;
 using Dalledor.Widgets.Primitives;
+using Dalledor.Widgets.Styles;
 using Xunit;
 
 namespace Recar2.Tests.DalledorWidgets
@@ -34,6 +35,32 @@ namespace Recar2.Tests.DalledorWidgets
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(2, 2).ToArgb());
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(16, 16).ToArgb());
 				Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), bitmap.GetPixel(18, 18).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void ScrollViewPaintsItsBackgroundAndScrollBarsThroughGdiPlus()
+		{
+			using (var control = new Control())
+			using (var context = new GdiPlusRenderContext(control))
+			using (var bitmap = new Bitmap(100, 100))
+			using (var graphics = Graphics.FromImage(bitmap))
+			{
+				var view = new ScrollViewWidget { BackColor = Color.FromArgb(0, 128, 0), Size = new Size(100, 100) };
+				// An odd width takes the arrow buttons' integer (GDI) path.
+				view.VerticalScrollbar.Width = 17;
+				view.Content = new RectangleWidget { Size = new Size(300, 300) };
+
+				context.Begin(new PaintEventArgs(graphics, new Rectangle(0, 0, 100, 100)));
+				view.Render(context, Point.Empty, new Rectangle(0, 0, 100, 100));
+				context.End();
+
+				var colors = MSVSScrollBarStyle.LightColors;
+				Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
+				// The up button: its background at the corner, the arrow at its centre; the track below it.
+				Assert.Equal(colors.Background.ToArgb(), bitmap.GetPixel(84, 1).ToArgb());
+				Assert.Equal(colors.ArrowNormal.ToArgb(), bitmap.GetPixel(91, 8).ToArgb());
+				Assert.Equal(colors.Background.ToArgb(), bitmap.GetPixel(84, 40).ToArgb());
 			}
 		}
 	}

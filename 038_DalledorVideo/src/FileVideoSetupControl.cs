@@ -553,8 +553,8 @@ namespace Dalledor.Video
             this._imgPreview.FooterFont = new System.Drawing.Font("Courier New", 20F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
             this._imgPreview.Location = new System.Drawing.Point(422, 0);
             this._imgPreview.Name = "_imgPreview";
-            this._imgPreview.Size = new System.Drawing.Size(144, 153);
             this._imgPreview.SizeMode = Dalledor.Imaging.ImageSizeMode.Zoom;
+            this._imgPreview.Size = new System.Drawing.Size(144, 153);
             this._imgPreview.TabIndex = 23;
             // 
             // _txtFrameSize

@@ -1,6 +1,10 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using Dalledor.Imaging;
+using Dalledor.IPL;
+using Dalledor.Setup;
 using Dalledor.Video;
 using Xunit;
 
@@ -87,6 +91,38 @@ namespace Recar2.Tests.DalledorVideo
 			finally
 			{
 				File.Delete(path);
+			}
+		}
+
+		// The file source's setup panel previews frame 0, and 053's distortion panel over the same
+		// source shows its frames; both pictures are 018's Image control in its default renderer.
+		// The frame is grey, as the distortion panel takes a grey Matrix from a closed source.
+		[Fact]
+		public void SetupPanelsShowTheFilesFrame()
+		{
+			var frame = new ColorMatrix(32, 24);
+			for (int y = 0; y < 24; y++)
+				for (int x = 0; x < 32; x++)
+					frame[x, y] = new Color24(0x60, 0x60, 0x60);
+			using (var file = AviVideoFile.CreateFile(_path, 32, 24, BitCount.RGB24))
+				file.AddFrame(frame);
+
+			using (var source = new FileVideoSource(new DefaultVideoFileFactory()) { FullName = _path })
+			using (var fileForm = new SingleControlSetupForm(new FileVideoSetupControl(source, new DefaultVideoFileFactory())))
+			using (var distortionForm = new SingleControlSetupForm(new CorrectDistortionAlg().CreateSetupControls(source).Single()))
+			{
+				fileForm.Show();
+				distortionForm.Show();
+				source.Open();
+				foreach (var form in new[] { fileForm, distortionForm })
+				{
+					var picture = form.Controls.Find("_imgPreview", true).Single();
+					using (var bitmap = new Bitmap(400, 300))
+					{
+						picture.DrawToBitmap(bitmap, new Rectangle(0, 0, picture.Width, picture.Height));
+						Assert.Equal(Color.FromArgb(0x60, 0x60, 0x60).ToArgb(), bitmap.GetPixel(picture.Width / 2, picture.Height / 2).ToArgb());
+					}
+				}
 			}
 		}
 	}

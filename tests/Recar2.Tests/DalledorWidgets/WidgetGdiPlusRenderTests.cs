@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Dalledor.Imaging;
+using Dalledor.Imaging.Widgets;
 using Dalledor.Widgets;
 using Dalledor.Widgets.Primitives;
 using Xunit;
@@ -34,6 +36,53 @@ namespace Recar2.Tests.DalledorWidgets
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(2, 2).ToArgb());
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(16, 16).ToArgb());
 				Assert.Equal(Color.FromArgb(0, 128, 0).ToArgb(), bitmap.GetPixel(18, 18).ToArgb());
+			}
+		}
+
+		// A video frame in ImageDataDisplayWidget, in a WidgetHostControl's GdiPlus context (no DIB
+		// under mono): a BGR24 frame (red | green halves) and a Y8 one (grey 60 | 200), at 1:1 and
+		// scaled 2x with the aspect kept (BackColor bars above and below). Scaled, the last left
+		// pixel keeps its colour without Smooth and is blended with Smooth.
+		[Fact]
+		public void ImageDataDisplayWidgetShowsFramesInTheirColours()
+		{
+			var bgr = new byte[64 * 48 * 3];
+			var y8 = new byte[64 * 48];
+			for (int i = 0; i < y8.Length; i++)
+			{
+				bool left = i % 64 < 32;
+				bgr[3 * i + 1] = left ? (byte)0 : (byte)255;
+				bgr[3 * i + 2] = left ? (byte)255 : (byte)0;
+				y8[i] = left ? (byte)60 : (byte)200;
+			}
+			using (var form = new Form { ClientSize = new Size(128, 120) })
+			using (var host = new WidgetHostControl())
+			using (var frameBgr = ImageData.FromArray(bgr, 64, 48, ImageDataFormat.BGR24, 1))
+			using (var frameY8 = ImageData.FromArray(y8, 64, 48, ImageDataFormat.Y8, 1))
+			{
+				var widget = new ImageDataDisplayWidget { BackColor = Color.Blue };
+				host.Widget = widget;
+				form.Controls.Add(host);
+				form.Show();
+				foreach (var (frame, leftColor, rightColor) in new[] { (frameBgr, Color.Red, Color.Lime), (frameY8, Color.FromArgb(60, 60, 60), Color.FromArgb(200, 200, 200)) })
+				foreach (int scale in new[] { 1, 2 })
+				foreach (bool smooth in new[] { false, true })
+				{
+					host.Size = new Size(64 * scale, scale == 1 ? 48 : 120);
+					widget.Bounds = host.ClientRectangle;
+					widget.Smooth = smooth;
+					Assert.True(widget.UpdateImage(frame));
+					int top = scale == 1 ? 0 : 12;
+					using (var bitmap = new Bitmap(host.Width, host.Height))
+					{
+						host.DrawToBitmap(bitmap, host.ClientRectangle);
+						Assert.Equal(leftColor.ToArgb(), bitmap.GetPixel(10 * scale, top + 10 * scale).ToArgb());
+						Assert.Equal(rightColor.ToArgb(), bitmap.GetPixel(50 * scale, top + 40 * scale).ToArgb());
+						Assert.Equal(smooth && scale == 2, bitmap.GetPixel(32 * scale - 1, top + 20).ToArgb() != leftColor.ToArgb());
+						if (scale == 2)
+							Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(64, 5).ToArgb());
+					}
+				}
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using Dalledor.Framework;
 using Native;
@@ -79,7 +80,8 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 		}
 		if (format == ImageDataFormat.BGR24)
 		{
-			return true;
+			// libgdiplus cannot draw a 24 bpp bitmap over memory it does not own; mono gets BGRX32.
+			return !DpiSystemInformation.IsMono;
 		}
 		return false;
 	}
@@ -124,6 +126,12 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 			{
 				_imageData.Dispose();
 				_imageData = null;
+			}
+			if (DpiSystemInformation.IsMono)
+			{
+				// Mono's gdi32 has no DIB sections: the frame is kept in memory with rows padded to 4
+				// bytes, as in a DIB, and Render draws it through GDI+.
+				return _imageData = ImageData.FromArray(new byte[ImageDataLayout.GetRequiredCapacity(format, width, height, 4)], width, height, format, 4);
 			}
 			EnsureHDCExists();
 			// DIB rows are padded to 4 bytes: 3 pixels at 24 bpp take 9 bytes, padded to 12.
@@ -257,6 +265,11 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 		{
 			return;
 		}
+		if (DpiSystemInformation.IsMono)
+		{
+			RenderGdiPlus(graphics, source, target, bounds, clipRectangle, options);
+			return;
+		}
 		IntPtr hdc = graphics.GetHdc();
 		try
 		{
@@ -303,6 +316,43 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 		finally
 		{
 			graphics.ReleaseHdc(hdc);
+		}
+	}
+
+	/// <summary>
+	/// Mono's path: the same background and image as the GDI path, drawn through GDI+. The
+	/// background goes under the whole image too, as the smoothed edges blend with what is under
+	/// them.
+	/// </summary>
+	private void RenderGdiPlus(Graphics graphics, Rectangle source, Rectangle target, Rectangle bounds, Rectangle clipRectangle, ImageDataDisplayWidget.RenderOptions options)
+	{
+		using (SolidBrush brush = new SolidBrush(options.BackColor))
+		{
+			graphics.FillRectangle(brush, source.Width <= 0 || source.Height <= 0 ? clipRectangle : bounds);
+		}
+		if (source.Width <= 0 || source.Height <= 0)
+		{
+			return;
+		}
+		target.Offset(bounds.Location);
+		// libgdiplus ignores InterpolationMode when DrawImage is given a source rectangle, so the
+		// bitmap is made over the source rectangle alone.
+		IntPtr scan0 = _imageData.Scan0 + source.Y * _imageData.Stride + source.X * _imageData.Format.Bpp / 8;
+		using (Bitmap bitmap = new Bitmap(source.Width, source.Height, _imageData.Stride, _imageData.Format.ToGDIPixelFormat(), scan0))
+		{
+			if (_imageData.Format == ImageDataFormat.Y8)
+			{
+				var palette = bitmap.Palette;
+				for (int i = 0; i < 256; i++)
+				{
+					palette.Entries[i] = Color.FromArgb(i, i, i);
+				}
+				bitmap.Palette = palette;
+			}
+			var state = graphics.Save();
+			graphics.InterpolationMode = options.Smooth && source.Size != target.Size ? InterpolationMode.HighQualityBilinear : InterpolationMode.NearestNeighbor;
+			graphics.DrawImage(bitmap, target);
+			graphics.Restore(state);
 		}
 	}
 

@@ -40,7 +40,7 @@ namespace Dalledor.IPL
     [CanBeNull]
     public IReadOnlyList<IPreviewImageSource> PreviewImageSources { get; set; }
 
-    public WidgetRenderContextType PreviewRenderContextType { get; set; }
+    public WidgetRenderContextType PreviewRenderContextType { get; set; } = WidgetRenderContextType.GdiPlus;
 
     public Color PreviewImageBackground { get; set; }
 

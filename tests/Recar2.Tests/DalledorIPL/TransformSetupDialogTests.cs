@@ -1,30 +1,30 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Dalledor.AppServices;
 using Dalledor.Framework;
 using Dalledor.Imaging;
+using Dalledor.Imaging.Widgets;
 using Dalledor.IPL;
 using Dalledor.Localization;
 using Dalledor.Video;
 using Dalledor.Widgets;
+using Recar2.Core.UI;
+using Recar2.Tests.Recar2Controls;
+using Recar2.Tests.Recar2Core;
 using Xunit;
 
 namespace Recar2.Tests.DalledorIPL
 {
 	// Job: the image transform setup dialog, as a channel's SetupTransformation opens it over the
-	// channel's frames: its setup views (here the rotation step) and its preview are made, and a
-	// frame of the channel shows on the preview's tabs, turned by the channel's rotation.
+	// context CreateDefaultImageTransformSetupContext makes of the channel's live frames: its setup
+	// views (here the rotation step) and its preview are made, a frame of the channel shows on the
+	// preview's tabs, turned by the channel's rotation, and its picture shows in the preview.
 	public class TransformSetupDialogTests
 	{
-		private sealed class ChannelFrames : IPreviewImageSource
-		{
-			public ChannelFrames(IImageSourceImages images) => Images = images;
-			public IImageSourceImages Images { get; }
-			public PreviewImageSourceDescription Description { get; } = new PreviewImageSourceDescription(null, new ConstantString("Video"));
-		}
-
 		private static IEnumerable<string> TabTexts(Control control)
 		{
 			foreach (Control child in control.Controls)
@@ -41,19 +41,24 @@ namespace Recar2.Tests.DalledorIPL
 			}
 		}
 
+		private static IEnumerable<WidgetHostControl> Hosts(Control control) =>
+			control.Controls.OfType<WidgetHostControl>().Concat(control.Controls.Cast<Control>().SelectMany(Hosts));
+
 		[Fact]
 		public void DialogShowsTheChannelFrameTurned()
 		{
 			using var allocator = new ImageDataAllocator();
 			var frames = new ImageSourceSubscriptions(allocator);
-			var context = new ImageTransformSetupContext { PreviewImageSources = new[] { new ChannelFrames(frames) } };
+			var context = new TestVideoChannel(1) { VideoStreams = new MotionDetectionTabTests.Streams(frames) }.CreateDefaultImageTransformSetupContext();
 			var channel = new ParametersSource<ImageTransformParameters>(new ImageTransformParameters(null,
 				new IImageTransformParameters<IAffineImageTransform>[] { new RotateImageTransformParameters(true, 90) }, null, null));
 			using var form = new ImageTransformSetupForm(context, channel);
-			form.CreateControl();
+			form.Show();
 			using (var frame = new Reference<ImageData>())
 			{
 				Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 40, 20));
+				for (int y = 0; y < 20; y++)
+					Marshal.Copy(Enumerable.Repeat((byte)90, 40).ToArray(), 0, frame.Value.Scan0 + y * frame.Value.Stride, 40);
 				frames.Publish(frame, new MetadataContainer());
 			}
 
@@ -64,6 +69,10 @@ namespace Recar2.Tests.DalledorIPL
 			}
 			// The original tab gives the frame's size, the transformed tab the turned size.
 			Assert.Equal(new[] { "40x20", "20x40" }, TabTexts(form).ToArray());
+			var preview = Hosts(form).Single(h => h.Widget is ImageDataDisplayWidget);
+			using var bitmap = new Bitmap(preview.Width, preview.Height);
+			preview.DrawToBitmap(bitmap, preview.ClientRectangle);
+			Assert.Equal(Color.FromArgb(90, 90, 90).ToArgb(), bitmap.GetPixel(preview.Width / 2 + 10, preview.Height / 2 + 10).ToArgb());
 		}
 	}
 }

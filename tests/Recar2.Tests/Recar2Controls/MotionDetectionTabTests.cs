@@ -14,7 +14,7 @@ namespace Recar2.Tests.Recar2Controls
 	// A minimum threshold typed on the tab is stored on Apply.
 	public class MotionDetectionTabTests
 	{
-		private sealed class Streams : IVideoChannelVideoStreams
+		internal sealed class Streams : IVideoChannelVideoStreams
 		{
 			public Streams(IImageSourceImages frames) => Live = frames;
 			public IImageSourceImages this[VideoStreamType type] => Live;

@@ -10,8 +10,13 @@
 //    any other operation an ActionNotSupported fault. With a user name set, a request without a
 //    valid WS-Security UsernameToken digest gets a 401 NotAuthorized fault.
 //  - Any other HTTP GET gets a small HTML page (what a camera's web interface answers).
-//  - RTSP on its own port: DESCRIBE of one of its streams gets 200 with an SDP, another path 404;
-//    with a user name set, DESCRIBE asks for HTTP-Basic-style authorization first (401).
+//  - RTSP on its own port, which a real client (FFmpeg) plays: DESCRIBE of one of its streams gets
+//    200 with an SDP for RTP/JPEG (payload type 26), another path 404; SETUP is answered RTP/AVP/TCP
+//    interleaved, and a SETUP asking UDP gets 461 so the client asks TCP; after PLAY the HTTP camera
+//    stand-in's pictures of the stream go on the same connection, 5 a second, as RTP/JPEG packets
+//    (RFC 2435: the JPEG's quantization tables with Q=255, its scan data) in '$' framing, until
+//    TEARDOWN or close. With a user name set, each request asks for HTTP-Basic-style authorization
+//    first (401).
 //  - WS-Discovery on UDP at its own port: a Probe whose Types are empty or name
 //    NetworkVideoTransmitter gets a ProbeMatches answer to the sender (RelatesTo = its MessageID,
 //    XAddrs = its device service); other packets get nothing.
@@ -331,19 +336,19 @@ namespace Stubs.Onvif
         private void ServeRtsp(TcpClient client)
         {
             using (client)
+            using (var playing = new CancellationTokenSource())
             {
                 try
                 {
                     var stream = client.GetStream();
-                    var reader = new StreamReader(stream, Encoding.ASCII);
                     while (!_stopped)
                     {
-                        var requestLine = reader.ReadLine();
+                        var requestLine = ReadRtspLine(stream);
                         if (string.IsNullOrEmpty(requestLine))
                             return;
                         var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                         string line;
-                        while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                        while (!string.IsNullOrEmpty(line = ReadRtspLine(stream)))
                         {
                             var colon = line.IndexOf(':');
                             if (colon > 0)
@@ -354,7 +359,15 @@ namespace Stubs.Onvif
                         headers.TryGetValue("CSeq", out var cseq);
                         var answer = AnswerRtsp(parts[0], parts.Length > 1 ? parts[1] : "", headers, cseq);
                         var bytes = Encoding.ASCII.GetBytes(answer);
-                        stream.Write(bytes, 0, bytes.Length);
+                        lock (stream)
+                            stream.Write(bytes, 0, bytes.Length);
+                        if (parts[0] == "PLAY" && answer.StartsWith("RTSP/1.0 200", StringComparison.Ordinal))
+                        {
+                            var path = new Uri(parts[1]).AbsolutePath.Trim('/').Split('/')[0];
+                            new Thread(() => SendFrames(stream, path, playing.Token)) { IsBackground = true, Name = "ONVIF stand-in RTP" }.Start();
+                        }
+                        else if (parts[0] == "TEARDOWN")
+                            playing.Cancel();
                     }
                 }
                 catch (IOException)
@@ -363,28 +376,66 @@ namespace Stubs.Onvif
                 catch (ObjectDisposedException)
                 {
                 }
+                finally
+                {
+                    playing.Cancel();
+                }
             }
+        }
+
+        /// <summary>Reads a line of a request; an interleaved packet the client sends between
+        /// requests ('$', channel, 16-bit length: its RTCP reports) is passed over.</summary>
+        private static string ReadRtspLine(Stream stream)
+        {
+            var line = new StringBuilder();
+            int b;
+            while ((b = stream.ReadByte()) >= 0 && b != '\n')
+            {
+                if (b == '$' && line.Length == 0)
+                {
+                    var header = ReadBytes(stream, 3);
+                    ReadBytes(stream, header[1] << 8 | header[2]);
+                }
+                else if (b != '\r')
+                    line.Append((char)b);
+            }
+            return b < 0 ? null : line.ToString();
+        }
+
+        private static byte[] ReadBytes(Stream stream, int count)
+        {
+            var bytes = new byte[count];
+            for (int read = 0, n; read < count; read += n)
+                if ((n = stream.Read(bytes, read, count - read)) == 0)
+                    throw new IOException("The client closed the connection.");
+            return bytes;
         }
 
         private string AnswerRtsp(string method, string uri, Dictionary<string, string> headers, string cseq)
         {
             var sb = new StringBuilder();
             Uri parsed;
+            // SETUP and PLAY name the stream's track ("main/track0") or the stream itself.
             var path = Uri.TryCreate(uri, UriKind.Absolute, out parsed) ? parsed.AbsolutePath.TrimStart('/') : "";
+            var stream = method == "DESCRIBE" ? path : path.TrimEnd('/').Split('/')[0];
             string status;
             string body = null;
-            if (method != "DESCRIBE" && method != "OPTIONS")
+            headers.TryGetValue("Transport", out var transport);
+            if (method != "DESCRIBE" && method != "OPTIONS" && method != "SETUP" && method != "PLAY" && method != "TEARDOWN")
                 status = "405 Method Not Allowed";
             else if (UserName != null && !RtspAuthorized(headers))
                 status = "401 Unauthorized";
-            else if (method == "OPTIONS")
+            else if (method == "OPTIONS" || method == "TEARDOWN")
                 status = "200 OK";
-            else if (!_streams.Contains(path))
+            else if (!_streams.Contains(stream))
                 status = "404 Not Found";
+            else if (method == "SETUP" && (transport == null || !transport.StartsWith("RTP/AVP/TCP", StringComparison.Ordinal)))
+                status = "461 Unsupported Transport";
             else
             {
                 status = "200 OK";
-                body = "v=0\r\no=- 0 0 IN IP4 " + Host + "\r\ns=" + path + "\r\nc=IN IP4 " + Host + "\r\nt=0 0\r\nm=video 0 RTP/AVP 96\r\na=rtpmap:96 H264/90000\r\n";
+                if (method == "DESCRIBE")
+                    body = "v=0\r\no=- 0 0 IN IP4 " + Host + "\r\ns=" + path + "\r\nc=IN IP4 " + Host + "\r\nt=0 0\r\nm=video 0 RTP/AVP 26\r\na=rtpmap:26 JPEG/90000\r\na=control:track0\r\n";
             }
 
             sb.Append("RTSP/1.0 ").Append(status).Append("\r\n");
@@ -392,7 +443,11 @@ namespace Stubs.Onvif
             if (status.StartsWith("401", StringComparison.Ordinal))
                 sb.Append("WWW-Authenticate: Basic realm=\"stand-in\"\r\n");
             if (method == "OPTIONS")
-                sb.Append("Public: OPTIONS, DESCRIBE\r\n");
+                sb.Append("Public: OPTIONS, DESCRIBE, SETUP, PLAY, TEARDOWN\r\n");
+            if (status == "200 OK" && method == "SETUP")
+                sb.Append("Transport: RTP/AVP/TCP;unicast;interleaved=0-1\r\n");
+            if (status == "200 OK" && (method == "SETUP" || method == "PLAY"))
+                sb.Append("Session: ").Append(RtspPort.ToString(CultureInfo.InvariantCulture)).Append("\r\n");
             if (body != null)
             {
                 sb.Append("Content-Base: ").Append(uri).Append("/\r\n");
@@ -411,6 +466,88 @@ namespace Stubs.Onvif
                 return false;
             var pair = Encoding.UTF8.GetString(Convert.FromBase64String(value.Substring(6).Trim()));
             return pair == UserName + ":" + (Password ?? "");
+        }
+
+        /// <summary>Sends the HTTP camera stand-in's pictures of the stream, 5 a second, as RTP/JPEG
+        /// packets interleaved on channel 0 of the RTSP connection, until the client tears it down.</summary>
+        private void SendFrames(NetworkStream stream, string path, CancellationToken playing)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            ushort sequence = 0;
+            try
+            {
+                using (var web = new WebClient())
+                {
+                    if (UserName != null)
+                        web.Credentials = new NetworkCredential(UserName, Password ?? "");
+                    while (!_stopped && !playing.IsCancellationRequested)
+                    {
+                        var jpeg = web.DownloadData("http://" + _pictures.Address + "/rtsp/" + path + ".jpg");
+                        foreach (var packet in RtpJpegPackets(jpeg, (uint)(clock.ElapsedMilliseconds * 90)))
+                        {
+                            packet[2] = (byte)(sequence >> 8);
+                            packet[3] = (byte)sequence++;
+                            var frame = new byte[4 + packet.Length];
+                            frame[0] = (byte)'$';
+                            frame[2] = (byte)(packet.Length >> 8);
+                            frame[3] = (byte)packet.Length;
+                            Buffer.BlockCopy(packet, 0, frame, 4, packet.Length);
+                            lock (stream)
+                                stream.Write(frame, 0, frame.Length);
+                        }
+                        playing.WaitHandle.WaitOne(200);
+                    }
+                }
+            }
+            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is WebException)
+            {
+            }
+        }
+
+        /// <summary>Cuts a baseline JPEG (3 components, Y sampled 2x1 or 2x2, no restart markers) into
+        /// RTP/JPEG packets (RFC 2435, payload type 26): each carries the main header and a piece of the
+        /// scan data; the first also its quantization tables (Q = 255), the last the marker bit.
+        /// The sequence number is left to the caller.</summary>
+        private static IEnumerable<byte[]> RtpJpegPackets(byte[] jpeg, uint timestamp)
+        {
+            var tables = new MemoryStream();
+            int type = 0, width = 0, height = 0, scan = 0;
+            for (var i = 2; scan == 0; )
+            {
+                var marker = jpeg[i + 1];
+                var length = jpeg[i + 2] << 8 | jpeg[i + 3];
+                if (marker == 0xDB)
+                    for (var t = i + 4; t < i + 2 + length; t += 65)
+                        tables.Write(jpeg, t + 1, 64);
+                else if (marker == 0xC0)
+                {
+                    height = jpeg[i + 5] << 8 | jpeg[i + 6];
+                    width = jpeg[i + 7] << 8 | jpeg[i + 8];
+                    type = jpeg[i + 11] == 0x22 ? 1 : 0;
+                }
+                else if (marker == 0xDA)
+                    scan = i + 2 + length;
+                i += 2 + length;
+            }
+            var end = jpeg.Length - 2;
+            for (var offset = 0; scan + offset < end; )
+            {
+                var header = new MemoryStream();
+                header.Write(new byte[] { 0x80, 26, 0, 0, (byte)(timestamp >> 24), (byte)(timestamp >> 16), (byte)(timestamp >> 8), (byte)timestamp, 0x5E, 0xA1, 0x1E, 0x00 }, 0, 12);
+                header.Write(new byte[] { 0, (byte)(offset >> 16), (byte)(offset >> 8), (byte)offset, (byte)type, 255, (byte)(width / 8), (byte)(height / 8) }, 0, 8);
+                if (offset == 0)
+                {
+                    header.Write(new byte[] { 0, 0, (byte)(tables.Length >> 8), (byte)tables.Length }, 0, 4);
+                    tables.WriteTo(header);
+                }
+                var size = Math.Min(1400, end - scan - offset);
+                header.Write(jpeg, scan + offset, size);
+                offset += size;
+                var packet = header.ToArray();
+                if (scan + offset == end)
+                    packet[1] |= 0x80;
+                yield return packet;
+            }
         }
 
         // ---- WS-Discovery ----

@@ -1,11 +1,16 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
+using Dalledor.FFmpeg;
 using Dalledor.Imaging;
 using Dalledor.Video;
+using Dalledor.Video.FFmpeg;
+using Dalledor.Video.FFmpeg.WinForms;
 using Dalledor.Video.IPConf;
+using Dalledor.Widgets;
 using Stubs.IpCamera;
 using Stubs.Onvif;
 using Xunit;
@@ -15,7 +20,8 @@ namespace Recar2.Tests.DalledorVideoIPConf
 	// The wizard's steps from an address to a tested connection string (part 007), driven as
 	// IPCameraConnectionWizard drives them (CanNavigate, then OnNavigation), against the ONVIF
 	// camera stand-in on a loopback address of its own (127.x.y.z), and from a camera model chosen
-	// in the list (part 039's view, 007's database) to a string the HTTP camera stand-in serves.
+	// in the list (part 039's view, 007's database) to a string the HTTP camera stand-in serves,
+	// and the preview step (039) showing the stand-in's pictures through the FFmpeg capture method.
 	public class WizardStepsTests
 	{
 		private static void OnSta(Action action)
@@ -150,6 +156,52 @@ namespace Recar2.Tests.DalledorVideoIPConf
 
 				Assert.Equal(640, matrix.Width);
 				Assert.Contains("/axis-cgi/mjpg/video.cgi?resolution=640x480", camera.Requests);
+			}
+		}
+
+		[Fact]
+		public void PreviewStepShowsTheCamerasFramesThroughFFmpeg()
+		{
+			using (var camera = new OnvifCameraStandIn("Stand-in Maker", "Model 7", new[] { "main" }))
+			{
+				// The capture method as 037's VideoSourcesMenu makes it of the factory 004's VideoCore loads.
+				var factory = new FFmpegImageSourceFactory(null, new DecoderCodecContextFactory(), new FFmpegImageSourceConfigurationUIExtension());
+				using (var context = new ConfigurationContext(ConfigurationTarget.VideoSource, new[] { StreamCaptureMethod.FromImageSourceFactory(factory) }, null)
+					{ Address = "127.0.0.1", Port = camera.RtspPort, Protocol = "rtsp", RelativeUrl = "main" })
+				{
+					IImageSource source = null;
+					var levels = 0;
+					OnSta(() =>
+					{
+						var step = new SelectCaptureMethodStep2(context);
+						using (var form = new Form { ClientSize = new Size(825, 566) })
+						{
+							step.View.Parent = form;
+							form.Show();
+							step.OnNavigation(WizardStepNavigation.Enter);
+							Find<Panel>(step.View, "_pnlCaptureMethods").Controls.OfType<RadioButton>().Single().PerformClick();
+							source = step.View.ImageSource;
+
+							// The preview shows the stand-in's grey ramp (on black until a frame came): its
+							// middle row has many grey levels.
+							var host = Find<Panel>(step.View, "_pnlVideoHost").Controls.OfType<WidgetHostControl>().Single();
+							using (var bitmap = new Bitmap(host.Width, host.Height))
+								for (var deadline = DateTime.Now.AddSeconds(20); levels < 20 && DateTime.Now < deadline; Thread.Sleep(100))
+								{
+									Application.DoEvents();
+									host.DrawToBitmap(bitmap, new Rectangle(Point.Empty, host.Size));
+									levels = Enumerable.Range(0, bitmap.Width).Select(x => bitmap.GetPixel(x, bitmap.Height / 2))
+										.Where(c => Math.Abs(c.R - c.G) < 12 && Math.Abs(c.G - c.B) < 12).Select(c => c.G / 8).Distinct().Count();
+								}
+							step.OnNavigation(WizardStepNavigation.Leave);
+						}
+					});
+					source.ChangeStateAsync(ImageSourceTargetState.Stoped).GetAwaiter().GetResult();
+					source.Dispose();
+
+					Assert.True(levels >= 20, levels + " grey levels in the preview");
+					Assert.Contains(camera.Requests, r => r.StartsWith("RTSP PLAY rtsp://127.0.0.1:" + camera.RtspPort + "/main/", StringComparison.Ordinal));
+				}
 			}
 		}
 	}

@@ -39,6 +39,15 @@ namespace Dalledor.Imaging
 
         protected override void DrawImage(PaintEventArgs e)
         {
+            // Under mono gdi32 is libgdiplus, which has no SetStretchBltMode or StretchDIBits: the
+            // matrix is drawn through GDI+. GdiImageMatrixRenderer's black bands never arise here:
+            // the aspect ratio is not kept, and an empty matrix has an empty view.
+            if (Dalledor.Widgets.DpiSystemInformation.IsMono)
+            {
+                ImagingUtility.DrawMatrixGdiPlus(e.Graphics, _image.Matrix, _image.MatrixRect, _image.ViewRect, _image.Smooth);
+                return;
+            }
+
             IntPtr hDC = IntPtr.Zero;
             try
             {

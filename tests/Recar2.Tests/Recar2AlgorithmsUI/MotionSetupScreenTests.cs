@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Dalledor.AppServices;
 using Dalledor.Framework;
@@ -13,8 +14,9 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 {
 	// Job: CarControl's motion detection setup screen (051's MotionDetectionSetupControl, as 037's
 	// MotionDetectionSetup opens it over the channel's frames): a frame shown to the open screen runs
-	// the preview algorithm and draws its graph, and the minimum threshold typed on the second tab,
-	// which reaches the stored parameters only through its copy into the first tab, is stored.
+	// the preview algorithm and draws its graph and its pictures (GDI renderer), and the minimum
+	// threshold typed on the second tab, which reaches the stored parameters only through its copy
+	// into the first tab, is stored.
 	public class MotionSetupScreenTests
 	{
 		[Fact]
@@ -36,12 +38,21 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 				using (var frame = new Reference<ImageData>())
 				{
 					Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 64, 48));
+					for (int y = 0; y < 48; y++)
+						Marshal.Copy(Enumerable.Repeat((byte)90, 64).ToArray(), 0, frame.Value.Scan0 + y * frame.Value.Stride, 64);
 					frames.Publish(frame, new MetadataContainer());
 				}
 				// The graph is drawn: at least the threshold lines stand out from the background.
 				var graph = (System.Drawing.Bitmap)((PictureBox)screen.Controls.Find("_picMotionGraph", true)[0]).Image;
 				var background = graph.GetPixel(0, 0);
 				Assert.Contains(Enumerable.Range(0, graph.Width * graph.Height), i => graph.GetPixel(i % graph.Width, i / graph.Width) != background);
+				// The background picture (GDI renderer) shows the running mean, half the first frame's grey 90.
+				var picture = screen.Controls.Find("_imgBackground", true)[0];
+				using (var shot = new System.Drawing.Bitmap(picture.Width, picture.Height))
+				{
+					picture.DrawToBitmap(shot, new System.Drawing.Rectangle(0, 0, shot.Width, shot.Height));
+					Assert.Equal(System.Drawing.Color.FromArgb(45, 45, 45).ToArgb(), shot.GetPixel(shot.Width / 2, shot.Height / 2).ToArgb());
+				}
 
 				Assert.True(setup.Apply());
 				setup.ControlHide();

@@ -293,7 +293,7 @@ namespace Dalledor.Imaging
 		/// Under mono gdi32 is libgdiplus, which has no SetStretchBltMode or StretchDIBits: the
 		/// fragment is drawn through GDI+ from a bitmap of it, with the modes the GDI+ renderer uses.
 		/// </summary>
-		private static void DrawMatrixGdiPlus(Graphics graphics, IImageMatrix matrix, Rectangle srcRect, Rectangle destRect, bool smooth)
+		internal static void DrawMatrixGdiPlus(Graphics graphics, IImageMatrix matrix, Rectangle srcRect, Rectangle destRect, bool smooth)
 		{
 			using (Bitmap bitmap = matrix.TryCreateBitmap(srcRect))
 			{

@@ -1176,6 +1176,12 @@ namespace Dalledor.Widgets
 			{
 				return false;
 			}
+
+			// mono's user32 has no ScrollWindowEx: there the moved child is repainted instead.
+			if (DpiSystemInformation.IsMono)
+			{
+				return false;
+			}
 			
 			// we need scroll only of currently presented controls
 			if (Host == null || Host.Control == null || Host.Control.IsHandleCreated == false ||

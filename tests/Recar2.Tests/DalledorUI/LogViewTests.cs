@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
@@ -60,7 +61,7 @@ namespace Recar2.Tests.DalledorUI
 		}
 
 		// The view reads its DPI when it is made and when it lays out its rows, and paints each
-		// row's background and the space under the rows before their text.
+		// row's background and the space under the rows before their text; shown, it scrolls.
 		[Fact]
 		public void LogViewIsMadeAndPaintsTheBackgroundOfEveryRow()
 		{
@@ -77,6 +78,21 @@ namespace Recar2.Tests.DalledorUI
 
 				Assert.All(Enumerable.Range(0, 80), y => Assert.Equal(255, bitmap.GetPixel(2, y).A));
 				Assert.Equal(view.BackColor.ToArgb(), bitmap.GetPixel(2, 79).ToArgb());
+
+				// Shown, it scrolls up a row for a wheel notch, and paints again.
+				using (var form = new Form())
+				{
+					view.Parent = form;
+					form.Show();
+					for (int i = 0; i < 8; i++)
+						sink.Post(new LogEvent(Level.Info, "camera " + i, null, "test"));
+					Application.DoEvents();
+					typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(view, new object[] { new MouseEventArgs(MouseButtons.None, 0, 10, 10, 120) });
+					Application.DoEvents();
+					view.DrawToBitmap(bitmap, new Rectangle(0, 0, 120, 80));
+					Assert.Equal(255, bitmap.GetPixel(2, 79).A);
+				}
 			}
 		}
 

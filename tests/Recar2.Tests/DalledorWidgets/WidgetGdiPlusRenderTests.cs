@@ -41,7 +41,7 @@ namespace Recar2.Tests.DalledorWidgets
 		}
 
 		[Fact]
-		public void ScrollViewPaintsItsBackgroundAndScrollBarsThroughGdiPlus()
+		public void ScrollViewPaintsItsBackgroundAndScrollBarsThroughGdiPlusAndScrolls()
 		{
 			using (var control = new Control())
 			using (var context = new GdiPlusRenderContext(control))
@@ -63,6 +63,21 @@ namespace Recar2.Tests.DalledorWidgets
 				Assert.Equal(colors.Background.ToArgb(), bitmap.GetPixel(84, 1).ToArgb());
 				Assert.Equal(colors.ArrowNormal.ToArgb(), bitmap.GetPixel(91, 8).ToArgb());
 				Assert.Equal(colors.Background.ToArgb(), bitmap.GetPixel(84, 40).ToArgb());
+			}
+
+			// Shown in a host, it scrolls its content (a moved child, repainted).
+			using (var form = new Form())
+			using (var host = new WidgetHostControl { Size = new Size(100, 100), Parent = form })
+			using (var bitmap = new Bitmap(100, 100))
+			{
+				var view = new ScrollViewWidget { BackColor = Color.FromArgb(0, 128, 0), Size = new Size(100, 100) };
+				view.Content = new RectangleWidget { Size = new Size(300, 300), BackColor = Color.Blue };
+				host.Widget = view;
+				form.Show();
+				view.VerticalScrollbar.Value = 50;
+				Application.DoEvents();
+				host.DrawToBitmap(bitmap, new Rectangle(0, 0, 100, 100));
+				Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(40, 40).ToArgb());
 			}
 		}
 

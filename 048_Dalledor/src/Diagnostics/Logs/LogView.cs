@@ -1317,8 +1317,8 @@ namespace Dalledor.Diagnostics.Logs
 
 		/// <summary>
 		/// Scrolls the pixels already drawn by dy, positive meaning down, and invalidates only the
-		/// strips that open up. When nothing drawn would remain visible, the whole area is
-		/// repainted.
+		/// strips that open up. When nothing drawn would remain visible, or under mono (whose user32
+		/// has no ScrollWindowEx), the whole area is repainted.
 		/// </summary>
 		private void ScrollY(int dy)
 		{
@@ -1329,7 +1329,7 @@ namespace Dalledor.Diagnostics.Logs
 			var bottomEmptyZone = Math.Min(_listLength * _itemHeight, _clientArea.Height);
 			var t = _clientArea.Y + dy;
 			var b = t + bottomEmptyZone;
-			if (b <= _clientArea.Y || t >= _clientArea.Bottom)
+			if (b <= _clientArea.Y || t >= _clientArea.Bottom || GraphicsExtensions.IsMono)
 			{
 				Invalidate(_clientArea);
 				return;

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using Dalledor.Framework;
+using Dalledor.Imaging.GdiPlus;
 using Native;
 using Dalledor.Verify;
 using Dalledor.Widgets;
@@ -342,12 +343,7 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 		{
 			if (_imageData.Format == ImageDataFormat.Y8)
 			{
-				var palette = bitmap.Palette;
-				for (int i = 0; i < 256; i++)
-				{
-					palette.Entries[i] = Color.FromArgb(i, i, i);
-				}
-				bitmap.Palette = palette;
+				bitmap.Palette = bitmap.PixelFormat.GetDefaultPalette();
 			}
 			var state = graphics.Save();
 			graphics.InterpolationMode = options.Smooth && source.Size != target.Size ? InterpolationMode.HighQualityBilinear : InterpolationMode.NearestNeighbor;

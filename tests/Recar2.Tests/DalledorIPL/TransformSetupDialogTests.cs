@@ -33,7 +33,7 @@ namespace Recar2.Tests.DalledorIPL
 				while (widgets.Length > 0)
 				{
 					foreach (var content in widgets.OfType<ImageAndDoubleTextContentWidget>())
-						yield return content.TextSource2.Value;
+						yield return content.TextSource1.Value + " " + content.TextSource2.Value;
 					widgets = widgets.SelectMany(w => w.Children).ToArray();
 				}
 				foreach (var text in TabTexts(child))
@@ -62,13 +62,13 @@ namespace Recar2.Tests.DalledorIPL
 				frames.Publish(frame, new MetadataContainer());
 			}
 
-			for (int i = 0; i < 100 && !TabTexts(form).Contains("20x40"); i++)
+			for (int i = 0; i < 100 && !TabTexts(form).Contains("Transformed 20x40"); i++)
 			{
 				Application.DoEvents();
 				Thread.Sleep(50);
 			}
-			// The original tab gives the frame's size, the transformed tab the turned size.
-			Assert.Equal(new[] { "40x20", "20x40" }, TabTexts(form).ToArray());
+			// The original tab gives its name and the frame's size, the transformed tab the turned size.
+			Assert.Equal(new[] { "Original 40x20", "Transformed 20x40" }, TabTexts(form).ToArray());
 			var preview = Hosts(form).Single(h => h.Widget is ImageDataDisplayWidget);
 			using var bitmap = new Bitmap(preview.Width, preview.Height);
 			preview.DrawToBitmap(bitmap, preview.ClientRectangle);

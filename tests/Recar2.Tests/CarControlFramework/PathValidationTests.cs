@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using CarControl.Framework;
 using Xunit;
 
@@ -35,6 +37,17 @@ namespace Recar2.Tests.CarControlFramework
             string longDirectory = Path.Combine(Path.GetTempPath(), new string('d', 250));
             Assert.Equal(PathValidationError.DirectoryPathIsTooLong, Utility.ValidateAbsolutePath(longDirectory, false));
             Assert.Equal(PathValidationError.DirectoryPathIsTooLong, Utility.ValidateAbsolutePath(Path.Combine(longDirectory, "a"), true));
+        }
+
+        [Fact]
+        public void EveryErrorButNoneHasItsOwnMessage()
+        {
+            Assert.Null(Utility.GetErrorMessage(PathValidationError.None));
+            var messages = Enum.GetValues(typeof(PathValidationError)).Cast<PathValidationError>()
+                .Where(error => error != PathValidationError.None).Select(Utility.GetErrorMessage).ToArray();
+            // A message the locale lacks comes back as its id.
+            Assert.All(messages, message => Assert.DoesNotContain("PathValidationError", message));
+            Assert.Equal(messages.Length, messages.Distinct().Count());
         }
     }
 }

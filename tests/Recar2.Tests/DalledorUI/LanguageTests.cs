@@ -1,5 +1,7 @@
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using System.Windows.Forms;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
@@ -58,6 +60,23 @@ namespace Recar2.Tests.DalledorUI
 			}
 			Assert.Equal("The licence file is not found.",
 				new ProtectionException(ProtectionErrorCode.LicenseFileNotFound).DisplayMessage);
+		}
+
+		private static string Words(string text) =>
+			Regex.Replace(Regex.Replace(text, "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])|(?<=[A-Za-z])(?=[0-9])", " "), "[^A-Za-z0-9]+", " ").Trim().ToLowerInvariant();
+
+		[Fact]
+		public void NoEnglishStringIsADesignerNameOrAnIdInWords()
+		{
+			using var stream = typeof(BaseSetupForm).Assembly.GetManifestResourceStream("Recar2.Parts.Locale(en-US).xml");
+			var idsInWords = XDocument.Load(stream).Descendants("String")
+				.Where(s => Words((string)s.Attribute("Id")) is var id && Words(s.Value) is var text && text.Length > 0 && (
+					// "%label23%" of a designer shown as "Label 23", "Page 1", "Label 30 tip"
+					Regex.IsMatch(text, "[0-9]") && id.EndsWith(text) ||
+					// a message, title or tip that is its id in words
+					text == id && Regex.IsMatch(id, " (message|text|title|caption|tip|description|hint)$|^(tip|msg) ")))
+				.Select(s => (string)s.Parent.Attribute("Id") + "." + (string)s.Attribute("Id"));
+			Assert.Empty(idsInWords);
 		}
 	}
 }

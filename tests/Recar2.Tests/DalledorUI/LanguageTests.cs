@@ -73,8 +73,8 @@ namespace Recar2.Tests.DalledorUI
 				.Where(s => Words((string)s.Attribute("Id")) is var id && Words(s.Value) is var text && text.Length > 0 && (
 					// "%label23%" of a designer shown as "Label 23", "Page 1", "Label 30 tip"
 					Regex.IsMatch(text, "[0-9]") && id.EndsWith(text) ||
-					// a message, title or tip that is its id in words
-					text == id && Regex.IsMatch(id, " (message|text|title|caption|tip|description|hint)$|^(tip|msg) ")))
+					// a message, title, tip, column header or category that is its id in words
+					text == id && Regex.IsMatch(id, " (message|text|title|caption|tip|description|hint|column|category)$|^(tip|msg) ")))
 				.Select(s => (string)s.Parent.Attribute("Id") + "." + (string)s.Attribute("Id"));
 			Assert.Empty(idsInWords);
 		}

@@ -586,7 +586,7 @@ namespace Recar2.Algorithms
                 _candsLine1.Add(new Extremum(cand, sqr));
             }
 
-            // Input and output swap after each pass, so outputList holds the last result. With
+            // Input and output swap after each pass, so inputList holds the last result. With
             // SquareIterations 0 it still holds the unsmoothed values.
             EffectiveList<Extremum> inputList = _candsLine1;
             EffectiveList<Extremum> outputList = _candsLine2;
@@ -602,7 +602,7 @@ namespace Recar2.Algorithms
                 outputList = a;
             }
 
-            EffectiveArray<Extremum> candsLine = outputList.ToArray();
+            EffectiveArray<Extremum> candsLine = inputList.ToArray();
 
             // Index of the reference band's own column within the window.
             int posRel = index / parameters.MinimumQuantityThreshold - start;

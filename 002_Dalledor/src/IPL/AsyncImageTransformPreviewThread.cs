@@ -313,6 +313,7 @@ public class AsyncImageTransformPreviewThread
         var factory = new ImageTransformer(ParametersProvider);
 
         using var transformed = new Reference<ImageData>();
+        using var original = new Reference<ImageData>();
         while (true)
         {
             Monitor.Enter(SyncRoot);
@@ -400,6 +401,10 @@ public class AsyncImageTransformPreviewThread
                             // released and the transformed reference dropped.
                             continue;
                         }
+                        if (_previewOriginal)
+                        {
+                            _current.CopyTo(original);
+                        }
                     }
                     finally
                     {
@@ -407,12 +412,13 @@ public class AsyncImageTransformPreviewThread
                     }
                     // With PreviewOriginal, the current source is shown, even though a transform
                     // has just been computed.
-                    _imageSubscriptions.Publish(PreviewOriginal? _current: transformed, _frameMetadata);
+                    _imageSubscriptions.Publish(original.HasValue ? original : transformed, _frameMetadata);
                     TransformedImageSize = transformed.Value.Size;
                 }
                 finally
                 {
                     transformed.UnreferenceValue();
+                    original.UnreferenceValue();
                 }
                 continue;
             }

@@ -174,23 +174,23 @@ namespace Dalledor.IPL
             // Every field follows the active check box. The resize pair is set again from its own
             // check box afterwards.
             EnableAll(_chkActive.Checked);
-            _txtSkosY.Value = (decimal)configuration.ShearY;
-            _txtSkosX.Value = (decimal)configuration.ShearX;
-            _txtSdvigY.Value = (decimal)configuration.OffsetY;
-            _txtSdvigX.Value = (decimal)configuration.OffsetX;
-            _txtMashtabY.Value = (decimal)configuration.ScaleY;
-            _txtMashtabX.Value = (decimal)configuration.ScaleX;
-            _txtK1.Value = (decimal)configuration.K1;
-            _txtK2.Value = (decimal)configuration.K2;
-            _txtAngle.Value = (decimal)configuration.Angle;
-            _txtCenterX.Value = configuration.CenterX;
-            _txtCenterY.Value = configuration.CenterY;
-            _txtResizeHeight.Value = configuration.ResizeHeight;
-            _txtResizeWidth.Value = configuration.ResizeWidth;
-            _txtCutTop.Value = configuration.CutTop;
-            _txtCutLeft.Value = configuration.CutLeft;
-            _txtCutRight.Value = configuration.CutRight;
-            _txtCutBottom.Value = configuration.CutBottom;
+            _txtSkosY.Value = Clamp(_txtSkosY, (decimal)configuration.ShearY);
+            _txtSkosX.Value = Clamp(_txtSkosX, (decimal)configuration.ShearX);
+            _txtSdvigY.Value = Clamp(_txtSdvigY, (decimal)configuration.OffsetY);
+            _txtSdvigX.Value = Clamp(_txtSdvigX, (decimal)configuration.OffsetX);
+            _txtMashtabY.Value = Clamp(_txtMashtabY, (decimal)configuration.ScaleY);
+            _txtMashtabX.Value = Clamp(_txtMashtabX, (decimal)configuration.ScaleX);
+            _txtK1.Value = Clamp(_txtK1, (decimal)configuration.K1);
+            _txtK2.Value = Clamp(_txtK2, (decimal)configuration.K2);
+            _txtAngle.Value = Clamp(_txtAngle, (decimal)configuration.Angle);
+            _txtCenterX.Value = Clamp(_txtCenterX, configuration.CenterX);
+            _txtCenterY.Value = Clamp(_txtCenterY, configuration.CenterY);
+            _txtResizeHeight.Value = Clamp(_txtResizeHeight, configuration.ResizeHeight);
+            _txtResizeWidth.Value = Clamp(_txtResizeWidth, configuration.ResizeWidth);
+            _txtCutTop.Value = Clamp(_txtCutTop, configuration.CutTop);
+            _txtCutLeft.Value = Clamp(_txtCutLeft, configuration.CutLeft);
+            _txtCutRight.Value = Clamp(_txtCutRight, configuration.CutRight);
+            _txtCutBottom.Value = Clamp(_txtCutBottom, configuration.CutBottom);
             _chkResize.Checked = configuration.NeedResize;
             _updating = false;
             UpdateImage();
@@ -198,6 +198,11 @@ namespace Dalledor.IPL
             // refreshes the preview. It then sets the two resize fields' enabled state from the
             // check box, after EnableAll has run.
             _Resize_CheckedChanged(null, null);
+        }
+
+        private static decimal Clamp(NumericUpDown control, decimal value)
+        {
+            return System.Math.Max(control.Minimum, System.Math.Min(control.Maximum, value));
         }
 
         protected override void InternalControlShow()

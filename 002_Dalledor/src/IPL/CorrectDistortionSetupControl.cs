@@ -141,23 +141,23 @@ public partial class CorrectDistortionSetupControl : CommonSetupControl {
 			try {
 				_chkActive.Checked = configuration.IsActive;
 				EnableAll(_chkActive.Checked);
-				_txtSkosY.Value = (decimal) configuration.ShearY;
-				_txtSkosX.Value = (decimal) configuration.ShearX;
-				_txtSdvigY.Value = configuration.OffsetY;
-				_txtSdvigX.Value = configuration.OffsetX;
-				_txtMagnifyY.Value = (decimal) configuration.ScaleY;
-				_txtMagnifyX.Value = (decimal) configuration.ScaleX;
-				_txtK1.Value = (decimal) configuration.K1;
-				_txtK2.Value = (decimal) configuration.K2;
-				_txtAngle.Value = (decimal) configuration.Angle;
-				_txtCenterX.Value = configuration.CenterX;
-				_txtCenterY.Value = configuration.CenterY;
-				_txtResizeHeight.Value = configuration.ResizeHeight;
-				_txtResizeWidth.Value = configuration.ResizeWidth;
-				_txtCutTop.Value = configuration.CutTop;
-				_txtCutLeft.Value = configuration.CutLeft;
-				_txtCutRight.Value = configuration.CutRight;
-				_txtCutBottom.Value = configuration.CutBottom;
+				_txtSkosY.Value = Clamp(_txtSkosY, (decimal) configuration.ShearY);
+				_txtSkosX.Value = Clamp(_txtSkosX, (decimal) configuration.ShearX);
+				_txtSdvigY.Value = Clamp(_txtSdvigY, configuration.OffsetY);
+				_txtSdvigX.Value = Clamp(_txtSdvigX, configuration.OffsetX);
+				_txtMagnifyY.Value = Clamp(_txtMagnifyY, (decimal) configuration.ScaleY);
+				_txtMagnifyX.Value = Clamp(_txtMagnifyX, (decimal) configuration.ScaleX);
+				_txtK1.Value = Clamp(_txtK1, (decimal) configuration.K1);
+				_txtK2.Value = Clamp(_txtK2, (decimal) configuration.K2);
+				_txtAngle.Value = Clamp(_txtAngle, (decimal) configuration.Angle);
+				_txtCenterX.Value = Clamp(_txtCenterX, configuration.CenterX);
+				_txtCenterY.Value = Clamp(_txtCenterY, configuration.CenterY);
+				_txtResizeHeight.Value = Clamp(_txtResizeHeight, configuration.ResizeHeight);
+				_txtResizeWidth.Value = Clamp(_txtResizeWidth, configuration.ResizeWidth);
+				_txtCutTop.Value = Clamp(_txtCutTop, configuration.CutTop);
+				_txtCutLeft.Value = Clamp(_txtCutLeft, configuration.CutLeft);
+				_txtCutRight.Value = Clamp(_txtCutRight, configuration.CutRight);
+				_txtCutBottom.Value = Clamp(_txtCutBottom, configuration.CutBottom);
 				_chkResize.Checked = configuration.NeedResize;
 			}
 			catch (ArgumentOutOfRangeException ex) {
@@ -171,6 +171,10 @@ public partial class CorrectDistortionSetupControl : CommonSetupControl {
 			// and calls Modify. It also sets the resize fields' Enabled state to follow the
 			// checkbox, overriding what EnableAll just set.
 			_Resize_CheckedChanged(null, null);
+		}
+
+		private static decimal Clamp(NumericUpDown control, decimal value) {
+			return Math.Max(control.Minimum, Math.Min(control.Maximum, value));
 		}
 
 		protected override void InternalControlShow() {

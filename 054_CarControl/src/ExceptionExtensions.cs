@@ -47,6 +47,7 @@ namespace CarControl
                             yield return inner;
                         }
                     }
+                    exception = null;
                 }
                 else
                 {

@@ -39,7 +39,7 @@ namespace Dalledor.IPL
                 yield return exception;
 
                 // An aggregate's inner exceptions are walked depth first, each with its own chain,
-                // and the loop stays on the aggregate after its children.
+                // and the loop ends after its children.
                 if (exception is AggregateException ae)
                 {
                     foreach (var i in ae.InnerExceptions)
@@ -49,6 +49,7 @@ namespace Dalledor.IPL
                             yield return j;
                         }
                     }
+                    exception = null;
                 }
                 else
                 {

@@ -44,6 +44,7 @@ namespace CarControl
                     foreach (var innerException in aggregate.InnerExceptions)
                         foreach (var ie in innerException.AsEnumerable())
                             yield return ie;
+                    exception = null;
                 }
                 else
                 {

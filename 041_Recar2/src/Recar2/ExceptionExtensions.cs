@@ -55,6 +55,7 @@ namespace Recar2
                             yield return item;
                         }
                     }
+                    exception = null;
                 }
                 else
                 {

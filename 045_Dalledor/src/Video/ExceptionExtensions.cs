@@ -35,6 +35,7 @@ namespace Dalledor.Video
                         foreach (var ex in innerException.AsEnumerable())
                             yield return ex;
                     }
+                    exception = null;
                 }
                 else
                 {

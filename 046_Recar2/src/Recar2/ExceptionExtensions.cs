@@ -47,6 +47,7 @@ namespace Recar2
                             yield return ex;
                         }
                     }
+                    exception = null;
                 }
                 else
                 {

@@ -282,7 +282,7 @@ namespace Dalledor.IPL
     {
       IPreviewImageSource previewImageSource;
       // A tab missing from the map, such as a null selection, clears the source.
-      this.PreviewImageSource = this._previewSources.TryGetValue(this._previewSourceSelector.SelectedTab, out previewImageSource) ? previewImageSource : (IPreviewImageSource) null;
+      this.PreviewImageSource = (object) this._previewSourceSelector.SelectedTab != null && this._previewSources.TryGetValue(this._previewSourceSelector.SelectedTab, out previewImageSource) ? previewImageSource : (IPreviewImageSource) null;
     }
 
     /// <summary>

@@ -70,6 +70,8 @@ namespace Dalledor.IPL
                     else if (_transformGroupSelector.SelectedTab == _colorTab)
                         ActiveTabPage = _pnlColor;
                 };
+                if (_geometryTab == null)
+                    ActiveTabPage = _pnlColor;
             }
         }
 

@@ -103,7 +103,7 @@ namespace Dalledor.IPL
 
         protected override void InternalControlShow()
         {
-            if(_source != null)
+            if(_source != null && !_chlStopVideo.Checked)
             {
                 _source.AttachMatrix(_matrix);
                 _source.MatrixUpdated += OnPreviewMatrixUpdated;
@@ -307,7 +307,11 @@ namespace Dalledor.IPL
                     _histImage.Invalidate();
                 }
             });
-            invoker();
+
+            if (_histImage.InvokeRequired)
+                _histImage.BeginInvoke(invoker);
+            else
+                invoker();
         }
 
         private void OnKeyDown(object sender, KeyEventArgs e)

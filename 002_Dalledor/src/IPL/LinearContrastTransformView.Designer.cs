@@ -132,7 +132,7 @@ internal partial class LinearContrastTransformView
         // 
         // _numX0
         // 
-        _numX0.Increment = new decimal(new int[] { 1, 0, 0, 65536 });
+        _numX0.Increment = new decimal(new int[] { 1, 0, 0, 0 });
         _numX0.Location = new Point(25, 35);
         _numX0.Maximum = new decimal(new int[] { 255, 0, 0, 0 });
         _numX0.Name = "_numX0";
@@ -143,7 +143,7 @@ internal partial class LinearContrastTransformView
         // _numXn
         // 
         _numXn.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-        _numXn.Increment = new decimal(new int[] { 1, 0, 0, 65536 });
+        _numXn.Increment = new decimal(new int[] { 1, 0, 0, 0 });
         _numXn.Location = new Point(360, 35);
         _numXn.Maximum = new decimal(new int[] { 255, 0, 0, 0 });
         _numXn.Name = "_numXn";

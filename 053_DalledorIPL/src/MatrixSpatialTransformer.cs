@@ -102,7 +102,7 @@ namespace Dalledor.IPL
 		Position2[] _inside;
 		Position2[] _right;
 		Position2[] _bottom;
-		Position2? _rightBottom;
+		Position2[] _rightBottom;
 
 		/// <summary>
 		/// Применить преобразование.
@@ -123,7 +123,7 @@ namespace Dalledor.IPL
 			List<Position2> inside = new List<Position2>( );
 			List<Position2> right = new List<Position2>( );
 			List<Position2> bottom = new List<Position2>( );
-			_rightBottom = null;
+			List<Position2> rightBottom = new List<Position2>( );
 
 			for ( var y = 0; y < _transform.Height; ++y )
 			{
@@ -172,7 +172,7 @@ namespace Dalledor.IPL
 					{
 						if ( y0 == _transform.Height - 1 )
 						{
-							_rightBottom = p2;
+							rightBottom.Add( p2 );
 						}
 						else
 						{
@@ -194,6 +194,7 @@ namespace Dalledor.IPL
 			_inside = inside.ToArray( );
 			_right = right.ToArray( );
 			_bottom = bottom.ToArray( );
+			_rightBottom = rightBottom.ToArray( );
 		}
 
 		/// <summary>
@@ -333,9 +334,8 @@ namespace Dalledor.IPL
 				r[p.OutputOffset] = (Byte) ( ( value +  value1 ) >> 16 );
 			}
 
-			if ( _rightBottom != null )
+			foreach ( Position2 p in _rightBottom )
 			{
-				Position2 p = _rightBottom.Value;
 				Int32 inputOffset = p.InputOffset;
 				Int32 value = ( p.SRB * rm[inputOffset] );
 
@@ -418,9 +418,8 @@ namespace Dalledor.IPL
 				r[p.OutputOffset] = color;
 			}
 
-			if ( _rightBottom != null )
+			foreach ( Position2 p in _rightBottom )
 			{
-				Position2 p = _rightBottom.Value;
 				Color24 c00 = rm[p.InputOffset];
 
 				color.B = (Byte) ( ( c00.B * p.SRB ) >> 16 );

@@ -40,6 +40,11 @@ namespace Dalledor.IPL
         private MatrixSpatialTransformer.Position2? _rightBottom;
 
         /// <summary>
+        /// Все позиции в правом нижнем углу изображения.
+        /// </summary>
+        private MatrixSpatialTransformer.Position2[] _rightBottomAll;
+
+        /// <summary>
         /// Применяемая матрица позиций.
         /// </summary>
         public TransformData TransformData { get; private set; }
@@ -196,6 +201,7 @@ namespace Dalledor.IPL
             var inside = new List<MatrixSpatialTransformer.Position2>();
             var right = new List<MatrixSpatialTransformer.Position2>();
             var bottom = new List<MatrixSpatialTransformer.Position2>();
+            var rightBottom = new List<MatrixSpatialTransformer.Position2>();
             // Cleared here because an earlier transform may have set it, and the loop assigns it
             // only when a point lands in the corner cell.
             _rightBottom = null;
@@ -240,7 +246,10 @@ namespace Dalledor.IPL
                             if (ty != TransformData.Height - 1)
                                 right.Add(position2);
                             else
+                            {
                                 _rightBottom = position2;
+                                rightBottom.Add(position2);
+                            }
                         }
                         else
                         {
@@ -258,6 +267,7 @@ namespace Dalledor.IPL
             _inside = inside.ToArray();
             _right = right.ToArray();
             _bottom = bottom.ToArray();
+            _rightBottomAll = rightBottom.ToArray();
         }
 
         /// <summary>
@@ -372,9 +382,8 @@ namespace Dalledor.IPL
                 var values1 = position2.SRB * data2[num5] + position2.SLB * data2[num5 + 1];
                 data1[position2.OutputOffset] = (byte)(values1 >> 16);
             }
-            if (_rightBottom.HasValue)
+            foreach (var position2 in _rightBottomAll)
             {
-                var position2 = _rightBottom.Value;
                 var num5 = position2.InputOffset;
                 // The corner cell has no neighbour inside the image, so only SRB is applied.
                 var num3 = position2.SRB * data2[num5];
@@ -452,9 +461,8 @@ namespace Dalledor.IPL
                 color24E.R = (byte)(color24_1.R * srb + color24_2.R * slb >> 16);
                 data1[position2.OutputOffset] = color24E;
             }
-            if (_rightBottom.HasValue)
+            foreach (var position2 in _rightBottomAll)
             {
-                var position2 = _rightBottom.Value;
                 var srb = position2.SRB;
                 var inputOffset = position2.InputOffset;
                 Color24 color24_1 = data2[inputOffset];

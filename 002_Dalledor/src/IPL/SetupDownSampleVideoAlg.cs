@@ -59,7 +59,10 @@ namespace Dalledor.IPL
         protected override void InternalSetDefaults()
         {
             _configuration.SetDefaults();
-            InternalUpdateControl();
+            _chNeedDownSample.Checked = _configuration.IsDownsampleEnabled;
+            _chkSmoothing.Checked = _configuration.IsNeedSmoothing;
+            _chkContrast.Checked = _configuration.IsNeedContrast;
+            _numSmoothKoef.Value = _configuration.SmoothCoef;
         }
 
         protected override bool InternalApply()

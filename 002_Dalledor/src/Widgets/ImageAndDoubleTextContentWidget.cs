@@ -113,7 +113,7 @@ namespace Dalledor.Widgets
 
         /// <summary>
         /// Width is the icon, a 2-pixel gap when there is text, and the wider of the two text
-        /// lines; height is the tallest single item, not the sum of both lines.
+        /// lines; height is the taller of the icon and the text lines stacked together.
         /// </summary>
         private void AutoResize()
         {
@@ -139,13 +139,14 @@ namespace Dalledor.Widgets
                 }
 
                 int w = 0;
+                int h = 0;
 
                 if (text1 != null)
                 {
                     var s = TextRenderer.MeasureText(text1, SystemFonts.MessageBoxFont);
 
                     w = Math.Max(w, s.Width);
-                    height = Math.Max(s.Height, height);
+                    h += s.Height;
                 }
 
                 if (text2 != null)
@@ -153,10 +154,11 @@ namespace Dalledor.Widgets
                     var s = TextRenderer.MeasureText(text2, SystemFonts.MessageBoxFont);
 
                     w = Math.Max(w, s.Width);
-                    height = Math.Max(s.Height, height);
+                    h += s.Height;
                 }
 
                 width += w;
+                height = Math.Max(h, height);
             }
 
             Size = new Size(width, height);

@@ -11,8 +11,9 @@ namespace Dalledor.Video.Controls
 		/// </summary>
 		private static Bitmap LoadBitmap(string name) {
 			var fileName = "Dalledor.Video.Controls.Resources." + name + ".png";
-			using(var stream = typeof(Resources).Assembly.GetManifestResourceStream(fileName) ?? throw new Exception("Resource '" + fileName + "' not found.")) {
-				return new Bitmap(stream);
+			using(var stream = typeof(Resources).Assembly.GetManifestResourceStream(fileName) ?? throw new Exception("Resource '" + fileName + "' not found."))
+			using(var source = new Bitmap(stream)) {
+				return new Bitmap(source);
 			}
 		}
 

@@ -15,7 +15,8 @@ namespace Dalledor.Widgets
         {
             using Stream stream = typeof(Images).Assembly
                 .GetManifestResourceStream("Dalledor.IPL.UI.Transform.UI.Images." + name)!;
-            return new Bitmap(stream);
+            using Bitmap source = new Bitmap(stream);
+            return new Bitmap(source);
         }
 
         public static Image Close { get; } = LoadBitmap("close.png");

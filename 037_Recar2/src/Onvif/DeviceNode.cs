@@ -178,9 +178,11 @@ namespace Recar2.Onvif
 
 			using (var response = await request.GetResponseAsync().ConfigureAwait(false))
 			using (var stream = response.GetResponseStream())
+			using (var source = new Bitmap(stream))
 			{
-				// The Bitmap is returned without disposing; ownership passes to UpdateSnapshot.
-				return new Bitmap(stream);
+				// A copy is returned, as the source needs its stream; ownership passes to
+				// UpdateSnapshot.
+				return new Bitmap(source);
 			}
 		}
 

@@ -18,7 +18,8 @@ internal static class Utility
             // The null-forgiving operator hides a missing resource; a wrong name fails at first
             // use, not here.
             using (var stream = typeof(Utility).Assembly.GetManifestResourceStream(resourceName)!)
-                return (Bitmap)Image.FromStream(stream);
+            using (var source = Image.FromStream(stream))
+                return new Bitmap(source);
         }, false);
     }
 }

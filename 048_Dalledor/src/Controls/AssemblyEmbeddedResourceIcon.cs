@@ -50,8 +50,9 @@ namespace Dalledor.Controls
 				if (!_icons.TryGetValue(size, out var icon))
 				{
 					using (Stream stream = _assembly.GetManifestResourceStream(string.Format(_nameFormat, size)))
+					using (Bitmap source = stream != null ? new Bitmap(stream) : null)
 					{
-						icon = stream != null ? new Bitmap(stream) : null;
+						icon = source != null ? new Bitmap(source) : null;
 					}
 					_icons.Add(size, icon);
 				}

@@ -19,9 +19,10 @@ namespace Dalledor.Diagnostics {
                 if (stream == null)
                     return null;
 
-                // The bitmap is built while the stream is still open, before the using block
-                // disposes it.
-                return new Bitmap(stream);
+                // The bitmap is copied while the stream is still open, so it does not need the
+                // stream that the using block disposes.
+                using (Bitmap source = new Bitmap(stream))
+                    return new Bitmap(source);
             }
         }
     }

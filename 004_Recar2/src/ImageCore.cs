@@ -26,11 +26,6 @@ namespace Recar2
 		/// channel 0 when it is not a video channel, is processed without any transform.
 		/// </summary>
 		private readonly Dictionary<int, ImageTransformer> _imageTransformers;
-		/// <summary>
-		/// A single buffer is shared by all channels for the transformed image. It is released
-		/// after each use.
-		/// </summary>
-		private readonly Reference<ImageData> _transformedImageDataReference;
 
 		/// <summary>
 		/// The keys mark the channels that are being processed now. The value is never read.
@@ -46,7 +41,6 @@ namespace Recar2
 		public ImageCore(ImageCoreInitializationParameters parameters = null)
 			: base(parameters ?? new ImageCoreInitializationParameters())
 		{
-			_transformedImageDataReference = new Reference<ImageData>();
 			_imageTransformers = new Dictionary<int, ImageTransformer>(_kernel.VideoChannels.Count);
 
 			foreach (var vchannel in _kernel.VideoChannels)
@@ -62,7 +56,6 @@ namespace Recar2
 				item.Dispose();
 
 			_imageTransformers.Clear();
-			_transformedImageDataReference.Dispose();
 		}
 
 		#region Image
@@ -97,6 +90,7 @@ namespace Recar2
 
 				if (_imageTransformers.ContainsKey(channelNum))
 				{
+					using (var transformedImageDataReference = new Reference<ImageData>())
 					using (var dataRef = ((ImageMatrix<byte>)matrix).LockData())
 					using (var refDataRef = Reference.FromInstance(dataRef))
 					{
@@ -104,13 +98,11 @@ namespace Recar2
 
 						try
 						{
-							result = _imageTransformers[channelNum].Transform(refDataRef.Value, _transformedImageDataReference, _kernel.ImageDataAllocator);
+							result = _imageTransformers[channelNum].Transform(refDataRef.Value, transformedImageDataReference, _kernel.ImageDataAllocator);
 						}
 						catch
 						{
-							// On failure the shared buffer is released so the next call starts
-							// with it empty.
-							_transformedImageDataReference.UnreferenceValue();
+							transformedImageDataReference.UnreferenceValue();
 							throw;
 						}
 
@@ -120,12 +112,12 @@ namespace Recar2
 						{
 							try
 							{
-								return _kernel.ProcessImage(new Matrix(_transformedImageDataReference.Value), channelNum, cancellationToken);
+								return _kernel.ProcessImage(new Matrix(transformedImageDataReference.Value), channelNum, cancellationToken);
 							}
 							finally
 							{
-								// The shared buffer is released even if the kernel call throws.
-								_transformedImageDataReference.UnreferenceValue();
+								// The transformed image is released even if the kernel call throws.
+								transformedImageDataReference.UnreferenceValue();
 							}
 						}
 					}
@@ -180,6 +172,7 @@ namespace Recar2
 
 				if (_imageTransformers.ContainsKey(channelNum))
 				{
+					using (var transformedImageDataReference = new Reference<ImageData>())
 					using (var dataRef = ((ImageMatrix<byte>)matrix).LockData())
 					using (var refDataRef = Reference.FromInstance(dataRef))
 					{
@@ -187,11 +180,11 @@ namespace Recar2
 
 						try
 						{
-							result = _imageTransformers[channelNum].Transform(refDataRef.Value, _transformedImageDataReference, _kernel.ImageDataAllocator);
+							result = _imageTransformers[channelNum].Transform(refDataRef.Value, transformedImageDataReference, _kernel.ImageDataAllocator);
 						}
 						catch
 						{
-							_transformedImageDataReference.UnreferenceValue();
+							transformedImageDataReference.UnreferenceValue();
 							throw;
 						}
 
@@ -199,11 +192,11 @@ namespace Recar2
 						{
 							try
 							{
-								return _kernel.ProcessImageByVariants(new Matrix(_transformedImageDataReference.Value), channelNum, cancellationToken).ToArray();
+								return _kernel.ProcessImageByVariants(new Matrix(transformedImageDataReference.Value), channelNum, cancellationToken).ToArray();
 							}
 							finally
 							{
-								_transformedImageDataReference.UnreferenceValue();
+								transformedImageDataReference.UnreferenceValue();
 							}
 						}
 					}

@@ -65,10 +65,11 @@ namespace Recar2.Imaging
             {
                 case ".bmp":
                 case ".png":
-                // ".jpeg" maps to "JPEG" while ".jpg" is rejected here, the reverse of
-                // FindByExtension.
+                // ".jpeg" maps to "JPEG"; ".jpg" maps to the same format.
                 case ".jpeg":
                     return extension.StartsWith( "." ) ? extension.Substring( 1 ).ToUpper() : extension.ToUpper();
+                case ".jpg":
+                    return "JPEG";
                 default:
                     throw new InvalidOperationException("Non supported file format.");
             }

@@ -201,7 +201,7 @@ namespace Recar2
                 new GetAndSetSettingValueStorage<ZoneSearchMethod>(
                                                                    () => FromInternal(_recogStencilSettings.ZoneSearchMethod.Value),
                                                                    val => _recogStencilSettings.ZoneSearchMethod.Value = ToInternal(val)),
-                "ProcessStrategy", "ProcessStrategy", null, true, FromInternal(RecogStencilAlgParameters.Defaults.ZoneSearchMethod));
+                "ZoneSearchMethod", "ZoneSearchMethod", null, true, FromInternal(RecogStencilAlgParameters.Defaults.ZoneSearchMethod));
                 
                 ProcessStrategy = new EnumSetting<ProcessingStrategy>(
                     new GetAndSetSettingValueStorage<ProcessingStrategy>(

@@ -166,10 +166,10 @@ namespace Recar2.Core
 			_knownPlatesListProvider.Enabled		= parameters.KnownPlateListEnabled;
 
 			// When the configured history length changes, the queue is trimmed to it at once with
-			// nothing expired, because MaxValue makes every unfrozen entry count as expired.
+			// nothing expired, because MinValue makes no entry count as expired.
 			if (parameters.DecisionHistoryLength != _lastDecisionHistoryLength)
 			{
-				ForgetDecisions(DateTime.MaxValue, parameters.DecisionHistoryLength);
+				ForgetDecisions(DateTime.MinValue, parameters.DecisionHistoryLength);
 				_lastDecisionHistoryLength	= parameters.DecisionHistoryLength;
 			}
 
@@ -257,7 +257,7 @@ namespace Recar2.Core
 
 			if (parameters.DecisionHistoryLength != _lastDecisionHistoryLength)
 			{
-				ForgetDecisions(DateTime.MaxValue, parameters.DecisionHistoryLength);
+				ForgetDecisions(DateTime.MinValue, parameters.DecisionHistoryLength);
 				_lastDecisionHistoryLength	= parameters.DecisionHistoryLength;
 			}
 

@@ -97,9 +97,9 @@ namespace Recar2.Core {
 									}
 								}
 								else if (_thread != null) {
-									// Wakes the worker so it sees the non-positive delay and
-									// returns; clearing the field lets a later positive delay
-									// start a fresh thread.
+									// Wakes the worker so it sees it is no longer the current
+									// worker and returns; clearing the field lets a later
+									// positive delay start a fresh thread.
 									Monitor.Pulse(SyncRoot);
 									_thread = null;
 								}
@@ -164,14 +164,14 @@ namespace Recar2.Core {
 				Monitor.Enter(SyncRoot);
 
 				try {
-					if (IsDisposed || _delay <= TimeSpan.Zero) {
+					if (IsDisposed || _delay <= TimeSpan.Zero || _thread != Thread.CurrentThread) {
 						return;
 					}
 
 					while (_queue.Count == 0) {
 						Monitor.Wait(SyncRoot);
 
-						if (IsDisposed) {
+						if (IsDisposed || _thread != Thread.CurrentThread) {
 							return;
 						}
 					}

@@ -52,8 +52,8 @@ namespace Recar2.Core.FramePresets
 
         #region Static
         /// <summary>
-        /// Called on the frame thread when the cycle moves to a new preset, so the settings take
-        /// effect for the frames that follow.
+        /// Called when the cycle moves to a new preset or restarts at the first one, so the
+        /// settings take effect for the frames that follow.
         /// </summary>
         protected abstract void ApplyPreset(Preset preset);
 
@@ -105,6 +105,11 @@ namespace Recar2.Core.FramePresets
         {
             UpdatePresetControllerParameters();
             UpdateAutoAdjustmentStatus();
+
+            if (IsVideoSourceStarted)
+            {
+                ApplyFirstPreset();
+            }
 
             ParametersChanged?.Invoke(this, e);
         }
@@ -260,6 +265,10 @@ namespace Recar2.Core.FramePresets
                 if (Parameters.IsAutoAdjustment && IsVideoSourceStarted)
                 {
                     SetBrightnessСheckTimerState(BrightnessСheckTimerState.On);
+                    if (VideoSourceMode == PresetVideoSourceMode.All)
+                    {
+                        VideoSourceMode = PresetVideoSourceMode.Auto;
+                    }
                     Log.Info("On PresetVideoSource brightness check is on");
                     Log.Info($"Check interval = {Parameters.AutoAdjustmentInterval}, Number of check frames = {Parameters.NumberOfCheckFrames}");
                     Log.Info($"Number of active presets = {Parameters.NumberOfActivePresets}, Lower limit brightness = {Parameters.LowerLimitBrightness}, Upper limit brightness = {Parameters.UpperLimitBrightness}");
@@ -276,6 +285,7 @@ namespace Recar2.Core.FramePresets
 
                 Log.Info("On PresetVideoSource brightness check is off");
                 SetBrightnessСheckTimerState(BrightnessСheckTimerState.Off);
+                VideoSourceMode = PresetVideoSourceMode.All;
                 // Leaving auto mode returns to group 0, so a later auto start does not reuse a
                 // stale shifted group.
                 PresetController.SetDefaultActivePresetsGroup();
@@ -404,9 +414,23 @@ namespace Recar2.Core.FramePresets
                 case PresetVideoSourceMode.Init:
                     // During initialization each group is measured in turn through
                     // _presetGroupIndex.
-                    return PresetController.PresetsGroups[_presetGroupIndex].Presets;
+                    if (_presetGroupIndex < PresetController.PresetsGroups.Count)
+                    {
+                        return PresetController.PresetsGroups[_presetGroupIndex].Presets;
+                    }
+                    break;
             }
             return PresetController.ActivePresetsGroup.Presets;
+        }
+
+        private void ApplyFirstPreset()
+        {
+            var presets = GetPresets();
+
+            if (presets != null && presets.Count > 0)
+            {
+                ApplyPreset(presets[0]);
+            }
         }
 
         /// <summary>
@@ -444,6 +468,7 @@ namespace Recar2.Core.FramePresets
             if (Parameters.IsAutoAdjustment)
             {
                 VideoSourceMode = PresetVideoSourceMode.Init;
+                ApplyFirstPreset();
                 Log.Info($"Initialization started. VideoSourceMode = {VideoSourceMode}");
 
                 await InitializePresets().ConfigureAwait(false);
@@ -459,6 +484,7 @@ namespace Recar2.Core.FramePresets
             else
             {
                 VideoSourceMode = PresetVideoSourceMode.All;
+                ApplyFirstPreset();
             }
 
             UpdateAutoAdjustmentStatus();
@@ -517,6 +543,7 @@ namespace Recar2.Core.FramePresets
         {
             if (!IsDisposed)
             {
+                BrightnessСheckTimer.Dispose();
                 // Stops frames before the allocator they are published with is released.
                 _imagesSubscription.Dispose();
                 _imageDataAllocator.Dispose();

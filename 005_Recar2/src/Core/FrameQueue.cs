@@ -132,7 +132,7 @@ namespace Recar2.Core
                     return FrameQueueEnqueueResult.Suspended;
                 }
 
-                while (_queue.Count >= _capacity)
+                while (_queue.Count > 0 && _queue.Count >= _capacity)
                 {
                     ReturnEntry(_queue.Dequeue());
                     result = FrameQueueEnqueueResult.AddedWithOverflow;

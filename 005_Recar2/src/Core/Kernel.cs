@@ -721,6 +721,10 @@ namespace Recar2.Core
 						State = KernelState.Started;
 					}
 				}
+				else
+				{
+					startOperation.TryCancel();
+				}
 			}
 		}
 

@@ -85,32 +85,49 @@ namespace Recar2.Core
         /// </returns>
         public bool TryAddEvent(T eventArgs, EventArgPriority argPriority)
         {
+            bool runNow = false;
             lock(_syncRoot)
             {
                 if (IsDisposed)
                     return false;
                 
-                // When a slot is free the event runs on the calling thread, still inside the lock,
+                // When a slot is free the event runs on the calling thread, after the lock is released,
                 // and blocks until it and any queued events drained after it have finished.
                 if (_executingMethodsCount < _maxConcurrency)
                 {
                     _executingMethodsCount++;
-                    Execute(eventArgs);
-                    return true;
+                    runNow = true;
                 }
-
-                // Capacity 0 means nothing is ever queued, so an event is accepted only if it can
-                // run at once.
-                if (_queue.Count >= _maxCapacity)
-                    return false;
+                else
+                {
+                    // Capacity 0 means nothing is ever queued, so an event is accepted only if it can
+                    // run at once.
+                    if (_queue.Count >= _maxCapacity)
+                        return false;
                 
-                // Low-priority events are refused once the queue holds more than 70% of capacity,
-                // for example more than 7 items when capacity is 10, which keeps the remaining
-                // room for higher priorities.
-                if (argPriority == EventArgPriority.Low && _queue.Count > 0.7 * _maxCapacity)
-                    return false;
+                    // Low-priority events are refused once the queue holds more than 70% of capacity,
+                    // for example more than 7 items when capacity is 10, which keeps the remaining
+                    // room for higher priorities.
+                    if (argPriority == EventArgPriority.Low && _queue.Count > 0.7 * _maxCapacity)
+                        return false;
                 
-                _queue.Enqueue(eventArgs);
+                    _queue.Enqueue(eventArgs);
+                }
+            }
+            if (runNow)
+            {
+                try
+                {
+                    Execute(eventArgs);
+                }
+                catch
+                {
+                    lock (_syncRoot)
+                    {
+                        _executingMethodsCount--;
+                    }
+                    throw;
+                }
             }
             return true;
         }
@@ -133,24 +150,28 @@ namespace Recar2.Core
         /// <param name="ar">Экземпляр <typeparamref name="T"/>, оповещающий о событии.</param>
         private void OnCompleted(T ar)
         {
-            // Runs without the lock, but the lock is normally held by the thread that waits on
-            // this task.
+            // Runs without the lock; the queue and counter are accessed under the lock below.
             _onCompleted?.Invoke(ar);
 
-            if (IsDisposed)
+            T next;
+            lock (_syncRoot)
             {
-                _executingMethodsCount--;
-                return;
-            }
+                if (IsDisposed)
+                {
+                    _executingMethodsCount--;
+                    return;
+                }
 
-            if (_queue.Count == 0)
-            {
-                _executingMethodsCount--;
-                return;
+                if (_queue.Count == 0)
+                {
+                    _executingMethodsCount--;
+                    return;
+                }
+                next = _queue.Dequeue();
             }
             // Each completion pulls the next queued item, so one running slot drains the queue in
             // FIFO order before its counter is released.
-            Execute(_queue.Dequeue());
+            Execute(next);
         }
         
         /// <summary>

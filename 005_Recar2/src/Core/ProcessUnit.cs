@@ -249,7 +249,9 @@ namespace Recar2.Core
             {
                 // Taking the state out atomically means only one caller cancels it; the worker
                 // thread disposes it on exit, so it is not disposed here.
-                Interlocked.Exchange(ref _threadState, null)?.Cancel();
+                var threadState = Interlocked.Exchange(ref _threadState, null);
+                threadState?.Cancel();
+                threadState?.Thread.Join();
 
                 _compositeAlgorithm.Dispose();
 
@@ -273,11 +275,11 @@ namespace Recar2.Core
 
         public void Deinit()
         {
+            Stop();
+
             _recognizedEventArgsQueue.Dispose();
 
             PhasesFactory?.Deinit();
-
-            Stop();
 
             IsInitialized = false;
         }

@@ -40,6 +40,8 @@ namespace Recar2.Core {
                     return GetLocalizedString(nameof(ProcessUnitStage.Recognition));
                 case ProcessUnitStage.Decision:
                     return GetLocalizedString(nameof(ProcessUnitStage.Decision));
+                case ProcessUnitStage.VehicleTypeClassification:
+                    return GetLocalizedString(nameof(ProcessUnitStage.VehicleTypeClassification));
                 case ProcessUnitStage.Unknown:
                     return GetLocalizedString(nameof(ProcessUnitStage.Unknown));
                 // A value outside the listed members falls back to the same string as Unknown

@@ -609,8 +609,8 @@ namespace Recar2.Core {
 			}
 
 			// The started state is read before the old source is detached, so capture on the new
-			// source resumes only if processing was already running.
-			var isVideoChannelStarted = ProcessUnit?.IsStarted == true;
+			// source resumes only if the channel or its processing was already running.
+			var isVideoChannelStarted = IsWorking || ProcessUnit?.IsStarted == true;
 			if (ImageSource != null) {
 				DetachFromImageSource(ImageSource);
 			}

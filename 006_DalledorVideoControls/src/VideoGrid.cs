@@ -615,6 +615,14 @@ namespace Dalledor.Video.Controls
             /// </summary>
             public void Dispose()
             {
+                if (Hdc != IntPtr.Zero && CurrentPen != IntPtr.Zero)
+                {
+                    SetNullPen();
+                }
+                if (Hdc != IntPtr.Zero && CurrentBrush != IntPtr.Zero)
+                {
+                    SetNullBrush();
+                }
                 DeleteObject(ref NormalPen);
                 DeleteObject(ref NormalBrush);
                 DeleteObject(ref SelectedPen);

@@ -141,15 +141,18 @@ namespace Dalledor.Video.Controls
 							? Native.Macro.RGB(27, 27, 28)
 							: Native.Macro.RGB(45, 45, 48));
 
+					var oldPen = Native.Gdi32.SelectObject(hdc, borderPen);
+					var oldBrush = Native.Gdi32.SelectObject(hdc, fillBrush);
+
 					try
 					{
-						Native.Gdi32.SelectObject(hdc, borderPen);
-						Native.Gdi32.SelectObject(hdc, fillBrush);
 						Native.Gdi32.Rectangle(hdc, location.X, location.Y, location.X + Width, location.Y + Height);
 					}
 					finally
 					{
-						// The pen and brush are deleted while still selected into the DC.
+						// The previous pen and brush are selected back before these are deleted.
+						Native.Gdi32.SelectObject(hdc, oldBrush);
+						Native.Gdi32.SelectObject(hdc, oldPen);
 						Native.Gdi32.DeleteObject(borderPen);
 						Native.Gdi32.DeleteObject(fillBrush);
 					}

@@ -368,8 +368,7 @@ namespace Dalledor.Video.IPConf
                 if (!Advance(tokenName.Length + 1))
                     return null;
 
-                // Only quoted values are accepted. An unquoted value such as algorithm=MD5 yields
-                // null.
+                // Both quoted values and unquoted tokens such as algorithm=MD5 are accepted.
                 if (CurrentChar == '\"')
                 {
                     if (!Advance(1))
@@ -400,7 +399,25 @@ namespace Dalledor.Video.IPConf
                     return result;
                 }
                 else
-                    return null;
+                {
+                    var start = Offset;
+                    while (CurrentChar != ',' && Advance(1))
+                    {
+                    }
+
+                    var result = String.Substring(start, Offset - start).TrimEnd();
+
+                    if (Offset < String.Length && Advance(1))
+                    {
+                        while (CurrentChar == ' ')
+                        {
+                            if (!Advance(1))
+                                break;
+                        }
+                    }
+
+                    return result;
+                }
             }
         }
     }
@@ -444,15 +461,21 @@ namespace Dalledor.Video.IPConf
             if (!tokenizer.Advance("Digest ".Length))
                 return null;
 
-            // Parameters are read in this fixed order. A parameter that is absent is skipped, but
-            // one that appears out of order stops all the lookups after it from matching.
-            var realm = tokenizer.TryReadTokenValue("realm");
-            var domain = tokenizer.TryReadTokenValue("domain");
-            var nonce = tokenizer.TryReadTokenValue("nonce");
-            var opaque = tokenizer.TryReadTokenValue("opaque");
-            var stale = tokenizer.TryReadTokenValue("stale");
-            var algorithm = tokenizer.TryReadTokenValue("algorithm");
-            var qop = tokenizer.TryReadTokenValue("qop");
+            // Parameters are read repeatedly until no lookup makes progress, so they may appear
+            // in any order. A parameter that is absent is skipped.
+            string realm = null, domain = null, nonce = null, opaque = null, stale = null, algorithm = null, qop = null;
+            int offset;
+            do
+            {
+                offset = tokenizer.Offset;
+                realm = realm ?? tokenizer.TryReadTokenValue("realm");
+                domain = domain ?? tokenizer.TryReadTokenValue("domain");
+                nonce = nonce ?? tokenizer.TryReadTokenValue("nonce");
+                opaque = opaque ?? tokenizer.TryReadTokenValue("opaque");
+                stale = stale ?? tokenizer.TryReadTokenValue("stale");
+                algorithm = algorithm ?? tokenizer.TryReadTokenValue("algorithm");
+                qop = qop ?? tokenizer.TryReadTokenValue("qop");
+            } while (tokenizer.Offset != offset);
 
             return new DigestRequestAuthHeader(realm,
                 ParseDomains(domain),

@@ -511,6 +511,15 @@ namespace Dalledor.Video.IPConf
 			private ListView ListView { get; }
 
 			/// <summary>
+			/// Removes all devices collected so far.
+			/// </summary>
+			public void Clear()
+			{
+				_controllers.Clear();
+				ListView.Items.Clear();
+			}
+
+			/// <summary>
 			/// Invoked when a new device is found.
 			/// </summary>
 			/// <param name="value">Value indicating the success of a scan</param>
@@ -798,6 +807,7 @@ namespace Dalledor.Video.IPConf
 
 			using (ActiveTaskContext context = new ActiveTaskContext())
 			{
+				_detectedDevices.Clear();
 				Task<IReadOnlyList<IAddressScanResult>> task = _networkScanner.ScanAsync(
 					new[] { range },
 					new AddressScanAuth(Context.Username, Context.Password),

@@ -244,6 +244,7 @@ namespace Dalledor.Video.IPConf {
             // stays valid for the whole scan, and ActiveTask is cleared before disposal, so Cancel
             // is never called on a disposed source.
             using (var activeTaskContext = new ActiveTaskContext()) {
+                _detectedDevices.Clear();
                 var task = _networkScanner.ScanAsync(
                     new[] { scanRange }, 
                     auth,
@@ -619,6 +620,11 @@ namespace Dalledor.Video.IPConf {
             }
 
             private ListView ListView { get; }
+
+            public void Clear() {
+                _controllers.Clear();
+                this.ListView.Items.Clear();
+            }
 
             private void OnFoundDevice(IAddressScanResult value) {
                 if (this.ListView.IsDisposed) {

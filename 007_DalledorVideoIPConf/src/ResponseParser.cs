@@ -92,7 +92,7 @@ namespace Dalledor.Video.IPConf
             var i = header.IndexOf(':');
             var name = header.Substring(0, i);
             var value = header.Substring(i + 2);
-            if (_headers == null) _headers = new Dictionary<string, List<string>>();
+            if (_headers == null) _headers = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
             if (!_headers.TryGetValue(name, out var list))
             {
                 list = new List<string>();

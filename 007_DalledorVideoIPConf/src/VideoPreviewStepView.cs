@@ -812,6 +812,13 @@ namespace Dalledor.Video.IPConf
         {
             if (disposing)
             {
+                // Deactivating closes the running source and detaches the frame handler.
+                ActiveController = null;
+                foreach (var controller in _controllers)
+                {
+                    controller.ExceptionChanged -= OnControllerExceptionChanged;
+                    controller.Selector.CheckedChanged -= OnCaptureMethodCheckedChanged;
+                }
                 _fpsCounter.Dispose();
                 _notificationService.Dispose();
                 components?.Dispose();

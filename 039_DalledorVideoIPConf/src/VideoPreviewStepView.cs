@@ -492,8 +492,13 @@ namespace Dalledor.Video.IPConf
         {
             if (disposing)
             {
-                // The controllers' video sources are not disposed here; only the counter, the
-                // notification service and the designer components are.
+                // Deactivating closes the running source and detaches the frame handler.
+                ActiveController = null;
+                foreach (var controller in _controllers)
+                {
+                    controller.ExceptionChanged -= OnControllerExceptionChanged;
+                    controller.Selector.CheckedChanged -= OnCaptureMethodCheckedChanged;
+                }
                 _fpsCounter.Dispose();
                 _notificationService.Dispose();
                 components?.Dispose();

@@ -50,7 +50,7 @@ namespace Recar2.Algorithms
 			if (reqMinSize.Width < minSize.Width || reqMinSize.Height < minSize.Height)
 			{
 				var minScale = Utility.GetScale(minSize, minRealSize);
-				var size = maxRealSize.ApplyScale(maxScale);
+				var size = maxRealSize.ApplyScale(minScale);
 				yield return new ExtScale(minScale, minRealSize, size);
 			}
 		}

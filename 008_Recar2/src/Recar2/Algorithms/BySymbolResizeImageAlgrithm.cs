@@ -59,7 +59,7 @@ namespace Recar2.Algorithms
             if (reqMinSize.Width < minSize.Width || reqMinSize.Height < minSize.Height)
             {
                 var scale = Utility.GetScale(minSize, minRealSize);
-                var size = maxRealSize.ApplyScale(maxScale);
+                var size = maxRealSize.ApplyScale(scale);
                 yield return new ExtScale(scale, minRealSize, size);
             }
         }

@@ -44,9 +44,10 @@ namespace Recar2.Algorithms
             // size using integer division. For example, 100x25 and 104x26 average to 102x25.
             if (Utility.GetScale(convenientSize, realSize1).ApproximatelyEquals(Utility.GetScale(convenientSize, realSize2)))
             {
+                var avgScale = Utility.GetScale(convenientSize, new Size((realSize1.Width + realSize2.Width) / 2, (realSize1.Height + realSize2.Height) / 2));
                 yield return new ExtScale(
-                    Utility.GetScale(convenientSize, new Size((realSize1.Width + realSize2.Width) / 2, (realSize1.Height + realSize2.Height) / 2)),
-                    minRealZone, maxRealZone);
+                    avgScale,
+                    minRealZone.ApplyScale(avgScale), maxRealZone.ApplyScale(avgScale));
                 yield break;
             }
 

@@ -125,13 +125,13 @@ namespace Dalledor.Network.AsyncSocket
     {
       if( Disposed ) return;
 
+      _waitConnectionsDisposing.Reset();
+
       IEnumerable<ISocketConnection> connections = GetConnections();
 
       if( ! connections.Any() ) return;
 
       int loopIdx = 0;
-
-      _waitConnectionsDisposing.Reset();
 
       foreach( ISocketConnection connection in connections )
       {
@@ -207,7 +207,7 @@ namespace Dalledor.Network.AsyncSocket
 
       connection.Connected = false;
 
-      connection.Socket.Shutdown( SocketShutdown.Send );
+      if( connection.Socket.Connected ) connection.Socket.Shutdown( SocketShutdown.Send );
     }
 
     // May be called repeatedly
@@ -756,9 +756,10 @@ namespace Dalledor.Network.AsyncSocket
       {
          if( connection.PacketSize != 0 ) return;
 
-         if( readBytes < PACKET_HEADER_SIZE )
+         if( args.Offset - connection.PacketOffset + readBytes < PACKET_HEADER_SIZE )
          {
             Log.WarnFormat( "Неполный заголовок: {0} байт.", readBytes );
+            return;
          }
 
          connection.PacketSize = BitConverter.ToInt32( args.Buffer, connection.PacketOffset );

@@ -55,7 +55,8 @@ namespace Dalledor.Network.AsyncSocket
                 }
                 else
                 {
-                    connection.PacketOffset = args.Offset + 4 + packetSize;
+                    connection.PacketOffset = connection.PacketOffset + 4 + packetSize;
+                    args.SetBuffer(connection.PacketOffset, bufferSize - connection.PacketOffset);
                     ReadPacket(connection, args, tail);
                 }
             }

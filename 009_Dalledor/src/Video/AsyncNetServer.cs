@@ -53,6 +53,12 @@ namespace Dalledor.Video
         public void Stop()
         {
             _server.Stop();
+
+            lock (_connectionEvents)
+            {
+                foreach (EventWaitHandle handle in _connectionEvents.Values)
+                    handle.Set();
+            }
         }
 
         public void Send(TPack pack)
@@ -91,7 +97,12 @@ namespace Dalledor.Video
         {
             lock (_connectionEvents)
             {
-                _connectionEvents.Remove(connection);
+                EventWaitHandle handle;
+                if (_connectionEvents.TryGetValue(connection, out handle))
+                {
+                    _connectionEvents.Remove(connection);
+                    handle.Set();
+                }
             }
         }
 

@@ -67,6 +67,8 @@ namespace Dalledor.Video
             if (_state == VideoSourceState.Closed)
                 return;
 
+            Stop();
+
             _state = VideoSourceState.Closed;
         }
 

@@ -128,6 +128,9 @@ namespace Dalledor.Video
 
         public void Close()
         {
+            if (State != VideoSourceState.Idle)
+                Stop();
+
             var handler = Closed;
             if (handler != null)
             {

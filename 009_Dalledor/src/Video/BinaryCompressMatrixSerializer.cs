@@ -20,7 +20,7 @@ namespace Dalledor.Video
                 var timeStamp = BitConverter.GetBytes(answer.Pack.TimeStamp.ToBinary());
                 stream.Write(timeStamp, 0, timeStamp.Length);
                 Compressor.Compress(stream, answer.Pack.Matrix);
-                return stream.GetBuffer();
+                return stream.ToArray();
             }
         }
 

@@ -25,7 +25,7 @@ namespace Dalledor.Video
                 var matrixCompressor = Compressor.InnerCompressors.FirstOrDefault(c => c.Info.Equals(answer.CompressorInfo));
 
                 Compressor.Compress(stream, answer.Pack.Matrix, matrixCompressor);
-                return stream.GetBuffer();
+                return stream.ToArray();
             }
         }
 

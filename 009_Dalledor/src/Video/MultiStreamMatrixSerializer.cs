@@ -28,7 +28,7 @@ namespace Dalledor.Video
                 var matrixCompressor = Compressor.InnerCompressors.FirstOrDefault(c => c.Info.Equals(answer.CompressorInfo));
 
                 Compressor.Compress(stream, pack.Matrix, matrixCompressor);
-                return stream.GetBuffer();
+                return stream.ToArray();
             }
         }
 

@@ -47,7 +47,8 @@ namespace Dalledor.Video.MultiStream
             MultiStreamVideoSource videoSurface;
             lock (_sources)
             {
-                videoSurface = _sources[pack.StreamId];
+                if (!_sources.TryGetValue(pack.StreamId, out videoSurface))
+                    return;
             }
             videoSurface.SendMatrixPack(args.Pack);
         }

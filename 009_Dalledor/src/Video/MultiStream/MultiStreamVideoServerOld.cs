@@ -75,11 +75,14 @@ namespace Dalledor.Video.MultiStream
 
 				EventWaitHandle handle;
 
-				if (!_events.TryGetValue(pack.StreamId, out handle))
+				lock (_events)
 				{
-					// One auto-reset handle per stream id, made on that stream's first frame.
-					handle = new AutoResetEvent(false);
-					_events.Add(pack.StreamId, handle);
+					if (!_events.TryGetValue(pack.StreamId, out handle))
+					{
+						// One auto-reset handle per stream id, made on that stream's first frame.
+						handle = new AutoResetEvent(false);
+						_events.Add(pack.StreamId, handle);
+					}
 				}
 
 				handle.Set();
@@ -88,7 +91,11 @@ namespace Dalledor.Video.MultiStream
 
 			public int Wait()
 			{
-				var events = _events.Values.ToArray();
+				EventWaitHandle[] events;
+				lock (_events)
+				{
+					events = _events.Values.ToArray();
+				}
 
 				// Before any frame arrives, no handles exist, so this returns -1 without blocking.
 				if (events.Length == 0)
@@ -98,7 +105,11 @@ namespace Dalledor.Video.MultiStream
 
 				var index = WaitHandle.WaitAny(events);
 				var handle = events[index];
-				var id = _events.First(pair => pair.Value == handle).Key;
+				int id;
+				lock (_events)
+				{
+					id = _events.First(pair => pair.Value == handle).Key;
+				}
 
 				return id;
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Net;
 using System.Windows.Forms;
 using Dalledor.Controls;
 using Dalledor.Localization;
@@ -33,8 +34,11 @@ namespace Dalledor.Video
             if (_source != null)
             {
                 _updating = true;
-                _txtIP.Value = _source.ClientIPEndPoint.Address;
-                _numNetSourcePort.Value = _source.ClientIPEndPoint.Port;
+                if (_source.ClientIPEndPoint != null)
+                {
+                    _txtIP.Value = _source.ClientIPEndPoint.Address;
+                    _numNetSourcePort.Value = _source.ClientIPEndPoint.Port;
+                }
                 _updating = false;
             }
         }
@@ -46,6 +50,8 @@ namespace Dalledor.Video
                 var state = _source.State;
                 _source.Stop();
 
+                if (_source.ClientIPEndPoint == null)
+                    _source.ClientIPEndPoint = new IPEndPoint(_txtIP.Value, Convert.ToInt32(_numNetSourcePort.Value));
                 _source.ClientIPEndPoint.Address = _txtIP.Value;
                 _source.ClientIPEndPoint.Port = Convert.ToInt32(_numNetSourcePort.Value);
 
@@ -126,7 +132,7 @@ namespace Dalledor.Video
             // _numNetSourcePort
             // 
             _numNetSourcePort.Location = new Point(193, 4);
-            _numNetSourcePort.Maximum = new decimal(new int[] { 999999, 0, 0, 0 });
+            _numNetSourcePort.Maximum = new decimal(new int[] { 65535, 0, 0, 0 });
             _numNetSourcePort.Name = "_numNetSourcePort";
             _numNetSourcePort.Size = new Size(94, 20);
             _numNetSourcePort.TabIndex = 17;

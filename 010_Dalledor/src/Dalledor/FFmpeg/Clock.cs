@@ -121,7 +121,7 @@ public partial class Clock
                     return;
                 }
 
-                if (!_isPaused)
+                if (!_isPaused && _serialProvider.Serial == _serial)
                 {
                     // Rebases the clock at the old speed before switching, so time already elapsed
                     // is not rescaled by the new speed.

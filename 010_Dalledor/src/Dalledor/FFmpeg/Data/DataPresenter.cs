@@ -123,7 +123,7 @@ namespace Dalledor.FFmpeg.Data {
         private TimeSpan TimeToPresentation(TimeSpan presentationTimestamp) {
             var time = presentationTimestamp.Ticks - _clockState.Time.Ticks;
             if (_clockState.Speed != 1d) {
-                time = (long)(time * _clockState.Speed);
+                time = (long)(time / _clockState.Speed);
             }
             time -= _renderTime.Ticks;
             return new TimeSpan(time);

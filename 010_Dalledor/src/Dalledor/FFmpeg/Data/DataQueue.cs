@@ -131,10 +131,10 @@ namespace Dalledor.FFmpeg.Data {
 
                 _windex = (_windex + 1) % _entries.Length;
                 Count++;
-                // Only the transition from empty to one item can release a waiting consumer, so a
-                // single pulse is enough.
+                // Only the transition from empty to one item can release a waiting consumer, so
+                // every waiter is woken at that point.
                 if (Count == 1) {
-                    Monitor.Pulse(SyncRoot);
+                    Monitor.PulseAll(SyncRoot);
                 }
             }
             return FrameEnqueueResult.Success;
@@ -172,7 +172,7 @@ namespace Dalledor.FFmpeg.Data {
                 _windex = (_windex + 1) % _entries.Length;
                 Count++;
                 if (Count == 1) {
-                    Monitor.Pulse(SyncRoot);
+                    Monitor.PulseAll(SyncRoot);
                 }
             }
             return FrameEnqueueResult.Success;
@@ -196,7 +196,7 @@ namespace Dalledor.FFmpeg.Data {
 
             // Only the transition from full to one free slot can release a blocked producer.
             if (Count == (_entries.Length - 1)) {
-                Monitor.Pulse(SyncRoot);
+                Monitor.PulseAll(SyncRoot);
             }
         }
 

@@ -62,8 +62,8 @@ public static partial class Library
     }
 
     /// <summary>
-    /// Converts a timestamp in timeBase units to microseconds. Example: 90 ticks at 1/90000 rescale
-    /// as 90 * 90000 / (1000000 * 1) = 8.1, giving 8 or 9 by the native rounding, about 1000 us.
+    /// Converts a timestamp in microseconds to timeBase units. Example: 1000 us at 1/90000 rescale
+    /// as 1000 * 90000 / (1000000 * 1) = 90 ticks.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static long RescaleTimestamp(long timestamp, Rational timeBase) => Mathematics.Rescale(timestamp,

@@ -151,10 +151,10 @@ namespace Dalledor.FFmpeg
                 _entries[_windex].SetData(frame, packetInfo, (flags & FrameEnqueueFlags.MoveReference) == FrameEnqueueFlags.MoveReference);
                 _windex = (_windex + 1) % _entries.Length;
                 ++Count;
-                // Only the transition from empty can have a reader waiting, so one pulse is
-                // enough.
+                // Only the transition from empty can have a reader waiting, so every waiting
+                // reader is woken then.
                 if (Count == 1)
-                    Monitor.Pulse(SyncRoot);
+                    Monitor.PulseAll(SyncRoot);
 
                 return FrameEnqueueResult.Success;
             }
@@ -195,9 +195,10 @@ namespace Dalledor.FFmpeg
 
             entry.Frame.MoveReferenceTo(frame);
 
-            // Only the transition from full can have a writer waiting.
+            // Only the transition from full can have a writer waiting, so every waiting
+            // writer is woken then.
             if (Count == _entries.Length - 1)
-                Monitor.Pulse(SyncRoot);
+                Monitor.PulseAll(SyncRoot);
         }
 
         private unsafe DequeueStatus DequeueCore(AVFrame* frame, PacketInfoContainer packetInfoContainer, bool block)

@@ -91,10 +91,10 @@ public sealed unsafe class SubtitleQueue : IDisposable
             _windex = (_windex + 1) % _entries.Length;
             _count++;
 
-            // Only the empty-to-one transition can have a consumer waiting, so a single Pulse is
-            // enough.
+            // Only the empty-to-one transition can have a consumer waiting, so every waiting
+            // consumer is woken then.
             if (_count == 1)
-                Monitor.Pulse(_syncRoot);
+                Monitor.PulseAll(_syncRoot);
 
             return FrameEnqueueResult.Success;
         }
@@ -126,7 +126,7 @@ public sealed unsafe class SubtitleQueue : IDisposable
             _count++;
 
             if (_count == 1)
-                Monitor.Pulse(_syncRoot);
+                Monitor.PulseAll(_syncRoot);
 
             return FrameEnqueueResult.Success;
         }
@@ -173,9 +173,9 @@ public sealed unsafe class SubtitleQueue : IDisposable
                 entry.PacketInfo.Reset();
 
                 // Only the full-to-one-free transition can have a producer waiting, so only that
-                // case pulses.
+                // case wakes every waiting producer.
                 if (_count == _entries.Length - 1)
-                    Monitor.Pulse(_syncRoot);
+                    Monitor.PulseAll(_syncRoot);
 
                 return DequeueStatus.Success;
             }
@@ -219,7 +219,7 @@ public sealed unsafe class SubtitleQueue : IDisposable
                 entry.PacketInfo.Reset();
 
                 if (_count == _entries.Length - 1)
-                    Monitor.Pulse(_syncRoot);
+                    Monitor.PulseAll(_syncRoot);
 
                 return DequeueStatus.Success;
             }

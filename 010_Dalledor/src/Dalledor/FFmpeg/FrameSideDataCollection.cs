@@ -45,11 +45,10 @@ public partial class FrameSideDataCollection : IReadOnlyList<FrameSideData>
                 throw new ArgumentOutOfRangeException(nameof(index), "Index must be non-negative.");
             if (index >= count)
             {
-                // Any index on an empty collection gives InvalidOperationException rather than
-                // ArgumentOutOfRangeException; for example index 0 with 0 items throws that, while
-                // index 2 with 2 items gives ArgumentOutOfRangeException.
+                // Any index on an empty collection gives ArgumentOutOfRangeException, the same as
+                // an index past the end; for example index 0 with 0 items, or index 2 with 2 items.
                 if (count <= 0)
-                    throw new InvalidOperationException("Collection is empty.");
+                    throw new ArgumentOutOfRangeException(nameof(index), "Collection is empty.");
                 throw new ArgumentOutOfRangeException(nameof(index), "Index must be less than element count.");
             }
 

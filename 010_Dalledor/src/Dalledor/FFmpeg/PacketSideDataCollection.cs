@@ -61,9 +61,9 @@ public abstract unsafe partial class PacketSideDataCollectionBase : IReadOnlyLis
 
             if (index >= count)
             {
-                // An empty collection reports an invalid state rather than a bad index.
+                // An empty collection reports a bad index, the same as an index past the end.
                 if (count <= 0)
-                    throw new InvalidOperationException("Collection is empty.");
+                    throw new ArgumentOutOfRangeException(nameof(index), "Collection is empty.");
 
                 throw new ArgumentOutOfRangeException(nameof(index), "Index must be less than element count.");
             }

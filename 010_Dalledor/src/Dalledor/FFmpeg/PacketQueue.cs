@@ -78,11 +78,10 @@ namespace Dalledor.FFmpeg
             bool result;
             try
             {
-                var wasEmpty = Count == 0;
                 result = EnqueueCore(stream, packet, entryType, timestamp);
-                // Readers only wait while the queue is empty, so only the empty-to-nonempty
-                // transition pulses.
-                if (result && wasEmpty)
+                // Readers only wait while the queue is empty; every added entry pulses so each
+                // one can wake a waiting reader.
+                if (result)
                     Monitor.Pulse(SyncRoot);
             }
             finally

@@ -464,7 +464,10 @@ namespace Dalledor.FFmpeg
             using (var playbackThreadContext = playbackContext.CreatePlaybackThreadContext())
             {
                 if (playbackThreadContext == null)
+                {
+                    playbackContext.NotifyStopped();
                     return;
+                }
 
                 while (!playbackContext.IsStopRequested && playbackThreadContext.Next()) ;
                 // Stop runs before disposal, both when a stop is requested and when Next reports
@@ -666,6 +669,7 @@ namespace Dalledor.FFmpeg
                 // True means this thread has not yet reported a stop since it last ran; it keeps
                 // NotifyStopped to one call per RequestStop.
                 bool stopped = true;
+                int reportedStopGeneration = 0;
 
                 using (var packet = new Packet())
                 {
@@ -683,10 +687,11 @@ namespace Dalledor.FFmpeg
 
                             if (!state.ShouldRun)
                             {
-                                if (stopped)
+                                if (stopped || reportedStopGeneration != state.StopGeneration)
                                 {
                                     state.NotifyStopped();
                                     stopped = false;
+                                    reportedStopGeneration = state.StopGeneration;
                                 }
 
                                 Monitor.Wait(syncRoot);
@@ -854,6 +859,8 @@ namespace Dalledor.FFmpeg
 
                 public bool ShouldRun { get; private set; } = true;
 
+                public int StopGeneration { get; private set; }
+
                 public PlaybackContext PlaybackContext { get; }
 
                 private int ThreadsCount { get; }
@@ -863,6 +870,7 @@ namespace Dalledor.FFmpeg
                     // The count starts over so WaitStop waits for every reader to report again
                     // after this request.
                     ShouldRun = false;
+                    StopGeneration++;
                     _stoppedThreads = 0;
                     Monitor.PulseAll(PlaybackContext.SyncRoot);
                 }
@@ -1089,14 +1097,14 @@ namespace Dalledor.FFmpeg
             protected virtual void OnPlaybackComponentsDisposed() { }
 
             /// <summary>
-            /// Components are disposed first, then the derived cleanup (joining reader threads),
-            /// then inputs, then NotifyStopped, so inputs are not disposed while a reader may still
-            /// use them.
+            /// The derived cleanup (joining reader threads) runs first, then components are disposed,
+            /// then inputs, then NotifyStopped, so neither components nor inputs are disposed while a
+            /// reader may still use them.
             /// </summary>
             protected override void Dispose(bool disposing)
             {
-                PlaybackComponents.Dispose();
                 OnPlaybackComponentsDisposed();
+                PlaybackComponents.Dispose();
                 foreach (var inputContext in InputContexts)
                     inputContext?.Dispose();
 

@@ -30,7 +30,14 @@ public abstract class SpanIOContextCallbacks : IOContextCallbacks
         }
 
         // Чтение пакета
-        return callbacks.ReadPacket(new Span<byte>(buf, buf_size));
+        try
+        {
+            return callbacks.ReadPacket(new Span<byte>(buf, buf_size));
+        }
+        catch (Exception)
+        {
+            return -1;
+        }
     }
 
     private static unsafe int WritePacket(void* opaque, byte* buf, int buf_size)
@@ -43,7 +50,14 @@ public abstract class SpanIOContextCallbacks : IOContextCallbacks
         }
 
         // Запись пакета
-        return callbacks.WritePacket(new ReadOnlySpan<byte>(buf, buf_size));
+        try
+        {
+            return callbacks.WritePacket(new ReadOnlySpan<byte>(buf, buf_size));
+        }
+        catch (Exception)
+        {
+            return -1;
+        }
     }
 
     private static unsafe long Seek(void* opaque, long offset, int whence)
@@ -55,15 +69,22 @@ public abstract class SpanIOContextCallbacks : IOContextCallbacks
             return -1;
         }
 
-        // Валидация запрашиваемых действий
-        if (whence == SEEK_LEN)
+        try
         {
-            return callbacks.GetLength();
-        }
+            // Валидация запрашиваемых действий
+            if (whence == SEEK_LEN)
+            {
+                return callbacks.GetLength();
+            }
 
-        // SEEK_FORCE is a flag bit; it is masked off so the remainder maps onto SeekOrigin, and is
-        // passed separately as force.
-        return callbacks.Seek(offset, (SeekOrigin)(whence & ~SEEK_FORCE), (whence & SEEK_FORCE) != 0);
+            // SEEK_FORCE is a flag bit; it is masked off so the remainder maps onto SeekOrigin, and is
+            // passed separately as force.
+            return callbacks.Seek(offset, (SeekOrigin)(whence & ~SEEK_FORCE), (whence & SEEK_FORCE) != 0);
+        }
+        catch (Exception)
+        {
+            return -1;
+        }
     }
 
     /// <summary>Вызывается при чтении пакетов.</summary>

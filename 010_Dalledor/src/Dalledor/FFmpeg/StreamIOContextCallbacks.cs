@@ -81,7 +81,7 @@ namespace Dalledor.FFmpeg
             Marshal.Copy(new IntPtr(buf), managed_buf, 0, buf_size);
             callbacks.Stream.Write(managed_buf, 0, buf_size);
 
-            // The whole buffer is always reported written. A stream exception is not caught here.
+            // The whole buffer is always reported written.
             return buf_size;
         }
 
@@ -108,14 +108,43 @@ namespace Dalledor.FFmpeg
             }
         }
 
-        private unsafe int ReadPacket(void* opaque, byte* buf, int buf_size) =>
-            ReadCore(this, buf, buf_size);
+        // Called from native code: a stream exception must not escape into the native caller, so
+        // it is reported as an error result of -1.
+        private unsafe int ReadPacket(void* opaque, byte* buf, int buf_size)
+        {
+            try
+            {
+                return ReadCore(this, buf, buf_size);
+            }
+            catch
+            {
+                return -1;
+            }
+        }
 
-        private unsafe int WritePacket(void* opaque, byte* buf, int buf_size) =>
-            WriteCore(this, buf, buf_size);
+        private unsafe int WritePacket(void* opaque, byte* buf, int buf_size)
+        {
+            try
+            {
+                return WriteCore(this, buf, buf_size);
+            }
+            catch
+            {
+                return -1;
+            }
+        }
 
-        private unsafe long Seek(void* opaque, long offset, int whence) =>
-            SeekCore(this, offset, whence);
+        private unsafe long Seek(void* opaque, long offset, int whence)
+        {
+            try
+            {
+                return SeekCore(this, offset, whence);
+            }
+            catch
+            {
+                return -1;
+            }
+        }
 
         protected override void Dispose(bool disposing)
         {

@@ -25,16 +25,45 @@ namespace Dalledor.FFmpeg
 
     public abstract unsafe partial class UnsafeIOContextCallbacks
     {
-        private unsafe int ReadPacket(void* opaque, byte* buf, int buf_size) =>
-            ReadPacket(buf, buf_size);
+        // Called from native code: an exception from an override must not escape into the native
+        // caller, so it is reported as an error result of -1.
+        private unsafe int ReadPacket(void* opaque, byte* buf, int buf_size)
+        {
+            try
+            {
+                return ReadPacket(buf, buf_size);
+            }
+            catch
+            {
+                return -1;
+            }
+        }
 
-        private unsafe int WritePacket(void* opaque, byte* buf, int buf_size) =>
-            WritePacket(buf, buf_size);
+        private unsafe int WritePacket(void* opaque, byte* buf, int buf_size)
+        {
+            try
+            {
+                return WritePacket(buf, buf_size);
+            }
+            catch
+            {
+                return -1;
+            }
+        }
 
-        private unsafe long Seek(void* opaque, long offset, int whence) =>
-            whence != SEEK_LEN
-                ? Seek(offset, (SeekOrigin)(whence & ~SEEK_FORCE), (whence & SEEK_FORCE) != 0)
-                : GetLength();
+        private unsafe long Seek(void* opaque, long offset, int whence)
+        {
+            try
+            {
+                return whence != SEEK_LEN
+                    ? Seek(offset, (SeekOrigin)(whence & ~SEEK_FORCE), (whence & SEEK_FORCE) != 0)
+                    : GetLength();
+            }
+            catch
+            {
+                return -1;
+            }
+        }
 
         /// <summary>
         /// Called to read packet.

@@ -356,9 +356,12 @@ namespace Dalledor.FFmpeg
                                     return PresentFrameResult.Aborted;
                                 if (signalReceived)
                                     continue;
-
-                                _subtitleRenderer.Show(null);
                             }
+
+                            // An end beyond the wait limit, such as one left unknown, keeps the
+                            // subtitle shown until the next one replaces it.
+                            if (delayTimeValue < Int32.MaxValue)
+                                _subtitleRenderer.Show(null);
                         }
 
                         _subtitle.Unreference();
@@ -377,7 +380,7 @@ namespace Dalledor.FFmpeg
             {
                 // Releases the subtitle reference if an early return or exception left one held.
                 if (subtitle_initialized)
-                    _subtitle.Unreference();
+                    _subtitle?.Unreference();
             }
 
             return PresentFrameResult.Success;

@@ -173,11 +173,14 @@ namespace Dalledor.FFmpeg
         {
             Verify.State.IsNotDisposed(this, IsDisposed);
 
-            // Seeks back to the start time with that value as minimum, target and maximum. Frames
-            // already held in the decoder are not flushed here.
+            // Seeks back to the start time with that value as minimum, target and maximum. The
+            // decoder is flushed so that frames already held in it are dropped and it leaves the
+            // drained state.
             long ts = this.InputContext.StartTimeRaw;
             if (!this.InputContext.TrySeek(ts, ts, ts))
                 throw new FFmpegException("Failed to reset stream position");
+
+            _codecContext.FlushBuffers();
 
             _eofReached = false;
         }

@@ -26,6 +26,7 @@ internal sealed class VideoPresenter : IDisposable
 	private bool _isPaused;
 	private bool _step;
 	private bool _hasFrame;
+	private bool _isPresenting;
 
 	public bool AllowFrameDrop { get; set; } = true;
 
@@ -145,7 +146,7 @@ internal sealed class VideoPresenter : IDisposable
 	{
 		var ticks = presentationTimestamp.Ticks - _clockState.Time.Ticks;
 
-		if (_clockState.Speed != 1) ticks = (long)(ticks * _clockState.Speed);
+		if (_clockState.Speed != 1) ticks = (long)(ticks / _clockState.Speed);
 
 		ticks -= _renderTime.Ticks;
 
@@ -159,6 +160,18 @@ internal sealed class VideoPresenter : IDisposable
 		var serial = 0;
 		var isRealtime = false;
 		var next = NextFrameInfo.NotAvailable;
+
+		Monitor.Enter(_syncRoot);
+		try
+		{
+			if (IsDisposed) return PresentFrameResult.Aborted;
+
+			_isPresenting = true;
+		}
+		finally
+		{
+			Monitor.Exit(_syncRoot);
+		}
 
 		try
 		{
@@ -326,7 +339,18 @@ internal sealed class VideoPresenter : IDisposable
 		finally
 		{
 			// Releases a held frame on every exit path, including aborts and exceptions.
-			UnreferenceFrame();
+			Monitor.Enter(_syncRoot);
+			try
+			{
+				UnreferenceFrame();
+				_isPresenting = false;
+
+				if (IsDisposed) Utility.Dispose(ref _frame);
+			}
+			finally
+			{
+				Monitor.Exit(_syncRoot);
+			}
 		}
 	}
 
@@ -373,7 +397,7 @@ internal sealed class VideoPresenter : IDisposable
 			if (IsDisposed) return;
 
 			_clock.Updated -= OnClockUpdated;
-			Utility.Dispose(ref _frame);
+			if (!_isPresenting) Utility.Dispose(ref _frame);
 
 			Monitor.Pulse(_syncRoot);
 

@@ -54,14 +54,14 @@ internal static class RelativeMoveMessage
             {
                 var pt = new XElement(Schema.PanTilt, new[] { new XAttribute(Schema.X, panTiltSpeed.Value.Pan), new XAttribute(Schema.Y, panTiltSpeed.Value.Tilt) });
                 if (panTiltSpeed.Value.Space != null)
-                    pt.Add(new XAttribute(Schema.Space, panTiltSpeed.Value.Space));
+                    pt.Add(new XAttribute(Schema.Space, panTiltSpeed.Value.Space.Uri));
                 speed.Add(pt);
             }
             if (zoomSpeed != null)
             {
                 var z = new XElement(Schema.Zoom, new XAttribute(Schema.X, zoomSpeed.Value.Value));
                 if (zoomSpeed.Value.Space != null)
-                    z.Add(new XAttribute(Schema.Space, zoomSpeed.Value.Space));
+                    z.Add(new XAttribute(Schema.Space, zoomSpeed.Value.Space.Uri));
                 speed.Add(z);
             }
         }

@@ -40,8 +40,10 @@ static class SOAP
             catch
             {
                 // A body that is not XML cannot hold a fault, so the error is treated as
-                // transport-level.
-                return null;
+                // transport-level unless it is a 401.
+                return response.StatusCode == HttpStatusCode.Unauthorized
+                    ? new SoapException(GenericFaults.NotAuthorized, GenericFaults.NotAuthorized.Reason, exc)
+                    : null;
             }
 
             if (resultXdoc is not null)

@@ -14,7 +14,7 @@ namespace Dalledor.Onvif
 		private static readonly XName Subcode = XName.Get("Subcode", XmlNames.SoapEnvelopeNamespace);
 		private static readonly XName Value = XName.Get("Value", XmlNames.SoapEnvelopeNamespace);
 		private static readonly XName Reason = XName.Get("Reason", XmlNames.SoapEnvelopeNamespace);
-		private static readonly XName Details = XName.Get("Reason", XmlNames.SoapEnvelopeNamespace);
+		private static readonly XName Details = XName.Get("Detail", XmlNames.SoapEnvelopeNamespace);
 		private static readonly XName Text = XName.Get("Text", XmlNames.SoapEnvelopeNamespace);
 
 		/// <summary>

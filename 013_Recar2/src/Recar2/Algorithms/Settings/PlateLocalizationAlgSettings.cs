@@ -512,7 +512,7 @@ public sealed class PlateLocalizationAlgSettings
 	/// Коэффициент расширения колонок относительно максимальной ширины номера.
 	/// </summary>
 	[NotNull]
-	public IIntervalSetting<double> ExpandColumnWidth { private get; set; }
+	public IIntervalSetting<double> ExpandColumnWidth { get; }
 
 	#endregion
 

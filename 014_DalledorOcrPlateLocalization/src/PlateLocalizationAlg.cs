@@ -684,8 +684,8 @@ namespace Dalledor.Ocr.PlateLocalization
 
             double height = cand.Min2 - cand.Min1 + 1;
 
-            var searchColumnsStart = startColStatistics / 3;
-            var searchColumnsEnd = (startColStatistics + searchCount) / 3;
+            var searchColumnsStart = startColStatistics / MinimumQuantityThreshold;
+            var searchColumnsEnd = (startColStatistics + searchCount) / MinimumQuantityThreshold;
             if (searchColumnsEnd > _columnCount)
             {
                 searchColumnsEnd = _columnCount;

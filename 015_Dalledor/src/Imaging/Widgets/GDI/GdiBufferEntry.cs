@@ -28,6 +28,8 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 
 	private IntPtr _dib;
 
+	private IntPtr _oldBitmap;
+
 	public object SyncRoot { get; } = new object();
 
 
@@ -120,6 +122,7 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 		{
 			if (_dib != IntPtr.Zero)
 			{
+				Gdi32.SelectObject(_hdc, _oldBitmap);
 				Gdi32.DeleteObject(_dib);
 				_dib = IntPtr.Zero;
 			}
@@ -149,7 +152,7 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 				throw new Win32Exception(Marshal.GetLastWin32Error(), "CreateDIBSection() failed.");
 			}
 			// The new DIB is selected into the memory DC so that the blits read from it.
-			Gdi32.SelectObject(_hdc, _dib);
+			_oldBitmap = Gdi32.SelectObject(_hdc, _dib);
 			_imageData = new ImageData(new ImageDataSlice(pointer, stride), width, height, format);
 		}
 		return _imageData;
@@ -360,6 +363,7 @@ internal sealed class GdiBufferEntry : ImageDataDisplayWidget.IBufferEntry, IDis
 		{
 			if (_dib != IntPtr.Zero)
 			{
+				Gdi32.SelectObject(_hdc, _oldBitmap);
 				Gdi32.DeleteObject(_dib);
 				_dib = IntPtr.Zero;
 			}

@@ -99,6 +99,7 @@ namespace Dalledor.Imaging.Widgets
                 (float)renderBounds.Width / imageSize.Width,
                 (float)renderBounds.Height / imageSize.Height);
             scale += delta * Step;
+            if (scale <= 0) { scale = 1 / MaxScale; }
 
             SetScale(1 / scale, e.X, e.Y);
         }

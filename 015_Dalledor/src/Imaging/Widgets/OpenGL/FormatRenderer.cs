@@ -23,7 +23,7 @@ internal abstract class FormatRenderer
         Program = program;
     }
 
-    protected Size ImageSize { get; private set; }
+    protected Size ImageSize { get; set; }
 
     protected Textures Textures { get; }
 

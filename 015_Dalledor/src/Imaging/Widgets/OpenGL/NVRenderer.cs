@@ -162,6 +162,8 @@ internal sealed class NVRenderer : FormatRenderer
             return false;
         }
 
+        ImageSize = new Size(imageData.Width, imageData.Height);
+
         try
         {
             Program.Render(projectionMatrix, viewport, GetSourceBounds(source), target);

@@ -142,6 +142,7 @@ internal sealed class PlanarYUVRenderer : FormatRenderer
 			Gl.BindTexture(TextureTarget.Texture2D, 0u);
 			return false;
 		}
+		base.ImageSize = new Size(imageData.Width, imageData.Height);
 		try
 		{
 			base.Program.Render(projectionMatrix, viewport, GetSourceBounds(source), target);

@@ -19,7 +19,7 @@ internal sealed class Y16Renderer : PackedRenderer
 		}
 		// Two bytes per pixel are uploaded into an R16 texture, so the stride must cover width
 		// times 2.
-		texture.UploadImage(width, height, slice.Stride, 2, slice.Pointer, InternalFormat.R16, Dalledor.OpenGL.PixelFormat.Red, PixelType.UnsignedByte);
+		texture.UploadImage(width, height, slice.Stride, 2, slice.Pointer, InternalFormat.R16, Dalledor.OpenGL.PixelFormat.Red, PixelType.UnsignedShort);
 		return true;
 	}
 

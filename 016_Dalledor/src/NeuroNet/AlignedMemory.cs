@@ -60,10 +60,11 @@ namespace Dalledor.NeuroNet
             IntPtr memory = Marshal.AllocHGlobal(Count + Alignment - 1);
             try
             {
-                // Copies Count bytes from the raw start of the source block.
-                Buffer.MemoryCopy(_memory.ToPointer(), memory.ToPointer(), Count, Count);
+                AlignedMemory clone = new AlignedMemory(memory, Count, Alignment);
+                // Copies Count bytes from the aligned start of the source block.
+                Buffer.MemoryCopy(Pointer, clone.Pointer, Count, Count);
 
-                return new AlignedMemory(memory, Count, Alignment);
+                return clone;
             }
             catch
             {

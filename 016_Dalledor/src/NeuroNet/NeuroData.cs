@@ -9,8 +9,6 @@ namespace Dalledor.NeuroNet
     /// <typeparam name="T">Type of the underlying data. Can be <see cref="float"/> or <see cref="double"/> type.</typeparam>
     public class NeuroData<T> : ICloneable, IDisposable where T : unmanaged
     {
-        private const int VectorSize = 2;
-
         private readonly AlignedMemory _weights;
         private readonly AlignedMemory _activities;
         private readonly AlignedMemory _indexers;
@@ -255,9 +253,9 @@ namespace Dalledor.NeuroNet
                     tempptr += Utility.Align(Layers[layer].InputsNum, alignment / 8);
                 }
 
-                // Activities advance by a VectorSize multiple, while the constructor reserved
-                // alignment / 8 per layer. The two agree when alignment is 16.
-                dataActivityPtr += Utility.Align(Layers[layer].Neurons, VectorSize);
+                // Activities advance by the same alignment / 8 multiple that the constructor
+                // reserved per layer.
+                dataActivityPtr += Utility.Align(Layers[layer].Neurons, alignment / 8);
                 dataWeightsPtr += Layers[layer].Neurons * Utility.Align(Layers[layer].InputsNum, alignment / 8);
                 dataIndexerPtr += Layers[layer].Neurons;
             }

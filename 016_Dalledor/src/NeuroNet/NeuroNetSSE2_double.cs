@@ -954,15 +954,15 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
             // The error is s * (1 - s) * (output - expected), where s = output + 0.5. The
             // subtraction uses the stored value itself, so expected values are compared on the
             // same shifted scale that the forward pass wrote.
-            var mult = Multiply(sig, Multiply(Subtract(Vector128.Create(1.0), sig), Subtract(outputsLoaded, LoadAlignedVector128(output))));
+            var mult = Multiply(sig, Multiply(Subtract(Vector128.Create(1.0), sig), Subtract(outputsLoaded, LoadVector128(output))));
             var mult1 = Shuffle(mult, mult, 0b00000000);
             var mult2 = Shuffle(mult, mult, 0b00000011);
 
             mult = Multiply(nuhalf, mult);
 
             outputs += VectorElements;
-            // The expected-output pointer advances two elements per pair and is read with aligned
-            // loads in this loop, so it needs 16-byte alignment.
+            // The expected-output pointer advances two elements per pair and is read with unaligned
+            // loads in this loop, so it needs no particular alignment.
             output += VectorElements;
 
             var tempActs = LoadAlignedVector128(temps);
@@ -1460,7 +1460,7 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
             var sig = Add(outputsLoaded, Vector128.Create(0.5));
 
             // The error is s * (1 - s) * (output - expected), where s = output + 0.5.
-            var mult = Multiply(sig, Multiply(Subtract(Vector128.Create(1.0), sig), Subtract(outputsLoaded, LoadAlignedVector128(output))));
+            var mult = Multiply(sig, Multiply(Subtract(Vector128.Create(1.0), sig), Subtract(outputsLoaded, LoadVector128(output))));
             var mult1 = Shuffle(mult, mult, 0b00000000);
             var mult2 = Shuffle(mult, mult, 0b00000011);
 

@@ -22,7 +22,7 @@ namespace Dalledor.Imaging.Compressors
         /// </summary>
         /// <param name="stream">The stream from which to create the current stream.</param>
         public CompressStream(Stream stream)
-            : this(stream, stream.Position)
+            : this(stream, 0)
         {
         }
 
@@ -77,7 +77,7 @@ namespace Dalledor.Imaging.Compressors
         /// <param name="value">The desired length of the current stream in bytes.</param>
         public override void SetLength(long value)
         {
-            _stream.SetLength(value);
+            _stream.SetLength(value + _position);
         }
 
         /// <summary>

@@ -68,10 +68,9 @@ namespace Dalledor.Imaging.Compressors
             // InvalidOperationException.
             var frame = decoder.Frames.First();
 
-            int bytesPerPixel = frame.Format.BitsPerPixel / 8;
             // Rows are packed without padding. For example, 640 pixels at 24 bits give 3 bytes per
             // pixel and a stride of 1920.
-            int stride = frame.PixelWidth * bytesPerPixel;
+            int stride = (frame.PixelWidth * frame.Format.BitsPerPixel + 7) / 8;
             var buffer = new byte[stride * frame.PixelHeight];
             frame.CopyPixels(buffer, stride, 0);
 
@@ -87,8 +86,7 @@ namespace Dalledor.Imaging.Compressors
             var decoder = InternalCompressInfo.CreateDecoder(stream);
             var frame = decoder.Frames.First();
 
-            int bytesPerPixel = frame.Format.BitsPerPixel / 8;
-            int stride = frame.PixelWidth * bytesPerPixel;
+            int stride = (frame.PixelWidth * frame.Format.BitsPerPixel + 7) / 8;
             var buffer = new byte[stride * frame.PixelHeight];
             frame.CopyPixels(buffer, stride, 0);
 

@@ -64,11 +64,13 @@ namespace Dalledor.Imaging.Compressors
             Verify.Argument.IsNotNull(propertyBag, "propertyBag");
 
             string defaultValue = propertyBag.GetValue("Default", string.Empty);
-            // Without a stored default, the default becomes null and the inner compressors' states
-            // are not loaded.
+            // Without a stored default, the default becomes null; the inner compressors' states
+            // are still loaded.
             if (string.IsNullOrEmpty(defaultValue))
             {
                 _compressor.DefaultCompressor = null;
+                foreach (IMatrixCompressor compressor in _compressor.InnerCompressors)
+                    propertyBag.GetValue(compressor.Info.Name, compressor);
             }
             else
             {

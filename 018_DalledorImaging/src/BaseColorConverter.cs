@@ -56,6 +56,10 @@ namespace Dalledor.Imaging {
             Verify.Argument.IsNotNull(target, nameof(target));
             Verify.Argument.IsEqualTo(SourceFormat, source.Format, nameof(source));
             Verify.Argument.IsEqualTo(TargetFormat, target.Format, nameof(target));
+            // Compressed data has its own size (the compressor or decoder sizes the target), so
+            // only pixel-to-pixel conversions need equal sizes.
+            Verify.Argument.IsTrue(SourceFormat.FormatType == ImageDataFormatType.Compressed || TargetFormat.FormatType == ImageDataFormatType.Compressed
+                || source.Width == target.Width && source.Height == target.Height, nameof(target), "Incompatible target image size.");
 
             ConvertCore(source, target);
         }

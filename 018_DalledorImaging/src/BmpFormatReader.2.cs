@@ -127,12 +127,22 @@ namespace Dalledor.Imaging {
 						Array.Resize(ref palette, fullPaletteSize);
 				}
 
+				uint rMask = R_MASK_555;
+				uint gMask = G_MASK_555;
+				uint bMask = B_MASK_555;
+				bool hasMasks = biHeader.biBitCount == 16 && biHeader.biCompression == DibCompression.BITFIELDS;
+				if (hasMasks) {
+					rMask = br.ReadUInt32();
+					gMask = br.ReadUInt32();
+					bMask = br.ReadUInt32();
+				}
+
 				if (stream.CanSeek) {
 					stream.Seek(startPosition + dataStart, SeekOrigin.Begin);
 				} else {
 					int count = Marshal.SizeOf(typeof(BITMAPFILEHEADER)) +
 						Marshal.SizeOf(typeof(BITMAPINFOHEADER)) +
-						paletteSize * 4;
+						paletteSize * 4 + (hasMasks ? 12 : 0);
 					dataStart -= count;
 					while (dataStart-- > 0)
 						stream.ReadByte();
@@ -152,9 +162,6 @@ namespace Dalledor.Imaging {
 					Load8bppIndexed(stream, palette);
 					break;
 				case 16: {
-					uint rMask = br.ReadUInt32();
-					uint gMask = br.ReadUInt32();
-					uint bMask = br.ReadUInt32();
 					Load16bpp(stream, rMask, gMask, bMask);
 					break;
 				}

@@ -125,6 +125,20 @@ namespace Dalledor.Imaging
                 // or skip to the pixel data.
                 TColor[] palette = colorsCount != 0 ? this.LoadPalette(br, colorsCount) : null;
 
+                // 16bpp bit-field masks follow the info header, so they are read before the seek;
+                // uncompressed 16bpp images use the default 5-5-5 layout.
+                UInt32 rMask = R_MASK_555;
+                UInt32 gMask = G_MASK_555;
+                UInt32 bMask = 0x001Fu;
+                int maskBytes = 0;
+                if(infoHeader.biBitCount == 16 && infoHeader.biCompression == DibCompression.BITFIELDS)
+                {
+                    rMask = br.ReadUInt32();
+                    gMask = br.ReadUInt32();
+                    bMask = br.ReadUInt32();
+                    maskBytes = 12;
+                }
+
 
                 if(stream.CanSeek)
                 {
@@ -136,7 +150,7 @@ namespace Dalledor.Imaging
                     // and only the gap is skipped. Example: an offset of 1078 with a 256-entry
                     // palette leaves 1078 minus both header sizes minus 1024 to skip. If the
                     // offset is at or below the bytes already read, nothing is skipped.
-                    int skipBytes = System.Runtime.InteropServices.Marshal.SizeOf(typeof(BITMAPFILEHEADER)) + System.Runtime.InteropServices.Marshal.SizeOf(typeof(BITMAPINFOHEADER)) + colorsCount * 4;
+                    int skipBytes = System.Runtime.InteropServices.Marshal.SizeOf(typeof(BITMAPFILEHEADER)) + System.Runtime.InteropServices.Marshal.SizeOf(typeof(BITMAPINFOHEADER)) + colorsCount * 4 + maskBytes;
                     bmpDataOffset -= skipBytes;
                     while(bmpDataOffset > 0)
                     {
@@ -151,16 +165,10 @@ namespace Dalledor.Imaging
                     case 1: this.Load1bppIndexed(matrix, stream, context, palette); break;
                     case 4: this.Load4bppIndexed(matrix, stream, context, palette); break;
                     case 8: this.Load8bppIndexed(matrix, stream, context, palette); break;
-                    // The three masks are read through the BinaryReader right after the pixel-data
-                    // seek, so they are taken from the data position, not from after the info
-                    // header.
+                    // The three masks were read right after the info header, before the pixel-data
+                    // seek.
                     case 16:
                         {
-                            // Masks are read from the current stream position before the pixel
-                            // loader takes over the stream.
-                            UInt32 rMask = br.ReadUInt32();
-                            UInt32 gMask = br.ReadUInt32();
-                            UInt32 bMask = br.ReadUInt32();
                             this.Load16bpp(matrix, stream, context, rMask, gMask, bMask);
                         }
                         break;

@@ -301,8 +301,8 @@ namespace Dalledor.Imaging
 
         protected override BaseMatrix<Color24> CreateObjectCore(int width, int height)
         {
-            // Uses this matrix's own size and ignores the width and height passed in.
-            return new ColorMatrix(_width, _height);
+            // Uses the width and height passed in.
+            return new ColorMatrix(width, height);
         }
 
         [NotNull]

@@ -25,6 +25,14 @@ namespace Dalledor.Imaging {
 			return palette;
 		}
 
+		private static byte Expand5(byte value) {
+			return (byte) ((value << 3) | (value >> 2));
+		}
+
+		private static byte Expand6(byte value) {
+			return (byte) ((value << 2) | (value >> 4));
+		}
+
 		protected override void LoadEmptyImage() {
 			_matrix.Resize(0, 0);
 		}
@@ -60,6 +68,7 @@ namespace Dalledor.Imaging {
 							rgbIndex = stream.ReadByte();
 						}
 						buffer[pos++] = palette[(rgbIndex >> bitShift--) & 0x01];
+						if (pos % width == 0) bitShift = -1;
 					}
 				}
 			} else {
@@ -128,21 +137,23 @@ namespace Dalledor.Imaging {
 					}
 				} else {
 					int pos = 0;
-					if (buffer.Length % 2 == 0) { // spare alignment
+					if (width % 2 == 0) { // spare alignment
 						while (pos < buffer.Length) {
 							int rgbIndex = stream.ReadByte();
 							buffer[pos++] = palette[rgbIndex >> 4];
 							buffer[pos++] = palette[rgbIndex & 0x0F];
 						}
 					} else {
-						int end = buffer.Length - 1;
-						while (pos < end) {
-							int rgbIndex = stream.ReadByte();
-							buffer[pos++] = palette[rgbIndex >> 4];
-							buffer[pos++] = palette[rgbIndex & 0x0F];
+						while (pos < buffer.Length) {
+							int end = pos + width - 1;
+							while (pos < end) {
+								int rgbIndex = stream.ReadByte();
+								buffer[pos++] = palette[rgbIndex >> 4];
+								buffer[pos++] = palette[rgbIndex & 0x0F];
+							}
+							int lastIndex = stream.ReadByte();
+							buffer[pos++] = palette[lastIndex >> 4];
 						}
-						int lastIndex = stream.ReadByte();
-						buffer[pos++] = palette[lastIndex >> 4];
 					}
 				}
 			} else {
@@ -258,7 +269,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
 							}
 							pos = prevPos;
 						}
@@ -270,7 +281,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
 							}
 							pos = scanEnd;
 						}
@@ -285,7 +296,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
 							}
 							pos = prevPos;
 							SkipBytes(stream, stride);
@@ -298,7 +309,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
 							}
 							pos = scanEnd;
 							SkipBytes(stream, stride);
@@ -324,7 +335,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
 							}
 							pos = prevPos;
 						}
@@ -336,7 +347,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
 							}
 							pos = scanEnd;
 						}
@@ -351,7 +362,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
 							}
 							pos = prevPos;
 							SkipBytes(stream, stride);
@@ -364,7 +375,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(r, g, b);
+								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
 							}
 							pos = scanEnd;
 							SkipBytes(stream, stride);

@@ -79,6 +79,16 @@ namespace Dalledor.Imaging
             return palette[index];
         }
 
+        private static byte Expand5(byte value)
+        {
+            return (byte)((value << 3) | (value >> 2));
+        }
+
+        private static byte Expand6(byte value)
+        {
+            return (byte)((value << 2) | (value >> 4));
+        }
+
         /// <summary>
         /// Loads the color table into a memory.
         /// </summary>
@@ -159,10 +169,9 @@ namespace Dalledor.Imaging
                     // Загружаем данные изображения в обратном порядке.
                     for (int i = 0, j = -1, value = 0; i < array.Length; i++)
                     {
-                        // This branch keeps the bit counter across row boundaries because it walks
-                        // the whole array as one run. Rows stay continuous in the bit stream when
-                        // no padding is declared.
-                        if (j == -1)
+                        // This branch walks the whole array as one run, but every row still starts
+                        // on a fresh byte, so unused trailing bits of a row are dropped.
+                        if (j == -1 || i % width == 0)
                         {
                             j     = 7;
                             value = ReadPixelByte(stream);
@@ -302,7 +311,7 @@ namespace Dalledor.Imaging
                 else
                 {
                     // Загружаем данные изображения в обратном порядке.
-                    if (array.Length % 2 == 0)
+                    if (width % 2 == 0)
                     {
                         // Количество элементов матрицы четное.
                         for (int i = 0, value; i < array.Length;)
@@ -319,22 +328,25 @@ namespace Dalledor.Imaging
                     }
                     else
                     {
-                        // Количество элементов матрицы нечетное.
-                        int lastIndex = array.Length - 1;
-                        // An odd pixel total means the last byte holds only one used pixel, in its
-                        // high nibble. Its low nibble is discarded.
-                        for (int i = 0, value; i < lastIndex;)
+                        // Линия имеет нечетное количество элементов.
+                        for (int rowEnd = 0, value; rowEnd < array.Length; rowEnd += width)
                         {
-                            // Читаем первый пиксел.
-                            value    = ReadPixelByte(stream);
-                            array[i++] = GetPaletteColor(palette, value >> 4);
+                            int lastIndex = rowEnd + width - 1;
+                            // An odd width means the last byte of each row holds only one used
+                            // pixel, in its high nibble. Its low nibble is discarded.
+                            for (int i = rowEnd; i < lastIndex;)
+                            {
+                                // Читаем первый пиксел.
+                                value    = ReadPixelByte(stream);
+                                array[i++] = GetPaletteColor(palette, value >> 4);
 
-                            // Читаем второй пиксел.
-                            array[i++] = GetPaletteColor(palette, value & 0x0f);
+                                // Читаем второй пиксел.
+                                array[i++] = GetPaletteColor(palette, value & 0x0f);
+                            }
+
+                            // Загружаем последний элемент.
+                            array[lastIndex] = GetPaletteColor(palette, ReadPixelByte(stream) >> 4);
                         }
-
-                        // Загружаем последний элемент.
-                        array[lastIndex] = GetPaletteColor(palette, ReadPixelByte(stream) >> 4);
                     }
                 }
             }
@@ -554,13 +566,13 @@ namespace Dalledor.Imaging
                                 // Считываем цвет.
                                 byte r = (byte) ((value & 0b0111_1100_0000_0000) >>> 10);
                                 // In 555 layout bit 15 is unused and each channel is 5 bits. The
-                                // values are stored unscaled, so each channel ranges 0 to 31. Word
-                                // 0x7FFF gives (31, 31, 31).
+                                // values are scaled from 0..31 to 0..255, so word 0x7FFF gives
+                                // (255, 255, 255).
                                 byte g = (byte) ((value & 0b0000_0011_1110_0000) >>> 5);
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -584,7 +596,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
                             }
                         }
                     }
@@ -607,12 +619,12 @@ namespace Dalledor.Imaging
 
                                 // Считываем цвет.
                                 byte r = (byte) ((value & 0b0111_1100_0000_0000) >>> 10);
-                                // Green occupies bits 5 to 9. Word 0x03E0 gives (0, 31, 0).
+                                // Green occupies bits 5 to 9. Word 0x03E0 gives (0, 255, 0).
                                 byte g = (byte) ((value & 0b0000_0011_1110_0000) >>> 5);
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -639,7 +651,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
                             }
 
                             // Пропускаем байты выравнивания.
@@ -681,13 +693,13 @@ namespace Dalledor.Imaging
 
                                 // Считываем цвет.
                                 byte r = (byte) ((value & 0b1111_1000_0000_0000) >>> 11);
-                                // Red spans 0 to 31, green 0 to 63 and blue 0 to 31, all unscaled.
-                                // Word 0xFFFF gives (31, 63, 31).
+                                // Red spans 0 to 31, green 0 to 63 and blue 0 to 31, all scaled to
+                                // 0..255. Word 0xFFFF gives (255, 255, 255).
                                 byte g = (byte) ((value & 0b0000_0111_1110_0000) >>> 5);
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -711,7 +723,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
                             }
                         }
                     }
@@ -736,7 +748,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -763,7 +775,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(r, g, b);
+                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
                             }
 
                             // Пропускаем байты выравнивания.

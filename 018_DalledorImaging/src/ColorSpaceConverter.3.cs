@@ -149,20 +149,20 @@ namespace Dalledor.Imaging
                     int n = 4;
                     int rSum = 0, gSum = 0, bSum = 0;
 
-                    // These reads step 3 bytes further along each successive row pointer. rgb3[9]
-                    // is 9 bytes past rgb3 itself.
+                    // These reads take the first leftover column from each of the four row
+                    // pointers, at the same offset in each row.
                     byte b0 = rgb0[0];
                     byte g0 = rgb0[1];
                     byte r0 = rgb0[2];
-                    byte b1 = rgb1[3];
-                    byte g1 = rgb1[4];
-                    byte r1 = rgb1[5];
-                    byte b2 = rgb2[6];
-                    byte g2 = rgb2[7];
-                    byte r2 = rgb2[8];
-                    byte b3 = rgb3[9];
-                    byte g3 = rgb3[10];
-                    byte r3 = rgb3[11];
+                    byte b1 = rgb1[0];
+                    byte g1 = rgb1[1];
+                    byte r1 = rgb1[2];
+                    byte b2 = rgb2[0];
+                    byte g2 = rgb2[1];
+                    byte r2 = rgb2[2];
+                    byte b3 = rgb3[0];
+                    byte g3 = rgb3[1];
+                    byte r3 = rgb3[2];
 
                     rSum += r0 + r1 + r2 + r3;
                     gSum += g0 + g1 + g2 + g3;
@@ -177,20 +177,20 @@ namespace Dalledor.Imaging
                     {
                         n += 4;
 
-                        // These reads use the same offsets as the block above, so this step adds
-                        // the same four pixels to the sums a second time.
-                        byte b10 = rgb0[0];
-                        byte g10 = rgb0[1];
-                        byte r10 = rgb0[2];
+                        // These reads take the second leftover column, 3 bytes past the first
+                        // in each row.
+                        byte b10 = rgb0[3];
+                        byte g10 = rgb0[4];
+                        byte r10 = rgb0[5];
                         byte b11 = rgb1[3];
                         byte g11 = rgb1[4];
                         byte r11 = rgb1[5];
-                        byte b12 = rgb2[6];
-                        byte g12 = rgb2[7];
-                        byte r12 = rgb2[8];
-                        byte b13 = rgb3[9];
-                        byte g13 = rgb3[10];
-                        byte r13 = rgb3[11];
+                        byte b12 = rgb2[3];
+                        byte g12 = rgb2[4];
+                        byte r12 = rgb2[5];
+                        byte b13 = rgb3[3];
+                        byte g13 = rgb3[4];
+                        byte r13 = rgb3[5];
 
                         rSum += r10 + r11 + r12 + r13;
                         gSum += g10 + g11 + g12 + g13;
@@ -205,18 +205,18 @@ namespace Dalledor.Imaging
                         {
                             n += 4;
 
-                            byte b20 = rgb0[0];
-                            byte g20 = rgb0[1];
-                            byte r20 = rgb0[2];
-                            byte b21 = rgb1[3];
-                            byte g21 = rgb1[4];
-                            byte r21 = rgb1[5];
+                            byte b20 = rgb0[6];
+                            byte g20 = rgb0[7];
+                            byte r20 = rgb0[8];
+                            byte b21 = rgb1[6];
+                            byte g21 = rgb1[7];
+                            byte r21 = rgb1[8];
                             byte b22 = rgb2[6];
                             byte g22 = rgb2[7];
                             byte r22 = rgb2[8];
-                            byte b23 = rgb3[9];
-                            byte g23 = rgb3[10];
-                            byte r23 = rgb3[11];
+                            byte b23 = rgb3[6];
+                            byte g23 = rgb3[7];
+                            byte r23 = rgb3[8];
 
                             rSum += r20 + r21 + r22 + r23;
                             gSum += g20 + g21 + g22 + g23;
@@ -655,8 +655,8 @@ namespace Dalledor.Imaging
                     ++vw;
                 }
 
-                // These are the right-edge leftover columns of the band. The reads step 4 bytes
-                // further along each successive row pointer.
+                // These are the right-edge leftover columns of the band. Each column is read at
+                // the same offset from all four row pointers.
                 if (rHeight > 0)
                 {
                     int n = 4;
@@ -666,15 +666,15 @@ namespace Dalledor.Imaging
                     byte b0 = rgb0[0];
                     byte g0 = rgb0[1];
                     byte r0 = rgb0[2];
-                    byte b1 = rgb1[4];
-                    byte g1 = rgb1[5];
-                    byte r1 = rgb1[6];
-                    byte b2 = rgb2[8];
-                    byte g2 = rgb2[9];
-                    byte r2 = rgb2[10];
-                    byte b3 = rgb3[12];
-                    byte g3 = rgb3[13];
-                    byte r3 = rgb3[14];
+                    byte b1 = rgb1[0];
+                    byte g1 = rgb1[1];
+                    byte r1 = rgb1[2];
+                    byte b2 = rgb2[0];
+                    byte g2 = rgb2[1];
+                    byte r2 = rgb2[2];
+                    byte b3 = rgb3[0];
+                    byte g3 = rgb3[1];
+                    byte r3 = rgb3[2];
 
                     rSum += r0 + r1 + r2 + r3;
                     gSum += g0 + g1 + g2 + g3;
@@ -689,20 +689,19 @@ namespace Dalledor.Imaging
                     {
                         n += 4;
 
-                        // These are the same offsets as the first leftover column, so the same
-                        // pixels are summed again before the division by n.
-                        byte b10 = rgb0[0];
-                        byte g10 = rgb0[1];
-                        byte r10 = rgb0[2];
+                        // The second leftover column sits 4 bytes past the first in each row.
+                        byte b10 = rgb0[4];
+                        byte g10 = rgb0[5];
+                        byte r10 = rgb0[6];
                         byte b11 = rgb1[4];
                         byte g11 = rgb1[5];
                         byte r11 = rgb1[6];
-                        byte b12 = rgb2[8];
-                        byte g12 = rgb2[9];
-                        byte r12 = rgb2[10];
-                        byte b13 = rgb3[12];
-                        byte g13 = rgb3[13];
-                        byte r13 = rgb3[14];
+                        byte b12 = rgb2[4];
+                        byte g12 = rgb2[5];
+                        byte r12 = rgb2[6];
+                        byte b13 = rgb3[4];
+                        byte g13 = rgb3[5];
+                        byte r13 = rgb3[6];
 
                         rSum += r10 + r11 + r12 + r13;
                         gSum += g10 + g11 + g12 + g13;
@@ -717,18 +716,18 @@ namespace Dalledor.Imaging
                         {
                             n += 4;
 
-                            byte b20 = rgb0[0];
-                            byte g20 = rgb0[1];
-                            byte r20 = rgb0[2];
-                            byte b21 = rgb1[4];
-                            byte g21 = rgb1[5];
-                            byte r21 = rgb1[6];
+                            byte b20 = rgb0[8];
+                            byte g20 = rgb0[9];
+                            byte r20 = rgb0[10];
+                            byte b21 = rgb1[8];
+                            byte g21 = rgb1[9];
+                            byte r21 = rgb1[10];
                             byte b22 = rgb2[8];
                             byte g22 = rgb2[9];
                             byte r22 = rgb2[10];
-                            byte b23 = rgb3[12];
-                            byte g23 = rgb3[13];
-                            byte r23 = rgb3[14];
+                            byte b23 = rgb3[8];
+                            byte g23 = rgb3[9];
+                            byte r23 = rgb3[10];
 
                             rSum += r20 + r21 + r22 + r23;
                             gSum += g20 + g21 + g22 + g23;

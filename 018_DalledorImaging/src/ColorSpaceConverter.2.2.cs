@@ -473,12 +473,12 @@ namespace Dalledor.Imaging
         }
 
         /// <summary>
-        /// Same as the 8-bit grey case, but the luma plane comes from Y16_to_Y16.
+        /// Same as the 8-bit grey case, but the luma plane comes from Y16_to_Y8.
         /// </summary>
         public static unsafe void Y16_to_YUV420P(byte* src, int srcStride, byte* y, int ystride, byte* u, int ustride,
             byte* v, int vstride, int width, int height)
         {
-            Y16_to_Y16(src, srcStride, y, ystride, width, height);
+            Y16_to_Y8(src, srcStride, y, ystride, width, height);
             width = PixelColorUtils.Reduce(width, 2);
             height = PixelColorUtils.Reduce(height, 2);
             PixelColorUtils.Fill(u, ustride, width, height, 128);

@@ -1048,9 +1048,9 @@ namespace Dalledor.Imaging
         /// </summary>
         public static void Y16_to_YUV410P(byte* src, int srcStride, byte* y, int ystride, byte* u, int ustride, byte* v, int vstride, int width, int height)
         {
-            // Y16_to_Y16 receives the same width and height as the 8-bit path. Source and
+            // Y16_to_Y8 receives the same width and height as the 8-bit path. Source and
             // destination strides are in bytes.
-            Y16_to_Y16(src, srcStride, y, ystride, width, height);
+            Y16_to_Y8(src, srcStride, y, ystride, width, height);
 
             width = PixelColorUtils.Reduce(width, 4);
             height = PixelColorUtils.Reduce(height, 4);

@@ -364,11 +364,12 @@ namespace Dalledor.Imaging
         }
 
         /// <summary>
-        /// Same as the 8-bit grey case, but the luma plane is filled by Y16_to_Y16.
+        /// Same as the 8-bit grey case, but the luma plane takes the high byte of each 16-bit
+        /// sample through Y16_to_Y8.
         /// </summary>
         public static unsafe void Y16_to_YUV411P(byte* src, int srcStride, byte* y, int ystride, byte* u, int ustride, byte* v, int vstride, int width, int height)
         {
-            Y16_to_Y16(src, srcStride, y, ystride, width, height);
+            Y16_to_Y8(src, srcStride, y, ystride, width, height);
             width = PixelColorUtils.Reduce(width, 4);
             PixelColorUtils.Fill(u, ustride, width, height, 128);
             PixelColorUtils.Fill(v, vstride, width, height, 128);

@@ -105,7 +105,7 @@ namespace Dalledor.Imaging
 
 		public static unsafe void Y16_to_YUV422P(byte* src, int srcStride, byte* y, int ystride, byte* u, int ustride, byte* v, int vstride, int width, int height)
 		{
-			Y16_to_Y16(src, srcStride, y, ystride, width, height);
+			Y16_to_Y8(src, srcStride, y, ystride, width, height);
 
 			width = PixelColorUtils.Reduce(width, 2);
 
@@ -240,7 +240,7 @@ namespace Dalledor.Imaging
 
 		public static unsafe void Y16_to_YUV444P(byte* src, int srcStride, byte* y, int ystride, byte* u, int ustride, byte* v, int vstride, int width, int height)
 		{
-			Y16_to_Y16(src, srcStride, y, ystride, width, height);
+			Y16_to_Y8(src, srcStride, y, ystride, width, height);
 
 			PixelColorUtils.Fill(u, ustride, width, height, 128);
 			PixelColorUtils.Fill(v, vstride, width, height, 128);
@@ -662,7 +662,7 @@ namespace Dalledor.Imaging
 
 		public static unsafe void Y16_to_NV12(byte* src, int srcStride, byte* y, int ystride, byte* v, int uvstride, byte* _unused0, int _unused1, int width, int height)
 		{
-			Y16_to_Y16(src, srcStride, y, ystride, width, height);
+			Y16_to_Y8(src, srcStride, y, ystride, width, height);
 
 			width = PixelColorUtils.Reduce(width, 2);
 			height = PixelColorUtils.Reduce(height, 2);

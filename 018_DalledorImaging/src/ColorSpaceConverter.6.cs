@@ -717,11 +717,11 @@ namespace Dalledor.Imaging {
         }
 
         /// <summary>
-        /// The luma plane is copied by Y16_to_Y16, so the y buffer receives 16-bit samples under
-        /// the caller's stride. Chroma is set to neutral as in Y8_to_NV21.
+        /// The luma plane receives the high byte of each 16-bit sample through Y16_to_Y8, one byte
+        /// per pixel under the caller's stride. Chroma is set to neutral as in Y8_to_NV21.
         /// </summary>
         public static unsafe void Y16_to_NV21(byte* src, int srcStride, byte* y, int ystride, byte* v, int uvstride, byte* _unused0, int _unused1, int width, int height) {
-            Y16_to_Y16(src, srcStride, y, ystride, width, height);
+            Y16_to_Y8(src, srcStride, y, ystride, width, height);
 
             width = PixelColorUtils.Reduce(width, 2);
             height = PixelColorUtils.Reduce(height, 2);

@@ -80,7 +80,7 @@ namespace Dalledor.Imaging
         /// <summary>
         /// Uncompressed UYV (8/8/8)
         /// </summary>
-        IRAW = 0x57615349,
+        IRAW = 0x57415249,
         /// <summary>
         /// Uncompressed UYVY (8/8/8, alt pixel order)
         /// </summary>
@@ -198,7 +198,7 @@ namespace Dalledor.Imaging
         /// Uncompressed Cb Y0 Cr Y1 10 Bit
         /// </summary>
         CXY1 = 0x31595843,
-        CXY2 = 0x32595842,
+        CXY2 = 0x32595843,
 
         #endregion
     }

@@ -49,6 +49,7 @@ namespace Dalledor.Imaging
       private void OnTimerTick(object state)
       {
          int value;
+         int old;
 
          lock (_syncRoot)
          {
@@ -57,9 +58,12 @@ namespace Dalledor.Imaging
 
             if (value == 0) // Stopped
                _timer?.Change(Timeout.Infinite, Timeout.Infinite);
+
+            old = Interlocked.Exchange(ref _value, value);
          }
 
-         Value = value;
+         if (old != value)
+            ValueChanged?.Invoke(this, EventArgs.Empty);
       }
 
       public void Increment()
@@ -78,13 +82,17 @@ namespace Dalledor.Imaging
 
       public void Reset()
       {
+         int old;
+
          lock (_syncRoot)
          {
             _timer?.Change(Timeout.Infinite, Timeout.Infinite);
             _counter = 0;
+            old = Interlocked.Exchange(ref _value, 0);
          }
 
-         Value = 0;
+         if (old != 0)
+            ValueChanged?.Invoke(this, EventArgs.Empty);
       }
 
       public bool IsDisposed => _timer == null;

@@ -465,27 +465,27 @@ namespace Dalledor.Imaging
 
             if (!scaledMinSize.IsEmpty)
             {
-                // The check compares with MinSize itself, not the ratio-scaled size.
-                if (rect.Width < MinSize.Width)
+                // The check compares with the ratio-scaled size, which equals MinSize without a ratio.
+                if (rect.Width < scaledMinSize.Width)
                 {
                     if (!RangeRect.IsEmpty)
                     {
                         // A frame near the right or bottom limit is moved back so the minimum size
                         // still fits in the range.
-                        if (rect.X + MinSize.Width > RangeRect.Right)
-                            rect.X = RangeRect.Right - MinSize.Width;
+                        if (rect.X + scaledMinSize.Width > RangeRect.Right)
+                            rect.X = RangeRect.Right - scaledMinSize.Width;
                     }
-                    rect.Width = MinSize.Width;
+                    rect.Width = scaledMinSize.Width;
                 }
 
-                if (rect.Height < MinSize.Height)
+                if (rect.Height < scaledMinSize.Height)
                 {
                     if (!RangeRect.IsEmpty)
                     {
-                        if (rect.Y + MinSize.Height > RangeRect.Bottom)
-                            rect.Y = RangeRect.Bottom - MinSize.Height;
+                        if (rect.Y + scaledMinSize.Height > RangeRect.Bottom)
+                            rect.Y = RangeRect.Bottom - scaledMinSize.Height;
                     }
-                    rect.Height = MinSize.Height;
+                    rect.Height = scaledMinSize.Height;
                 }
             }
 

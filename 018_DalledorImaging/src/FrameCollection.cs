@@ -65,6 +65,7 @@ namespace Dalledor.Imaging
 
                 // The selection index is cleared since no frame is left to select.
                 _parent.SelectedFrameIndex = -1;
+                _parent.OnChangeFrameCollection();
             }
         }
 
@@ -92,10 +93,13 @@ namespace Dalledor.Imaging
                 UnsubscribeEvents(frame);
                 base.RemoveItem(index);
 
-                // Only removing the selected frame clears the selection; later indexes shift and
-                // the stored index is not adjusted.
+                // Removing the selected frame clears the selection; removing an earlier frame
+                // shifts the stored index down by one.
                 if (index == _parent.SelectedFrameIndex)
                     _parent.SelectedFrameIndex = -1;
+                else if (index < _parent.SelectedFrameIndex)
+                    _parent.SelectedFrameIndex = _parent.SelectedFrameIndex - 1;
+                _parent.OnChangeFrameCollection();
             }
         }
 

@@ -78,6 +78,9 @@ namespace Dalledor.Imaging
                     return;
                 }
 
+                if (_image.Matrix == null)
+                    return;
+
                 throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "'{0}' is not supported in FastDraw mode.",
                     _image.Matrix.GetType().Name));
             }

@@ -136,8 +136,8 @@ namespace Dalledor.Imaging
 
                 if (Parameters.MaxUnusedEntryAge <= 0)
                 {
-                    AllocatedMemory -= entry.Size;
-                    UsedMemory -= entry.Size;
+                    entries.Return(entry);
+                    entries.RemoveEntry(entry);
                     entry.Dispose();
                 }
                 else
@@ -199,8 +199,9 @@ namespace Dalledor.Imaging
                         break;
                     }
 
-                    // RemoveEntry lowers AllocatedMemory but does not dispose the ImageData.
+                    // RemoveEntry lowers AllocatedMemory; the ImageData is disposed here.
                     _cacheList[idx].RemoveEntry(entryToRemove);
+                    entryToRemove.Dispose();
                     if (_cacheList[idx].EntriesInUseCount == 0 && _cacheList[idx].AvailableEntriesCount == 0)
                     {
                         var emptyEntries = _cacheList[idx];

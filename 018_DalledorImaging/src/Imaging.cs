@@ -90,7 +90,7 @@ namespace Dalledor.Imaging
                     int bitPos = -1;
                     while (i < data.Length)
                     {
-                        if (bitPos == -1)
+                        if (bitPos == -1 || i % w == 0)
                         {
                             bitPos = 7;
                             b = unchecked((byte)stream.ReadByte());
@@ -141,7 +141,6 @@ namespace Dalledor.Imaging
                             data[i++] = palette[((b >> (bitPos--)) & 0x01)];
                         }
                         SkipBytes(stream, alignBytes);
-                        i += w;
                     }
                 }
             }
@@ -189,7 +188,7 @@ namespace Dalledor.Imaging
                 else
                 {
                     int i = 0;
-                    if (data.Length % 2 == 0)
+                    if (w % 2 == 0)
                     {
                         while (i < data.Length)
                         {
@@ -200,15 +199,18 @@ namespace Dalledor.Imaging
                     }
                     else
                     {
-                        int iEnd = data.Length - 1;
-                        while (i < iEnd)
+                        while (i < data.Length)
                         {
-                            int b = stream.ReadByte();
-                            data[i++] = palette[b >> 4];
-                            data[i++] = palette[b & 0x0f];
+                            int iEnd = i + w - 1;
+                            while (i < iEnd)
+                            {
+                                int b = stream.ReadByte();
+                                data[i++] = palette[b >> 4];
+                                data[i++] = palette[b & 0x0f];
+                            }
+                            int k = stream.ReadByte();
+                            data[i++] = palette[(k >> 4)];
                         }
-                        int k = stream.ReadByte();
-                        data[i++] = palette[(k >> 4)];
                     }
                 }
             }
@@ -274,7 +276,6 @@ namespace Dalledor.Imaging
                             data[i++] = palette[(k >> 4)];
                         }
                         SkipBytes(stream, alignBytes);
-                        i += w;
                     }
                 }
             }
@@ -354,9 +355,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0x7C00) >> 10;
-                                int g = (s & 0x03e0) >> 5;
-                                int b = (s & 0x001f);
+                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
+                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
+                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -370,9 +371,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0x7C00) >> 10;
-                                int g = (s & 0x03e0) >> 5;
-                                int b = (s & 0x001f);
+                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
+                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
+                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -391,9 +392,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0x7C00) >> 10;
-                                int g = (s & 0x03e0) >> 5;
-                                int b = (s & 0x001f);
+                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
+                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
+                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);
@@ -408,9 +409,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0x7C00) >> 10;
-                                int g = (s & 0x03e0) >> 5;
-                                int b = (s & 0x001f);
+                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
+                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
+                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);
@@ -441,9 +442,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0xF800) >> 11;
-                                int g = (s & 0x07E0) >> 5;
-                                int b = (s & 0x001F);
+                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
+                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
+                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -457,9 +458,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0xF800) >> 11;
-                                int g = (s & 0x07E0) >> 5;
-                                int b = (s & 0x001F);
+                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
+                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
+                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -478,9 +479,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0xF800) >> 11;
-                                int g = (s & 0x07E0) >> 5;
-                                int b = (s & 0x001F);
+                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
+                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
+                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);
@@ -495,9 +496,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = (s & 0xF800) >> 11;
-                                int g = (s & 0x07E0) >> 5;
-                                int b = (s & 0x001F);
+                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
+                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
+                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);

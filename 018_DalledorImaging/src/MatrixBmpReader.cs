@@ -28,6 +28,16 @@ namespace Dalledor.Imaging
 			return matrix.Data;
 		}
 
+		private static byte Expand5(byte value)
+		{
+			return (byte)((value << 3) | (value >> 2));
+		}
+
+		private static byte Expand6(byte value)
+		{
+			return (byte)((value << 2) | (value >> 4));
+		}
+
 		protected override byte[] LoadPalette(BinaryReader br, int recordsCount)
 		{
 			// A palette of other than 256 records can never be the identity, so it is kept even
@@ -101,14 +111,15 @@ namespace Dalledor.Imaging
 				}
 				else
 				{
-					// With no padding the row bytes are contiguous, so bits run straight across
-					// row boundaries. A row whose width is not a multiple of 8 shares its last
-					// byte with the next row.
+					// With no padding the row bytes are contiguous, but each row still starts on
+					// a new byte, so the leftover bits of a row's last byte are dropped.
 					int dataIndex = 0;
 					int rgb = 0;
 					int shift = -1;
 					while (dataIndex < buffer.Length)
 					{
+						if (dataIndex % width == 0)
+							shift = -1;
 						if (shift == -1)
 						{
 							shift = 7;
@@ -214,9 +225,9 @@ namespace Dalledor.Imaging
 				else
 				{
 					int dataIndex = 0;
-					// Without padding nibbles run across rows, so only the total pixel count
-					// decides whether a final half byte remains.
-					if (buffer.Length % 2 == 0)
+					// Without padding each row still starts on a new byte, so an odd width takes
+					// only the high nibble of the row's last byte.
+					if (width % 2 == 0)
 					{
 						while (dataIndex < buffer.Length)
 						{
@@ -227,15 +238,18 @@ namespace Dalledor.Imaging
 					}
 					else
 					{
-						int dataEndIndex = buffer.Length - 1;
-						while (dataIndex < dataEndIndex)
+						while (dataIndex < buffer.Length)
 						{
-							int rgb = stream.ReadByte();
-							buffer[dataIndex++] = palette[rgb >> 4];
-							buffer[dataIndex++] = palette[rgb & 0x0F];
+							int dataEndIndex = dataIndex + width - 1;
+							while (dataIndex < dataEndIndex)
+							{
+								int rgb = stream.ReadByte();
+								buffer[dataIndex++] = palette[rgb >> 4];
+								buffer[dataIndex++] = palette[rgb & 0x0F];
+							}
+							int rgb1 = stream.ReadByte();
+							buffer[dataIndex++] = palette[rgb1 >> 4];
 						}
-						int rgb1 = stream.ReadByte();
-						buffer[dataIndex++] = palette[rgb1 >> 4];
 					}
 				}
 			}
@@ -384,14 +398,14 @@ namespace Dalledor.Imaging
 							while (dataIndex != dataEndIndex)
 							{
 								ushort rgb = br.ReadUInt16();
-								// The 5-5-5 layout leaves the top bit unused. Each channel stays
-								// in 0..31 and is not scaled to 0..255 before the brightness
+								// The 5-5-5 layout leaves the top bit unused. Each channel holds
+								// 0..31 and is scaled to 0..255 before the brightness
 								// conversion.
 								byte red = (byte)((rgb & 0x7C00) >> 10);
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
 							}
 						}
 					}
@@ -408,7 +422,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
 							}
 						}
 					}
@@ -428,7 +442,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}
@@ -446,7 +460,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}
@@ -482,7 +496,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
 							}
 						}
 					}
@@ -499,7 +513,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
 							}
 						}
 					}
@@ -519,7 +533,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}
@@ -537,7 +551,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(red, green, blue);
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}

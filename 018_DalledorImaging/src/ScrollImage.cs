@@ -54,8 +54,8 @@ namespace Dalledor.Imaging
 				// to the right and below it.
 				int x = (value.X < 0) ? 0 : ((value.X > (Matrix.Width - MinimumZoomSize.Width)) ? (Matrix.Width - MinimumZoomSize.Width) : value.X);
 				int y = (value.Y < 0) ? 0 : ((value.Y > (Matrix.Height - MinimumZoomSize.Height)) ? (Matrix.Height - MinimumZoomSize.Height) : value.Y);
-				int srcW = ((Matrix.Width - x - MatrixRect.Width) < MinimumZoomSize.Width) ? MinimumZoomSize.Width : MatrixRect.Width;
-				int srcH = ((Matrix.Height - y - MatrixRect.Height) < MinimumZoomSize.Height) ? MinimumZoomSize.Height : MatrixRect.Height;
+				int srcW = (MatrixRect.Width < MinimumZoomSize.Width) ? MinimumZoomSize.Width : MatrixRect.Width;
+				int srcH = (MatrixRect.Height < MinimumZoomSize.Height) ? MinimumZoomSize.Height : MatrixRect.Height;
 
 				MatrixRect = GetScaleRect(new Rectangle(x, y, srcW, srcH));
 			}
@@ -164,8 +164,8 @@ namespace Dalledor.Imaging
 					// 0 the source rectangle is the whole matrix, and at the top level it is zero
 					// before the clamp. With scale 17 and level 5 on a 200-pixel width: 12 * 200 /
 					// 17 = 141.
-					srcW = (scale - _scale) * Matrix.Width / scale;
-					srcH = (scale - _scale) * Matrix.Height / scale;
+					srcW = (scale == 0) ? Matrix.Width : (scale - _scale) * Matrix.Width / scale;
+					srcH = (scale == 0) ? Matrix.Height : (scale - _scale) * Matrix.Height / scale;
 
 					// The dimension that came out relatively larger is clamped first, and the
 					// other is derived from it, so the aspect ratio survives the minimum-size
@@ -398,7 +398,6 @@ namespace Dalledor.Imaging
 							// zooming.
 							if (rect.Width >= MinimumZoomSize.Width && rect.Height >= MinimumZoomSize.Height)
 							{
-								rect.Offset(_location);
 								MatrixRect = GetScaleRect(rect);
 								rect.Offset(MatrixRect.X, MatrixRect.Y);
 							}

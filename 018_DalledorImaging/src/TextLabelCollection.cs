@@ -18,8 +18,7 @@ namespace Dalledor.Imaging
         #region Fields
 
         /// <summary>
-        /// Notified only when a label is inserted or replaced; removing or clearing a label does
-        /// not notify it.
+        /// Notified when a label is inserted, replaced or removed, and when the labels are cleared.
         /// </summary>
         private readonly Image _owner;
         [NonSerialized]
@@ -51,6 +50,7 @@ namespace Dalledor.Imaging
                 foreach (var item in Items)
                     item.Changed -= TextLabel_OnChanged;
                 base.ClearItems();
+                _owner.OnChangeTextLabelCollection();
             }
         }
 
@@ -75,6 +75,7 @@ namespace Dalledor.Imaging
                 var oldValue = this[index];
                 oldValue.Changed -= TextLabel_OnChanged;
                 base.RemoveItem(index);
+                _owner.OnChangeTextLabelCollection();
             }
         }
 

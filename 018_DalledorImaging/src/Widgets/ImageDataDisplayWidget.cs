@@ -221,6 +221,12 @@ namespace Dalledor.Imaging.Widgets
                     // The old DIB is deleted before the new one is selected into the DC.
                     if (_dib != IntPtr.Zero)
                     {
+                        if (_hdc != IntPtr.Zero)
+                        {
+                            Gdi32.DeleteDC(_hdc);
+                            _hdc = IntPtr.Zero;
+                        }
+
                         Gdi32.DeleteObject(_dib);
                         _dib = IntPtr.Zero;
                     }
@@ -417,23 +423,23 @@ namespace Dalledor.Imaging.Widgets
             public bool IsDisposed { get; private set; }
 
             /// <summary>
-            /// The DIB is deleted before the DC that it is selected into. Disposing the ImageData
+            /// The DC is deleted before the DIB that is selected into it. Disposing the ImageData
             /// afterwards only drops the wrapper over the freed bits.
             /// </summary>
             public void Dispose()
             {
                 if (!IsDisposed)
                 {
-                    if (_dib != IntPtr.Zero)
-                    {
-                        Gdi32.DeleteObject(_dib);
-                        _dib = IntPtr.Zero;
-                    }
-
                     if (_hdc != IntPtr.Zero)
                     {
                         Gdi32.DeleteDC(_hdc);
                         _hdc = IntPtr.Zero;
+                    }
+
+                    if (_dib != IntPtr.Zero)
+                    {
+                        Gdi32.DeleteObject(_dib);
+                        _dib = IntPtr.Zero;
                     }
 
                     if (_imageData != null)
@@ -1013,7 +1019,7 @@ namespace Dalledor.Imaging.Widgets
                 int pixelSize = imageData.Format.Bpp / 8;
                 int stride = imageData.Slice0.Stride;
                 align = stride - (imageData.Width * pixelSize);
-                if (align > pixelSize)
+                if (align >= pixelSize)
                 {
                     int additionalPixelCount = align / pixelSize;
                     rowLength = imageData.Width + additionalPixelCount;
@@ -1026,7 +1032,6 @@ namespace Dalledor.Imaging.Widgets
 
                 if (align == 0)
                 {
-                    rowLength = imageData.Width;
                     align = 1;
                 }
                 else if (stride % 8 == 0)
@@ -1086,9 +1091,9 @@ namespace Dalledor.Imaging.Widgets
                     return false;
 
                 if (TryGetRowLength(imageData, out int rowLength, out int align))
-                    Texture.Update(InternalFormat.R16, imageData.Width, imageData.Height, PixelFormat.BGR, PixelType.UNSIGNED_BYTE, imageData.Slice0.Pointer, rowLength, align);
+                    Texture.Update(InternalFormat.R16, imageData.Width, imageData.Height, PixelFormat.RED, PixelType.UNSIGNED_SHORT, imageData.Slice0.Pointer, rowLength, align);
                 else
-                    Texture.UpdateLineByLine(InternalFormat.R16, imageData.Width, imageData.Height, PixelFormat.BGR, PixelType.UNSIGNED_BYTE, imageData.Slice0.Pointer, imageData.Slice0.Stride);
+                    Texture.UpdateLineByLine(InternalFormat.R16, imageData.Width, imageData.Height, PixelFormat.RED, PixelType.UNSIGNED_SHORT, imageData.Slice0.Pointer, imageData.Slice0.Stride);
 
                 Gl.BindTexture(TextureTarget.TEXTURE_2D, 0);
                 return true;

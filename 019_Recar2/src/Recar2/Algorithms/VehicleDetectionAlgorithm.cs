@@ -94,7 +94,7 @@ namespace Recar2.Algorithms
             Argument.IsFalse(matrix.IsEmpty, nameof(matrix));
 
             // Features.
-            double[] features = CalculateFeatures(matrix, null);
+            double[] features = CalculateFeatures(matrix, null, roi);
 
             // Calculate.
             var processor = new ModelProcessor(_model);
@@ -195,18 +195,21 @@ namespace Recar2.Algorithms
         /// <param name="matrix">Обрабатываемый байтовый бинарный растром.</param>
         /// <param name="mask">Maска.</param>
         /// <returns>Вектор вычисленных данных.</returns>
-        private double[] CalculateFeatures(Matrix matrix, BinaryMatrix mask)
+        private double[] CalculateFeatures(Matrix matrix, BinaryMatrix mask) =>
+            CalculateFeatures(matrix, mask, new Rectangle(0, 0, matrix.Width, matrix.Height));
+
+        private double[] CalculateFeatures(Matrix matrix, BinaryMatrix mask, Rectangle roi)
         {
             // Calculate.
             var flow = CalcFlowMatrix(CalcGradients(matrix, mask), mask);
 
             // Calculate relative to screen quadrant.
-            int halfH = matrix.Width / 2;
+            int halfH = roi.Width / 2;
             // With an odd width or height the last column or row falls outside all four quadrants.
-            int halfV = matrix.Height / 2;
-            // Each quadrant count is divided by the pixel count of the whole image, e.g. 8000 for
-            // a 100×80 frame.
-            int clipArea = flow.Data.Length;
+            int halfV = roi.Height / 2;
+            // Each quadrant count is divided by the pixel count of the analysed region (the whole
+            // image by default), e.g. 8000 for a 100×80 frame.
+            int clipArea = roi.Width * roi.Height;
 
             // Init data.
             double[] values = new double[_model.InputsCount];
@@ -214,10 +217,10 @@ namespace Recar2.Algorithms
             var index = 0;
             for (int y = 0; y < 2; y++)
             {
-                var top = y * halfV;
+                var top = roi.Y + (y * halfV);
                 for (int x = 0; x < 2; x++)
                 {
-                    int left = x * halfH;
+                    int left = roi.X + (x * halfH);
 
                     var clipRect = new Rectangle(left, top, halfH, halfV);
 

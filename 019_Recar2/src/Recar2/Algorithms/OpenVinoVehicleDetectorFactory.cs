@@ -19,8 +19,7 @@ namespace Recar2.Algorithms
 			_openVinoModelsProvider = modelsProvider;
 		}
 		/// <summary>
-		/// Each phase gets its own detector, but all of them share the static tracking state of
-		/// VehicleDetectionAlgorithms.
+		/// Each phase gets its own detector, with its own tracking state in VehicleDetectionAlgorithms.
 		/// </summary>
 		public IOpenVinoVehicleDetectionPhase CreatePhase(string requester)=> new OpenVinoVehicleDetector(_openVinoModelsProvider, _parametersProvider, requester);
 	}

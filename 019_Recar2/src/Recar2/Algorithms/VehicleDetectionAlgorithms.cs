@@ -10,17 +10,17 @@ using System.Linq;
 namespace Recar2.Algorithms
 {
 	/// <summary>
-	/// State lives in static fields, so every instance (one per detector phase) shares the same
-	/// counters and state machine; frames from several detectors interleave in one count.
+	/// State lives in instance fields, so every instance (one per detector phase) keeps its own
+	/// counters and state machine; frames from several detectors are counted separately.
 	/// </summary>
 	internal class VehicleDetectionAlgorithms
 	{
-		private static int _eachFrameCount = 0;
-		private static DetectionResult _previousVehicleDetection = new DetectionResult(false, false, false, 0);
-		private static int _indexFramesRise = 0;
-		private static int _indexFramesFall = 0;
-		private static int _detectedFrameCount = 0;
-		private static int _undetectedFrameCount = 0;
+		private int _eachFrameCount = 0;
+		private DetectionResult _previousVehicleDetection = new DetectionResult(false, false, false, 0);
+		private int _indexFramesRise = 0;
+		private int _indexFramesFall = 0;
+		private int _detectedFrameCount = 0;
+		private int _undetectedFrameCount = 0;
 
 		/// <summary>
 		/// None waits for a first hit, Rise collects a window of frames to confirm arrival, Rised
@@ -28,7 +28,7 @@ namespace Recar2.Algorithms
 		/// </summary>
 		enum State { None, Rise, Rised }
 
-		static State state = State.None;
+		State state = State.None;
 
 		/// <summary>
 		/// Обнаружение техники

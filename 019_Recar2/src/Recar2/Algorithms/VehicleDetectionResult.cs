@@ -53,6 +53,7 @@ namespace Recar2.Algorithms
 				// check runs for it.
 				if (orderedResult[i].Confidence != 0.0F)
 				{
+					bool removed = false;
 					for (int j = i + 1; j < orderedResult.Count; j++)
 					{
 						var iou = IntersectionOverUnion(orderedResult[i], orderedResult[j]);
@@ -60,12 +61,19 @@ namespace Recar2.Algorithms
 						if (iou >= iouThresh)
 						{
 							orderedResult.RemoveAt(i);
+							removed = true;
+							break;
 						}
 					}
 
-					if (orderedResult[i].Confidence < confidenceThresh)
+					if (removed)
+					{
+						i--;
+					}
+					else if (orderedResult[i].Confidence < confidenceThresh)
 					{
 						orderedResult.RemoveAt(i);
+						i--;
 					}
 				}
 			}

@@ -246,11 +246,11 @@ namespace Dalledor.Imaging
                 if (_rangeRect.IsEmpty)
                     return range;
 
-                // Intersect changes the stored field itself, so a user range that was set once
-                // stays narrowed to the parent range from then on.
+                // Intersect works on a copy, so the stored user range keeps the value that was set.
+                Rectangle result = _rangeRect;
                 if (!range.IsEmpty)
-                    _rangeRect.Intersect(range);
-                return _rangeRect;
+                    result.Intersect(range);
+                return result;
             }
             set
             {

@@ -67,6 +67,7 @@ namespace Dalledor.Imaging
                 // Set after the base clear, because the setter checks the index against the count,
                 // which is now zero.
                 _parent.SelectedFrameIndex = -1;
+                _parent.OnChangeFrameCollection();
             }
         }
 
@@ -98,6 +99,7 @@ namespace Dalledor.Imaging
                     _parent.SelectedFrameIndex = -1;
                 else if (index < _parent.SelectedFrameIndex)
                     _parent.SelectedFrameIndex = _parent.SelectedFrameIndex - 1;
+                _parent.OnChangeFrameCollection();
             }
         }
 

@@ -306,14 +306,17 @@ namespace Dalledor.Imaging
 		{
 			// The matrix is compared by reference. The method returns true only when the matrix or
 			// the rectangle changed.
-			if (ImageMatrix != imageMatrix || MatrixRect != matrixRect)
+			lock (CacheSyncRoot)
 			{
-				ImageMatrix = imageMatrix;
-				MatrixRect = matrixRect;
-				InvalidateCache();
-				return true;
+				if (ImageMatrix != imageMatrix || MatrixRect != matrixRect)
+				{
+					ImageMatrix = imageMatrix;
+					MatrixRect = matrixRect;
+					InvalidateCache();
+					return true;
+				}
+				return false;
 			}
-			return false;
 		}
 
 		public void InvalidateCache()

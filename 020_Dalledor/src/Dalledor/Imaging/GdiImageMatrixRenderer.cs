@@ -349,14 +349,17 @@ namespace Dalledor.Imaging
 		{
 			// The cache is refreshed or invalidated only when the matrix reference or the
 			// rectangle changes. The return value reports whether either one did.
-			if (this.ImageMatrix != imageMatrix || this.MatrixRect != matrixRect)
+			lock (this.CacheSyncRoot)
 			{
-				this.ImageMatrix = imageMatrix;
-				this.MatrixRect  = matrixRect;
-				this.InvalidateCache();
-				return true;
+				if (this.ImageMatrix != imageMatrix || this.MatrixRect != matrixRect)
+				{
+					this.ImageMatrix = imageMatrix;
+					this.MatrixRect  = matrixRect;
+					this.InvalidateCache();
+					return true;
+				}
+				return false;
 			}
-			return false;
 		}
 
 		public void InvalidateCache()

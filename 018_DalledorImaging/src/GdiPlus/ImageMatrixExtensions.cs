@@ -86,7 +86,11 @@ namespace Dalledor.Imaging.GdiPlus
 				return null;
 
 			System.Drawing.Bitmap bitmap = CreateBitmapCore(imageMatrix, rect.Width, rect.Height);
-			FillBitmap(imageMatrix, bitmap, rect);
+			if (!FillBitmap(imageMatrix, bitmap, rect))
+			{
+				bitmap.Dispose();
+				return null;
+			}
 			return bitmap;
 		}
 

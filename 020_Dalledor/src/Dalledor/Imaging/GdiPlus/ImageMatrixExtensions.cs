@@ -119,7 +119,11 @@ namespace Dalledor.Imaging.GdiPlus
 
 			var result = CreateBitmapCore(imageMatrix, rect.Width, rect.Height);
 
-			FillBitmap(imageMatrix, result, rect);
+			if (!FillBitmap(imageMatrix, result, rect))
+			{
+				result.Dispose();
+				return null;
+			}
 
 			return result;
 		}

@@ -79,6 +79,8 @@ namespace Dalledor.Imaging
                     ImagingUtility.DrawMatrix(e.Graphics, mx, _image.MatrixRect, _image.ViewRect, _image.Smooth);
                 else if (_image.Matrix is ColorMatrix cmx)
                     ImagingUtility.DrawMatrix(e.Graphics, cmx, _image.MatrixRect, _image.ViewRect, _image.Smooth);
+                else if (_image.Matrix == null)
+                    return;
                 else
 					throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "'{0}' is not supported in FastDraw mode.", _image.Matrix.GetType().Name));
 			}

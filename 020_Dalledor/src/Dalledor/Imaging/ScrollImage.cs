@@ -202,10 +202,10 @@ namespace Dalledor.Imaging
       int newHeight = this.MatrixRect.Height + 2 * deltaScale * scaleStep;
 
       // The size is linear in the remaining levels, which replaces the values just computed above.
-      // With scaleMax at 0 this divides by zero, as happens for a matrix smaller than the minimum
+      // With scaleMax at 0 the whole matrix is used, as happens for a matrix close to the minimum
       // size.
-      newWidth = (scaleMax - _scale) * this.Matrix.Width / scaleMax;
-      newHeight = (scaleMax - _scale) * this.Matrix.Height / scaleMax;
+      newWidth = scaleMax == 0 ? this.Matrix.Width : (scaleMax - _scale) * this.Matrix.Width / scaleMax;
+      newHeight = scaleMax == 0 ? this.Matrix.Height : (scaleMax - _scale) * this.Matrix.Height / scaleMax;
 
       // The longer side is clamped to the minimum and the other side follows the matrix aspect
       // ratio, so the view keeps the image proportions.
@@ -450,9 +450,7 @@ namespace Dalledor.Imaging
 
             if (rect.Width >= this.MinimumZoomSize.Width && rect.Height >= this.MinimumZoomSize.Height)
             {
-              // The frame rectangle is shifted by the current location before it becomes the new
-              // view.
-              rect.Offset(_location);
+              // The frame rectangle is already in matrix coordinates and becomes the new view.
               this.MatrixRect = this.GetScaleRect(rect);
 
               rect.Offset(this.MatrixRect.X, this.MatrixRect.Y);

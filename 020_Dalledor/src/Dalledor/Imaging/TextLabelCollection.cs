@@ -54,8 +54,10 @@ namespace Dalledor.Imaging
           item.Changed -= this.TextLabel_OnChanged;
         }
 
-        // Unlike insert and set, clearing and removing do not notify the owner.
+        // Like insert and set, clearing and removing notify the owner.
         base.ClearItems();
+
+        _owner.OnChangeTextLabelCollection();
       }
     }
 
@@ -89,6 +91,8 @@ namespace Dalledor.Imaging
 
         this[index].Changed -= this.TextLabel_OnChanged;
         base.RemoveItem(index);
+
+        _owner.OnChangeTextLabelCollection();
       }
     }
 

@@ -173,9 +173,12 @@ namespace Dalledor.Imaging
             int dy = (int) Math.Round(size.Height, MidpointRounding.AwayFromZero);
             Rectangle frect = _startFrameRect;
 
-            // With no offset the stored frame stays as it was, so Changed is not raised by jitter.
+            // With no offset the stored frame reverts to the starting frame, so Changed is not raised by jitter.
             if (dx == 0 && dy == 0)
+            {
+                _frameRect = _startFrameRect;
                 return GetCursor(_marker);
+            }
 
             switch (_marker)
             {
@@ -728,8 +731,8 @@ namespace Dalledor.Imaging
         /// </summary>
         private TrackerHit HitTest(Point p, Rectangle frect, BoundsSpecified specified)
         {
-            int mWidth  = GetMarkerSize(BoundsSpecified.Width);
-            int mHeight = GetMarkerSize(BoundsSpecified.Height);
+            int mWidth  = (specified & BoundsSpecified.Width) == BoundsSpecified.Width ? MarkerSize : 0;
+            int mHeight = (specified & BoundsSpecified.Height) == BoundsSpecified.Height ? MarkerSize : 0;
 
             Rectangle rect = ConvertMatrixToScreen(frect, _outline);
             int left   = rect.X;

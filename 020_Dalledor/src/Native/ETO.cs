@@ -19,12 +19,12 @@ namespace Native
     GLYPH_INDEX = 0x0010,
     IGNORELANGUAGE = 0x1000,
     /// <summary>
-    /// NUMERICSLATIN and RTLREADING share 0x0800, so one cannot be told from the other in a value.
+    /// NUMERICSLATIN is 0x0800 and RTLREADING is 0x0080, so each can be told from the other in a value.
     /// </summary>
     NUMERICSLATIN = 0x0800,
     NUMERICSLOCAL = 0x0400,
     OPAQUE = 0x2,
     PDY = 0x2000,
-    RTLREADING = 0x0800,
+    RTLREADING = 0x0080,
   }
 }

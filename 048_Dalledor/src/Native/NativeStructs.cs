@@ -78,9 +78,6 @@ namespace Native
 		public int abcC;
 	}
 
-	/// <summary>
-	/// NUMERICSLATIN and RTLREADING share 0x800, so a set bit cannot tell them apart.
-	/// </summary>
 	[Flags]
 	enum ETO : uint
 	{
@@ -92,7 +89,7 @@ namespace Native
 		NUMERICSLOCAL = 0x00000400,
 		OPAQUE = 0x0002,
 		PDY = 0x00002000,
-		RTLREADING = 0x00000800,
+		RTLREADING = 0x00000080,
 	}
 
 	/// <summary>

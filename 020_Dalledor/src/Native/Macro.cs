@@ -7,9 +7,9 @@ internal static class Macro {
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public static int HIWORD(System.IntPtr lp) => (int)((lp.ToInt64() >> 16) & 0xFFFF);
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static int GET_X_LPARAM(nint lp) => Macro.LOWORD(lp);
+	public static int GET_X_LPARAM(nint lp) => unchecked((short)Macro.LOWORD(lp));
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	public static int GET_Y_LPARAM(nint lp) => Macro.HIWORD(lp);
+	public static int GET_Y_LPARAM(nint lp) => unchecked((short)Macro.HIWORD(lp));
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public static bool IS_POINTER_FLAG_SET_WPARAM(nint wParam, POINTER_MESSAGE_FLAG flag) => (Macro.HIWORD(wParam) & (int)flag) == (int)flag;
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -223,7 +223,7 @@ namespace Native
             Verify.Argument.IsNotNull(methodName, nameof(methodName));
             Verify.Argument.IsNotNull(delegateType, nameof(delegateType));
             Verify.State.IsNotDisposed(this, IsDisposed);
-            var address = Kernel32.GetProcAddress(_handle, methodName);
+            var address = GetProcAddress(methodName);
             return address == IntPtr.Zero ? null : GetDelegateForFunctionPointer(address, delegateType);
         }
 

@@ -334,7 +334,7 @@ namespace Native
             Argument.IsNotNull(delegateType, "delegateType");
             State.IsNotDisposed(this, IsDisposed);
 
-            IntPtr address = Kernel32.GetProcAddress(_handle, methodName);
+            IntPtr address = GetProcAddress(methodName);
 
             if (address == IntPtr.Zero)
             {

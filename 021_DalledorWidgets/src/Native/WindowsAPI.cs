@@ -264,14 +264,14 @@ namespace Native
         GLYPH_INDEX = 0x0010,
         IGNORELANGUAGE = 0x1000,
         /// <summary>
-        /// NUMERICSLATIN and RTLREADING have the same value, so they cannot be told apart in a
+        /// NUMERICSLATIN and RTLREADING have different values, so they can be told apart in a
         /// combined value.
         /// </summary>
         NUMERICSLATIN = 0x0800,
         NUMERICSLOCAL = 0x0400,
         OPAQUE = 0x0002,
         PDY = 0x2000,
-        RTLREADING = 0x0800
+        RTLREADING = 0x0080
     }
 
     internal enum FILE_TYPE

@@ -168,7 +168,10 @@ namespace Dalledor.Widgets
             }
 
             // bring current buffer to the foreground
-            Native.Gdi32.SwapBuffers(DeviceContext);
+            if (_counter == 1)
+            {
+                Native.Gdi32.SwapBuffers(DeviceContext);
+            }
 
             --_counter;
 

@@ -334,6 +334,7 @@ namespace Dalledor.Widgets
 						GetVisibleBackgroundAreas(location, bounds, out var rectangle, out var rectangle2);
 
 						IntPtr brush = default;
+						IntPtr oldBrush = default;
 
 						try
 						{
@@ -343,7 +344,7 @@ namespace Dalledor.Widgets
 								// and deleted in the finally block.
 								brush = Gdi32.CreateSolidBrush(Macro.RGB(color.R, color.G, color.B));
 
-								Gdi32.SelectObject(hDC, brush);
+								oldBrush = Gdi32.SelectObject(hDC, brush);
 								Gdi32.SelectObject(hDC, Gdi32.GetStockObject(StockObject.NULL_PEN));
 
 								// GDI Rectangle excludes the right and bottom edge, and with a
@@ -358,7 +359,7 @@ namespace Dalledor.Widgets
 								{
 									brush = Gdi32.CreateSolidBrush(Macro.RGB(color.R, color.G, color.B));
 
-									Gdi32.SelectObject(hDC, brush);
+									oldBrush = Gdi32.SelectObject(hDC, brush);
 									Gdi32.SelectObject(hDC, Gdi32.GetStockObject(StockObject.NULL_PEN));
 								}
 
@@ -367,7 +368,11 @@ namespace Dalledor.Widgets
 						}
 						finally
 						{
-							if (brush != default) Gdi32.DeleteObject(brush);
+							if (brush != default)
+							{
+								Gdi32.SelectObject(hDC, oldBrush);
+								Gdi32.DeleteObject(brush);
+							}
 						}
 					}
 					else

@@ -144,10 +144,10 @@ namespace Dalledor.Widgets.Styles
             private static void GdiFillRectangle(IntPtr hdc, Rectangle rectangle, Color color)
             {
                 var hBrush = Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
+                var oldBrush = Native.Gdi32.SelectObject(hdc, hBrush);
 
                 try
                 {
-                    Native.Gdi32.SelectObject(hdc, hBrush);
                     Native.Gdi32.SelectObject(hdc, Native.Gdi32.GetStockObject(Native.StockObject.NULL_PEN));
                     // With no pen selected, GDI leaves the right and bottom edges of the box
                     // unfilled, so both are pushed out by one pixel.
@@ -155,6 +155,7 @@ namespace Dalledor.Widgets.Styles
                 }
                 finally
                 {
+                    Native.Gdi32.SelectObject(hdc, oldBrush);
                     Native.Gdi32.DeleteObject(hBrush);
                 }
             }
@@ -180,14 +181,15 @@ namespace Dalledor.Widgets.Styles
                 Native.Gdi32.EndPath(hdc);
 
                 var hBrush = Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
+                var oldBrush = Native.Gdi32.SelectObject(hdc, hBrush);
 
                 try
                 {
-                    Native.Gdi32.SelectObject(hdc, hBrush);
                     Native.Gdi32.FillPath(hdc);
                 }
                 finally
                 {
+                    Native.Gdi32.SelectObject(hdc, oldBrush);
                     Native.Gdi32.DeleteObject(hBrush);
                 }
             }

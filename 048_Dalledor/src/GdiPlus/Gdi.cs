@@ -70,6 +70,7 @@ public static class Gdi
 		else
 		{
 			nint brush = Native.Gdi32.CreateSolidBrush(Native.Macro.RGB(color.R, color.G, color.B));
+			nint oldBrush = Native.Gdi32.SelectObject(hdc, brush);
 			try
 			{
 				FillRectangleCore(hdc, brush, bounds);
@@ -77,7 +78,8 @@ public static class Gdi
 			finally
 			{
 				// Only the created brush is deleted, even if drawing throws; stock objects are
-				// never deleted here.
+				// never deleted here. It is deselected first, as a selected object cannot be deleted.
+				Native.Gdi32.SelectObject(hdc, oldBrush);
 				Native.Gdi32.DeleteObject(brush);
 			}
 		}
@@ -97,12 +99,16 @@ public static class Gdi
 		nint pen = stockPen != Native.StockObject.NULL_PEN
 			? Native.Gdi32.GetStockObject(stockPen)
 			: Native.Gdi32.CreatePen(Native.Gdi32.PS_SOLID, 1, Native.Macro.RGB(borderColor.R, borderColor.G, borderColor.B));
+		nint oldBrush = Native.Gdi32.SelectObject(hdc, brush);
+		nint oldPen = Native.Gdi32.SelectObject(hdc, pen);
 		try
 		{
 			FillRectangleCore(hdc, brush, pen, bounds);
 		}
 		finally
 		{
+			Native.Gdi32.SelectObject(hdc, oldBrush);
+			Native.Gdi32.SelectObject(hdc, oldPen);
 			if (stockBrush == Native.StockObject.NULL_BRUSH) Native.Gdi32.DeleteObject(brush);
 			if (stockPen == Native.StockObject.NULL_PEN) Native.Gdi32.DeleteObject(pen);
 		}
@@ -117,14 +123,15 @@ public static class Gdi
 		nint pen = stockPen != Native.StockObject.NULL_PEN
 			? Native.Gdi32.GetStockObject(stockPen)
 			: Native.Gdi32.CreatePen(Native.Gdi32.PS_SOLID, 1, Native.Macro.RGB(color.R, color.G, color.B));
+		nint oldPen = Native.Gdi32.SelectObject(hdc, pen);
 		try
 		{
-			Native.Gdi32.SelectObject(hdc, pen);
 			Native.Gdi32.MoveToEx(hdc, x1, y1, IntPtr.Zero);
 			Native.Gdi32.LineTo(hdc, x2, y2);
 		}
 		finally
 		{
+			Native.Gdi32.SelectObject(hdc, oldPen);
 			if (stockPen == Native.StockObject.NULL_PEN) Native.Gdi32.DeleteObject(pen);
 		}
 	}

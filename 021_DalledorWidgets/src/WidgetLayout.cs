@@ -113,16 +113,22 @@ namespace Dalledor.Widgets
         private Size OwnerParentSize { get; set; }
         private void OnOwnerAttached(Widget owner)
         {
-            OwnerParent = owner.Parent;
-
             owner.ParentChanged += OnOwnerParentChanged;
             owner.SizeChanged += OnOwnerSizeChanged;
+
+            OwnerParent = owner.Parent;
         }
         private void OnOwnerDetached(Widget owner)
         {
             owner.ParentChanged -= OnOwnerParentChanged;
             owner.SizeChanged -= OnOwnerSizeChanged;
-            OwnerParent = null;
+
+            if (_ownerParent != null)
+            {
+                OnOwnerParentDetached(_ownerParent);
+            }
+
+            _ownerParent = null;
         }
         private void OnOwnerParentAttached(Widget ownerParent)
         {

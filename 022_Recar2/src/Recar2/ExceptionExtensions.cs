@@ -66,6 +66,7 @@ namespace Recar2
                             yield return e;
                         }
                     }
+                    yield break;
                 }
                 else
                 {

@@ -49,6 +49,8 @@ public class YoloOutputsDecoder
     public IReadOnlyList<YoloResult> Decode(Size inputTensorSize, Rectangle roi, float CONFIDENCE_THRESH, float IOU_THRESH)
     {
         
+        _boxes.Clear();
+
         for (var i = 0; i < Outputs.Count; i++)
         {
             var dec = new YoloOutputDecoder(Outputs[i], Parameters[i]);
@@ -59,7 +61,7 @@ public class YoloOutputsDecoder
 
         YoloOutputDecoder.RemoveWeakBoxes(_boxes, CONFIDENCE_THRESH, IOU_THRESH);
 
-        // _boxes persists across calls, so repeated Decode calls accumulate earlier detections.
+        // _boxes is cleared at the start of each Decode call, so it holds only this call's detections.
         return _boxes;
     }
 }

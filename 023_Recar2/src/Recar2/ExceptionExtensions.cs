@@ -60,6 +60,8 @@ internal static class ExceptionExtensions
                         yield return nested;
                     }
                 }
+
+                yield break;
             }
             else
             {

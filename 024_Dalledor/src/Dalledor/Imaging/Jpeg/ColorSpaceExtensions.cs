@@ -34,6 +34,8 @@ namespace Dalledor.Imaging.Jpeg
                 case ColorSpace.ExtXRGB:
                 case ColorSpace.ExtRGBA:
                 case ColorSpace.ExtBGRA:
+                case ColorSpace.ExtABGR:
+                case ColorSpace.ExtARGB:
                     return 4;
                 // CMYK and YCCK carry four real channels rather than three plus padding or alpha.
                 case ColorSpace.CMYK:

@@ -207,9 +207,16 @@ internal static partial class StaticStreamReadCallbacks
 		// This reads up to a full buffer. With a 4096-byte buffer and 1000 bytes left, 1000 are
 		// loaded. The next call loads 0.
 		var loaded = stream.Read(buffer, 0, buffer.Length);
+		if (loaded <= 0)
+		{
+			// At the end of the stream an EOI marker is supplied so the codec can finish the image.
+			buffer[0] = 0xFF;
+			buffer[1] = 0xD9;
+			loaded = 2;
+		}
 		srcmgr->jpeg_mgr.bytes_in_buffer = (UIntPtr) loaded;
 		srcmgr->jpeg_mgr.next_input_byte = srcmgr->buffer;
-		// It returns 1 when data was loaded and 0 when the stream is exhausted.
+		// It returns 1, because the buffer always holds either stream data or an end marker.
 		return loaded <= 0 ? (byte) 0 : (byte) 1;
 	}
 

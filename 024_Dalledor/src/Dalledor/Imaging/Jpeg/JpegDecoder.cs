@@ -198,7 +198,7 @@ namespace Dalledor.Imaging.Jpeg
         public ColorSpace OutputColorSpace
         {
             get => _context == null ? ColorSpace.Unknown : (ColorSpace)_context->out_color_space;
-            set => _context->out_color_space = (J_COLOR_SPACE)value;
+            set { Verify.State.IsTrue(_context != null, "Invalid state."); _context->out_color_space = (J_COLOR_SPACE)value; }
         }
 
         /// <summary>

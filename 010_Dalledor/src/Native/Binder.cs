@@ -27,10 +27,10 @@ namespace Native {
         }
 
         /// <summary>
-        /// Only non-constant fields of type IntPtr are bound; every other field is skipped.
+        /// Only non-constant fields of type IntPtr or of a delegate type are bound; every other field is skipped.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        private static bool CanBind(FieldInfo field) => !(field.IsLiteral || field.FieldType != typeof(IntPtr));
+        private static bool CanBind(FieldInfo field) => !(field.IsLiteral || (field.FieldType != typeof(IntPtr) && !field.FieldType.IsSubclassOf(typeof(MulticastDelegate))));
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static void BindMethods(Library library, FieldInfo[] fields, object? instance) {

@@ -45,13 +45,13 @@ namespace Native
         }
 
         /// <summary>
-        /// Only non-constant IntPtr fields take part in binding; every other field is left
-        /// untouched.
+        /// Only non-constant IntPtr or delegate fields take part in binding; every other field is
+        /// left untouched.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static bool CanBind(FieldInfo field)
         {
-            if (field.IsLiteral || field.FieldType != typeof(IntPtr))
+            if (field.IsLiteral || (field.FieldType != typeof(IntPtr) && !field.FieldType.IsSubclassOf(typeof(MulticastDelegate))))
                 return false;
 
 

@@ -36,12 +36,14 @@ namespace Recar2.Com
     }
 
     /// <summary>
-    /// Requires Opened; it sets no Started state here itself.
+    /// Requires Opened; it moves the state to Started.
     /// </summary>
     public override void Start()
     {
       if(_state!=VideoSourceState.Opened)
         throw new InvalidOperationException("Видеоисточник не открыт.");
+
+      _state = VideoSourceState.Started;
 
       base.Start();
     }

@@ -281,7 +281,14 @@ namespace Recar2.Com
 			if (_core != null
 				&& _initializationParameters.AutoSaveConfiguration)
 			{
-				SaveSettings();
+				try
+				{
+					SaveSettings();
+				}
+				catch (Exception ex) when (!ex.IsCritical())
+				{
+					Log.Error("Save settings fail.", ex);
+				}
 			}
 
 			foreach (VideoChannelForm vf in _videoForms)
@@ -404,7 +411,7 @@ namespace Recar2.Com
 				{
 					using (var ef = new ExceptionForm(ex))
 					{
-						ef.Show();
+						ef.ShowDialog();
 					}
 				}
 				catch (Exception efe)

@@ -447,9 +447,10 @@ namespace Dalledor.Video
                 // _state changes only when the new device could not reach the previous state.
                 if ( state != _state )
                 {
+                    VideoSourceState oldState = _state;
                     _state = state;
 
-                    switch ( _state )
+                    switch ( oldState )
                     {
                         case VideoSourceState.Running:
                             base.Stop();

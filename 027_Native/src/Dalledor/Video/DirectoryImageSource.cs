@@ -335,13 +335,15 @@ namespace Dalledor.Video
                             _current = 0;
                         }
 
-                        // With Repeat off, Stop is called but the index stays past the end, so the
-                        // indexer below throws and the catch logs the failure.
+                        // With Repeat off, Stop is called and the index is held on the last entry
+                        // without reading a frame.
                         if (_current >= _files.Count)
                         {
                             if (!parameters.Repeat)
                             {
                                 Stop();
+                                _current = _files.Count - 1;
+                                return false;
                             }
                             else
                             {
@@ -399,11 +401,11 @@ namespace Dalledor.Video
 
         private void ThreadProc()
         {
-            // Cleared at the start of the thread, so a Stop that arrives before the thread has
-            // begun running can be lost.
+            // Cleared at the start of the thread; the loop also ends once this thread is no
+            // longer the current worker, so a Stop is never lost.
             _stopped = false;
 
-            while (!_stopped)
+            while (!_stopped && Volatile.Read(ref _th) == Thread.CurrentThread)
             {
                 var parameters = _parameters;
 

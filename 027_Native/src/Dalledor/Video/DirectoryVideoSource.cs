@@ -346,9 +346,9 @@ namespace Dalledor.Video
         /// <seealso cref="IVideoSource"/>
         public void Close()
         {
-            // Close only raises the stop flag; it does not clear _th, so State can still report
-            // Started.
-            _stopped = true;
+            // Close stops playback, which clears _th, and then raises Closed.
+            Stop();
+            OnClosed();
         }
 
         /// <seealso cref="IVideoSource"/>
@@ -410,7 +410,8 @@ namespace Dalledor.Video
             {
                 if( _th == null)
                 {
-                    (_th = new Thread(ThreadProc)).Start();
+                    _stopped = false;
+                    (_th = new Thread(ThreadProc) { IsBackground = true }).Start();
                     OnStarted();
                 }
             }
@@ -500,6 +501,7 @@ namespace Dalledor.Video
                                 // as Started.
                                 Completed?.Invoke(this, new EventArgs());
                                 Stop();
+                                _current = _files.Count - 1;
                             }
                             else
                             {
@@ -543,9 +545,7 @@ namespace Dalledor.Video
 
         private void ThreadProc()
         {
-            _stopped = false;
-
-            while (!_stopped)
+            while (!_stopped && _th == Thread.CurrentThread)
             {
                 Thread.Sleep(FrameDelay);
                 Current++;

@@ -362,6 +362,7 @@ namespace Dalledor.Video
 									completed(this, new EventArgs());
 
 								Stop();
+								_current = _files.Count - 1;
 							}
 							else
 								_current = 0;
@@ -420,11 +421,12 @@ namespace Dalledor.Video
 		}
 
 		/// <summary>
-		/// Only sets the stop flag. Unlike Stop, it keeps the thread reference and raises no event.
+		/// Stops playback, which clears the thread reference, and then raises Closed.
 		/// </summary>
 		public void Close()
 		{
-			_stopped = true;
+			Stop();
+			OnClosed();
 		}
 
 		public void DetachAllMatrices()
@@ -482,7 +484,8 @@ namespace Dalledor.Video
 				// A second Start while running does nothing.
 				if (_th == null)
 				{
-					_th = new System.Threading.Thread(new System.Threading.ThreadStart(ThreadProc));
+					_stopped = false;
+					_th = new System.Threading.Thread(new System.Threading.ThreadStart(ThreadProc)) { IsBackground = true };
 					_th.Start();
 					OnStarted();
 				}
@@ -556,9 +559,7 @@ namespace Dalledor.Video
 		{
 			// Sleeps FrameDelay ms per entry. 40 ms gives about 25 entries a second, so with
 			// FrameRepeat 2 each image shows for about 80 ms.
-			_stopped = false;
-
-			while (!_stopped)
+			while (!_stopped && _th == System.Threading.Thread.CurrentThread)
 			{
 				System.Threading.Thread.Sleep(FrameDelay);
 				Current++;

@@ -47,7 +47,8 @@ namespace Dalledor.Video.Resources
 		private static Bitmap LoadImage(string name, string extension = "png")
 		{
 			using var stream = GetResourceStream(name + "." + extension);
-			return new Bitmap(stream);
+			using var loaded = new Bitmap(stream);
+			return new Bitmap(loaded);
 		}
 	}
 }

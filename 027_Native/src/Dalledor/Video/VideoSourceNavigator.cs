@@ -94,7 +94,7 @@ namespace Dalledor.Video
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public int Current
         {
-            get => IsOpened ? _controller.Current : 0;
+            get => _controller != null && IsOpened ? _controller.Current : 0;
             set
             {
                 // Ignored while the track bar range is being set, with no controller, or while the

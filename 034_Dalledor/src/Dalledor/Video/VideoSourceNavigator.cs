@@ -140,8 +140,8 @@ namespace Dalledor.Video
 		{
 			get
 			{
-				// Without an open source, the reported frame is 0.
-				if (!IsOpened) return 0;
+				// Without a controller or an open source, the reported frame is 0.
+				if (_controller == null || !IsOpened) return 0;
 
 				return _controller.Current;
 			}

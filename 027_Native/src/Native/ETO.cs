@@ -11,7 +11,7 @@ internal enum ETO : uint {
     GLYPH_INDEX = 0x0010,
 
     /// <summary>
-    /// NUMERICSLATIN and RTLREADING share 0x800, so a set bit cannot tell which was meant.
+    /// NUMERICSLATIN and RTLREADING use distinct bits, so a set bit tells which was meant.
     /// </summary>
     IGNORELANGUAGE = 0x00001000,
 
@@ -22,5 +22,5 @@ internal enum ETO : uint {
     OPAQUE = 0x0002,
 
     PDY = 0x00002000,
-    RTLREADING = 0x00000800,
+    RTLREADING = 0x00000080,
 }

@@ -38,10 +38,9 @@ namespace Recar2.Algorithms
 				var isVehicleDetectionEnabled = reader.TryReadParameter("IsVehicleDetectionEnabled", Defaults.IsVehicleDetectionEnabled);
 
 				var processingStrategyStorage = reader.TryGetChildStorage("ProcessingStrategy");
-				// With no "ProcessingStrategy" child, this parameterless value is kept rather than
-				// Defaults.ProcessingStrategy; Defaults only fill keys missing inside an existing
-				// child.
-				var processingStrategy = new ProcessingStrategy();
+				// With no "ProcessingStrategy" child, Defaults.ProcessingStrategy is kept; Defaults
+				// also fill keys missing inside an existing child.
+				var processingStrategy = Defaults.ProcessingStrategy;
 				if (processingStrategyStorage != null)
 				{
 					processingStrategy = new ProcessingStrategy

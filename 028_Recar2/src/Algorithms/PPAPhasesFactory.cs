@@ -31,6 +31,7 @@ public class PPAPhasesFactory : IPPAPhasesFactory
     StencilWeightsProvider = stencilWeightsProvider;
     OpenVinoModelsProvider = openVinoModelsProvider;
     KnownPlatesAlgorithm = knownPlatesAlgorithm;
+    DecisionModifierProvider = decisionModifierProvider;
     // Without a modifier provider DecisionBuilder stays null and the decision phase factory
     // receives null.
     if (decisionModifierProvider != null)
@@ -48,9 +49,9 @@ public class PPAPhasesFactory : IPPAPhasesFactory
     // The clone gets its own configuration copy, returned through the out parameter so the caller
     // can override settings without touching this factory's configuration.
     configuration = Configuration.Clone();
-    // The decision modifier provider is not passed on, so a clone has no DecisionBuilder.
+    // The decision modifier provider is passed on, so a clone builds its own DecisionBuilder.
     return new PPAPhasesFactory(configuration, ModelProvider, StencilWeightsProvider, OpenVinoModelsProvider,
-      KnownPlatesAlgorithm);
+      KnownPlatesAlgorithm, DecisionModifierProvider);
   }
 
   [NotNull]

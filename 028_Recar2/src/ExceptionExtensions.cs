@@ -43,6 +43,8 @@ internal static class ExceptionExtensions
 						yield return exc;
 					}
 				}
+
+				break;
 			}
 			else
 			{

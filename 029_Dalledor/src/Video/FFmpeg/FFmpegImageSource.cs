@@ -210,9 +210,11 @@ public class FFmpegImageSource : IImageSource, IParametersSource<FFmpegImageSour
                         if (_player.IsStreamOpened)
                         {
                             // When NeedsRestart is false, the open stream keeps running on the old
-                            // options. AutoRepeat is then not reapplied either.
+                            // options. AutoRepeat is then applied directly.
                             if (NeedsRestart(oldParameters!, value))
                                 RestartAfterParametersChanged(value);
+                            else
+                                ApplyNonCriticalParameters(value);
                         }
                         else
                         {
@@ -247,7 +249,7 @@ public class FFmpegImageSource : IImageSource, IParametersSource<FFmpegImageSour
 
     /// <summary>
     /// A change of StreamUrl always forces a reopen. Any other difference triggers one only when
-    /// all three RTSP conditions below hold together.
+    /// the stream is RTSP and its RTSP options differ.
     /// </summary>
     private static bool NeedsRestart(FFmpegImageSourceParameters oldParameters, FFmpegImageSourceParameters newParameters)
     {
@@ -256,9 +258,9 @@ public class FFmpegImageSource : IImageSource, IParametersSource<FFmpegImageSour
 
         // RTSP options check
         return
-            oldParameters.RTSP.PreferTCPProtocol != newParameters.RTSP.PreferTCPProtocol &&
-            newParameters.StreamUrl.StartsWith(RTSPPrefix, StringComparison.OrdinalIgnoreCase) &&
-            !RTSPParameters.EqualityComparer.Equals(oldParameters.RTSP, newParameters.RTSP);
+            (oldParameters.RTSP.PreferTCPProtocol != newParameters.RTSP.PreferTCPProtocol ||
+            !RTSPParameters.EqualityComparer.Equals(oldParameters.RTSP, newParameters.RTSP)) &&
+            newParameters.StreamUrl.StartsWith(RTSPPrefix, StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>

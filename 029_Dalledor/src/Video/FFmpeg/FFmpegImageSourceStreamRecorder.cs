@@ -226,16 +226,18 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
         {
             packet.StreamIndex = _outputMediaStream!.Index;
 
-            // Shifts timestamps so the recording starts at zero, e.g. start PTS 90000 and packet
-            // PTS 93000 give 3000; unset timestamps are left alone.
-            if (_startPTS != long.MinValue && packet.PresentationTimestamp != long.MinValue)
+            // Shifts both timestamps by one offset, the start DTS (or the start PTS when DTS is
+            // unset), so the recording starts at zero; unset timestamps are left alone.
+            var startOffset = _startDTS != long.MinValue ? _startDTS : _startPTS;
+
+            if (startOffset != long.MinValue && packet.PresentationTimestamp != long.MinValue)
             {
-                packet.PresentationTimestamp -= _startPTS;
+                packet.PresentationTimestamp -= startOffset;
             }
 
-            if (_startDTS != long.MinValue && packet.DecompressionTimestamp != long.MinValue)
+            if (startOffset != long.MinValue && packet.DecompressionTimestamp != long.MinValue)
             {
-                packet.DecompressionTimestamp -= _startDTS;
+                packet.DecompressionTimestamp -= startOffset;
             }
 
             // Rescaling runs after the shift, converting the start-relative value to the output
@@ -263,15 +265,13 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
                     }
 
                     _started = true;
-                    // Each restart after a flush takes new start timestamps from its first key
-                    // frame.
-                    _startPTS = packet.PresentationTimestamp;
-                    _startDTS = packet.DecompressionTimestamp;
 
-                    // Started is raised only for the first key frame of the session, not after
-                    // each flush.
+                    // Start timestamps and Started are taken only from the first key frame of the
+                    // session, not after each flush.
                     if (_stats.StartTime == null)
                     {
+                        _startPTS = packet.PresentationTimestamp;
+                        _startDTS = packet.DecompressionTimestamp;
                         _stats.StartTime = DateTime.Now;
                         OnStarted(EventArgs.Empty);
                     }
@@ -325,8 +325,7 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
                     return false;
                 }
 
-                // After a flush, recording waits for the next key frame and recomputes the start
-                // timestamps.
+                // After a flush, recording waits for the next key frame.
                 _started = false;
                 return true;
             }

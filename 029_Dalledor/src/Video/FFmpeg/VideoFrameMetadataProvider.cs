@@ -101,7 +101,7 @@ public class VideoFrameMetadataProvider : IVideoFrameMetadataProvider, IServiceO
     if (packetInfo.Stream is InputMediaStream stream)
     {
       long startTimeRealtime = stream.InputContext.StartTimeRealtime;
-      if (startTimeRealtime != long.MinValue)
+      if (startTimeRealtime != long.MinValue && videoFrame.BestEffortTimestamp != long.MinValue)
       {
         // For example, 1,000,000 µs becomes 1000 ms, then the frame position in seconds is added
         // on top.

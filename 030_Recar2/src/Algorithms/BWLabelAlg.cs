@@ -438,9 +438,9 @@ public sealed class BWLabelAlg
                     }
                 }
 
-                int width = x - currentLineOffset;
-                int height = currentLineD2 - currentLineD1;
-                if (square <= symbolProperties.MinSquare || width <= symbolProperties.MinHeight || height <= symbolProperties.MinWidth)
+                int width = x - currentLineOffset + 1;
+                int height = currentLineD2 - currentLineD1 + 1;
+                if (square < symbolProperties.MinSquare || width < symbolProperties.MinHeight || height < symbolProperties.MinWidth)
                 {
                     // Найден фантом, объект размером не более одного пиксела на экране.
                     // Удалим его.
@@ -449,7 +449,7 @@ public sealed class BWLabelAlg
                         MatrixUtility.EraseHorizontalLine(matrix, (HorizontalLine)_lines[_currentObjectLineIndices[i]]);
                     }
                 }
-                else if (square < symbolProperties.MaxSquare && width < symbolProperties.MaxHeight && height < symbolProperties.MaxWidth)
+                else if (square <= symbolProperties.MaxSquare && width <= symbolProperties.MaxHeight && height <= symbolProperties.MaxWidth)
                 {
                     HorizontalLine[] objectLines = CopyCurrentObjectHorizontalLines(currentObjectLinesCounter + 1);
                     // For horizontal runs D1..D2 are columns and Offset is the row, so the column

@@ -56,17 +56,16 @@ namespace Recar2.Algorithms
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static bool ExcludeSymbol(int symbol, params int[] exclude)
         {
-            // A negative class means the classifier rejected the object. Only the first exclude
-            // value is checked, and any others are ignored.
-            return symbol < 0 || exclude != null && exclude.Length > 0 && symbol == exclude[0];
+            // A negative class means the classifier rejected the object. Every exclude value is
+            // compared.
+            return symbol < 0 || exclude != null && Array.IndexOf(exclude, symbol) >= 0;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         private static bool ExcludeSymbol(string symbol, params string[] exclude)
         {
-            // A null symbol means no class was mapped. As with the int version, only exclude[0] is
-            // compared.
-            return symbol == null || exclude != null && exclude.Length > 0 && symbol == exclude[0];
+            // A null symbol means no class was mapped. Every exclude value is compared.
+            return symbol == null || exclude != null && Array.IndexOf(exclude, symbol) >= 0;
         }
 
         /// <summary>

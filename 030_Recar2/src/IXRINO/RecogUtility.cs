@@ -72,8 +72,8 @@ namespace Recar2.IXRINO
 				{
 					continue;
 				}
-				// Only the first exclude value is compared.
-				if (exclude != null && exclude.Length > 0 && preRecogClass == exclude[0])
+				// Every exclude value is compared.
+				if (exclude != null && Array.IndexOf(exclude, preRecogClass) >= 0)
 				{
 					continue;
 				}

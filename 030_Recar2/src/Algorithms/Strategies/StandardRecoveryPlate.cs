@@ -61,7 +61,7 @@ namespace Recar2.Algorithms.Strategies
 						recognVariant = MergeSymbols(recognVariant, replaceSymboleRecogn, layout);
 					}
 
-					var prerecogLength = vari.Count(elem => elem != 0);
+					var prerecogLength = vari.Length;
 					for (var i = 0; i < prerecogLength; i++)
 					{
 						var recognInd = vari[i];

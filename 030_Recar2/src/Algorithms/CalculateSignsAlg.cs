@@ -322,7 +322,7 @@ namespace Recar2.Algorithms
             // Global values follow in this order: width ratio, area over squared mean radius, both
             // extents, maximum radius, RMS radius, deviation, each scaled by the mean radius so
             // the vector does not depend on size.
-            vector[offset++] = sdMin / sdMax;
+            vector[offset++] = sdMax == 0 ? 1 : sdMin / sdMax;
             vector[offset++] = p / (wNormYErr * wNormYErr);
             vector[offset++] = sdMin / wNormYErr;
             vector[offset++] = sdMax / wNormYErr;

@@ -299,7 +299,7 @@ namespace Recar2.IXRINO
 
             // The ratio of the narrowest to the widest projection width, which is near 1 for round
             // shapes.
-            x[num++] = minDist / maxDist;
+            x[num++] = maxDist == 0 ? 1 : minDist / maxDist;
             x[num++] = square / (normMomen * normMomen);
             x[num++] = minDist / normMomen;
             x[num++] = maxDist / normMomen;

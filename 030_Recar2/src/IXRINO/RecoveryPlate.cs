@@ -122,9 +122,7 @@ namespace Recar2.IXRINO
                 // This reconciles the fresh readings with the pre-recognised characters. A
                 // stencil-valid pre-recognised character replaces a reading that is invalid or
                 // less probable. Otherwise the reading at that position is penalised.
-                var validCharCnt = i.Count(elem => elem != 0);
-
-                for (var k = 0; k < validCharCnt; k++)
+                for (var k = 0; k < i.Length; k++)
                 {
                     var incChar = k;
                     var validKIdx = i[k];

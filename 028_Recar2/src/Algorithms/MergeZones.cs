@@ -66,6 +66,11 @@ public static class MergeZones
 
 				for (var j = i + 1; j < zones.Length; j++)
 				{
+					if (remove[j])
+					{
+						continue;
+					}
+
 					var zone2 = zones[j];
 
 					found = MergeTwoIntersectZones(zone1, zone2, thIntersect, out var mergedZone);
@@ -203,6 +208,11 @@ public static class MergeZones
 
 				for (var j = i + 1; j < zones.Length; j++)
 				{
+					if (remove[j])
+					{
+						continue;
+					}
+
 					var zone2 = zones[j];
 
 					found = MergeTwoVerticalZones(zone1, zone2, maxDistanceY, thIntersectX, out var mergedZone);

@@ -356,6 +356,7 @@ namespace Recar2.IXRINO
                     for (int j = i + 1; j < zones.Length; j++) {
                         RectR b = zones[j];
                         RectR q;
+                        if (check[j]) continue;
                         isAdd = MergeTwoIntersectZones(t, b, thIntersect, out q);
                         if (isAdd) {
                             outList.Add(q);
@@ -449,6 +450,7 @@ namespace Recar2.IXRINO
                     for (int j = i + 1; j < zones.Length; j++) {
                         RectR b = zones[j];
                         RectR q;
+                        if (check[j]) continue;
                         isAdd = MergeTwoVerticalZones(t, b, maxDistanceY, thIntersectX, out q);
                         if (isAdd) {
                             outList.Add(q);

@@ -179,7 +179,7 @@ namespace Dalledor.Algebra.Matrix {
         public override int GetHashCode() {
             // The multiplications may overflow; unchecked lets them wrap instead of throwing.
             unchecked {
-                var result = (Data != null ? Data.GetHashCode() : 0);
+                var result = 0;
 
                 result = (result*397) ^ Rows;
                 result = (result*397) ^ Columns;

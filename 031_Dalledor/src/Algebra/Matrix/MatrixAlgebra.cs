@@ -136,7 +136,7 @@ namespace Dalledor.Algebra.Matrix {
 
 				// The pivot's signed value is taken here because the search used absolute values.
 				maxElem = tmpMatr[jmaxElem, imaxElem];
-				int s = (imaxElem + jmaxElem)%2 == 0 ? 1 : -1;
+				int s = (visableColumns.IndexOf(jmaxElem) + visableRows.IndexOf(imaxElem))%2 == 0 ? 1 : -1;
 				Det *= maxElem*s;
 
 				//нормирование строки, в которой был найден max элемен
@@ -207,8 +207,8 @@ namespace Dalledor.Algebra.Matrix {
 					}
 				}
 
-				double w = (tmpMatrix[indexC, indexC] - tmpMatrix[indexR, indexR])/(2*tmpMatrix[indexC, indexR]);
-				double sign = Math.Sign(w);
+				double w = tmpMatrix[indexC, indexR] == 0 ? double.PositiveInfinity : (tmpMatrix[indexC, indexC] - tmpMatrix[indexR, indexR])/(2*tmpMatrix[indexC, indexR]);
+				double sign = w >= 0 ? 1 : -1;
 				double abs = Math.Abs(w);
 				// Tangent of the rotation angle. w = (a_cc − a_rr)/(2·a_cr), and t = sign(w)/(|w|
 				// + √(w² + 1)) is the smaller root, so |t| ≤ 1 and the rotation stays within 45°.
@@ -880,9 +880,13 @@ namespace Dalledor.Algebra.Matrix {
 					}
 
 					// The norm is added with the sign of the diagonal entry to avoid cancellation
-					// in w[k]. Math.Sign returns 0 for a zero diagonal, and w[k] is then 0.
-					w[k] = eigValue[k, k] + Math.Sign(eigValue[k, k])*Math.Sqrt(sum);
-					w /= Norm(w);
+					// in w[k]. A zero diagonal takes the positive sign.
+					w[k] = eigValue[k, k] + (eigValue[k, k] >= 0 ? 1 : -1)*Math.Sqrt(sum);
+					var wNorm = Norm(w);
+					if (wNorm == 0) {
+						continue;
+					}
+					w /= wNorm;
 
 					// Reflection I − 2·w·wᵀ. Since w has unit length, this matrix is orthogonal
 					// and is its own inverse.
@@ -908,11 +912,11 @@ namespace Dalledor.Algebra.Matrix {
 				tmpE = (Column) Diagonal(eigValue);
 			} while (!flag);
 
-			// A superdiagonal entry that has not decayed marks a 2×2 block, which is reported as a
+			// A subdiagonal entry that has not decayed marks a 2×2 block, which is reported as a
 			// complex pair. Its square is tested against √error: with the default 1e-9, |a| above
 			// about 0.0056 returns true.
 			for (int i = 0; i < n - 1; i++) {
-				if (eigValue[i, i + 1]*eigValue[i, i + 1] > Math.Sqrt(error)) {
+				if (eigValue[i + 1, i]*eigValue[i + 1, i] > Math.Sqrt(error)) {
 					return true;
 				}
 			}
@@ -952,9 +956,12 @@ namespace Dalledor.Algebra.Matrix {
 					a += tmp[i, k]*tmp[i, k];
 					w[i] = tmp[i, k];
 				}
+				if (a == 0) {
+					continue;
+				}
 				// a takes the sign of the subdiagonal entry x = tmp[k+1,k], so that w[k+1] = x + a
 				// adds like signs without cancellation.
-				a = Math.Sign(tmp[k + 1, k])*Math.Sqrt(a);
+				a = (tmp[k + 1, k] >= 0 ? 1 : -1)*Math.Sqrt(a);
 				// p is the length of the unscaled w. The column below the diagonal has squared
 				// length a², so |w|² = a² + 2·x·a + a². Dividing by p gives a unit w.
 				p = Math.Sqrt(2*tmp[k + 1, k]*a + 2*a*a);

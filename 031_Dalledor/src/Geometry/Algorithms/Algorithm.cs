@@ -217,8 +217,8 @@ namespace Dalledor.Geometry.Algorithms
                 }
                 // k - 1 is the number of points per sector on a line; with the default 6 per step,
                 // lines of 6 and 12 points give k1 = 2 and k2 = 3.
-                var k1 = numPointsLine1 / 6 + 1;
-                var k2 = numPointsLine2 / 6 + 1;
+                var k1 = numPointsLine1 / _numLineInPoint + 1;
+                var k2 = numPointsLine2 / _numLineInPoint + 1;
                 int smallest;
                 if (numPointsLine1 < numPointsLine2)
                     smallest = (k1 - 1) * 2 + 1;

@@ -10,13 +10,13 @@ namespace Dalledor.Geometry.Algorithms
     public class PointSphereIndexer : IPointSphereIndexer
     {
         /// <summary>
-        /// These fields are static: constructing any instance or changing NumBandSphere replaces
-        /// the sphere and system seen by all instances, while each instance keeps its own sector
+        /// These fields belong to each instance: changing NumBandSphere replaces only this
+        /// instance's sphere, and each instance keeps its own sector
         /// map.
         /// </summary>
-        private static Surface _sphere;
-        private static ICoordinateSystem3D _cs;
-        private static int _numBandSphere = 30;
+        private Surface _sphere;
+        private ICoordinateSystem3D _cs;
+        private int _numBandSphere = 30;
         /// <summary>
         /// 720 sectors, so StepAngle = 2π/720, half a degree.
         /// </summary>
@@ -130,7 +130,7 @@ namespace Dalledor.Geometry.Algorithms
             if (angle >= 0 && angle <= 2*Math.PI)
                 ind = (int) (angle/StepAngle);
             else
-                ind = (int) ((2*Math.PI - angle)/StepAngle);
+                ind = (int) (((angle % (2*Math.PI)) + 2*Math.PI) % (2*Math.PI)/StepAngle);
             // An angle of exactly 2π maps to sector 720, which is folded to 0.
             ind = ind >= StepNum ? 0 : ind;
             return ind;

@@ -157,9 +157,14 @@ namespace Dalledor.Geometry
         {
             if (vector.CoordinateSystem != InitialCs)
                 throw new ArgumentException("Точка задана не в конечной системе координат!");
-            // The vector is pushed through the full point mapping, translation included. With a
-            // move matrix of (5, 0, 0), the vector (1, 0, 0) becomes (6, 0, 0).
-            return Transform(Initial3D.CreatePoint3D(vector.X, vector.Y, vector.Z)).RadiusVector;
+            // The vector becomes (x, y, z, 0), so the translation column is not applied. With a
+            // move matrix of (5, 0, 0), the vector (1, 0, 0) stays (1, 0, 0).
+            var column = new Column(4);
+            column[0] = vector.X;
+            column[1] = vector.Y;
+            column[2] = vector.Z;
+            var tmp = MatrixCurentTransform * column;
+            return Final3D.CreatePoint3D(tmp[0], tmp[1], tmp[2]).RadiusVector;
         }
 
         /// <summary>
@@ -184,9 +189,14 @@ namespace Dalledor.Geometry
         {
             if (vector.CoordinateSystem != FinalCs)
                 throw new ArgumentException("Точка задана не в конечной системе координат!");
-            // The vector goes back through the full point mapping, so the translation in the
-            // inverse matrix is applied to it as well.
-            return BackTransform(Final3D.CreatePoint3D(vector.X, vector.Y, vector.Z)).RadiusVector;
+            // The vector becomes (x, y, z, 0), so the translation in the inverse matrix is not
+            // applied to it.
+            var column = new Column(4);
+            column[0] = vector.X;
+            column[1] = vector.Y;
+            column[2] = vector.Z;
+            var tmp = MatrixBackTransform * column;
+            return Initial3D.CreatePoint3D(tmp[0], tmp[1], tmp[2]).RadiusVector;
         }
 
         /// <summary>

@@ -25,16 +25,20 @@ namespace Dalledor.Geometry.Quaternions
             // Norm √2, CosQ 0.7071, SinQ 0.7071 and Argument π/4.
             var mag = vector.Magnitude;
             Norm = Math.Sqrt(p0 * p0 + mag * mag);
-            // A zero quaternion leaves Vector and Direction null, so Lambda1 to Lambda3, ToString
-            // and every operator on it throw NullReferenceException.
+            // A zero quaternion gets zero Vector and Direction, so Lambda1 to Lambda3 are zero.
             if (Norm <= 0.0)//Защита от нуля
+            {
+                Vector = new Vector(0, 0, 0, vector.CoordinateSystem);
+                Direction = new Vector(0, 0, 0, vector.CoordinateSystem);
                 return;
+            }
             //основные переменные
             CosQ = p0 / Norm;
             Vector = new Vector(vector.X, vector.Y, vector.Z, vector.CoordinateSystem);
-            // A zero vector part with nonzero p0 divides by zero here and gives NaN direction
-            // components.
-            Direction = new Vector(vector.X / mag, vector.Y / mag, vector.Z / mag, vector.CoordinateSystem);
+            // A zero vector part with nonzero p0 gives a zero Direction.
+            Direction = mag > 0
+                ? new Vector(vector.X / mag, vector.Y / mag, vector.Z / mag, vector.CoordinateSystem)
+                : new Vector(0, 0, 0, vector.CoordinateSystem);
             // SinQ is derived from CosQ, so it is never negative and Argument stays within 0 to π;
             // the sign of the vector part is held by Direction.
             SinQ = Math.Sqrt(1.0 - CosQ * CosQ);
@@ -159,8 +163,8 @@ namespace Dalledor.Geometry.Quaternions
         /// <returns></returns>
         public static Matrix GetRotationMatrixFromQuaternion(Quaternion rotationQuaternion)
         {
-            var q0 = rotationQuaternion.CosQ;
-            var q = rotationQuaternion.SinQ;
+            var q0 = rotationQuaternion.CosQ * rotationQuaternion.CosQ - rotationQuaternion.SinQ * rotationQuaternion.SinQ;
+            var q = 2 * rotationQuaternion.CosQ * rotationQuaternion.SinQ;
             var nx = rotationQuaternion.Direction.X;
             var ny = rotationQuaternion.Direction.Y;
             var nz = rotationQuaternion.Direction.Z;
@@ -170,8 +174,8 @@ namespace Dalledor.Geometry.Quaternions
             var nxy = nx * ny;
             var nxz = nx * nz;
             var nyz = ny * nz;
-            // The entries follow cos·I + (1 − cos)·n·nᵀ + sin·[n]×, with cos = CosQ, sin = SinQ
-            // and n = Direction.
+            // The entries follow cos·I + (1 − cos)·n·nᵀ + sin·[n]×, with cos = CosQ² − SinQ²,
+            // sin = 2·CosQ·SinQ and n = Direction.
             var q02 = 1 - q0;
             // Homogeneous 4 by 4 form; the translation column stays zero and m[3, 3] is 1.
             var m = new Matrix(4, 4);
@@ -196,12 +200,12 @@ namespace Dalledor.Geometry.Quaternions
         public static Quaternion MatrixToQuaternion(Matrix matrix)
         {
             // Reads only the upper-left 3 by 3, so both 3 by 3 and 4 by 4 matrices are accepted.
-            // For 90° about z the trace is 1, which gives (0, 0, 0, 1).
+            // For 90° about z the trace is 1, which gives (0.7071, 0, 0, 0.7071).
             var t = matrix[0, 0] + matrix[1, 1] + matrix[2, 2];
-            var q0 = 0.5 * (t - 1);
-            var q1 = 0.5 * (matrix[2, 1] - matrix[1, 2]);
-            var q2 = 0.5 * (matrix[0, 2] - matrix[2, 0]);
-            var q3 = 0.5 * (matrix[1, 0] - matrix[0, 1]);
+            var q0 = 0.5 * Math.Sqrt(1 + t);
+            var q1 = (matrix[2, 1] - matrix[1, 2]) / (4 * q0);
+            var q2 = (matrix[0, 2] - matrix[2, 0]) / (4 * q0);
+            var q3 = (matrix[1, 0] - matrix[0, 1]) / (4 * q0);
             // The result is created in the default 3D system.
             return new Quaternion(q0, q1, q2, q3);
         }

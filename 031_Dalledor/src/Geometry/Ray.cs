@@ -60,11 +60,12 @@ namespace Dalledor.Geometry
             var radius = point.RadiusVector;
             var start = StartPoint.RadiusVector;
             var t = new Vector(radius.X - start.X, radius.Y - start.Y, radius.Z - start.Z, CoordinateSystem);
-            // The test checks that the cosine of the angle between (point − start) and the
-            // direction is within 0.001 of 1, which allows about 2.56°. The allowed distance off
-            // the line therefore grows with the distance from the start. The start point itself
-            // gives 0/0 = NaN, and the result is false.
-            return Math.Abs(1-Vector.DotProduct(t, Direction)/t.Magnitude)<0.001;
+            // The test checks that the projection of (point − start) onto the direction is not
+            // negative and that the distance from the point to the line is within 0.001.
+            var projection = Vector.DotProduct(t, Direction);
+            var magnitude = t.Magnitude;
+            var distance = Math.Sqrt(Math.Max(0, magnitude * magnitude - projection * projection));
+            return projection > -0.001 && distance < 0.001;
         }
     }
 }

@@ -90,10 +90,15 @@ namespace Dalledor.Geometry.TransformCS
         {
             if (!ReferenceEquals(vector.CoordinateSystem, InitialCs))
                 throw new ArgumentException("Вектор задан не в исходной системе координат!");
-            // The vector is mapped as the point with the same coordinates, and the radius vector
-            // of the image is returned. The translation and the division therefore act on it as on
-            // a point.
-            return Transform(InitialCs.CreatePoint(vector.CoordinateArray)).RadiusVector;
+            // The vector is taken with a zero homogeneous component, so only the linear part of
+            // the matrix acts on it.
+            Column column1 = InitialCs.CreatePoint(vector.CoordinateArray).ToColumn;
+            column1[column1.Rows - 1] = 0;
+            column1 = MatrixTransform * column1;
+            Column column2 = new Column(column1.Rows - 1);
+            for (int i = 0; i < column2.Rows; i++)
+                column2[i] = column1[i];
+            return FinalCs.CreatePoint(column2).RadiusVector;
         }
 
 
@@ -122,7 +127,13 @@ namespace Dalledor.Geometry.TransformCS
         {
             if (!ReferenceEquals(vector.CoordinateSystem, FinalCs))
                 throw new ArgumentException("Вектор задан не в конечной системе координат!");
-            return BackTransform(FinalCs.CreatePoint(vector.CoordinateArray)).RadiusVector;
+            Column column1 = FinalCs.CreatePoint(vector.CoordinateArray).ToColumn;
+            column1[column1.Rows - 1] = 0;
+            column1 = MatrixBackTransform * column1;
+            Column column2 = new Column(column1.Rows - 1);
+            for (int i = 0; i < column2.Rows; i++)
+                column2[i] = column1[i];
+            return InitialCs.CreatePoint(column2).RadiusVector;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Dalledor.AppServices;
 using Dalledor.Imaging;
 using Recar2.Algorithms;
 using Xunit;
@@ -33,6 +34,24 @@ namespace Recar2.Tests.Recar2Algorithms
 			Assert.InRange(310, best.Rect.Left, best.Rect.Right);
 			Assert.InRange(best.Rect.Top, 290, 310);
 			Assert.InRange(best.Rect.Bottom, 310, 330);
+		}
+
+		[Fact]
+		public void CentresTheZoneOnThePlateWithOneSmoothingPass()
+		{
+			// The stored defaults with one smoothing pass, the fewest the settings screen offers.
+			var d = PlateLocalizationAlgParameters.Defaults;
+			var parameters = new PlateLocalizationAlgParameters(d.TopIgnoreLines, d.BottomIgnoreLines,
+				d.PlateMinWidthTop, d.PlateMinHeightTop, d.PlateMaxWidthTop, d.PlateMaxHeightTop,
+				d.PlateMinWidthBottom, d.PlateMinHeightBottom, d.PlateMaxWidthBottom, d.PlateMaxHeightBottom,
+				d.PlatesNeeded, d.LowerLimitSquareHistogram, d.UpperLimitSquareHistogram, d.MinimumQuantityThreshold,
+				d.ColsPerPlate, d.ElimWeakCandsNeighborCount, 1, d.MinSquareThreshold, d.ExpandColumnWidth);
+			var phase = new PlateLocalizationPhaseFactory(new ParametersSource<PlateLocalizationAlgParameters>(parameters)).CreatePhase("test");
+
+			PlateLocateZone best = phase.Process(FrameWithPlate()).OrderByDescending(z => z.Weight).First();
+
+			// The plate spans x 250..369; the zone's centre falls in its middle half.
+			Assert.InRange((best.Rect.Left + best.Rect.Right) / 2, 280, 340);
 		}
 
 		[Fact]

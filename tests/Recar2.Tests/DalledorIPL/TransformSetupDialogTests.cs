@@ -74,5 +74,19 @@ namespace Recar2.Tests.DalledorIPL
 			preview.DrawToBitmap(bitmap, preview.ClientRectangle);
 			Assert.Equal(Color.FromArgb(90, 90, 90).ToArgb(), bitmap.GetPixel(preview.Width / 2 + 10, preview.Height / 2 + 10).ToArgb());
 		}
+
+		[Fact]
+		public void ColorOnlySetupShowsTheColorPage()
+		{
+			// Only a color step (linear contrast), no geometry: the color page is the one shown.
+			var parameters = new ImageTransformParameters(null, null,
+				new IImageTransformParameters<IColorImageTransform>[] { new LinearContrastTransformParameters(true, 0.1, 0.1, 0, 255) }, null);
+			using var form = new Form();
+			var view = new ImageTransformSetupView(new ImageTransformSetupContext(), new ParametersSource<ImageTransformParameters>(parameters)) { Parent = form, Dock = DockStyle.Fill };
+			form.Show();
+
+			Assert.True(view.Controls.Find("_pnlColor", true).Single().Visible);
+			Assert.False(view.Controls.Find("_pnlGeometry", true).Single().Visible);
+		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Dalledor;
 using Dalledor.AppServices;
 using Dalledor.Diagnostics.Logs;
@@ -9,6 +10,7 @@ using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.IPL;
 using Dalledor.Video;
+using Recar2.Algorithms.Preprocessing;
 using Recar2.Core;
 using Recar2.Models;
 using Xunit;
@@ -100,6 +102,68 @@ namespace Recar2.Tests.Recar2Core
 				Assert.Equal(start.AddSeconds(2), frame.Value.Timestamp);
 				Assert.Equal(FrameQueueDequeueResult.NoData, queue.Dequeue(frame, false));
 			}
+		}
+
+		[Fact]
+		public void AFrameQueueOfSizeZeroKeepsTheNewestFrame()
+		{
+			// FrameQueueSize 0 is a valid setting: the worker gets the latest frame only.
+			using (var queue = new FrameQueue(0))
+			using (var frame = new Reference<ProcessUnitFrameData>())
+			{
+				var start = DateTimeOffset.Now;
+				Assert.Equal(FrameQueueEnqueueResult.Added, queue.Enqueue(start, null, null));
+				Assert.Equal(FrameQueueEnqueueResult.AddedWithOverflow, queue.Enqueue(start.AddSeconds(1), null, null));
+
+				Assert.Equal(FrameQueueDequeueResult.Success, queue.Dequeue(frame, false));
+				Assert.Equal(start.AddSeconds(1), frame.Value.Timestamp);
+			}
+		}
+
+		[Fact]
+		public void TheDecisionEventQueueGoesOnAfterAFailingHandlerAndTakesEventsFromItsHandlers()
+		{
+			var handled = new List<int>();
+			LimitedConcurrencyEventQueue<int> queue = null;
+			queue = new LimitedConcurrencyEventQueue<int>(i =>
+			{
+				if (i == 1)
+					throw new InvalidOperationException();
+				lock (handled)
+					handled.Add(i);
+				// A handler that has a further event raised on another thread and waits for it.
+				if (i == 2)
+				{
+					var raiser = new Thread(() => queue.TryAddEvent(3, EventArgPriority.High)) { IsBackground = true };
+					raiser.Start();
+					raiser.Join();
+				}
+			}, null, 35, 1);
+
+			Assert.Throws<AggregateException>(() => queue.TryAddEvent(1, EventArgPriority.High));
+
+			var adding = Task.Run(() => queue.TryAddEvent(2, EventArgPriority.High));
+			Assert.True(adding.Wait(TimeSpan.FromSeconds(10)));
+			Assert.True(adding.Result);
+			Assert.Equal(new[] { 2, 3 }, handled);
+		}
+
+		[Fact]
+		public void ANewHistoryLengthKeepsTheLocksThatStillHold()
+		{
+			var configuration = new DecisionHelperConfiguration();
+			var helper = new DecisionHelperFactory(configuration, null).Create();
+			var channel = new TestVideoChannel(1);
+			var start = new DateTime(2024, 1, 1, 10, 0, 0);
+			Func<string, int, Decision> recognised = (number, second) => new Decision(new Plate(number, "RU_N01_a000aa00", null),
+				new FrameInfo(new FrameData(start.AddSeconds(second), PlateVariant.NoVariants)), 0, MovementDirection.Undefined, 0.9);
+
+			helper.AddDecision(channel, recognised("A123BC77", 0), TimeSpan.FromSeconds(30), 0);
+			configuration.Parameters = new DecisionHelperParameters(true, 500, false);
+			helper.AddDecision(channel, recognised("K456MH99", 5), TimeSpan.FromSeconds(30), 0);
+
+			// The first plate's lock lasts until 10:00:30, so it is seen again at 10:00:10.
+			Assert.NotNull(helper.GetDecisionBlockedIsDuplicated(channel, recognised("A123BC77", 10), false));
 		}
 	}
 }

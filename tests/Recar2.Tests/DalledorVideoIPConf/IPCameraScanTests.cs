@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Dalledor.Video;
@@ -59,6 +61,33 @@ namespace Recar2.Tests.DalledorVideoIPConf
 
 				Assert.Equal(TestResult.Failure, ConnectionStringTester.TestConnectionString(configuration));
 			}
+		}
+
+		// Cameras list the digest challenge's parameters in their own order and send tokens such as
+		// the algorithm unquoted; the answer needs every parameter.
+		[Fact]
+		public void DigestChallengeIsReadWhateverTheParameterOrder()
+		{
+			var header = DigestRequestAuthHeader.TryParse("Digest qop=\"auth\", realm=\"cam\", algorithm=MD5, nonce=\"abc123\", opaque=\"xyz\"");
+
+			Assert.Equal("cam", header.Realm);
+			Assert.Equal("abc123", header.Nonce);
+			Assert.Equal("xyz", header.Opaque);
+			Assert.Equal("MD5", header.Algorithm);
+			Assert.Equal(new[] { "auth" }, header.QopOptions);
+		}
+
+		// Header names are case-insensitive: a body announced by "content-length" is still read.
+		[Fact]
+		public void ResponseBodyIsReadWhenTheLengthHeaderIsInLowerCase()
+		{
+			var parser = new ResponseParser();
+			parser.Feed(new ArraySegment<byte>(Encoding.ASCII.GetBytes("RTSP/1.0 200 OK\r\nCSeq: 2\r\ncontent-length: 5\r\n\r\nv=0\r\n")));
+
+			Assert.True(parser.IsCompleted);
+			var response = parser.GetResult();
+			Assert.NotNull(response.Entity);
+			Assert.Equal("v=0\r\n", new StreamReader(response.Entity).ReadToEnd());
 		}
 	}
 }

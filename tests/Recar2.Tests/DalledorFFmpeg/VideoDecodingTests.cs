@@ -55,6 +55,23 @@ namespace Recar2.Tests.DalledorFFmpeg
             Assert.Equal(7, count);
         }
 
+        [Fact]
+        public void ResetStartsTheFramesOverAfterTheEnd()
+        {
+            using (var frames = new VideoFrameSequence(MakeVideo("clip.mp4", 7, 32, 32)).GetEnumerator())
+            {
+                for (int pass = 0; pass < 2; pass++)
+                {
+                    int count = 0;
+                    while (frames.MoveNext())
+                        count++;
+
+                    Assert.Equal(7, count);
+                    frames.Reset();
+                }
+            }
+        }
+
         /// <summary>
         /// An mp4 keeps its index at the end, so FFmpeg asks the custom IO for the total size before
         /// it reads a frame (AVSEEK_SIZE): from a .NET stream and from a byte array.
@@ -74,6 +91,36 @@ namespace Recar2.Tests.DalledorFFmpeg
             Assert.Equal(4, count);
             using (var reader = new SingleVideoFrameReader())
                 Assert.Equal(32, reader.ReadFrame(data).Width);
+        }
+
+        private sealed class FailingStream : MemoryStream
+        {
+            public FailingStream(byte[] data) : base(data) { }
+
+            // Reads come in pieces of at most 1000 bytes, as from a device, until the device is
+            // removed half way.
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                if (Position >= Length / 2)
+                    throw new IOException("The device was removed.");
+                return base.Read(buffer, offset, Math.Min(count, 1000));
+            }
+        }
+
+        /// <summary>
+        /// A read error of the stream under the custom IO reaches FFmpeg as an error result, so the
+        /// frames end there; the exception does not unwind through FFmpeg's native frames.
+        /// </summary>
+        [Fact]
+        public void AStreamThatFailsMidwayEndsTheFrames()
+        {
+            byte[] data = File.ReadAllBytes(MakeVideo("clip.ts", 20, 32, 32));
+
+            int count = 0;
+            foreach (var frame in new VideoFrameSequence(new FailingStream(data)))
+                count++;
+
+            Assert.InRange(count, 0, 19);
         }
 
         /// <summary>

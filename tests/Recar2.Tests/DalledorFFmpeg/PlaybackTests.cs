@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Dalledor.FFmpeg;
+using Xunit;
+
+namespace Recar2.Tests.DalledorFFmpeg
+{
+    /// <summary>
+    /// Playing a file through Dalledor.FFmpeg's player and playback context, and the clocks that
+    /// pace it. The file is made by the ffmpeg tool in the test's temp folder.
+    /// </summary>
+    public sealed class PlaybackTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "recar2-playback-" + Guid.NewGuid().ToString("N"));
+
+        public PlaybackTests() => Directory.CreateDirectory(_folder);
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
+        private string MakeVideo(string name, int frames)
+        {
+            string path = Path.Combine(_folder, name);
+            var start = new ProcessStartInfo("ffmpeg",
+                $"-nostdin -loglevel error -f lavfi -i testsrc=size=32x32:rate=10 -frames:v {frames} -c:v mpeg4 -pix_fmt yuv420p \"{path}\"")
+            {
+                UseShellExecute = false,
+            };
+            using (var process = Process.Start(start))
+            {
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
+
+            return path;
+        }
+
+        private sealed class SerialProvider : ISerialProvider
+        {
+            public int Serial { get; set; }
+        }
+
+        private sealed class Renderer : IVideoRenderer, IFactory<IVideoRenderer>
+        {
+            public readonly List<TimeSpan> Frames = new List<TimeSpan>();
+
+            public IVideoRenderer Create() => this;
+
+            public void RenderFrame(IPacketInfo packetInfo, VideoFrame frame)
+            {
+                lock (Frames)
+                {
+                    var timeBase = packetInfo.Stream.TimeBase;
+                    Frames.Add(new TimeSpan(frame.BestEffortTimestamp * 10_000_000L * timeBase.Numerator / timeBase.Denominator));
+                    Monitor.PulseAll(Frames);
+                }
+            }
+        }
+
+        [Fact]
+        public void ChangingTheSpeedOfAResetClockKeepsItWithoutTime()
+        {
+            var clock = new Clock(new SerialProvider { Serial = 1 });
+            clock.Set(TimeSpan.FromSeconds(5));
+            clock.Reset();
+
+            clock.Speed = 2;
+
+            Assert.Equal(Library.NoPresentationTimeSpanValue, clock.Get());
+        }
+
+        [Fact]
+        public async Task AFailedOpenStillCompletesTheClose()
+        {
+            var factory = new PlaybackComponentsFactoryBuilder().AddVideo(new Renderer()).Build();
+            var context = new PlaybackContext(new[] { new UrlInputContextFactory(Path.Combine(_folder, "missing.mp4")) }, factory);
+            context.Start();
+
+            await Assert.ThrowsAsync<FFmpegException>(() => context.OpenTask);
+            Assert.Same(context.CloseTask, await Task.WhenAny(context.CloseTask, Task.Delay(5000)));
+        }
+
+        [Fact]
+        public async Task SeekShowsTheFrameAtTheTarget()
+        {
+            var renderer = new Renderer();
+            var player = new Player(new PlaybackComponentsFactoryBuilder().AddVideo(renderer).Build());
+            try
+            {
+                await player.OpenAsync(MakeVideo("clip.mp4", 50), new OpenOptions { StartMode = StartMode.Paused });
+                await player.SeekAsync(TimeSpan.FromSeconds(3));
+                lock (renderer.Frames)
+                {
+                    while (renderer.Frames.Count == 0 || renderer.Frames[renderer.Frames.Count - 1] < TimeSpan.FromSeconds(2))
+                        Assert.True(Monitor.Wait(renderer.Frames, 5000), "No frame near the seek target was shown.");
+
+                    Assert.InRange(renderer.Frames[renderer.Frames.Count - 1].TotalSeconds, 2.8, 3.0);
+                }
+            }
+            finally
+            {
+                await player.CloseAsync();
+            }
+        }
+    }
+}

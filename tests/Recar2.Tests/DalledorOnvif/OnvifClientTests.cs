@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Dalledor.Onvif;
@@ -60,6 +61,36 @@ namespace Recar2.Tests.DalledorOnvif
 
 				var fault = Assert.Throws<SoapException>(() => device.GetDeviceInformation());
 				Assert.True(fault.Fault.Code.Matches(GenericFaults.NotAuthorized.Code));
+			}
+		}
+
+		/// <summary>
+		/// A camera that guards its services with HTTP authentication answers 401 with no SOAP body.
+		/// </summary>
+		[Fact]
+		public void A401WithoutABodyIsReportedAsNotAuthorized()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+
+			using (var http = new HttpListener())
+			{
+				http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+				http.Start();
+				var answer = Task.Run(() =>
+				{
+					var context = http.GetContext();
+					context.Response.StatusCode = 401;
+					context.Response.AddHeader("WWW-Authenticate", "Digest realm=\"camera\", nonce=\"1\"");
+					context.Response.Close();
+				});
+
+				var device = new OnvifDeviceEndpoint(new Uri("http://127.0.0.1:" + port + "/onvif/device_service"), new DeviceAccessCredentials());
+				var fault = Assert.Throws<SoapException>(() => device.GetDeviceInformation());
+				Assert.True(fault.Fault.Code.Matches(GenericFaults.NotAuthorized.Code));
+				answer.Wait();
 			}
 		}
 

@@ -1,0 +1,39 @@
+using Dalledor.Imaging;
+using Xunit;
+
+namespace Recar2.Tests.DalledorImaging
+{
+	public class FrameImageTests
+	{
+		[Fact]
+		public void RemovingAnEarlierFrameKeepsTheSelectedFrame()
+		{
+			using (var image = new FrameImage())
+			{
+				var first = new Frame(10, 10, 20, 20);
+				var second = new Frame(40, 10, 20, 20);
+				image.Frames.Add(first);
+				image.Frames.Add(second);
+				image.SelectedFrame = second;
+
+				image.Frames.Remove(first);
+
+				Assert.Same(second, image.SelectedFrame);
+			}
+		}
+
+		[Fact]
+		public void ScrollImageOfAMatrixJustAboveTheMinimumZoomSizeCanBeZoomed()
+		{
+			// A 16x16 matrix leaves no whole 5-pixel zoom step above the 15-pixel minimum.
+			using (var image = new ScrollImage())
+			{
+				image.Matrix = new Matrix(16, 16);
+				image.Scale = 1;
+				image.Size = new System.Drawing.Size(120, 80);
+
+				Assert.Equal(new System.Drawing.Rectangle(0, 0, 16, 16), image.MatrixRect);
+			}
+		}
+	}
+}

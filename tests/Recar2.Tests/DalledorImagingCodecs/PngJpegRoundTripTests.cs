@@ -140,6 +140,37 @@ namespace Recar2.Tests.DalledorImagingCodecs
 			Assert.Throws<JpegLibException>(() => CompressedImageServices.GetService(JpegImage.DataFormat).ParseHeader(bytes));
 		}
 
+		private static unsafe void ReadUntilNoRowComes(Dalledor.Imaging.Jpeg.Native.jpeg_decompress_struct* cinfo, ImageData destination)
+		{
+			while (cinfo->output_scanline < cinfo->output_height)
+			{
+				var row = (byte*)destination.Slice0.Pointer + (long)cinfo->output_scanline * destination.Slice0.Stride;
+				if (Dalledor.Imaging.Jpeg.Native.jpeglib_reading.jpeg_read_scanlines(cinfo, &row, 1) == 0)
+					break;
+			}
+		}
+
+		[Fact]
+		public unsafe void TruncatedJpegReadFromAStreamGivesEveryRow()
+		{
+			var jpeg = JpegImage.EncodeToArray(MakeFrame(ImageDataFormat.BGR24, 3), new JpegEncoderOptions { Quality = 95 });
+			var target = ImageData.FromArray(new byte[((Width * 3 + 31) & ~31) * Height], Width, Height, ImageDataFormat.BGR24);
+			uint rows = 0;
+
+			using (var decoder = new JpegDecoder())
+			{
+				decoder.SetInput(new System.IO.MemoryStream(jpeg, 0, jpeg.Length - 40));
+				decoder.ReadHeader();
+				decoder.Decompress(target, new DecodingOptionsInternal(Dalledor.Imaging.Jpeg.Native.J_COLOR_SPACE.JCS_EXT_BGR, (cinfo, destination) =>
+				{
+					ReadUntilNoRowComes(cinfo, destination);
+					rows = cinfo->output_scanline;
+				}));
+			}
+
+			Assert.Equal((uint)Height, rows);
+		}
+
 		private sealed class FullDiskStream : System.IO.MemoryStream
 		{
 			public override void Write(byte[] buffer, int offset, int count) => throw new System.IO.IOException("Disk full.");

@@ -3,6 +3,7 @@ using Dalledor.AppServices;
 using Dalledor.Imaging;
 using Recar2.Algorithms;
 using Xunit;
+using Rectangle = Dalledor.Primitives.Rectangle;
 
 namespace Recar2.Tests.Recar2Algorithms
 {
@@ -60,6 +61,18 @@ namespace Recar2.Tests.Recar2Algorithms
 			var phase = new PlateLocalizationPhaseFactory(new PlateLocalizationPhaseConfiguration()).CreatePhase("test");
 
 			Assert.Empty(phase.Process(new Matrix(640, 480, Enumerable.Repeat((byte)128, 640 * 480).ToArray())));
+		}
+
+		[Fact]
+		public void ZoneMergedWithALaterZoneIsNotMergedAgain()
+		{
+			// The first zone merges with the third. The second overlaps the third as well, but the
+			// third is taken, so the second is kept as it is.
+			var zones = new[] { new Rectangle(0, 0, 10, 10), new Rectangle(6, 0, 10, 10), new Rectangle(3, 0, 10, 10) };
+			var expected = new[] { new Rectangle(0, 0, 13, 10), new Rectangle(6, 0, 10, 10) };
+
+			Assert.Equal(expected, MergeZones.OnlyMergeIntersectZones(zones, 0.5));
+			Assert.Equal(expected, MergeZones.OnlyMergeVerticalZones(zones, 5, 0.5));
 		}
 	}
 }

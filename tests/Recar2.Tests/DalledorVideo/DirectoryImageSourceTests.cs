@@ -1,0 +1,43 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using Dalledor.Video;
+using Xunit;
+
+namespace Recar2.Tests.DalledorVideo
+{
+	// A source that shows the images of a directory one by one.
+	public class DirectoryImageSourceTests : IDisposable
+	{
+		private readonly string _directory = Path.Combine(Path.GetTempPath(), "dis-" + Guid.NewGuid().ToString("N"));
+
+		public DirectoryImageSourceTests()
+		{
+			Directory.CreateDirectory(_directory);
+			for (int k = 0; k < 2; k++)
+				using (var bitmap = new Bitmap(8, 4))
+					bitmap.Save(Path.Combine(_directory, k + ".bmp"), ImageFormat.Bmp);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(_directory, true);
+		}
+
+		[Fact]
+		public void StepsPastTheLastImageWithoutRepeatStayOnTheLastImage()
+		{
+			using (var source = new DirectoryImageSource())
+			{
+				source.Parameters = new DirectoryImageSourceParameters(_directory, "bmp", false, 40, 1);
+
+				source.GoLast();
+				source.GoNext();
+				source.GoNext();
+
+				Assert.Equal(source.Count - 1, source.Current);
+			}
+		}
+	}
+}

@@ -19,12 +19,14 @@ namespace Recar2.Tests.DalledorFFmpeg
 
         public void Dispose() => Directory.Delete(_folder, true);
 
-        [Fact]
-        public void RecordsTheStreamIntoAFileThatDecodes()
+        [Theory]
+        [InlineData("")]
+        [InlineData(" -bf 2")]
+        public void RecordsTheStreamIntoAFileThatDecodes(string bFrames)
         {
             string source = Path.Combine(_folder, "camera.mp4");
             var start = new ProcessStartInfo("ffmpeg",
-                $"-nostdin -loglevel error -f lavfi -i testsrc=size=64x48:rate=10 -frames:v 6 -g 3 -c:v mpeg4 \"{source}\"")
+                $"-nostdin -loglevel error -f lavfi -i testsrc=size=64x48:rate=10 -frames:v 6 -g 3{bFrames} -c:v mpeg4 \"{source}\"")
             {
                 UseShellExecute = false,
             };

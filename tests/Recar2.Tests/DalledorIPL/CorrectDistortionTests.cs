@@ -56,6 +56,39 @@ namespace Recar2.Tests.DalledorIPL
 		}
 
 		[Fact]
+		public void EveryPixelTakenFromTheCornerIsWritten()
+		{
+			// Every output pixel reads the bottom-right source pixel.
+			var transform = new TransformData(4, 3);
+			for (int y = 0; y < 3; y++)
+				for (int x = 0; x < 4; x++)
+					transform[x, y] = new TransformData.Point(3, 2);
+			var transformer = new MatrixSpatialTransformer();
+			transformer.ApplyTransform(transform);
+
+			var output = new Matrix();
+			transformer.Process(Frame(), output);
+
+			Assert.Equal(new byte[] { 120, 120, 120, 120, 120, 120, 120, 120, 120, 120, 120, 120 }, Pixels(output));
+		}
+
+		[Fact]
+		public void PanelLoadsASizeAboveItsFieldRange()
+		{
+			// A Full HD resize is above the resize fields' range of 1000.
+			var alg = new CorrectDistortionAlg();
+			alg.Configuration.ResizeWidth = 1920;
+			alg.Configuration.ResizeHeight = 1080;
+			alg.Configuration.CutBottom = 5;
+			using var panel = new CorrectDistortionSetupControl(alg, null);
+
+			panel.UpdateControl();
+			panel.Apply();
+
+			Assert.Equal(5, alg.Configuration.CutBottom);
+		}
+
+		[Fact]
 		public void EarlierResultIsKeptWhenTheLastStageDeclines()
 		{
 			var crop = new CorrectDistortionAlgProvider();

@@ -39,5 +39,32 @@ namespace Recar2.Tests.DalledorVideo
 				Assert.Equal(source.Count - 1, source.Current);
 			}
 		}
+
+		[Fact]
+		public void DirectoryVideoSourceStepsPastTheLastImageWithoutRepeatStayOnTheLastImage()
+		{
+			var source = new DirectoryVideoSource { Repeat = false, Directory = _directory };
+
+			source.GoLast();
+			source.GoNext();
+			source.GoNext();
+
+			Assert.Equal(source.Count - 1, source.Current);
+		}
+
+		[Fact]
+		public void DirectoryVideoSourceStartsAgainAfterClose()
+		{
+			var source = new DirectoryVideoSource { FrameDelay = 1000, Directory = _directory };
+			int started = 0;
+			source.Started += (sender, e) => started++;
+
+			source.Start();
+			source.Close();
+			source.Start();
+			source.Close();
+
+			Assert.Equal(2, started);
+		}
 	}
 }

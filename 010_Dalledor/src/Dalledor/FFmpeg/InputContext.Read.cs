@@ -62,7 +62,8 @@ namespace Dalledor.FFmpeg
 
         /// <summary>
         /// Seeks all streams to a timestamp (in <see cref="Library.TimeBase"/> units) between
-        /// <paramref name="min"/> and <paramref name="max"/>; false when the demuxer could not.
+        /// <paramref name="min"/> and <paramref name="max"/>; false when the demuxer could not. On success every
+        /// stream's receivers get a flush marker, so frames from before the seek are dropped.
         /// </summary>
         public bool TrySeek(long min, long timestamp, long max, SeekFlags flags = SeekFlags.None)
         {
@@ -72,6 +73,7 @@ namespace Dalledor.FFmpeg
                 return false;
 
             IsEOFReached = false;
+            Streams.PublishFlush();
             return true;
         }
     }

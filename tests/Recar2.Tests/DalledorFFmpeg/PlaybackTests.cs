@@ -90,7 +90,10 @@ namespace Recar2.Tests.DalledorFFmpeg
             var player = new Player(new PlaybackComponentsFactoryBuilder().AddVideo(renderer).Build());
             try
             {
-                await player.OpenAsync(MakeVideo("clip.mp4", 50), new OpenOptions { StartMode = StartMode.Paused });
+                var components = await player.OpenAsync(MakeVideo("clip.mp4", 50), new OpenOptions { StartMode = StartMode.Paused });
+                // Seeks only once the paused presenter holds the first frame and the queue behind it is full.
+                var queue = ((VideoPlaybackComponent)components[0]).FrameQueue;
+                Assert.True(SpinWait.SpinUntil(() => queue.Count == queue.Capacity, 5000));
                 await player.SeekAsync(TimeSpan.FromSeconds(3));
                 lock (renderer.Frames)
                 {

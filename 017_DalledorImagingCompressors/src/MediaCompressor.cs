@@ -70,7 +70,7 @@ namespace Dalledor.Imaging.Compressors
 
             // Rows are packed without padding. For example, 640 pixels at 24 bits give 3 bytes per
             // pixel and a stride of 1920.
-            int stride = (frame.PixelWidth * frame.Format.BitsPerPixel + 7) / 8;
+            int stride = PixelColorUtils.Reduce(frame.PixelWidth * frame.Format.BitsPerPixel, 8);
             var buffer = new byte[stride * frame.PixelHeight];
             frame.CopyPixels(buffer, stride, 0);
 
@@ -86,7 +86,7 @@ namespace Dalledor.Imaging.Compressors
             var decoder = InternalCompressInfo.CreateDecoder(stream);
             var frame = decoder.Frames.First();
 
-            int stride = (frame.PixelWidth * frame.Format.BitsPerPixel + 7) / 8;
+            int stride = PixelColorUtils.Reduce(frame.PixelWidth * frame.Format.BitsPerPixel, 8);
             var buffer = new byte[stride * frame.PixelHeight];
             frame.CopyPixels(buffer, stride, 0);
 

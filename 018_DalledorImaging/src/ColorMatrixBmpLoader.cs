@@ -25,14 +25,6 @@ namespace Dalledor.Imaging {
 			return palette;
 		}
 
-		private static byte Expand5(byte value) {
-			return (byte) ((value << 3) | (value >> 2));
-		}
-
-		private static byte Expand6(byte value) {
-			return (byte) ((value << 2) | (value >> 4));
-		}
-
 		protected override void LoadEmptyImage() {
 			_matrix.Resize(0, 0);
 		}
@@ -269,7 +261,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
 							}
 							pos = prevPos;
 						}
@@ -281,7 +273,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
 							}
 							pos = scanEnd;
 						}
@@ -296,7 +288,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
 							}
 							pos = prevPos;
 							SkipBytes(stream, stride);
@@ -309,7 +301,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_555) >> R_OFFSET_555);
 								byte g = (byte) ((rgb & G_MASK_555) >> G_OFFSET_555);
 								byte b = (byte) ((rgb & B_MASK_555) >> B_OFFSET_555);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
 							}
 							pos = scanEnd;
 							SkipBytes(stream, stride);
@@ -335,7 +327,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
 							}
 							pos = prevPos;
 						}
@@ -347,7 +339,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
 							}
 							pos = scanEnd;
 						}
@@ -362,7 +354,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
 							}
 							pos = prevPos;
 							SkipBytes(stream, stride);
@@ -375,7 +367,7 @@ namespace Dalledor.Imaging {
 								byte r = (byte) ((rgb & R_MASK_565) >> R_OFFSET_565);
 								byte g = (byte) ((rgb & G_MASK_565) >> G_OFFSET_565);
 								byte b = (byte) ((rgb & B_MASK_565) >> B_OFFSET_565);
-								buffer[scanStart++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+								buffer[scanStart++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
 							}
 							pos = scanEnd;
 							SkipBytes(stream, stride);

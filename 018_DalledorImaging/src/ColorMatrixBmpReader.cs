@@ -79,16 +79,6 @@ namespace Dalledor.Imaging
             return palette[index];
         }
 
-        private static byte Expand5(byte value)
-        {
-            return (byte)((value << 3) | (value >> 2));
-        }
-
-        private static byte Expand6(byte value)
-        {
-            return (byte)((value << 2) | (value >> 4));
-        }
-
         /// <summary>
         /// Loads the color table into a memory.
         /// </summary>
@@ -572,7 +562,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -596,7 +586,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
                             }
                         }
                     }
@@ -624,7 +614,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -651,7 +641,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand5(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand5(g), PixelColorUtils.Expand5(b));
                             }
 
                             // Пропускаем байты выравнивания.
@@ -699,7 +689,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -723,7 +713,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
                             }
                         }
                     }
@@ -748,7 +738,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
                             }
 
                             // Вычисляем адрес следующей строки.
@@ -775,7 +765,7 @@ namespace Dalledor.Imaging
                                 byte b = (byte) ((value & 0b0000_0000_0001_1111) >>> 0);
 
                                 // Сохраняем цвет в матрице.
-                                array[i++] = new Color24(Expand5(r), Expand6(g), Expand5(b));
+                                array[i++] = new Color24(PixelColorUtils.Expand5(r), PixelColorUtils.Expand6(g), PixelColorUtils.Expand5(b));
                             }
 
                             // Пропускаем байты выравнивания.

@@ -23,13 +23,8 @@ namespace Dalledor.Imaging
             // U and V are often negative, so they are offset by 128 and clamped to the byte range. Example: pure
             // red (255,0,0) gives Y of about 76.
             return new ColorYUV((byte)(0.299 * r + 0.587 * g + 0.114 * b),
-                                ClampToByte(-0.14713 * r - 0.28886 * g + 0.436 * b + 128),
-                                ClampToByte(0.615 * r - 0.51499 * g - 0.10001 * b + 128));
-        }
-
-        private static byte ClampToByte(double value)
-        {
-            return (byte)System.Math.Max(0.0, System.Math.Min(255.0, value));
+                                PixelColorUtils.ClampToByteRange((int)(-0.14713 * r - 0.28886 * g + 0.436 * b + 128)),
+                                PixelColorUtils.ClampToByteRange((int)(0.615 * r - 0.51499 * g - 0.10001 * b + 128)));
         }
 
         public ColorYUV(byte y, byte u, byte v)
@@ -47,8 +42,8 @@ namespace Dalledor.Imaging
 
             Y = (byte)(0.299 * r + 0.587 * g + 0.114 * b);
             // The same formulas as FromRGB; keep both in step if one changes.
-            U = ClampToByte(-0.14713 * r - 0.28886 * g + 0.436 * b + 128);
-            V = ClampToByte(0.615 * r - 0.51499 * g - 0.10001 * b + 128);
+            U = PixelColorUtils.ClampToByteRange((int)(-0.14713 * r - 0.28886 * g + 0.436 * b + 128));
+            V = PixelColorUtils.ClampToByteRange((int)(0.615 * r - 0.51499 * g - 0.10001 * b + 128));
         }
 
         public static bool operator !=(ColorYUV left, ColorYUV right)

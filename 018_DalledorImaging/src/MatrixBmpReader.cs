@@ -28,16 +28,6 @@ namespace Dalledor.Imaging
 			return matrix.Data;
 		}
 
-		private static byte Expand5(byte value)
-		{
-			return (byte)((value << 3) | (value >> 2));
-		}
-
-		private static byte Expand6(byte value)
-		{
-			return (byte)((value << 2) | (value >> 4));
-		}
-
 		protected override byte[] LoadPalette(BinaryReader br, int recordsCount)
 		{
 			// A palette of other than 256 records can never be the identity, so it is kept even
@@ -405,7 +395,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand5(green), PixelColorUtils.Expand5(blue));
 							}
 						}
 					}
@@ -422,7 +412,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand5(green), PixelColorUtils.Expand5(blue));
 							}
 						}
 					}
@@ -442,7 +432,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand5(green), PixelColorUtils.Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}
@@ -460,7 +450,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x03E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand5(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand5(green), PixelColorUtils.Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}
@@ -496,7 +486,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand6(green), PixelColorUtils.Expand5(blue));
 							}
 						}
 					}
@@ -513,7 +503,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand6(green), PixelColorUtils.Expand5(blue));
 							}
 						}
 					}
@@ -533,7 +523,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand6(green), PixelColorUtils.Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}
@@ -551,7 +541,7 @@ namespace Dalledor.Imaging
 								byte green = (byte)((rgb & 0x07E0) >> 5);
 								byte blue = (byte)(rgb & 0x001F);
 
-								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(Expand5(red), Expand6(green), Expand5(blue));
+								buffer[dataIndex++] = PixelColorUtils.RGB24toY8(PixelColorUtils.Expand5(red), PixelColorUtils.Expand6(green), PixelColorUtils.Expand5(blue));
 							}
 							SkipBytes(stream, alignBytes);
 						}

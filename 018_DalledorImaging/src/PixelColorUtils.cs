@@ -39,6 +39,24 @@ namespace Dalledor.Imaging
          return (byte)(value < 0xFF ? value > 0 ? value : 0 : 0xFF);
       }
 
+      /// <summary>
+      /// Scales a 5-bit channel of a 16-bit pixel to 0..255: 31 gives 255.
+      /// </summary>
+      [MethodImpl(MethodImplOptions.AggressiveInlining)]
+      public static byte Expand5(byte value)
+      {
+         return (byte)((value << 3) | (value >> 2));
+      }
+
+      /// <summary>
+      /// Scales the 6-bit green channel of a 5-6-5 pixel to 0..255: 63 gives 255.
+      /// </summary>
+      [MethodImpl(MethodImplOptions.AggressiveInlining)]
+      public static byte Expand6(byte value)
+      {
+         return (byte)((value << 2) | (value >> 4));
+      }
+
       [MethodImpl(MethodImplOptions.AggressiveInlining)]
       public static int Reduce(int n, int k)
       {

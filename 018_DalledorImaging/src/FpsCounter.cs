@@ -26,19 +26,7 @@ namespace Dalledor.Imaging
          _timer = new Timer(OnTimerTick, null, Timeout.Infinite, Timeout.Infinite);
       }
 
-      public int Value
-      {
-         get { return Volatile.Read(ref _value); }
-         private set
-         {
-            // ValueChanged fires only when the value actually changes. It runs on the setter's
-            // thread, which is the timer thread for ticks.
-            if (Interlocked.Exchange(ref _value, value) != value)
-            {
-               ValueChanged?.Invoke(this, EventArgs.Empty);
-            }
-         }
-      }
+      public int Value => Volatile.Read(ref _value);
 
       public int Accumulated => _counter;
 

@@ -134,15 +134,11 @@ namespace Dalledor.Imaging
 
                 CachedImageDataCollection entries = GetEntries(entry.Key);
 
+                entries.Return(entry);
                 if (Parameters.MaxUnusedEntryAge <= 0)
                 {
-                    entries.Return(entry);
                     entries.RemoveEntry(entry);
                     entry.Dispose();
-                }
-                else
-                {
-                    entries.Return(entry);
                 }
 
                 Cleanup();

@@ -35,14 +35,9 @@ namespace Dalledor.IPL
         private MatrixSpatialTransformer.Position2[] _bottom;
 
         /// <summary>
-        /// Позиция в правом нижнем углу изображения.
-        /// </summary>
-        private MatrixSpatialTransformer.Position2? _rightBottom;
-
-        /// <summary>
         /// Все позиции в правом нижнем углу изображения.
         /// </summary>
-        private MatrixSpatialTransformer.Position2[] _rightBottomAll;
+        private MatrixSpatialTransformer.Position2[] _rightBottom;
 
         /// <summary>
         /// Применяемая матрица позиций.
@@ -202,9 +197,6 @@ namespace Dalledor.IPL
             var right = new List<MatrixSpatialTransformer.Position2>();
             var bottom = new List<MatrixSpatialTransformer.Position2>();
             var rightBottom = new List<MatrixSpatialTransformer.Position2>();
-            // Cleared here because an earlier transform may have set it, and the loop assigns it
-            // only when a point lands in the corner cell.
-            _rightBottom = null;
             for (int y = 0; y < TransformData.Height; y++)
             {
                 for (int x = 0; x < TransformData.Width; x++)
@@ -246,10 +238,7 @@ namespace Dalledor.IPL
                             if (ty != TransformData.Height - 1)
                                 right.Add(position2);
                             else
-                            {
-                                _rightBottom = position2;
                                 rightBottom.Add(position2);
-                            }
                         }
                         else
                         {
@@ -267,7 +256,7 @@ namespace Dalledor.IPL
             _inside = inside.ToArray();
             _right = right.ToArray();
             _bottom = bottom.ToArray();
-            _rightBottomAll = rightBottom.ToArray();
+            _rightBottom = rightBottom.ToArray();
         }
 
         /// <summary>
@@ -382,7 +371,7 @@ namespace Dalledor.IPL
                 var values1 = position2.SRB * data2[num5] + position2.SLB * data2[num5 + 1];
                 data1[position2.OutputOffset] = (byte)(values1 >> 16);
             }
-            foreach (var position2 in _rightBottomAll)
+            foreach (var position2 in _rightBottom)
             {
                 var num5 = position2.InputOffset;
                 // The corner cell has no neighbour inside the image, so only SRB is applied.
@@ -461,7 +450,7 @@ namespace Dalledor.IPL
                 color24E.R = (byte)(color24_1.R * srb + color24_2.R * slb >> 16);
                 data1[position2.OutputOffset] = color24E;
             }
-            foreach (var position2 in _rightBottomAll)
+            foreach (var position2 in _rightBottom)
             {
                 var srb = position2.SRB;
                 var inputOffset = position2.InputOffset;

@@ -12,7 +12,7 @@ namespace Recar2.Core
     {
         private readonly bool _denormalizeToCyrillic;
 
-        public IModifierDecisionProvider ModifierProvider { get; }
+        public IModifierDecisionProvider ModifierProvider => DecisionModifierProvider;
 
         /// <inheritdoc />
         public CompositeConfiguration Configuration => base.Configuration;
@@ -22,7 +22,6 @@ namespace Recar2.Core
             : base(configuration, modelProvider, stencilWeightsProvider, openVinoModelsProvider, knownPlatesAlgorithm, decisionModifierProvider)
         {
             _denormalizeToCyrillic = denormalizeToCyrillic;
-            ModifierProvider = decisionModifierProvider;
         }
 
         #region IPhasesFactory Members

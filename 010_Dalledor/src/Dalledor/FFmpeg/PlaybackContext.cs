@@ -666,9 +666,8 @@ namespace Dalledor.FFmpeg
 
                 var inputContext = parameters.InputContext;
 
-                // True means this thread has not yet reported a stop since it last ran; it keeps
-                // NotifyStopped to one call per RequestStop.
-                bool stopped = true;
+                // The last stop generation this thread reported; it keeps NotifyStopped to one
+                // call per RequestStop.
                 int reportedStopGeneration = 0;
 
                 using (var packet = new Packet())
@@ -687,18 +686,15 @@ namespace Dalledor.FFmpeg
 
                             if (!state.ShouldRun)
                             {
-                                if (stopped || reportedStopGeneration != state.StopGeneration)
+                                if (reportedStopGeneration != state.StopGeneration)
                                 {
                                     state.NotifyStopped();
-                                    stopped = false;
                                     reportedStopGeneration = state.StopGeneration;
                                 }
 
                                 Monitor.Wait(syncRoot);
                                 continue;
                             }
-
-                            stopped = true;
 
                             if (!canRead)
                             {

@@ -712,9 +712,9 @@ namespace Dalledor.Imaging
         /// The marker zone is zero unless every bit of the side is allowed. With a zero zone, the
         /// edges of that direction cannot be grabbed.
         /// </summary>
-        private int GetMarkerSize(BoundsSpecified side)
+        private int GetMarkerSize(BoundsSpecified specified, BoundsSpecified side)
         {
-            if ((_specified & side) != side)
+            if ((specified & side) != side)
                 return 0;
 
             return MarkerSize;
@@ -731,8 +731,8 @@ namespace Dalledor.Imaging
         /// </summary>
         private TrackerHit HitTest(Point p, Rectangle frect, BoundsSpecified specified)
         {
-            int mWidth  = (specified & BoundsSpecified.Width) == BoundsSpecified.Width ? MarkerSize : 0;
-            int mHeight = (specified & BoundsSpecified.Height) == BoundsSpecified.Height ? MarkerSize : 0;
+            int mWidth  = GetMarkerSize(specified, BoundsSpecified.Width);
+            int mHeight = GetMarkerSize(specified, BoundsSpecified.Height);
 
             Rectangle rect = ConvertMatrixToScreen(frect, _outline);
             int left   = rect.X;

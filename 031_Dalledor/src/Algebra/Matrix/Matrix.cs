@@ -179,9 +179,7 @@ namespace Dalledor.Algebra.Matrix {
         public override int GetHashCode() {
             // The multiplications may overflow; unchecked lets them wrap instead of throwing.
             unchecked {
-                var result = 0;
-
-                result = (result*397) ^ Rows;
+                var result = Rows;
                 result = (result*397) ^ Columns;
 
                 return result;

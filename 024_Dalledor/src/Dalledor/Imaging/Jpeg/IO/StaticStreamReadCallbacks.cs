@@ -211,13 +211,13 @@ internal static partial class StaticStreamReadCallbacks
 		{
 			// At the end of the stream an EOI marker is supplied so the codec can finish the image.
 			buffer[0] = 0xFF;
-			buffer[1] = 0xD9;
+			buffer[1] = Constants.JPEG_EOI;
 			loaded = 2;
 		}
 		srcmgr->jpeg_mgr.bytes_in_buffer = (UIntPtr) loaded;
 		srcmgr->jpeg_mgr.next_input_byte = srcmgr->buffer;
 		// It returns 1, because the buffer always holds either stream data or an end marker.
-		return loaded <= 0 ? (byte) 0 : (byte) 1;
+		return Constants.TRUE;
 	}
 
 	/// <summary>

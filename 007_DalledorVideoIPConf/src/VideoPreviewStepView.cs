@@ -812,8 +812,7 @@ namespace Dalledor.Video.IPConf
         {
             if (disposing)
             {
-                // Deactivating closes the running source and detaches the frame handler.
-                ActiveController = null;
+                Reset();
                 foreach (var controller in _controllers)
                 {
                     controller.ExceptionChanged -= OnControllerExceptionChanged;

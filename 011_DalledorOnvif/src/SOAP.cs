@@ -40,10 +40,7 @@ static class SOAP
             catch
             {
                 // A body that is not XML cannot hold a fault, so the error is treated as
-                // transport-level unless it is a 401.
-                return response.StatusCode == HttpStatusCode.Unauthorized
-                    ? new SoapException(GenericFaults.NotAuthorized, GenericFaults.NotAuthorized.Reason, exc)
-                    : null;
+                // transport-level unless it is a 401 (below).
             }
 
             if (resultXdoc is not null)

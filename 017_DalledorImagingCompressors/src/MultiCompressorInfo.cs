@@ -65,23 +65,18 @@ namespace Dalledor.Imaging.Compressors
 
             string defaultValue = propertyBag.GetValue("Default", string.Empty);
             // Without a stored default, the default becomes null; the inner compressors' states
-            // are still loaded.
-            if (string.IsNullOrEmpty(defaultValue))
-            {
+            // are loaded either way.
+            bool hasDefault = !string.IsNullOrEmpty(defaultValue);
+            if (!hasDefault)
                 _compressor.DefaultCompressor = null;
-                foreach (IMatrixCompressor compressor in _compressor.InnerCompressors)
-                    propertyBag.GetValue(compressor.Info.Name, compressor);
-            }
-            else
+
+            foreach (IMatrixCompressor compressor in _compressor.InnerCompressors)
             {
-                foreach (IMatrixCompressor compressor in _compressor.InnerCompressors)
-                {
-                    propertyBag.GetValue(compressor.Info.Name, compressor);
-                    // Ordinal, case-sensitive match. If nothing matches, the previous default is
-                    // kept. Setting the property raises DefaultCompressorChanged.
-                    if (compressor.Info.Name.Equals(defaultValue, StringComparison.Ordinal))
-                        _compressor.DefaultCompressor = compressor;
-                }
+                propertyBag.GetValue(compressor.Info.Name, compressor);
+                // Ordinal, case-sensitive match. If nothing matches, the previous default is
+                // kept. Setting the property raises DefaultCompressorChanged.
+                if (hasDefault && compressor.Info.Name.Equals(defaultValue, StringComparison.Ordinal))
+                    _compressor.DefaultCompressor = compressor;
             }
 
             base.LoadState(propertyBag);

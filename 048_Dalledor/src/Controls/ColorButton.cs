@@ -109,7 +109,7 @@ public class ColorButton : Button
 
         // Mono maps gdi32 to libgdiplus, which has no GDI pens, brushes or paths: there GDI+ draws
         // the same swatch, separator and arrow.
-        if (GraphicsExtensions.IsMono)
+        if (Widgets.DpiSystemInformation.IsMono)
         {
             var box = new Rectangle(clientBounds.X + boxOffset, clientBounds.Y + boxOffset, clientBounds.Width - boxOffset - pixelOfset, clientBounds.Height - boxOffset * 2);
             using var brush = new SolidBrush(Color.FromArgb(_color.R, _color.G, _color.B));

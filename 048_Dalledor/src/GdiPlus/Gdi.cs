@@ -52,14 +52,6 @@ public static class Gdi
 		Native.Gdi32.Rectangle(hdc, bounds.X, bounds.Y, bounds.Right + 1, bounds.Bottom + 1);
 	}
 
-	[MethodImpl(MethodImplOptions.AggressiveInlining)]
-	static void FillRectangleCore(nint hdc, nint brush, nint pen, Rectangle bounds)
-	{
-		Native.Gdi32.SelectObject(hdc, brush);
-		Native.Gdi32.SelectObject(hdc, pen);
-		Native.Gdi32.Rectangle(hdc, bounds.X, bounds.Y, bounds.Right, bounds.Bottom);
-	}
-
 	public static void FillRectangle(nint hdc, Color color, Rectangle bounds)
 	{
 		Native.StockObject stockObject = GetStockBrush(color);
@@ -103,7 +95,7 @@ public static class Gdi
 		nint oldPen = Native.Gdi32.SelectObject(hdc, pen);
 		try
 		{
-			FillRectangleCore(hdc, brush, pen, bounds);
+			Native.Gdi32.Rectangle(hdc, bounds.X, bounds.Y, bounds.Right, bounds.Bottom);
 		}
 		finally
 		{

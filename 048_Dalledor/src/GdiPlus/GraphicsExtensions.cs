@@ -7,7 +7,7 @@ namespace Dalledor.GdiPlus;
 [SupportedOSPlatform("windows")]
 public static class GraphicsExtensions
 {
-	internal static readonly bool IsMono = System.Type.GetType("Mono.Runtime") != null;
+	private static readonly bool IsMono = System.Type.GetType("Mono.Runtime") != null;
 
 	public static void GdiFill(this Graphics graphics, Color color, Rectangle bounds)
 	{

@@ -258,8 +258,7 @@ public class FFmpegImageSource : IImageSource, IParametersSource<FFmpegImageSour
 
         // RTSP options check
         return
-            (oldParameters.RTSP.PreferTCPProtocol != newParameters.RTSP.PreferTCPProtocol ||
-            !RTSPParameters.EqualityComparer.Equals(oldParameters.RTSP, newParameters.RTSP)) &&
+            !RTSPParameters.EqualityComparer.Equals(oldParameters.RTSP, newParameters.RTSP) &&
             newParameters.StreamUrl.StartsWith(RTSPPrefix, StringComparison.OrdinalIgnoreCase);
     }
 

@@ -1329,7 +1329,7 @@ namespace Dalledor.Diagnostics.Logs
 			var bottomEmptyZone = Math.Min(_listLength * _itemHeight, _clientArea.Height);
 			var t = _clientArea.Y + dy;
 			var b = t + bottomEmptyZone;
-			if (b <= _clientArea.Y || t >= _clientArea.Bottom || GraphicsExtensions.IsMono)
+			if (b <= _clientArea.Y || t >= _clientArea.Bottom || Widgets.DpiSystemInformation.IsMono)
 			{
 				Invalidate(_clientArea);
 				return;

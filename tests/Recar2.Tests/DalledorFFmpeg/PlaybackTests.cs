@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -20,23 +19,6 @@ namespace Recar2.Tests.DalledorFFmpeg
         public PlaybackTests() => Directory.CreateDirectory(_folder);
 
         public void Dispose() => Directory.Delete(_folder, true);
-
-        private string MakeVideo(string name, int frames)
-        {
-            string path = Path.Combine(_folder, name);
-            var start = new ProcessStartInfo("ffmpeg",
-                $"-nostdin -loglevel error -f lavfi -i testsrc=size=32x32:rate=10 -frames:v {frames} -c:v mpeg4 -pix_fmt yuv420p \"{path}\"")
-            {
-                UseShellExecute = false,
-            };
-            using (var process = Process.Start(start))
-            {
-                process.WaitForExit();
-                Assert.Equal(0, process.ExitCode);
-            }
-
-            return path;
-        }
 
         private sealed class SerialProvider : ISerialProvider
         {
@@ -90,7 +72,7 @@ namespace Recar2.Tests.DalledorFFmpeg
             var player = new Player(new PlaybackComponentsFactoryBuilder().AddVideo(renderer).Build());
             try
             {
-                var components = await player.OpenAsync(MakeVideo("clip.mp4", 50), new OpenOptions { StartMode = StartMode.Paused });
+                var components = await player.OpenAsync(VideoDecodingTests.MakeVideo(_folder, "clip.mp4", 50, 32, 32), new OpenOptions { StartMode = StartMode.Paused });
                 // Seeks only once the paused presenter holds the first frame and the queue behind it is full.
                 var queue = ((VideoPlaybackComponent)components[0]).FrameQueue;
                 Assert.True(SpinWait.SpinUntil(() => queue.Count == queue.Capacity, 5000));

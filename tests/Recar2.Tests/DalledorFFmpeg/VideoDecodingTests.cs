@@ -21,9 +21,11 @@ namespace Recar2.Tests.DalledorFFmpeg
 
         public void Dispose() => Directory.Delete(_folder, true);
 
-        private string MakeVideo(string name, int frames, int width, int height)
+        private string MakeVideo(string name, int frames, int width, int height) => MakeVideo(_folder, name, frames, width, height);
+
+        internal static string MakeVideo(string folder, string name, int frames, int width, int height)
         {
-            string path = Path.Combine(_folder, name);
+            string path = Path.Combine(folder, name);
             var start = new ProcessStartInfo("ffmpeg",
                 $"-nostdin -loglevel error -f lavfi -i testsrc=size={width}x{height}:rate=10 -frames:v {frames} -c:v mpeg4 -pix_fmt yuv420p \"{path}\"")
             {

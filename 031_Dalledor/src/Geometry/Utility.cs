@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Dalledor.Algebra.Matrix;
 
@@ -23,12 +24,12 @@ namespace Dalledor.Geometry
             {
                 while (!r.EndOfStream)
                 {
-                    string[] s = r.ReadLine().Replace(".", ",").Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] s = r.ReadLine().Replace(",", ".").Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                     var firstPoint = new Matrix(1, 3)
                     {
-                        [0, 0] = Convert.ToDouble(s[0]),
-                        [0, 1] = Convert.ToDouble(s[1]),
-                        [0, 2] = Convert.ToDouble(s[2])
+                        [0, 0] = Convert.ToDouble(s[0], CultureInfo.InvariantCulture),
+                        [0, 1] = Convert.ToDouble(s[1], CultureInfo.InvariantCulture),
+                        [0, 2] = Convert.ToDouble(s[2], CultureInfo.InvariantCulture)
                     };
 
                     matr &= firstPoint;

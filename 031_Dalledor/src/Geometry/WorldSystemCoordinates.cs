@@ -53,8 +53,8 @@ namespace Dalledor.Geometry
             {
                 if (!Wsc.ContainsKey(dimention))
                     CreateCoordinateSystem(dimention);
+                return Wsc[dimention];
             }
-            return Wsc[dimention];
         }
 
         /// <summary>
@@ -65,10 +65,13 @@ namespace Dalledor.Geometry
         {
             // Replacing a registered system does not update points already made with the old
             // instance, so they then fail reference checks against the new one.
-            if (!Wsc.ContainsKey(cs.Dimension))
-                Wsc.Add(cs.Dimension, cs);
-            else
-                Wsc[cs.Dimension] = cs;
+            lock (Wsc)
+            {
+                if (!Wsc.ContainsKey(cs.Dimension))
+                    Wsc.Add(cs.Dimension, cs);
+                else
+                    Wsc[cs.Dimension] = cs;
+            }
         }
         /// <summary>
         /// Возвращает систему координат по умолчанию.

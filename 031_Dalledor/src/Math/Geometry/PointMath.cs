@@ -40,7 +40,7 @@ namespace Dalledor.Math.Geometry
             var s = System.Math.Sin(angle);
 
             result.Value1 = (float)(point.X * c + point.Y * s);
-            result.Value2 = (float)(point.Y * -c + point.X * s);
+            result.Value2 = (float)(point.Y * c - point.X * s);
 
             return result;
         }

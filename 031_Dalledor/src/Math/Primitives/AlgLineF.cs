@@ -130,17 +130,9 @@ namespace Dalledor.Math.Primitives
         /// </summary>
         public bool CrossingWith(AlgLineF line)
         {
-            // Intersects the two infinite lines using slope and intercept form. The crossing
-            // counts only if it lies within both segments' bounding boxes.
-            float k1 = (Point1.Y - Point2.Y) / (Point1.X - Point2.X);
-            float k2 = (line.Point1.Y - line.Point2.Y) / (line.Point1.X - line.Point2.X);
-            float b1 = -k1 * Point2.X + Point2.Y;
-            float x = (-k2 * line.Point2.X + line.Point2.Y - b1) / (k1 - k2);
-            float y = k1 * (x) + b1;
-
-            AlgVector2F crossPoint = new AlgVector2F(x, y);
-
-            return this.ContainsPoint(crossPoint) && line.ContainsPoint(crossPoint);
+            // The crossing of the two infinite lines counts only if it lies inside both segments,
+            // so a vertical or horizontal segment, whose bounding box is flat, is handled too.
+            return GetCrossPoint(line).hasCross;
         }
         /// <summary>
         /// Определяет, содержит ли прямая указанную точку.
@@ -180,7 +172,7 @@ namespace Dalledor.Math.Primitives
                 return ShortestDistanceToPoint(point);
             }
 
-            return (float)System.Math.Sqrt(System.Math.Min(PointMath.DistanceTo((AlgVector2F)Point1, point), PointMath.DistanceTo((AlgVector2F)Point2, point)));
+            return System.Math.Min(PointMath.DistanceTo((AlgVector2F)Point1, point), PointMath.DistanceTo((AlgVector2F)Point2, point));
         }
         /// <summary>
         /// Foot of the perpendicular from the point to the infinite line. For (0,0)-(2,0) and the
@@ -216,12 +208,13 @@ namespace Dalledor.Math.Primitives
         /// <param name="line">Вторая прямая.</param>
         public CrossPointResult GetCrossPoint(AlgLineF line)
         {
-
-            float k1 = (Point1.Y - Point2.Y) / (Point1.X - Point2.X);
-            float k2 = (line.Point1.Y - line.Point2.Y) / (line.Point1.X - line.Point2.X);
-            float b1 = -k1 * Point2.X + Point2.Y;
-            float x = (-k2 * line.Point2.X + line.Point2.Y - b1) / (k1 - k2);
-            float y = k1 * (x) + b1;
+            float a1, b1, c1;
+            GetEquation(out a1, out b1, out c1);
+            float a2, b2, c2;
+            line.GetEquation(out a2, out b2, out c2);
+            float det = a1 * b2 - a2 * b1;
+            float x = (b1 * c2 - b2 * c1) / det;
+            float y = (a2 * c1 - a1 * c2) / det;
 
             AlgVector2F crossPoint = new AlgVector2F(x, y);
 
@@ -258,7 +251,7 @@ namespace Dalledor.Math.Primitives
             var sinA = Vector2FMath.CosA(
                 centerLine - (AlgVector2F)minDistancePoint, 
                 point - (AlgVector2F)minDistancePoint);
-            return sinA >= System.Math.PI * 2;
+            return sinA >= 0;
         }
 
         public bool ContainOnLine(AlgVector2F point, float epsilon)

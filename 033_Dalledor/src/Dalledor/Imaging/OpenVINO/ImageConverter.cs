@@ -31,7 +31,7 @@ namespace Dalledor.Imaging.OpenVINO
         {
             ImageDataSlice slice = source.Slice0;
             return new PackedInputSpec(
-                (IntPtr)ApplyROIOffset(slice, source.Format.Bpp / 8, roi.X, roi.Y),
+                (IntPtr)ApplyROIOffset(slice, FormatHasY8AsFirstSlice(source.Format) ? 1 : source.Format.Bpp / 8, roi.X, roi.Y),
                 slice.Stride,
                 new Size(roi.Width, roi.Height));
         }

@@ -11,7 +11,7 @@ namespace Dalledor.OpenVINO
         private unsafe delegate void CallbackProc(void* arg);
 
         private unsafe ie_complete_call_back* _callback;
-        private readonly GCHandle _this;
+        private GCHandle _this;
         private readonly Action _action;
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Dalledor.Video
         protected static readonly Diagnostics.Logs.ILog Log = Diagnostics.Logs.LogManager.GetLog( typeof ( DeviceVideoSource<TDevice> ) );
         private readonly IRestrictedSetting<ICaptureDevice> _captureDevice;
         /// <summary>
-        /// Guards the state transitions in Open, Start and OnCaptureDeviceChanged.
+        /// Guards the state transitions in Open, Start, Stop, Close and OnCaptureDeviceChanged.
         /// </summary>
         protected readonly Object SyncRoot;
 
@@ -276,25 +276,28 @@ namespace Dalledor.Video
         /// </summary>
         public sealed override void Stop()
         {
-            // Stop is a no-op unless the source is Running.
-            if ( _state != VideoSourceState.Running )
+            lock ( SyncRoot )
             {
-                return;
-            }
+                // Stop is a no-op unless the source is Running.
+                if ( _state != VideoSourceState.Running )
+                {
+                    return;
+                }
 
-            // The state drops to Open before InternalStop runs. A failing InternalStop is logged,
-            // and the source stays Open.
-            _state = VideoSourceState.Open;
+                // The state drops to Open before InternalStop runs. A failing InternalStop is logged,
+                // and the source stays Open.
+                _state = VideoSourceState.Open;
 
-            TDevice device = ( TDevice )CaptureDevice.Value;
+                TDevice device = ( TDevice )CaptureDevice.Value;
 
-            try
-            {
-                InternalStop( device );
-            }
-            catch ( Exception ex )
-            {
-                Log.Warn( string.Format( CultureInfo.InvariantCulture, "{0}.InternalStop({1}) failed.", GetType().Name, typeof ( TDevice ).Name ), ex );
+                try
+                {
+                    InternalStop( device );
+                }
+                catch ( Exception ex )
+                {
+                    Log.Warn( string.Format( CultureInfo.InvariantCulture, "{0}.InternalStop({1}) failed.", GetType().Name, typeof ( TDevice ).Name ), ex );
+                }
             }
 
             base.Stop();
@@ -306,27 +309,30 @@ namespace Dalledor.Video
         /// </summary>
         public sealed override void Close()
         {
-            if ( _state == VideoSourceState.Closed )
+            lock ( SyncRoot )
             {
-                return;
-            }
+                if ( _state == VideoSourceState.Closed )
+                {
+                    return;
+                }
 
-            // A running source is stopped first, so InternalStop always precedes InternalClose.
-            Stop();
+                // A running source is stopped first, so InternalStop always precedes InternalClose.
+                Stop();
 
-            // The state becomes Closed even if InternalClose fails. The device stays attached
-            // until the device changes or the object is disposed.
-            _state = VideoSourceState.Closed;
+                // The state becomes Closed even if InternalClose fails. The device stays attached
+                // until the device changes or the object is disposed.
+                _state = VideoSourceState.Closed;
 
-            TDevice device = ( TDevice )CaptureDevice.Value;
+                TDevice device = ( TDevice )CaptureDevice.Value;
 
-            try
-            {
-                InternalClose( device );
-            }
-            catch ( Exception ex )
-            {
-                Log.Warn( string.Format( CultureInfo.InvariantCulture, "{0}.InternalClose({1}) failed.", GetType().Name, typeof ( TDevice ).Name ), ex );
+                try
+                {
+                    InternalClose( device );
+                }
+                catch ( Exception ex )
+                {
+                    Log.Warn( string.Format( CultureInfo.InvariantCulture, "{0}.InternalClose({1}) failed.", GetType().Name, typeof ( TDevice ).Name ), ex );
+                }
             }
 
             base.Close();

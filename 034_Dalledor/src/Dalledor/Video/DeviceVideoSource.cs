@@ -367,28 +367,31 @@ namespace Dalledor.Video
 
 		public sealed override void Stop()
 		{
-			// Stopping a source that is not running does nothing, so Close can call this
-			// unconditionally.
-			if (this._state != VideoSourceState.Running)
-				return;
-
-			// The state drops before InternalStop runs, so a failing InternalStop still leaves the
-			// source Opened.
-			this._state = VideoSourceState.Opened;
-
-			TDevice device = (TDevice)this.CaptureDevice.Value;
-
-			try
+			lock (this.SyncRoot)
 			{
-				this.InternalStop(device);
-			}
-			catch (Exception e)
-			{
-				Log.Warn(string.Format(CultureInfo.InvariantCulture,
-					"{0}.InternalStop({1}) failed.",
-					this.GetType().Name,
-					typeof(TDevice).Name
-				), e);
+				// Stopping a source that is not running does nothing, so Close can call this
+				// unconditionally.
+				if (this._state != VideoSourceState.Running)
+					return;
+
+				// The state drops before InternalStop runs, so a failing InternalStop still leaves the
+				// source Opened.
+				this._state = VideoSourceState.Opened;
+
+				TDevice device = (TDevice)this.CaptureDevice.Value;
+
+				try
+				{
+					this.InternalStop(device);
+				}
+				catch (Exception e)
+				{
+					Log.Warn(string.Format(CultureInfo.InvariantCulture,
+						"{0}.InternalStop({1}) failed.",
+						this.GetType().Name,
+						typeof(TDevice).Name
+					), e);
+				}
 			}
 
 			base.Stop();
@@ -396,27 +399,30 @@ namespace Dalledor.Video
 
 		public sealed override void Close()
 		{
-			if (this._state == VideoSourceState.Closed)
-				return;
-
-			// A running source goes through base.Stop before base.Close.
-			this.Stop();
-
-			this._state = VideoSourceState.Closed;
-
-			TDevice device = (TDevice)this.CaptureDevice.Value;
-
-			try
+			lock (this.SyncRoot)
 			{
-				this.InternalClose(device);
-			}
-			catch (Exception e)
-			{
-				Log.Warn(string.Format(CultureInfo.InvariantCulture,
-					"{0}.InternalClose({1}) failed.",
-					this.GetType().Name,
-					typeof(TDevice).Name
-				), e);
+				if (this._state == VideoSourceState.Closed)
+					return;
+
+				// A running source goes through base.Stop before base.Close.
+				this.Stop();
+
+				this._state = VideoSourceState.Closed;
+
+				TDevice device = (TDevice)this.CaptureDevice.Value;
+
+				try
+				{
+					this.InternalClose(device);
+				}
+				catch (Exception e)
+				{
+					Log.Warn(string.Format(CultureInfo.InvariantCulture,
+						"{0}.InternalClose({1}) failed.",
+						this.GetType().Name,
+						typeof(TDevice).Name
+					), e);
+				}
 			}
 
 			base.Close();

@@ -38,10 +38,11 @@ namespace Dalledor.Video
 
         private void Callback(object state)
         {
-            // The event is read twice, so a handler removed between the check and the call can
-            // still produce a null call.
-            if (Step != null)
-                Step(this, EventArgs.Empty);
+            // The event is read once into a local, so a handler removed between the check and the
+            // call cannot produce a null call.
+            var step = Step;
+            if (step != null)
+                step(this, EventArgs.Empty);
         }
 
         #endregion

@@ -132,8 +132,9 @@ namespace Dalledor.Video
             {
                 while (!_exitEvent.WaitOne(System.Math.Max(delay, MIN_PAUSE), true))
                 {
-                    if (Step != null)
-                        Step(this, EventArgs.Empty);
+                    var step = Step;
+                    if (step != null)
+                        step(this, EventArgs.Empty);
 
                     if (Compensation)
                     {

@@ -59,8 +59,9 @@ namespace Dalledor.Video
 
         private void Callback(object state)
         {
-            if (Step != null)
-                Step(this, EventArgs.Empty);
+            var step = Step;
+            if (step != null)
+                step(this, EventArgs.Empty);
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using Dalledor.Verify;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using System.Web;
 
 namespace Dalledor.Video;
 
@@ -157,8 +156,8 @@ public class IPCameraConnectionConfiguration
         // is dropped.
         if (includeCredentials && !string.IsNullOrEmpty(Username))
         {
-            string username = (Username is null) ? "" : HttpUtility.UrlEncode(Username);
-            string password = (Password is null) ? "" : HttpUtility.UrlEncode(Password);
+            string username = (Username is null) ? "" : Uri.EscapeDataString(Username);
+            string password = (Password is null) ? "" : Uri.EscapeDataString(Password);
 
             // Both parts are URL-encoded, so ":" or "@" in them cannot break the authority;
             // FromUri decodes them again.
@@ -199,12 +198,12 @@ public class IPCameraConnectionConfiguration
         // gives "u" and "p:q".
         if (index >= 0)
         {
-            username = HttpUtility.UrlDecode(userInfo.Substring(0, index));
-            password = HttpUtility.UrlDecode(userInfo.Substring(index + 1));
+            username = Uri.UnescapeDataString(userInfo.Substring(0, index));
+            password = Uri.UnescapeDataString(userInfo.Substring(index + 1));
         }
         else
         {
-            username = HttpUtility.UrlDecode(userInfo);
+            username = Uri.UnescapeDataString(userInfo);
             password = null;
         }
 

@@ -81,8 +81,8 @@ namespace Dalledor.Video
         /// </exception>
         object IEnumerator.Current
         {
-            // Unlike the generic Current, this returns the live working matrix and not the clone.
-            get { return _matrix; }
+            // Like the generic Current, this returns the clone and not the live working matrix.
+            get { return Current; }
         }
 
         /// <summary>

@@ -301,13 +301,15 @@ namespace Dalledor.Video
                         // alone because it is no longer Opening.
                         _currentStateChange?.Cancel();
                         _currentStateChange = context = new StateChangeContext(canCancel: false);
+                        _stateManager.State = ImageSourceState.Closing;
                         break;
 
                     case ImageSourceStateType.Running:
                     case ImageSourceStateType.NoSignal:
-                        // The state is not set to Closing here, so concurrent Running requests
-                        // still see Running during the stop.
+                        // The state is set to Closing here, so the stop phase leaves the source
+                        // Closed when it finishes.
                         _currentStateChange = context = new StateChangeContext(canCancel: false);
+                        _stateManager.State = ImageSourceState.Closing;
                         break;
 
                     case ImageSourceStateType.Closing:
@@ -339,8 +341,7 @@ namespace Dalledor.Video
                         return;
 
                     case ImageSourceStateType.Closed:
-                    // Closing is accepted because the stop phase does not set Closing; Closed is
-                    // what it normally finds.
+                    // Closing is accepted as well; Closed is what it normally finds.
                     case ImageSourceStateType.Closing:
                         _currentStateChange = context = new StateChangeContext(canCancel: true);
                         _stateManager.State = ImageSourceState.Opening;

@@ -235,10 +235,9 @@ internal sealed class ImageSourceStateManager
                     {
                         _stateManager.IsLocked = false;
                         _isDisposed = true;
-                        // Pulse wakes one waiter. Both lock takers and TryUpdate callers wait on
-                        // this monitor, so the woken thread may not be the one that can go on
-                        // next.
-                        Monitor.Pulse(_stateManager.SyncRoot);
+                        // PulseAll wakes every waiter. Both lock takers and TryUpdate callers wait
+                        // on this monitor, and each rechecks IsLocked before going on.
+                        Monitor.PulseAll(_stateManager.SyncRoot);
                     }
                 }
                 finally

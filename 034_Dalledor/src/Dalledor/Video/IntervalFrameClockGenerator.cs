@@ -108,10 +108,17 @@ namespace Dalledor.Video
                     return;
                 }
 
-                _exitEvent.Set();
+                Running = false;
+                try
+                {
+                    // The thread closes the event when it ends, so it may already be closed here.
+                    _exitEvent.Set();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
                 // Stop does not wait for the thread; a Step handler already in progress may still
                 // complete after Stop returns.
-                Running = false;
                 
             }
         }

@@ -268,7 +268,7 @@ namespace Dalledor.Video
             this._btnStartStop.Image = this.IsPlaying ? this._stopImage : this._startImage;
 
             // These events can arrive off the UI thread, hence the InvokeRequired checks in
-            // SourceOpened, SourceClosed and NavOnCurrentChanged.
+            // SourceOpened, SourceClosed, NavOnStarted, NavOnStopped and NavOnCurrentChanged.
             this._nav.OpenedOrAttached += (sender, args) => SourceOpened();
             this._nav.ClosedOrDetached += (sender, args) => SourceClosed();
             this._nav.Started += NavOnStarted;
@@ -401,12 +401,24 @@ namespace Dalledor.Video
 
         private void NavOnStarted(object sender, EventArgs args)
         {
-            this._btnStartStop.Image = this._stopImage;
+            MethodInvoker methodInvoker = () => { this._btnStartStop.Image = this._stopImage; };
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(methodInvoker);
+                return;
+            }
+            methodInvoker();
         }
 
         private void NavOnStopped(object sender, EventArgs args)
         {
-            this._btnStartStop.Image = this._startImage;
+            MethodInvoker methodInvoker = () => { this._btnStartStop.Image = this._startImage; };
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(methodInvoker);
+                return;
+            }
+            methodInvoker();
         }
 
         private void _txtCurrentFrame_ValueChanged(object sender, EventArgs e)

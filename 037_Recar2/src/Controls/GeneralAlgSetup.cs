@@ -53,12 +53,12 @@ namespace Recar2.Controls
                     .Where(item => item.Value != LocalizationStrategy.YoloLocalization)
                     .ToArray();
 
-            // In a 32-bit process LPRNet is the only recognition method offered.
+            // In a 32-bit process Standard is the only recognition method offered.
             _cmbRecognitionMethod.DataSource = Environment.Is64BitProcess
                 ? Enums.GetItems<RecognitionMethod>(Locale.Current)
                 : Enums
                     .GetItems<RecognitionMethod>(Locale.Current)
-                    .Where(item => item.Value == RecognitionMethod.LPRNet)
+                    .Where(item => item.Value == RecognitionMethod.Standard)
                     .ToArray();
 
             // In a 32-bit process MotionDetectionStrategy is the only detection type offered.

@@ -256,7 +256,7 @@ namespace Recar2.Algorithms
                 }
 
                 // On 32 bit only Standard is kept. Any other value, LPRNet included, returns
-                // LPRNet, so the fallback is not itself restricted to Standard.
+                // Standard.
                 var availableMethods = Enum
                     .GetValues(typeof(RecognitionMethod))
                     .Cast<RecognitionMethod>()
@@ -264,7 +264,7 @@ namespace Recar2.Algorithms
 
                 return availableMethods.Contains(current)
                     ? current
-                    : Algorithms.RecognitionMethod.LPRNet;
+                    : Algorithms.RecognitionMethod.Standard;
             }
 
             public static ProcessingStrategy ProcessingStrategy(ProcessingStrategy current) =>
@@ -283,8 +283,8 @@ namespace Recar2.Algorithms
                         Default.ProcessingStrategy.Localization;
                 }
 
-                // On 32 bit YOLO localization is excluded. If the default localization is YOLO,
-                // the fallback returned below is still YOLO.
+                // On 32 bit YOLO localization is excluded, and an excluded or undefined value
+                // falls back to PreLocalization, the standard localization.
                 var available = Enum
                     .GetValues(typeof(LocalizationStrategy))
                     .Cast<LocalizationStrategy>()
@@ -292,7 +292,7 @@ namespace Recar2.Algorithms
 
                 return available.Contains(current)
                     ? current
-                    : Default.ProcessingStrategy.Localization;
+                    : Algorithms.LocalizationStrategy.PreLocalization;
             }
 
             /// <summary>

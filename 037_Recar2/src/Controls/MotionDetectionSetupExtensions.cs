@@ -9,10 +9,10 @@ namespace Recar2.Controls
         {
             Argument.IsNotNull(track, "track");
 
-            // Maps the slider position to a fraction of its range, with Minimum added to Value;
-            // SetNormalizeValue applies the inverse with Minimum subtracted, so the two round-trip
-            // only up to truncation.
-            decimal value = (decimal)(track.Value + track.Minimum) / (decimal)(track.Maximum - track.Minimum);
+            // Maps the slider position to a fraction of its range, with Minimum subtracted from
+            // Value; SetNormalizeValue applies the inverse with Minimum added back, so the two
+            // round-trip only up to truncation.
+            decimal value = (decimal)(track.Value - track.Minimum) / (decimal)(track.Maximum - track.Minimum);
             return value;
         }
 
@@ -22,7 +22,7 @@ namespace Recar2.Controls
             Argument.IsInRange(0.0M, value, 1.0M, "value");
 
             // The product is truncated to int, so a fraction between two steps rounds toward zero.
-            int trackValue = (int)(value * (decimal)(track.Maximum - track.Minimum)) - track.Minimum;
+            int trackValue = (int)(value * (decimal)(track.Maximum - track.Minimum)) + track.Minimum;
             track.Value = trackValue;
         }
     }

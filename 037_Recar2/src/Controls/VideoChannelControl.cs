@@ -1807,6 +1807,7 @@ namespace Recar2.Controls
             this._pnlOtherChannles.Name = "_pnlOtherChannles";
             this._pnlOtherChannles.Size = new System.Drawing.Size(278, 345);
             this._pnlOtherChannles.TabIndex = 23;
+            this._pnlOtherChannles.Visible = false;
             // 
             // _pnlChannelsList
             // 

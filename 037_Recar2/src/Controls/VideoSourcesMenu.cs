@@ -282,6 +282,8 @@ namespace Recar2.Controls
           return;
 
         var ffmpegSourceInfo = VideoSourceManager.VideoSources.FirstOrDefault(x => x.Factory is FFmpegImageSourceFactory);
+        if (ffmpegSourceInfo is null)
+          return;
         SelectedVideoSource = ffmpegSourceInfo;
         if (ffmpegSourceInfo.Factory.Create() is FFmpegImageSource ffmpegImageSource)
         {

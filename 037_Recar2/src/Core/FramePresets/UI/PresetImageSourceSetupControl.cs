@@ -63,9 +63,10 @@ namespace Recar2.Core.FramePresets.UI
             }
 
             _presetsSetupControl.Modified += OnModify;
-            // This and every later forwarding call use _originalSourceSetupControl without a null
-            // check, so they assume the branch above has assigned it.
-            _originalSourceSetupControl.Modified += OnModify;
+            // This and every later forwarding call skip _originalSourceSetupControl when the
+            // branch above left it null.
+            if (_originalSourceSetupControl != null)
+                _originalSourceSetupControl.Modified += OnModify;
         }
 
         /// <summary>
@@ -91,7 +92,8 @@ namespace Recar2.Core.FramePresets.UI
                 // Handlers are detached only on disposing, matching the subscriptions made in the
                 // constructor.
                 _presetsSetupControl.Modified -= OnModify;
-                _originalSourceSetupControl.Modified -= OnModify;
+                if (_originalSourceSetupControl != null)
+                    _originalSourceSetupControl.Modified -= OnModify;
             }
 
             base.Dispose(disposing);
@@ -106,7 +108,7 @@ namespace Recar2.Core.FramePresets.UI
             // source's own control.
             base.InternalAfterSetup();
             _presetsSetupControl.AfterSetup();
-            _originalSourceSetupControl.AfterSetup();
+            _originalSourceSetupControl?.AfterSetup();
         }
         
         /// <summary>
@@ -116,7 +118,7 @@ namespace Recar2.Core.FramePresets.UI
         {
             // && short-circuits, so if presets fail to apply, the source settings are not applied
             // and false is returned.
-            return _presetsSetupControl.Apply() && _originalSourceSetupControl.Apply();
+            return _presetsSetupControl.Apply() && (_originalSourceSetupControl?.Apply() ?? true);
         }
 
         /// <summary>
@@ -126,7 +128,7 @@ namespace Recar2.Core.FramePresets.UI
         {
             base.InternalBeforeSetup();
             _presetsSetupControl.BeforeSetup();
-            _originalSourceSetupControl.BeforeSetup();
+            _originalSourceSetupControl?.BeforeSetup();
         }
 
         /// <summary>
@@ -136,7 +138,7 @@ namespace Recar2.Core.FramePresets.UI
         {
             base.InternalControlHide();
             _presetsSetupControl.ControlHide();
-            _originalSourceSetupControl.ControlHide();
+            _originalSourceSetupControl?.ControlHide();
         }
 
         /// <summary>
@@ -146,7 +148,7 @@ namespace Recar2.Core.FramePresets.UI
         {
             base.InternalControlShow();
             _presetsSetupControl.ControlShow();
-            _originalSourceSetupControl.ControlShow();
+            _originalSourceSetupControl?.ControlShow();
         }
 
         /// <summary>
@@ -156,7 +158,7 @@ namespace Recar2.Core.FramePresets.UI
         {
             base.InternalSetDefaults();
             _presetsSetupControl.SetDefaults();
-            _originalSourceSetupControl.SetDefaults();
+            _originalSourceSetupControl?.SetDefaults();
         }
 
         /// <summary>
@@ -166,7 +168,7 @@ namespace Recar2.Core.FramePresets.UI
         {
             base.InternalUpdateControl();
             _presetsSetupControl.UpdateControl();
-            _originalSourceSetupControl.UpdateControl();
+            _originalSourceSetupControl?.UpdateControl();
         }
 
         private void InitializeComponent()

@@ -239,9 +239,9 @@ namespace Recar2.Core.FramePresets.UI
 
 			// Deleting presets can leave the active count above the list size, so it is capped
 			// here.
-			if (numNumberOfPresets.Value > controllers.Count)
+			if (numNumberOfPresets.Value > Math.Max(controllers.Count, numNumberOfPresets.Minimum))
 			{
-				numNumberOfPresets.Value = controllers.Count;
+				numNumberOfPresets.Value = Math.Max(controllers.Count, numNumberOfPresets.Minimum);
 			}
 		}
 
@@ -315,14 +315,15 @@ namespace Recar2.Core.FramePresets.UI
 		}
 
 		/// <summary>
-		/// Caps the active preset count at the number of presets in the list. Assigning the capped
-		/// value fires this handler again, and that second pass calls Modify.
+		/// Caps the active preset count at the number of presets in the list, but not below the
+		/// control's Minimum. Assigning the capped value fires this handler again, and that second
+		/// pass calls Modify.
 		/// </summary>
 		private void OnNumNumberOfPresetsValueChanged(object sender, EventArgs e)
 		{
-			if (numNumberOfPresets.Value > controllers.Count)
+			if (numNumberOfPresets.Value > Math.Max(controllers.Count, numNumberOfPresets.Minimum))
 			{
-				numNumberOfPresets.Value = controllers.Count;
+				numNumberOfPresets.Value = Math.Max(controllers.Count, numNumberOfPresets.Minimum);
 
 				return;
 			}

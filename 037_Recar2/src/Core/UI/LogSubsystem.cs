@@ -231,8 +231,8 @@ namespace Recar2.Core.UI
 				return CalcContrastHoriz(matrix, rect) / 2;
 
 			var pairVertCount = rect.Height * (rect.Width - 1);
-			if (pairVertCount <= 0 && pairHorizCount <= 0)
-				return 0;
+			if (pairVertCount <= 0)
+				return CalcContrastVert(matrix, rect) / 2;
 
 			var data = matrix.Data;
 			var stride = matrix.Width;
@@ -298,6 +298,12 @@ namespace Recar2.Core.UI
 
 					y0 = y1;
 					y1 += stride;
+				}
+
+				if (isFirstLine)
+				{
+					for (int x = y0 + 1; x < y0 + rect.Width; ++x)
+						diffVertSum += Math.Abs(data[x] - data[x - 1]);
 				}
 			}
 

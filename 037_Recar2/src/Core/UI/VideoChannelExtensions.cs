@@ -139,6 +139,9 @@ namespace Recar2.Core.UI
         {
             Verify.Argument.IsNotNull(videoChannel, nameof(videoChannel));
 
+            if (videoChannel.ImageSource is null)
+                return new SetupResult(DialogResult.None, false);
+
             var images = videoChannel.ImageSource.Images;
             ISetupControl control = null;
             try

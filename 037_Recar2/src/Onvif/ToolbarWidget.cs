@@ -282,9 +282,11 @@ namespace Recar2.Onvif
 			private void RenderGdiPlus(Graphics graphics, Point location, Rectangle clipRectangle)
 			{
 				var rectangle = new Rectangle(location, Size);
-				// The text takes the form "Name (Encoding, Resolution)". It assumes
-				// VideoEncoderConfiguration is set whenever Profile is.
-				var text = Profile.Name + " (" + Profile.VideoEncoderConfiguration.Encoding + ", " + Profile.VideoEncoderConfiguration.Resolution + ")";
+				// The text takes the form "Name (Encoding, Resolution)", or just "Name" when
+				// VideoEncoderConfiguration is not set.
+				var text = Profile.VideoEncoderConfiguration == null
+					? Profile.Name
+					: Profile.Name + " (" + Profile.VideoEncoderConfiguration.Encoding + ", " + Profile.VideoEncoderConfiguration.Resolution + ")";
 				if (IsPressed)
 				{
 					rectangle.X += 1;

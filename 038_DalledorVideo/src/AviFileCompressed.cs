@@ -81,7 +81,9 @@ namespace Dalledor.Video
                     // every frame matches the bit depth fixed by the first one.
                     if (bitmap.PixelFormat != PixelFormat.Format32bppArgb)
                     {
+                        var original = bitmap;
                         bitmap = bitmap.Clone(new Rectangle(0, 0, m.Width, m.Height), PixelFormat.Format32bppArgb);
+                        original.Dispose();
                     }
                 }
             }
@@ -96,8 +98,10 @@ namespace Dalledor.Video
 
         public void AddFrame(IImageMatrix matrix)
         {
-			var bitmap = MatrixToBmp(matrix);
-			AddFrame(bitmap);
+			using (var bitmap = MatrixToBmp(matrix))
+			{
+				AddFrame(bitmap);
+			}
         }
 
         /// <summary>
@@ -106,6 +110,7 @@ namespace Dalledor.Video
         /// <param name="bmp">Кадр</param>
         public void AddFrame(Bitmap bmp)
         {
+            Bitmap converted = null;
             try
             {
                 lock (_locker)
@@ -119,7 +124,7 @@ namespace Dalledor.Video
                         {
                             // Keeps one pixel format for every frame, so the frame size and bit
                             // depth set by the first frame stay valid.
-                            bmp = bmp.Clone(new Rectangle(0, 0, bmp.Width, bmp.Height),
+                            bmp = converted = bmp.Clone(new Rectangle(0, 0, bmp.Width, bmp.Height),
                                             PixelFormat.Format32bppArgb);
                         }
 
@@ -144,6 +149,10 @@ namespace Dalledor.Video
             catch (Exception e)
             {
                 Log.Error("AviFileCompressed.AddFrame", e);
+            }
+            finally
+            {
+                if (converted != null) { converted.Dispose(); }
             }
 
         }

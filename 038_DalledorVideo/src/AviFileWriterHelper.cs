@@ -30,6 +30,11 @@ namespace Dalledor.Video
         private readonly IntPtr _streamPtr;
 
         private readonly IAviFormatProvider _formatProvider;
+
+        /// <summary>
+        /// Признак того, что ресурсы уже высвобождены.
+        /// </summary>
+        private bool _closed;
         #endregion
 
         #region Properties
@@ -141,6 +146,10 @@ namespace Dalledor.Video
         /// </summary>
         public void Close()
         {
+            if (_closed)
+                return;
+            _closed = true;
+
             // The stream is released before the file that owns it.
             if (_streamPtr != IntPtr.Zero)
                 AVIAPI.AVIStreamRelease(_streamPtr);

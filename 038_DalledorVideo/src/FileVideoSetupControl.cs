@@ -95,6 +95,7 @@ namespace Dalledor.Video
         {
             _source.DetachMatrix(_imgPreview.Matrix);
             _source.MatrixUpdated -= SourceOnMatrixUpdated;
+            CloseVideoFile();
 
             // UpdateFromSource closed the source after reading it. It is reopened, and restarted,
             // only if it was open or starting when the panel was loaded.
@@ -394,6 +395,10 @@ namespace Dalledor.Video
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                CloseVideoFile();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -238,7 +238,7 @@ namespace Dalledor.Video.IPConf
 					iodAddress += ":" + _numCustomPort.Value.ToString(CultureInfo.InvariantCulture);
 				}
 
-				var configuration = new IPCameraConnectionConfiguration(Protocol, Context.Address, RelativeUrl, Context.Username, Context.Password, null);
+				var configuration = new IPCameraConnectionConfiguration(Protocol, iodAddress, RelativeUrl, Context.Username, Context.Password, null);
 				testResult = ConnectionStringTester.TestConnectionString(configuration);
 			}
 			catch

@@ -262,7 +262,7 @@ namespace Dalledor.Video.IPConf
                 try
                 {
                     // The process handle is disposed right away; the browser is not tracked.
-                    using var x = Process.Start(new ProcessStartInfo("http://" + ConfigurationContext.Address + "/"));
+                    using var x = Process.Start(new ProcessStartInfo("http://" + ConfigurationContext.Address + "/") { UseShellExecute = true });
                 }
                 catch
                 {

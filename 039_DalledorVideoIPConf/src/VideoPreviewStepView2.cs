@@ -219,7 +219,7 @@ internal partial class VideoPreviewStepView2
             {
                 // The using only releases the Process object. The browser keeps running, and any
                 // failure to start it is ignored.
-                using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://" + this.ConfigurationContext.Address + "/"));
+                using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://" + this.ConfigurationContext.Address + "/") { UseShellExecute = true });
             }
             catch
             {

@@ -34,17 +34,22 @@ namespace Dalledor.AppServices
             {
                 // Double-checked locking: only one thread runs the factory per cache miss. The
                 // field is not volatile, so correctness relies on the runtime's memory model.
-                if (_parameters == null)
+                var parameters = _parameters;
+                if (parameters == null)
                     lock (_syncRoot)
-                        if (_parameters == null)
+                    {
+                        parameters = _parameters;
+                        if (parameters == null)
                         {
-                            _parameters = _getParameters();
+                            parameters = _getParameters();
                             // A factory that returns null throws on every read, because the cache
                             // stays empty and the factory runs again each time.
-                            if (_parameters == null)
+                            if (parameters == null)
                                 throw new InvalidOperationException();
+                            _parameters = parameters;
                         }
-                return _parameters;
+                    }
+                return parameters;
             }
             set
             {

@@ -43,7 +43,10 @@ public abstract class Appender : IAppender
 
 	protected virtual void Dispose(bool disposing)
 	{
-		OnClose();
+		if (disposing)
+		{
+			OnClose();
+		}
 	}
 
 	public bool IsDisposed { get; private set; }

@@ -454,6 +454,7 @@ namespace Dalledor.Diagnostics.Logs
             {
                 SetTreeChecked(node, true);
             }
+            Modify();
         }
 
         private void _btnSelectNone_Click(object sender, EventArgs e)
@@ -462,6 +463,7 @@ namespace Dalledor.Diagnostics.Logs
             {
                 SetTreeChecked(node, false);
             }
+            Modify();
         }
 
         private void _chkAllowAllLoggers_CheckedChanged(object sender, EventArgs e)

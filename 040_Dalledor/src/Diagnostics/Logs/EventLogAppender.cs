@@ -114,8 +114,8 @@ namespace Dalledor.Diagnostics.Logs
         {
             try
             {
-                // Win32 and security failures, such as a missing source or no write permission,
-                // are swallowed so logging never throws into the caller.
+                // Win32, security and argument failures, such as a missing source or no write
+                // permission, are swallowed so logging never throws into the caller.
                 EventLog.WriteEntry(
                     GetMessage(logEvent),
                     GetEntryType(logEvent.Level),
@@ -125,6 +125,9 @@ namespace Dalledor.Diagnostics.Logs
             {
             }
             catch (System.Security.SecurityException)
+            {
+            }
+            catch (ArgumentException)
             {
             }
         }

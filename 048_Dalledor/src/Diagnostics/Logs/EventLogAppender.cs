@@ -143,8 +143,8 @@ public sealed class EventLogAppender:Appender
     /// <param name="logEvent">Событие.</param>
     protected override void Append(LogEvent logEvent)
     {
-        // Only Win32Exception and SecurityException are swallowed, so a failure to write the
-        // system log does not reach the code that logged. Other exceptions still propagate.
+        // Win32Exception, SecurityException and ArgumentException (such as a missing source) are
+        // swallowed, so a failure to write the system log does not reach the code that logged.
         try
         {
             // Every entry uses event ID 0 and category 0, with no raw data.
@@ -153,6 +153,7 @@ public sealed class EventLogAppender:Appender
         }
         catch(Win32Exception) { }
         catch(SecurityException) { }
+        catch(ArgumentException) { }
     }
 
     protected override void OnClose()

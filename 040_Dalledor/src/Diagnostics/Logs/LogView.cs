@@ -920,6 +920,7 @@ namespace Dalledor.Diagnostics.Logs
             {
                 // When the user has scrolled away from the end, the position moves up one row so
                 // the same events stay on screen after the oldest row is dropped.
+                int shift = -ItemHeight;
                 if (!atEnd)
                 {
                     int dv = _scrollPos - ItemHeight;
@@ -930,11 +931,15 @@ namespace Dalledor.Diagnostics.Logs
                     _blockScrollRedraw = true;
                     _scrollbar.Value = dv;
                     _blockScrollRedraw = false;
+                    shift += _scrollPos - dv;
                     _scrollPos = dv;
                 }
-                // The dropped row moves the content up by one row in every case, so the pixels are
-                // shifted instead of redrawing the whole area.
-                ScrollY(-ItemHeight);
+                // The dropped row moves the content up by one row, less the distance the position
+                // moved up, so the pixels are shifted instead of redrawing the whole area.
+                if (shift != 0)
+                {
+                    ScrollY(shift);
+                }
             }
             else if (atEnd)
             {

@@ -735,6 +735,7 @@ namespace Dalledor.Diagnostics.Logs
 			// Taken before the scroll range changes: a view pinned to the bottom stays at the
 			// bottom and keeps following new items.
 			var atEnd = _scrollinfo.Position == _scrollinfo.Maximum;
+			var oldPos = _scrollinfo.Position;
 			// The modulus is _maxItems, which matches _items.Length because ItemLimit replaces
 			// both together.
 			_lastItem = (_lastItem + count) % _maxItems;
@@ -777,9 +778,9 @@ namespace Dalledor.Diagnostics.Logs
 					_scrollinfo.UpdateScrollBarValue();
 					_blockScrollRedraw = false;
 				}
-				// Scrolls the existing pixels up by the rows appended, and ScrollY invalidates the
-				// strips it exposes.
-				ScrollY(-_itemHeight * count);
+				// Scrolls the existing pixels up by the rows dropped, less the distance the position
+				// moved up, and ScrollY invalidates the strips it exposes.
+				ScrollY((int)(oldPos - pos) - _itemHeight * overwritten);
 			}
 			else
 			{

@@ -55,9 +55,11 @@ namespace Dalledor.Localization
         public bool TryGetString(string stringId, out string value)
         {
             LoadAllUnprocessedLocales();
-            if (_strings.TryGetValue(stringId, out var item)) {
-                value = item;
-                return true;
+            lock (_unprocessedSources) {
+                if (_strings.TryGetValue(stringId, out var item)) {
+                    value = item;
+                    return true;
+                }
             }
             value = String.Empty;
             return false;
@@ -66,7 +68,7 @@ namespace Dalledor.Localization
         private void LoadAllUnprocessedLocales()
         {
             // A quick check without the lock, repeated under the lock. _strings is filled while
-            // the lock is held, but TryGetString reads it without locking.
+            // the lock is held, and TryGetString reads it under the same lock.
             if (_unprocessedSources.Count == 0) {
                 return;
             }

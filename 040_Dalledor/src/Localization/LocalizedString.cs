@@ -11,7 +11,7 @@ namespace Dalledor.Localization
     public string? StringId { get; }
     public string? Fallback { get; }
     /// <summary>
-    /// Uses the current locale and passes the fallback text, unlike GetValueForLocale.
+    /// Uses the current locale and passes the fallback text.
     /// </summary>
     public string? Value => Locale.Current.GetString(StringId, Fallback);
 
@@ -19,8 +19,9 @@ namespace Dalledor.Localization
     {
       Verify.Argument.IsNotNull(locale, nameof(locale));
 
-      // No fallback is passed here, so a missing string may give null to callers such as Plural.
-      return locale.GetString(StringId, null);
+      // The fallback is passed here, so a missing string gives the fallback text to callers
+      // such as Plural.
+      return locale.GetString(StringId, Fallback);
     }
 
     public override string? ToString()

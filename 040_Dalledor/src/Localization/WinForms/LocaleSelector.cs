@@ -71,7 +71,13 @@ namespace Dalledor.Localization.WinForms
 				$"Dalledor.Localization.Icons.{locale.Culture.Name.ToLower()}-16.png"))
 			{
 				// A locale without an embedded icon gets an item without an image.
-				if (stream != null) img = new System.Drawing.Bitmap(stream);
+				if (stream != null)
+				{
+					using (var loaded = new System.Drawing.Bitmap(stream))
+					{
+						img = new System.Drawing.Bitmap(loaded);
+					}
+				}
 			}
 
 			return new ToolStripMenuItem(locale.Culture.NativeName, null, OnMenuItemClick)

@@ -65,7 +65,11 @@ namespace Dalledor.Localization.WinForms
             // resource gives an item with no image.
             string resource = $"Dalledor.Icons.{locale.Culture.Name.ToLower()}-16.png";
             using Stream? imageStream = typeof(ICurrentLocaleObserver).Assembly.GetManifestResourceStream(resource);
-            return imageStream != null ? new Bitmap(imageStream) : null;
+            if (imageStream == null)
+                return null;
+            // A copy, as a bitmap needs its source stream open for its whole life.
+            using var loaded = new Bitmap(imageStream);
+            return new Bitmap(loaded);
         }
 
         private static ToolStripMenuItem GetItemForLocale(ILocale locale)

@@ -90,10 +90,18 @@ namespace Dalledor.Protocols.Receiver
                 state.NotifyDisconnected();
                 return;
             }
-            state.OnDataReceived(buffer);
-            // The next read starts only after this chunk is fed, so chunks are processed one at a
-            // time and in order.
-            state.Feed(buffer);
+            try
+            {
+                state.OnDataReceived(buffer);
+                // The next read starts only after this chunk is fed, so chunks are processed one at a
+                // time and in order.
+                state.Feed(buffer);
+            }
+            catch
+            {
+                state.NotifyDisconnected();
+                return;
+            }
             try
             {
                 state.BeginRead();

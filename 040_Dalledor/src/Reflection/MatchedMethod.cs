@@ -133,9 +133,9 @@ public sealed class MatchedMethod
         var funcType = this.MethodInfo.ReturnType == typeof(void)
             ? typeof(Action) : typeof(Func<>).MakeGenericType(this.MethodInfo.ReturnType);
 
-        // Constant(null) for a static method is not null, so the core picks the instance form of
-        // Call, which fails for a static method.
-        return Lambda(funcType, this.ToParametrizedExpressionCore(Constant(instance)));
+        // A null instance is passed on as null, so the core picks the static form of Call for a
+        // static method.
+        return Lambda(funcType, this.ToParametrizedExpressionCore(instance != null ? Constant(instance) : null));
     }
 
     public Delegate Compile(Object? instance)

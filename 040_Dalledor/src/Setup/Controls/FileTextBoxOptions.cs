@@ -38,8 +38,8 @@ namespace Dalledor.Setup.Controls
         public string DefaultExtension { get; set; }
 
         /// <summary>
-        /// Filter, AddExtension and DialogDescription are copied to the control as they stand,
-        /// overwriting its current values. Null strings are passed through.
+        /// Filter, AddExtension, DialogDescription and DefaultExtension are copied to the control as
+        /// they stand, overwriting its current values. Null strings are passed through.
         /// </summary>
         public override void ApplyTo(FileTextBox control)
         {
@@ -48,7 +48,7 @@ namespace Dalledor.Setup.Controls
             control.Filter = this.Filter;
             control.AddExtension = this.AddExtension;
             control.DialogDescription = this.DialogDescription;
-            control.AddExtension = this.AddExtension;
+            control.DefaultExtension = this.DefaultExtension;
         }
     }
 }

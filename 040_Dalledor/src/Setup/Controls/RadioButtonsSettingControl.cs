@@ -53,6 +53,7 @@ namespace Dalledor.Setup.Controls
                 values[index++] = new SettingValueItem<T>(obj);
 
             ModificatorControl.Setup(values, 2);
+            _selected = null;
             Value = SettingToControl(setting.Value);
 
             foreach (var radioButton in ModificatorControl)
@@ -142,12 +143,14 @@ namespace Dalledor.Setup.Controls
                         if (value != null)
                             continue;
 
+                        _selected = item;
                         radioButton.Checked = true;
                         break;
                     }
 
                     if (item.Value.Equals(value))
                     {
+                        _selected = item;
                         radioButton.Checked = true;
                         break;
                     }

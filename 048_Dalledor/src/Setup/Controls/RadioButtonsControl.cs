@@ -59,8 +59,9 @@ public sealed class RadioButtonsControl<T> : LabeledSettingControl<Settings.IRes
             arr[i++] = new SettingValueItem<T>(val);
         }
         ModificatorControl.Setup(arr, 2);
-        // CheckedChanged handlers are attached only after this, so this initial check does not
-        // pass through OnCheckedChanged.
+        // CheckedChanged handlers are attached only after this, so the setter itself records the
+        // initial check in _selected.
+        _selected = null;
         Value = SettingToControl(setting.Value);
         foreach (RadioButton btn in ModificatorControl)
         {
@@ -157,6 +158,7 @@ public sealed class RadioButtonsControl<T> : LabeledSettingControl<Settings.IRes
                 {
                     if (value == null)
                     {
+                        _selected = item;
                         btn.Checked = true;
                         return;
                     }
@@ -164,6 +166,7 @@ public sealed class RadioButtonsControl<T> : LabeledSettingControl<Settings.IRes
                 }
                 if (item.Value.Equals(value))
                 {
+                    _selected = item;
                     btn.Checked = true;
                     return;
                 }

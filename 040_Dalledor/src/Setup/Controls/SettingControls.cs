@@ -765,6 +765,8 @@ namespace Dalledor.Setup.Controls
 			var minVal = SettingToControl(setting.Minimum);
 			var maxVal = SettingToControl(setting.Maximum);
 
+			if(minVal > ModificatorControl.MaxDate)
+				ModificatorControl.MaxDate = maxVal <= DateTimePicker.MaximumDateTime ? maxVal : DateTimePicker.MaximumDateTime;
 			ModificatorControl.MinDate = minVal >= DateTimePicker.MinimumDateTime ? minVal : DateTimePicker.MinimumDateTime;
 			ModificatorControl.MaxDate = maxVal <= DateTimePicker.MaximumDateTime ? maxVal : DateTimePicker.MaximumDateTime;
 		}
@@ -890,6 +892,8 @@ namespace Dalledor.Setup.Controls
 
 			var setting = (IIntervalSetting<TimeSpan>)sender;
 
+			if(new DateTime(2000, 1, 1) + SettingToControl(setting.Minimum) > ModificatorControl.MaxDate)
+				ModificatorControl.MaxDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Maximum);
 			ModificatorControl.MinDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Minimum);
 			ModificatorControl.MaxDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Maximum);
 		}

@@ -91,7 +91,10 @@ public sealed class DateTimePickerSettingControl : LabeledSettingControl<IInterv
 
 		DateTime minValue = SettingToControl(setting.Minimum);
 		DateTime maxValue = SettingToControl(setting.Maximum);
-		// Unlike AttachToSetting, the current value is left as is here.
+		// Unlike AttachToSetting, the current value is left as is here. A minimum above the old
+		// maximum needs the new maximum first, as MinDate may not exceed MaxDate.
+		if (minValue > ModificatorControl.MaxDate)
+			ModificatorControl.MaxDate = maxValue <= DateTimePicker.MaximumDateTime ? maxValue : DateTimePicker.MaximumDateTime;
 		ModificatorControl.MinDate = minValue >= DateTimePicker.MinimumDateTime ? minValue : DateTimePicker.MinimumDateTime;
 		ModificatorControl.MaxDate = maxValue <= DateTimePicker.MaximumDateTime ? maxValue : DateTimePicker.MaximumDateTime;
 	}

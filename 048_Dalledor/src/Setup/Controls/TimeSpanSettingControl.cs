@@ -102,6 +102,10 @@ public sealed class TimeSpanSettingControl : LabeledSettingControl<IIntervalSett
 			return;
 		}
 
+		// A minimum above the old maximum needs the new maximum first, as MinDate may not exceed
+		// MaxDate.
+		if ((new DateTime(2000, 1, 1)) + SettingToControl(setting.Minimum) > ModificatorControl.MaxDate)
+			ModificatorControl.MaxDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Maximum);
 		ModificatorControl.MinDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Minimum);
 		ModificatorControl.MaxDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Maximum);
 	}

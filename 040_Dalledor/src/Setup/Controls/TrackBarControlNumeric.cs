@@ -158,9 +158,9 @@ namespace Dalledor.Setup.Controls
                 return;
             }
 
-            // Convert.ToInt32 rounds to even for a non-integral step: 2.5 becomes 2 and 3.5
-            // becomes 4.
-            ModificatorControl.Step = Convert.ToInt32(((IIntervalSetting<T>)sender).Step);
+            // The step is converted to decimal as in AttachToSetting; a step that fails to convert
+            // becomes 1.
+            ModificatorControl.Step = SafeConvert(((IIntervalSetting<T>)sender).Step, 1);
         }
 
         /// <summary>

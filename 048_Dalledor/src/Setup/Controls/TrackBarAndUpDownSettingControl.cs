@@ -144,7 +144,7 @@ namespace Dalledor.Setup.Controls
                 return;
             }
 
-            ModificatorControl.Step = Convert.ToInt32(((Settings.IIntervalSetting<T>) sender!).Step);
+            ModificatorControl.Step = SafeConvert(((Settings.IIntervalSetting<T>) sender!).Step, decimal.One);
         }
 
 

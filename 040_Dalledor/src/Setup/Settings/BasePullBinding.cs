@@ -66,8 +66,11 @@ namespace Dalledor.Setup.Settings {
                 // queued.
                 if (!this._updating) {
                     this._updating = true;
-                    this.SourceSetting.Value = this.Pull(e.NewValue);
-                    this._updating = false;
+                    try {
+                        this.SourceSetting.Value = this.Pull(e.NewValue);
+                    } finally {
+                        this._updating = false;
+                    }
                 }
             }
         }

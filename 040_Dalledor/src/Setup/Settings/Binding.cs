@@ -90,8 +90,14 @@ namespace Dalledor.Setup.Settings
                 if (!_updating)
                 {
                     _updating = true;
-                    TargetSetting.Value = Push(e.NewValue);
-                    _updating = false;
+                    try
+                    {
+                        TargetSetting.Value = Push(e.NewValue);
+                    }
+                    finally
+                    {
+                        _updating = false;
+                    }
                 }
             }
         }
@@ -103,8 +109,14 @@ namespace Dalledor.Setup.Settings
                 if (!_updating)
                 {
                     _updating = true;
-                    SourceSetting.Value = Pull(e.NewValue);
-                    _updating = false;
+                    try
+                    {
+                        SourceSetting.Value = Pull(e.NewValue);
+                    }
+                    finally
+                    {
+                        _updating = false;
+                    }
                 }
             }
         }

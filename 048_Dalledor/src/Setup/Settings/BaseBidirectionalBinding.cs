@@ -95,8 +95,14 @@ namespace Dalledor.Setup.Settings
 				_updating = true;
 				// The Target change this raises on the same thread re-enters the lock, because
 				// Monitor locks are re-entrant. It then returns on _updating.
-				TargetSetting.Value = Push(e.NewValue);
-				_updating = false;
+				try
+				{
+					TargetSetting.Value = Push(e.NewValue);
+				}
+				finally
+				{
+					_updating = false;
+				}
 			}
 		}
 
@@ -110,8 +116,14 @@ namespace Dalledor.Setup.Settings
 				}
 
 				_updating = true;
-				SourceSetting.Value = Pull(e.NewValue);
-				_updating = false;
+				try
+				{
+					SourceSetting.Value = Pull(e.NewValue);
+				}
+				finally
+				{
+					_updating = false;
+				}
 			}
 		}
 

@@ -70,8 +70,14 @@ namespace Dalledor.Setup.Settings
 				}
 
 				_updating = true;
-				SourceSetting.Value = Pull(e.NewValue);
-				_updating = false;
+				try
+				{
+					SourceSetting.Value = Pull(e.NewValue);
+				}
+				finally
+				{
+					_updating = false;
+				}
 			}
 		}
 

@@ -60,8 +60,11 @@ namespace Dalledor.Setup.Settings {
                 // change raised while the target is being written.
                 if (!this._updating) {
                     this._updating = true;
-                    this.TargetSetting.Value = this.Push(e.NewValue);
-                    this._updating = false;
+                    try {
+                        this.TargetSetting.Value = this.Push(e.NewValue);
+                    } finally {
+                        this._updating = false;
+                    }
                 }
             }
         }

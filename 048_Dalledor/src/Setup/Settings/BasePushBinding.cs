@@ -57,8 +57,11 @@ namespace Dalledor.Setup.Settings {
                 if (!_updating) {
                     _updating = true;
                     // Pushes the value carried by the event rather than reading the source again.
-                    TargetSetting.Value = Push(e.NewValue);
-                    _updating = false;
+                    try {
+                        TargetSetting.Value = Push(e.NewValue);
+                    } finally {
+                        _updating = false;
+                    }
                 }
             }
         }

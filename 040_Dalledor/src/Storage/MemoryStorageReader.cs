@@ -175,7 +175,14 @@ namespace Dalledor.Storage
         /// <inheritdoc />
         public object ReadAttribute(Type type, string name)
         {
-            return ReadAttribute<object>(name);
+            object value = _storage.GetAttributeValue(name);
+            return value == null
+                       ? (type != null && type.IsValueType ? Activator.CreateInstance(type) : null)
+                       : type == null || type.IsInstanceOfType(value)
+                             ? value
+                             : type == typeof (string)
+                                   ? value.ToString()
+                                   : Convert.ChangeType(value, type);
         }
 
         /// <inheritdoc />

@@ -207,8 +207,8 @@ namespace Dalledor.Storage.Xml
         /// </param>
         public static IXmlPrimitiveReader<T> CreateReader<T>(Func<string, T> parse)
         {
-            // The function is not checked for null here; SetValueReader passes its argument
-            // straight through, so a null function reaches this call instead of removing the rule.
+            // The function is not checked for null here; SetValueReader removes the rule for a
+            // null function instead of calling this method.
             return new DelegateXmlPrimitiveReader<T>(parse);
         }
 
@@ -328,10 +328,10 @@ namespace Dalledor.Storage.Xml
         }
 
         /// <inheritdoc cref="SetValueReader{T}(IXmlComplexReader{T})"/>
-        public void SetValueReader<T>([CanBeNull] Func<XElement, T> reader) => SetValueReader(CreateReader(reader));
+        public void SetValueReader<T>([CanBeNull] Func<XElement, T> reader) => SetValueReader<T>(reader is null ? null : CreateReader(reader));
 
         /// <inheritdoc cref="SetValueReader{T}(IXmlPrimitiveReader{T})"/>
-        public void SetValueReader<T>([CanBeNull] Func<string, T> reader) => SetValueReader(CreateReader(reader));
+        public void SetValueReader<T>([CanBeNull] Func<string, T> reader) => SetValueReader<T>(reader is null ? null : CreateReader(reader));
 
         /// <inheritdoc/>
         public IXmlPrimitiveReader GetPrimitiveReader(Type type)

@@ -178,11 +178,13 @@ namespace Dalledor.Systems.Config
                 return;
             T[] l = new T[size];
             int k = 0;
-            // The current List items serve as per-index defaults. There must not be more of them
-            // than size, or the write past the array end throws IndexOutOfRangeException.
+            // The current List items serve as per-index defaults. Items beyond size are
+            // dropped.
             if (List != null)
                 foreach (T def in List)
                 {
+                    if (k >= size)
+                        break;
                     T v;
                     // A null default gives no type to read by, so the read is attempted and any
                     // failure keeps null.

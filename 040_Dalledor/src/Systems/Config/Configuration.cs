@@ -210,11 +210,20 @@ namespace Dalledor.Systems.Config
                 // A fresh read-only copy is read from the same storage. Being read-only, the copy
                 // never saves or merges defaults on its own.
                 var newConfiguration = new Configuration(this._storage, true) { AutoReloadOnStorageUpdate = false };
+                _storage.ConfigurationUpdated -= newConfiguration.OnConfigurationUpdated;
 
                 // MergeCore is called directly, bypassing Merge's read-only check, so even
                 // read-only configurations can reload. Missing items are removed and duplicates
                 // are overwritten, so the result mirrors the storage.
-                MergeCore(newConfiguration, MergeFlags.RemoveMissingItems | MergeFlags.ChangeDuplicatedParameters);
+                _saveCount++;
+                try
+                {
+                    MergeCore(newConfiguration, MergeFlags.RemoveMissingItems | MergeFlags.ChangeDuplicatedParameters);
+                }
+                finally
+                {
+                    _saveCount--;
+                }
 
                 // Reloaded values match the storage, so they must not count as unsaved changes.
                 DropModificationFlags();
@@ -826,9 +835,8 @@ namespace Dalledor.Systems.Config
 
                 _storage.Serialize(this, _sections);
 
-                // Only the configuration-wide flag is reset. Parameter Modified flags are left as
-                // they are.
-                _globalModification = false;
+                // The configuration-wide flag and every parameter's Modified flag are reset.
+                DropModificationFlags();
 
                 Saved?.Invoke(this, EventArgs.Empty);
             }

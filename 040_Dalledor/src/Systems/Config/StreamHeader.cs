@@ -198,8 +198,7 @@ namespace Dalledor.Systems.Config
             if (this.Value != null)
             {
                 ITypeHandler th = GetTypeHandler(this.Type);
-                // A missing handler throws after logging, unlike a failing Save below, which is
-                // only logged.
+                // A missing handler throws after logging, as does a failing Save below.
                 if (th == null)
                 {
                     Log.ErrorFormat(
@@ -207,8 +206,8 @@ namespace Dalledor.Systems.Config
                     throw new NotSupportedException();
                 }
 
-                // A failing Save is only logged, not rethrown. Bytes the handler wrote before the
-                // failure stay in the stream.
+                // A failing Save is logged and rethrown, so the caller does not go on past a
+                // partly written value.
                 try
                 {
                     th.Save(context, this.Value);
@@ -217,6 +216,7 @@ namespace Dalledor.Systems.Config
                 {
                     Log.Error($"Сериализация типа '{this.Type}' не поддерживается, параметр не может быть сохранен.",
                         ex);
+                    throw;
                 }
             }
         }
@@ -361,14 +361,14 @@ namespace Dalledor.Systems.Config
 
             // Fallback for type names whose assembly part does not resolve. The text before the
             // first '[' or ',' is looked up in TypeAliases, and the registered handler's assembly
-            // suffix is applied to the full name.
+            // suffix is applied to the name without its own assembly part.
             if (type == null) // Attempt failed, use use pattern
             {
                 string baseName = GetBaseTypeName(fullName);
                 string pattern;
                 if (TypeAliases.TryGetValue(baseName, out pattern))
                 {
-                    string realName = string.Format(pattern, fullName);
+                    string realName = string.Format(pattern, StripAssemblyName(fullName));
                     // This second lookup throws on failure, so an unresolvable name surfaces as an
                     // exception, never as null.
                     type = System.Type.GetType(realName, true, false);
@@ -414,6 +414,13 @@ namespace Dalledor.Systems.Config
             sep = name.IndexOf(',');
             if (sep != -1) return name.Substring(0, sep);
             return fullName;
+        }
+
+        private static string StripAssemblyName(string fullName)
+        {
+            int start = fullName.LastIndexOf(']');
+            int sep = fullName.IndexOf(',', start + 1);
+            return sep != -1 ? fullName.Substring(0, sep) : fullName;
         }
 
         /// <summary>
@@ -522,8 +529,7 @@ namespace Dalledor.Systems.Config
             {
                 context.Writer.Write(value.Name);
                 StreamHeader.SerializeValue(context, "ParameterValue", value.Value, value.Type);
-                // Saving clears the parameter's Modified flag, even though the write of its value
-                // may only have been logged as failed.
+                // Saving clears the parameter's Modified flag once its value has been written.
                 value.Modified = false;
             }
 
@@ -1081,7 +1087,7 @@ namespace Dalledor.Systems.Config
             protected override void SaveValue(BinarySerializationContext context, DateTimeOffset value)
             {
                 // Date & Time Offset saved as large integers, saved time ticks
-                context.Writer.Write(value.DateTime.ToBinary());
+                context.Writer.Write(value.UtcDateTime.ToBinary());
             }
 
             protected override DateTimeOffset LoadValue(BinarySerializationContext context)

@@ -131,7 +131,9 @@ namespace Dalledor.Systems.Config
 					// no default value attributes, so just load it into the given struct
 					try {
 						// delegate serialization to the property bag
-						LoadStateHelper((PropertyBag)p.Value, value);
+						object boxed = value;
+						LoadStateHelper((PropertyBag)p.Value, boxed);
+						value = (T)boxed;
 						return true;
 					} catch {
 						return false;

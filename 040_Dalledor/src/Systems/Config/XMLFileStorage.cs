@@ -302,6 +302,7 @@ namespace Dalledor.Systems.Config {
 						};
 						doc.Save(writer);
 						writer.Flush();
+						_stream.SetLength(_stream.Position);
 					}
 					finally {
 						// The stream position is restored even if saving throws, so the caller's
@@ -1050,9 +1051,11 @@ namespace Dalledor.Systems.Config {
 				context.StoreValueInAttribute(string.Format(VALUE_FORMAT_STRING, value.Address, value.Port));
 			}
 			protected override IPEndPoint LoadValue(XMLSerializationContext context) {
-				// The split is on ':', so an IPv6 address, which contains colons, gives more than
-				// two parts and fails with the endpoint-format error.
-				string[] data = context.LoadValueFromAttribute().Split(VALUES_SEPARATOR);
+				// The split is on the last ':', so an IPv6 address, which contains colons, keeps
+				// its colons in the address part.
+				string text = context.LoadValueFromAttribute();
+				int sep = text.LastIndexOf(VALUES_SEPARATOR);
+				string[] data = sep < 0 ? new[] { text } : new[] { text.Substring(0, sep), text.Substring(sep + 1) };
 				if (data.Length == 2) {
 					IPAddress addr;
 					if (IPAddress.TryParse(data[0], out addr)) {

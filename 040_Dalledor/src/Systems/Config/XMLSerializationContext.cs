@@ -173,11 +173,9 @@ namespace Dalledor.Systems.Config
         internal void EndWrite(XMLSerializationContext context)
         {
             //We write the type here to ensure that it will not somehow get overwritten by the internals of the object.
-            if (WriteType)
-                StoreTypeInfo();
-            // Appending happens after the parent's Type attribute is stored. Attributes on the
-            // parent and the child element are independent, so the order does not affect the
-            // child.
+            if (context.WriteType)
+                context.StoreTypeInfo();
+            // Appending happens after the child's Type attribute is stored.
             XmlNode.AppendChild(context.XmlNode);
         }
 

@@ -157,7 +157,7 @@ namespace Dalledor.Systems.Controls
                 // For a generic type, the name before the backtick is kept and the arguments are
                 // rebuilt recursively. For example, Dictionary<string, int>, whose FullName starts
                 // "System.Collections.Generic.Dictionary`2[[", gives "Dictionary<string, int>".
-                int length = name1.LastIndexOf('`');
+                int length = name1.IndexOf('`');
                 if (name1.StartsWith("System."))
                 {
                     // The search for the namespace dot starts before the backtick, because the
@@ -166,7 +166,7 @@ namespace Dalledor.Systems.Controls
                     if (startIndex + 1 < name1.Length)
                         name1 = name1.Substring(startIndex + 1);
                     // The backtick position is taken again, because the substring moved it.
-                    length = name1.LastIndexOf('`');
+                    length = name1.IndexOf('`');
                 }
                 stringBuilder.Append(name1.Substring(0, length));
                 stringBuilder.Append('<');
@@ -385,6 +385,8 @@ namespace Dalledor.Systems.Controls
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                Configuration = null;
             if (disposing && (components != null))
                 components.Dispose();
             base.Dispose(disposing);

@@ -558,8 +558,8 @@ namespace Dalledor.Widgets
 							parent = parent.Parent;
 						}
 
-						IsEffectiveEnabled = isParentEffectiveEnabled;
-						IsEffectiveVisible = isParentEffectiveVisible;
+						IsEffectiveEnabled = IsEnabled && isParentEffectiveEnabled;
+						IsEffectiveVisible = IsVisible && isParentEffectiveVisible;
 					}
 				}
 			} 

@@ -571,16 +571,19 @@ namespace Dalledor.Widgets
             var absoluteLocation = e.Location;
 
             var currentWidget = CaptureWidget;
-            // Capture is only released if the captured widget is still enabled; if it was
-            // disabled, capture stays in place.
-            if (currentWidget != null && CaptureWidget.IsEffectiveEnabled)
+            // Capture is always released; the mouse up event is only delivered if the captured
+            // widget is still enabled.
+            if (currentWidget != null)
             {
                 // Capture and press state are cleared before the widget's handler runs, so the
                 // handler already sees the widget as released.
                 CaptureWidget = null;
                 PressedWidget = null;
-                var location = currentWidget.PointToClient(absoluteLocation);
-                currentWidget.HandleMouseUp(e.Button, location.X, location.Y);
+                if (currentWidget.IsEffectiveEnabled)
+                {
+                    var location = currentWidget.PointToClient(absoluteLocation);
+                    currentWidget.HandleMouseUp(e.Button, location.X, location.Y);
+                }
             }
         }
 

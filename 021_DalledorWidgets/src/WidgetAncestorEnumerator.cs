@@ -39,12 +39,12 @@ namespace Dalledor.Widgets
         /// </returns>
         public bool MoveNext()
         {
-            // A null Current means "before the first element", so the first step yields the widget
-            // itself, then its parents up to the root.
+            // A null Current means "before the first element", so the first step yields the
+            // widget's parent, then its further ancestors up to the root.
             if (Current == null)
             {
-                Current = _widget;
-                return true;
+                Current = _widget.Parent;
+                return Current != null;
             }
             Widget next = Current.Parent;
             // Once false at the root, Current stays on the root and further calls keep returning

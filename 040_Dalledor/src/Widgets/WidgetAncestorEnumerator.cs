@@ -61,9 +61,9 @@ namespace Dalledor.Widgets
             // Check the initial state.
             if (Current == null)
             {
-                Current = _widget;
+                Current = _widget.Parent;
 
-                return true;
+                return Current != null;
             }
 
             // Move on to the next parent.
@@ -83,7 +83,7 @@ namespace Dalledor.Widgets
         /// </summary>
         public void Reset()
         {
-            // After a reset, enumeration starts again from the widget itself.
+            // After a reset, enumeration starts again from the parent of the widget.
             Current = null;
         }
 

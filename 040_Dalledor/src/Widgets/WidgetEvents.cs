@@ -93,6 +93,10 @@ namespace Dalledor.Widgets
                 {
                     handler = Delegate.Remove(currentHandler, handler);
                 }
+                else
+                {
+                    return;
+                }
 
                 // When the last handler is removed the key is dropped, so the indexer returns null
                 // and Raise does nothing for that key.

@@ -201,7 +201,11 @@ namespace Recar2.Algorithms
 
             // The best frame is copied so that the new decision holds its own reference to the
             // user data.
-            return new Decision(newPlate, CopyFrameInfo(BestFrame), PlateZoneId, MovementDirection, Confidence, Frames, Reason, Symbols);
+            var decision = new Decision(newPlate, CopyFrameInfo(BestFrame), PlateZoneId, MovementDirection, Confidence, Frames, Reason, Symbols);
+            decision.Speed = Speed;
+            decision.IsBlocked = IsBlocked;
+            decision.BlockedReason = BlockedReason;
+            return decision;
         }
 
         /// <summary>
@@ -288,7 +292,7 @@ namespace Recar2.Algorithms
         /// Gets the speed of the vehicle.
         /// </summary>
         [CanBeNull]
-        public float? Speed { get; }
+        public float? Speed { get; private set; }
                 
         /// <summary>
         /// Gets the reason of the decision.

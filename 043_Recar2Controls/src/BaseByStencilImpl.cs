@@ -40,9 +40,9 @@ namespace Recar2.Controls {
 			}
 
 			for( var i = 0; i < _mainPartPositions.Length; i++ ) {
-				// Slot 6 must be '-'. Without this branch the sample's '-' would be checked as a
-				// letter and always fail.
-				if( i == 6 ) {
+				// A slot holding '-' in the sample must be '-'. Without this branch the sample's '-' would
+				// be checked as a letter and always fail.
+				if( _samplePlate[ i ] == '-' ) {
 					if( !ValidateSymbol( plate[ i ], '-' ) )
 						return false;
 					continue;

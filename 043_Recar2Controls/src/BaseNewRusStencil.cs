@@ -353,6 +353,13 @@ namespace Recar2.Controls
             RenderMainPartBackground(
                 gx,
                 mainBackgroundBrush);
+            FillRoundedRectangle(
+                gx,
+                regionBackgroundBrush,
+                System.Drawing.RectangleF.Intersect(
+                    new System.Drawing.RectangleF(RegionLeftOffset, RegionTopOffset, RegionWidth, RegionHeight),
+                    new System.Drawing.RectangleF(BorderSize, BorderSize, MainPartWidth, MainPartHeight)),
+                InnerRoundingRadius);
 
             System.Drawing.Drawing2D.GraphicsPath s = new ();
             System.Drawing.Drawing2D.GraphicsPath v = new();

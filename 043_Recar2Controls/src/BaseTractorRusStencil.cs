@@ -310,6 +310,8 @@ public abstract class BaseTractorRusStencil : BasePlateControlStencil
 		// panel covers it, leaving a 1.7-wide ring as the border.
 		RenderBorderBackground(gx, borderBrush);
 		RenderMainPartBackground(gx, mainBackgroundBrush);
+		FillRoundedRectangle(gx, regionBackgroundBrush, System.Drawing.RectangleF.Intersect(new(RegionLeftOffset, RegionTopOffset, RegionWidth, RegionHeight),
+			new(BorderSize, BorderSize, MainPartWidth, MainPartHeight)), InnerRoundingRadius);
 
 		System.Drawing.Drawing2D.GraphicsPath mainSeparatorPath = new();
 		System.Drawing.Drawing2D.GraphicsPath regionSeparatorPath = new();

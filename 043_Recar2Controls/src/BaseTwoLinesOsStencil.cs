@@ -288,6 +288,9 @@ namespace Recar2.Controls
         {
             RenderBorderBackground(gx, borderBrush);
             RenderMainPartBackground(gx, mainBackgroundBrush);
+            FillRoundedRectangle(gx, regionBackgroundBrush,
+                RectangleF.Intersect(new RectangleF(RegionLeftOffset, RegionTopOffset, RegionWidth, RegionHeight),
+                    new RectangleF(BorderSize, BorderSize, MainPartWidth, MainPartHeight)), InnerRoundingRadius);
             var rctPath = new GraphicsPath();
             var pen = new Pen(Color.Black, BorderSize);
 

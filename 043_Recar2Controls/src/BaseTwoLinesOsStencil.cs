@@ -299,7 +299,7 @@ namespace Recar2.Controls
             // Vertical divider on the second line, between the main letters and the region digits.
             crcPath.AddLine(new PointF(SeparatorLineYstartX, SeparatorLineYstartY), new PointF(SeparatorLineYstartX, 34.866f));
             // Horizontal line above the region area, at the divider's top edge.
-            rctPath.AddLine(new PointF(SeparatorLineXstartX, SeparatorLineXstartY), new PointF(71.806f, SeparatorLineXendY));
+            rctPath.AddLine(new PointF(SeparatorLineXstartX, SeparatorLineXstartY), new PointF(SeparatorLineXendX, SeparatorLineXendY));
             gx.DrawPath(pen, rctPath);
             gx.DrawPath(pen, crcPath);
         }

@@ -15,7 +15,7 @@ namespace Recar2.Controls
         private const float LetterSlotWidth = 14f;
 
         /// <summary>
-        /// Built once by the static initializer; every factory runs at type load, including the two
+        /// Built once by the static initializer; every factory runs at type load, including the
         /// font-based ones, so a failing font lookup surfaces as a type initialization error.
         /// </summary>
         private static readonly Dictionary<char, GraphicsPath> _glyphs = new()
@@ -28,7 +28,7 @@ namespace Recar2.Controls
             {'P', CreateGlyphP()}, {'Q', CreateGlyphQ()}, {'R', CreateGlyphR()}, {'S', CreateGlyphS()}, {'T', CreateGlyphT()}, 
             {'U', CreateGlyphU()}, {'V', CreateGlyphV()}, {'W', CreateGlyphW()}, {'X', CreateGlyphX()}, {'Y', CreateGlyphY()}, 
             {'Z', CreateGlyphZ()},
-            {'*', CreateGlyphAsterisk()}, {'#', CreateGlyphSharp()}, {'?', CreateGlyphAsterisk()}, {'-', CreateGlyphMinus()},
+            {'*', CreateGlyphAsterisk()}, {'#', CreateGlyphSharp()}, {'?', CreateGlyphFromFont('?')}, {'-', CreateGlyphMinus()},
         };
 
 

@@ -60,6 +60,8 @@ namespace Recar2.Controls
 				_image.PlateNumberChanged -= OnPlateNumberChanged;
 				_image.Dispose();
 			}
+
+			base.Dispose(disposing);
 		}
 
 		#endregion

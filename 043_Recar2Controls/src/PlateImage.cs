@@ -212,9 +212,8 @@ namespace Recar2.Controls
 				if (_backColor != value)
 				{
 					_backColor = value;
-					// Only a repaint is requested and the buffer is not marked stale, so a cached
-					// bitmap of the same size keeps its old fill until something else invalidates
-					// it.
+					// The buffer is marked stale so the next Paint refills it with the new colour.
+					_invalidBuffer = true;
 					OnInvalidateRequired();
 				}
 			}

@@ -112,7 +112,7 @@ public abstract class BaseRsoStencil : BasePlateControlStencil
     private static readonly Dictionary<char, char> _charSubstitutionTable = new()
     {
         { 'А', 'A' },
-        { 'B', 'B' },
+        { 'В', 'B' },
         { 'Е', 'E' },
         { 'К', 'K' },
         { 'М', 'M' },

@@ -108,8 +108,7 @@ namespace Recar2.Controls.Stencils
                             for (int pos = 0; pos < item.Length; pos++)
                             {
                                 // Guards against a segment list longer than the plate; a plate
-                                // longer than the segments still passes because trailing
-                                // characters are never examined.
+                                // longer than the segments is rejected after the loop.
                                 if (idx >= plate.Length)
                                 {
                                     return false;
@@ -120,6 +119,10 @@ namespace Recar2.Controls.Stencils
                                 }
                                 idx++;
                             }
+                        }
+                        if (idx < plate.Length)
+                        {
+                            return false;
                         }
                         break;
                     }
@@ -142,6 +145,10 @@ namespace Recar2.Controls.Stencils
                                 }
                                 idx++;
                             }
+                        }
+                        if (idx < plate.Length)
+                        {
+                            return false;
                         }
                         break;
                     }

@@ -95,7 +95,7 @@ namespace Recar2.Controls.Stencils
     }
 
     /// <summary>
-    /// Only 6- or 8-character input is accepted; null input or null segments give false.
+    /// Input must fill the segments exactly; null input or null segments give false.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -103,10 +103,9 @@ namespace Recar2.Controls.Stencils
       {
         switch (plate.Length)
         {
-          // For 6 characters the '-' segments are skipped, so the plate is typed without
-          // separators; the other segments must still add up to 6 for a true result, since the
-          // length is fixed but the walk stops at the segments' end.
-          case 6:
+          // For any length but 8 the '-' segments are skipped, so the plate is typed without
+          // separators; the other segments must add up to the plate's length.
+          default:
             int i = 0;
 
             foreach (var seg in this.Segments)
@@ -128,6 +127,11 @@ namespace Recar2.Controls.Stencils
                   i++;
                 }
               }
+            }
+
+            if (i != plate.Length)
+            {
+              return false;
             }
 
             break;
@@ -154,10 +158,12 @@ namespace Recar2.Controls.Stencils
               }
             }
 
-            break;
+            if (i != plate.Length)
+            {
+              return false;
+            }
 
-          default:
-            return false;
+            break;
         }
 
         return true;
@@ -516,6 +522,7 @@ namespace Recar2.Controls.Stencils
           // background.
           RenderBorderWithRegionSeparator(
             gx,
+            this.BorderBrush,
             RedBackgroundBrush,
             this.BackgroundBrush);
         }

@@ -81,9 +81,9 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Length 6 is the plate typed without dashes, so dash segments are skipped; length 8
-        /// includes the dashes and checks every segment. Other lengths and null plate or segments
-        /// fail.
+        /// Length 6 or 7 is the plate typed without dashes, so dash segments are skipped; length 8
+        /// or 9 includes the dashes and checks every segment. Other lengths and null plate or
+        /// segments fail.
         /// </summary>
         public override bool Validate(string plate)
         {
@@ -92,6 +92,7 @@ namespace Recar2.Controls.Stencils
                 switch (plate.Length)
                 {
                     case 6:
+                    case 7:
                         int i2 = 0;
                         foreach (var segment in this.Segments)
                         {
@@ -117,6 +118,7 @@ namespace Recar2.Controls.Stencils
                         break;
 
                     case 8:
+                    case 9:
                         int i = 0;
                         foreach (var segment in this.Segments)
                         {
@@ -330,8 +332,9 @@ namespace Recar2.Controls.Stencils
                     // Short text leaves remaining slots empty; text beyond the slots is dropped.
                     if (charPos < plate.Length && _charPositions.Length >= posIndex + 1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[charPos++], _charPositions[posIndex++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[charPos++], _charPositions[posIndex]);
                     }
+                    posIndex++;
                 }
             }
         }

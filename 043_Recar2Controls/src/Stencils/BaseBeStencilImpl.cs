@@ -140,20 +140,18 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Returns true only for 6 or 8 characters that fit the pattern. Six-character input is
-        /// checked without the dash segments, eight-character input with them; any other length
-        /// fails.
+        /// Returns true only for input that fills the pattern exactly. Input as long as the sample
+        /// (which spells every segment) is checked with the dash segments, any other input without
+        /// them.
         /// </summary>
         public override bool Validate( string plate )
         {
             if ( Segments == null || plate == null )
                 return false;
 
-            // Only the prefix is checked: if the pattern is shorter than the plate, the extra
-            // characters are not looked at.
-            switch ( plate.Length )
+            switch ( plate.Length == SamplePlate.Length )
             {
-                case 6:
+                case false:
                 {
                     var index = 0;
 
@@ -175,9 +173,11 @@ namespace Recar2.Controls.Stencils
                             index++;
                         }
                     }
+                    if ( index != plate.Length )
+                        return false;
                     break;
                 }
-                case 8:
+                case true:
                 {
                     var index = 0;
 
@@ -194,10 +194,10 @@ namespace Recar2.Controls.Stencils
                             index++;
                         }
                     }
+                    if ( index != plate.Length )
+                        return false;
                     break;
                 }
-                default:
-                    return false;
             }
 
             return true;
@@ -428,9 +428,9 @@ namespace Recar2.Controls.Stencils
                             {
                                 RenderGlyph(gx, ForegroundBrush, plate[pcIndex], _charPositions[segmentsIndex]);
                                 pcIndex++;
-                                segmentsIndex++;
                             }
                         }
+                        segmentsIndex++;
                     }
                 }
             }

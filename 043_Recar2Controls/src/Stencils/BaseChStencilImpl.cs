@@ -111,9 +111,10 @@ namespace Recar2.Controls.Stencils
                             }
                         }
                         break;
-                    // Length 8 matches every segment position, separators included: "ZH123456"
-                    // passes the 2+3+3 layout, and the 2+5 layout accepts it because only the
-                    // first 7 characters are checked.
+                    // Lengths 7 and 8 match every segment position, separators included, and the
+                    // text must fill them exactly: "ZH123456" passes the 2+3+3 layout and
+                    // "ZH12345" the 2+5 layout.
+                    case 7:
                     case 8:
                         {
                             var plateIndex = 0;
@@ -133,6 +134,11 @@ namespace Recar2.Controls.Stencils
 
                                     plateIndex++;
                                 }
+                            }
+
+                            if (plateIndex != plate.Length)
+                            {
+                                return false;
                             }
                         }
                         break;

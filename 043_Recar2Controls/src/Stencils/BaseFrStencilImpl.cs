@@ -84,8 +84,9 @@ internal class BaseFrStencilImpl : BaseFrStencil
     }
 
     /// <summary>
-    /// Six characters are checked against the template with dash segments skipped; eight are
-    /// checked against every position, dashes included. Any other length, or a null plate, fails.
+    /// Nine characters are checked against every position, dashes included; any other length
+    /// against the template with dash segments skipped. Either way the plate must fill the
+    /// template exactly. A null plate fails.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -93,9 +94,9 @@ internal class BaseFrStencilImpl : BaseFrStencil
         {
             switch (plate.Length)
             {
-                // For "AB123CD" style templates the six letters and digits are compared in order,
+                // For "AB123CD" style templates the letters and digits are compared in order,
                 // ignoring the two dash segments.
-                case 6:
+                default:
                     {
                         var index = 0;
                         foreach (var seg in Segments)
@@ -116,11 +117,13 @@ internal class BaseFrStencilImpl : BaseFrStencil
                             }
                         }
 
+                        if (index != plate.Length) return false;
+
                         break;
                     }
-                // Trailing characters beyond the template length are not checked, so a shorter
-                // template still accepts an eight-character plate whose prefix matches.
-                case 8:
+                // Every character must match a template position, and no characters may be left
+                // over beyond the template length.
+                case 9:
                     {
                         var index = 0;
                         foreach (var seg in Segments)
@@ -134,10 +137,10 @@ internal class BaseFrStencilImpl : BaseFrStencil
                             }
                         }
 
+                        if (index != plate.Length) return false;
+
                         break;
                     }
-                default:
-                    return false;
             }
 
             return true;
@@ -379,8 +382,10 @@ internal class BaseFrStencilImpl : BaseFrStencil
                     // later slots empty.
                     if (plIdx < plate.Length && _charPositions!.Length >= termIdx + 1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[plIdx++], _charPositions![termIdx++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[plIdx++], _charPositions![termIdx]);
                     }
+
+                    termIdx++;
                 }
             }
         }

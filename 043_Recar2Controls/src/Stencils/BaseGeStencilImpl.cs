@@ -189,10 +189,9 @@ class BaseGeStencilImpl : BaseGeStencil
     }
 
     /// <summary>
-    /// Only lengths 8 and 6 are accepted. An 8-character text must include the dashes in place; a
-    /// 6-character text skips dash segments entirely. E.g. for XX-999-XX, "AB-123-CD" and "AB123CD"
-    /// differ only by dashes, and a format whose total falls short of the length still returns true
-    /// once its segments are consumed.
+    /// A text as long as the sample plate must include the dashes in place; any other text skips
+    /// dash segments entirely. E.g. for XX-999-XX, "AB-123-CD" and "AB123CD"
+    /// differ only by dashes. The text must fill the format exactly.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -200,7 +199,7 @@ class BaseGeStencilImpl : BaseGeStencil
         {
             switch (plate.Length)
             {
-                case 8:
+                case var length when length == SamplePlate.Length:
                     int position = 0;
                     foreach (PlateSegment info in Segments)
                     {
@@ -214,8 +213,8 @@ class BaseGeStencilImpl : BaseGeStencil
                             position++;
                         }
                     }
-                    return true;
-                case 6:
+                    return position == plate.Length;
+                default:
                     position = 0;
                     foreach (PlateSegment info in Segments)
                     {
@@ -231,7 +230,7 @@ class BaseGeStencilImpl : BaseGeStencil
                             }
                         }
                     }
-                    return true;
+                    return position == plate.Length;
             }
         }
         return false;
@@ -439,8 +438,9 @@ class BaseGeStencilImpl : BaseGeStencil
                     // Short text leaves trailing positions empty rather than failing.
                     if ((plateCharIndex < plate.Length) && (_charPositions.Length >= glyphIndex + 1))
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[plateCharIndex++], _charPositions[glyphIndex++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[plateCharIndex++], _charPositions[glyphIndex]);
                     }
+                    glyphIndex++;
                 }
             }
         }

@@ -135,9 +135,9 @@ internal class BaseGrStencilImpl : BaseGrStencil
     }
 
     /// <summary>
-    /// Only lengths 6 and 8 are accepted. At 6 the dash segments are skipped. At 8 every segment,
-    /// dashes included, is matched in order. For 3X-4×9, which is 8 characters long, only the
-    /// 8-character form can pass.
+    /// A plate as long as the sample plate is matched against every segment, dashes included, in
+    /// order; any other plate skips the dash segments. Either way it must fill the segments
+    /// exactly, so 3X-4×9 passes as "ABC-1234" or "ABC1234".
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -145,7 +145,7 @@ internal class BaseGrStencilImpl : BaseGrStencil
         {
             switch (plate.Length)
             {
-                case 6:
+                default:
                     var i = 0;
                     foreach (var s in Segments)
                     {
@@ -166,9 +166,9 @@ internal class BaseGrStencilImpl : BaseGrStencil
                             i++;
                         }
                     }
-                    return true;
+                    return i == plate.Length;
 
-                case 8:
+                case var length when length == SamplePlate!.Length:
                     var ii = 0;
                     foreach (var s in Segments)
                     {
@@ -185,7 +185,7 @@ internal class BaseGrStencilImpl : BaseGrStencil
                             ii++;
                         }
                     }
-                    return true;
+                    return ii == plate.Length;
             }
         }
         return false;
@@ -381,8 +381,9 @@ internal class BaseGrStencilImpl : BaseGrStencil
                 {
                     if (plateSymbolIndex < plate.Length && _charPositions.Length >= resultCountSymbols + 1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[plateSymbolIndex++], _charPositions[resultCountSymbols++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[plateSymbolIndex++], _charPositions[resultCountSymbols]);
                     }
+                    resultCountSymbols++;
                 }
             }
         }

@@ -83,8 +83,8 @@ internal class BaseHkStencilImpl : BaseHkStencil
     }
 
     /// <summary>
-    /// Six characters are checked against the non-dash segments, eight against every segment; other
-    /// lengths are rejected.
+    /// Eight characters are checked against every segment, other lengths against the non-dash
+    /// segments; leftover characters are rejected.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -93,7 +93,7 @@ internal class BaseHkStencilImpl : BaseHkStencil
         
         switch (plate.Length)
         {
-            case 6:
+            default:
             {
                 var j = 0;
                 foreach (var segment in Segments)
@@ -110,6 +110,8 @@ internal class BaseHkStencilImpl : BaseHkStencil
                         j++;
                     }
                 }
+                if (j != plate.Length)
+                    return false;
                 break;
             }
             case 8:
@@ -126,10 +128,10 @@ internal class BaseHkStencilImpl : BaseHkStencil
                         j++;
                     }
                 }
+                if (j != plate.Length)
+                    return false;
                 break;
             }
-            default:
-                return false;
         }
 
         return true;

@@ -91,7 +91,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 	}
 
 	/// <summary>
-	/// A 6-character plate is checked with dash segments skipped; an 8-character plate is checked
+	/// A 6-character plate is checked with dash segments skipped; a 7-character plate is checked
 	/// against every segment, dashes included. Any other length, or missing segments or plate,
 	/// fails.
 	/// </summary>
@@ -133,7 +133,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 		}
 		// Dash segments consume plate characters here, so the separator must be present at its
 		// place.
-		case 8:
+		case 7:
 		{
 			int num = 0;
 			foreach (PlateSegment segment in Segments)

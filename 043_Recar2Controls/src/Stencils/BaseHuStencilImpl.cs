@@ -371,15 +371,15 @@ internal class BaseHuStencilImpl : BaseHuStencil
 					}
 					continue;
 				}
-				for (int i = 0; i < segment.Length; i++)
+				for (int i = 0; i < segment.Length; i++, k++)
 				{
-					// Stops early on a short plate, or when positions run out, rather than
+					// Skips the slot on a short plate, or when positions run out, rather than
 					// indexing past either array.
 					if (j >= plate.Length || _charPositions.Length < k + 1)
 					{
-						break;
+						continue;
 					}
-					RenderGlyph(gx, ForegroundBrush, plate[j++], _charPositions[k++]);
+					RenderGlyph(gx, ForegroundBrush, plate[j++], _charPositions[k]);
 				}
 			}
 			return;

@@ -172,15 +172,15 @@ internal class BaseIeStencilImpl : BaseIeStencil {
     }
 
     /// <summary>
-    /// Only 6- and 8-character input is accepted; any other length, null input or null Segments
+    /// Input must fill the format exactly, with or without its dashes; null input or null Segments
     /// returns false.
     /// </summary>
     public override bool Validate(string plate) {
         if (Segments is not null && plate is not null) {
             switch (plate.Length) {
-                // A 6-character plate is checked against the format with dash segments skipped, so
-                // it is the undashed form.
-                case 6: {
+                // A plate of any other length is checked against the format with dash segments
+                // skipped, so it is the undashed form.
+                default: {
                     var i = 0;
                     foreach (var segment in Segments) {
                         if (segment.Type == '-') {
@@ -197,12 +197,16 @@ internal class BaseIeStencilImpl : BaseIeStencil {
                             ++i;
                         }
                     }
+
+                    if (i != plate.Length) {
+                        return false;
+                    }
                 }
                 break;
 
-                // An 8-character plate is matched including the dash segments, so dashes must
-                // appear where the format has them.
-                case 8: {
+                // A plate as long as the sample plate is matched including the dash segments, so
+                // dashes must appear where the format has them.
+                case var length when length == SamplePlate.Length: {
                     var i = 0;
                     foreach (var segment in Segments) {
                         for (var j = 0; j < segment.Length; j++) {
@@ -213,15 +217,14 @@ internal class BaseIeStencilImpl : BaseIeStencil {
                             ++i;
                         }
                     }
+
+                    if (i != plate.Length) {
+                        return false;
+                    }
                 }
                 break;
-
-                default:
-                    return false;
             }
 
-            // Input characters past the last segment are not checked, so a shorter format still
-            // passes if its prefix matches.
             return true;
         }
 
@@ -633,8 +636,10 @@ internal class BaseIeStencilImpl : BaseIeStencil {
                     // Extra input characters beyond the format, or beyond the computed positions,
                     // are silently dropped.
                     if (plateIndex < s.Length && _charPositions.Length >= (charIndex + 1)) {
-                        RenderGlyph(gx, ForegroundBrush!, s[plateIndex++], _charPositions[charIndex++]);
+                        RenderGlyph(gx, ForegroundBrush!, s[plateIndex++], _charPositions[charIndex]);
                     }
+
+                    ++charIndex;
                 }
             }
         }

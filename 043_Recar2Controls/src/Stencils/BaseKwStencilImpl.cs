@@ -373,13 +373,13 @@ namespace Recar2.Controls.Stencils
                 }
                 else
                 {
-                    for (int n = 0; n < segment.Length; n++)
+                    for (int n = 0; n < segment.Length; n++, posCharsIdx++)
                     {
                         // Input longer than the layout, or positions that run out, are skipped
                         // silently.
                         if (plateCharIdx < plate.Length && _charPositions.Length >= posCharsIdx + 1)
                         {
-                            RenderGlyph(gx, ForegroundBrush, plate[plateCharIdx++], _charPositions[posCharsIdx++]);
+                            RenderGlyph(gx, ForegroundBrush, plate[plateCharIdx++], _charPositions[posCharsIdx]);
                         }
                     }
                 }

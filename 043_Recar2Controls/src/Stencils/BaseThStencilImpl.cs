@@ -918,13 +918,13 @@ namespace Recar2.Controls.Stencils
                     continue;
                 }
 
-                for (int i = 0; i < segment.Length; i++)
+                for (int i = 0; i < segment.Length; i++, charPositionI++)
                 {
                     // A plate shorter than the layout leaves the trailing cells empty. Extra
                     // characters are ignored.
                     if (j < plate.Length && _charPositions.Length >= charPositionI+1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[j++], _charPositions[charPositionI++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[j++], _charPositions[charPositionI]);
                     }
                 }
             }

@@ -363,13 +363,13 @@ namespace Recar2.Controls.Stencils
 				}
 				else // Если дефиса нет
 				{
-					for (int i = 0; i < segment.Length; i++) // Заполняем знаки, пока не кончатся введённые символы или позиции
+					for (int i = 0; i < segment.Length; i++, glyphIndex++) // Заполняем знаки, пока не кончатся введённые символы или позиции
 					{
 						// If input runs short, or slots run out, the remaining positions are left
 						// blank instead of failing.
 						if (charIndex < plate.Length && _charPositions.Length >= glyphIndex + 1)
 						{
-							RenderGlyph(gx, ForegroundBrush, plate[charIndex++], _charPositions[glyphIndex++]);
+							RenderGlyph(gx, ForegroundBrush, plate[charIndex++], _charPositions[glyphIndex]);
 						}
 					}
 				}

@@ -730,11 +730,11 @@ namespace Recar2.Controls.Stencils
                 }
                 else
                 {
-                    for (int n = 0; n < seg.Length; n++)
+                    for (int n = 0; n < seg.Length; n++, j++)
                     {
                         if (i < plate.Length && _charPositions.Length >= j + 1)
                         {
-                            RenderGlyph(gx, ForegroundBrush, plate[i++], _charPositions[j++]);
+                            RenderGlyph(gx, ForegroundBrush, plate[i++], _charPositions[j]);
                         }
                     }
                 }

@@ -66,14 +66,14 @@ internal class BaseItStencilImpl : BaseItStencil {
     }
 
     /// <summary>
-    /// Only plates of 6 or 8 characters are accepted; null plate or null Segments gives false.
+    /// The plate must fill the mask exactly; null plate or null Segments gives false.
     /// </summary>
     public override bool Validate(string plate) {
         if (Segments != null && plate != null) {
             var length = plate.Length;
-            // At length 6, '-' segments are skipped, so a mask without them needs the plate to be
-            // exactly its length.
-            if (length == 6)
+            // At any length but 8, '-' segments are skipped, so a mask without them needs the plate
+            // to be exactly its length.
+            if (length != 8)
             {
                 // Convert and ignore the foreign '-' segment ([2,-],[4,-])
                 int index = 0;
@@ -94,9 +94,9 @@ internal class BaseItStencilImpl : BaseItStencil {
                         }
                     }
                 }
-                return true;
+                return index == plate.Length;
             }
-            else if (length == 8)
+            else
             {
                 var index = 0;
                 foreach (var segment in Segments)
@@ -113,10 +113,8 @@ internal class BaseItStencilImpl : BaseItStencil {
                         ++index;
                     }
                 }
-            }
-            else
-            {
-                return false;
+                if (index != plate.Length)
+                    return false;
             }
             return true;
         }

@@ -79,7 +79,7 @@ internal class BaseKrStencilImpl : BaseKrStencil
     }
 
     /// <summary>
-    /// Only lengths 6 and 8 are accepted; every other length, a null plate or missing segments
+    /// Only lengths 6, 7 and 8 are accepted; every other length, a null plate or missing segments
     /// returns false.
     /// </summary>
     public override bool Validate(string? plate)
@@ -88,9 +88,10 @@ internal class BaseKrStencilImpl : BaseKrStencil
         {
             switch (plate.Length)
             {
-                // Six characters means the plate is typed without separators, so '-' segments are
-                // skipped and take no input character.
+                // Six or seven characters means the plate is typed without separators, so '-'
+                // segments are skipped and take no input character.
                 case 6:
+                case 7:
                     {
                         int plateIndex = 0;
                         foreach (PlateSegment segment in Segments)
@@ -106,9 +107,8 @@ internal class BaseKrStencilImpl : BaseKrStencil
                                 ++plateIndex;
                             }
                         }
-                        // Extra characters beyond the segments are not checked, so a plate longer
-                        // than the pattern can still pass.
-                        return true;
+                        // Extra characters beyond the segments make the plate fail.
+                        return plateIndex == plate.Length;
                     }
                 // Eight characters are matched one to one against every segment, '-' segments
                 // included.
@@ -126,7 +126,7 @@ internal class BaseKrStencilImpl : BaseKrStencil
                                 ++plateIndex;
                             }
                         }
-                        return true;
+                        return plateIndex == plate.Length;
                     }
             }
         }

@@ -121,9 +121,11 @@ namespace Recar2.Controls.Stencils
             {
                 int len = plate.Length;
 
-                // A 6-character input skips dash segments, so it is compared against the digits
-                // only. For example, "123456" against 2x'9', '-', 4x'9' passes.
-                if (len == 6)
+                string layout = GetSamplePlate();
+
+                // Input as long as the non-dash positions skips dash segments, so it is compared
+                // against the digits only. For example, "123456" against 2x'9', '-', 4x'9' passes.
+                if (len == layout.Replace("-", "").Length)
                 {
                     int idx = 0;
                     foreach (PlateSegment segment in Segments)
@@ -146,11 +148,11 @@ namespace Recar2.Controls.Stencils
                         }
                     }
 
-                    return true;
+                    return idx == plate.Length;
                 }
 
-                // An 8-character input is compared against every segment, dashes included.
-                if (len == 8)
+                // Input as long as the whole layout is compared against every segment, dashes included.
+                if (len == layout.Length)
                 {
                     int idx2 = 0;
                     foreach (PlateSegment segment in Segments)
@@ -169,7 +171,7 @@ namespace Recar2.Controls.Stencils
                         }
                     }
 
-                    return true;
+                    return idx2 == plate.Length;
                 }
 
                 return false;

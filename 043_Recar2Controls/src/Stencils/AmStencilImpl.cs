@@ -104,10 +104,9 @@ internal class AmStencilImpl : BaseAmStencil
 	}
 
 	/// <summary>
-	/// Only 6- or 8-character plates can pass. At length 6, dash segments are skipped, so the text
-	/// has no separators. At length 8, every segment, dashes included, must line up character for
-	/// character. A plate shorter than the segments fails, and one with characters left over after
-	/// the last segment still passes.
+	/// At length 8, every segment, dashes included, must line up character for character; at any
+	/// other length dash segments are skipped, so the text has no separators. Either way the text
+	/// must fill the segments exactly, with no character missing or left over.
 	/// </summary>
 	public override bool Validate(string plate)
 	{
@@ -116,7 +115,7 @@ internal class AmStencilImpl : BaseAmStencil
 		{
 			switch (plate.Length)
 			{
-				case 6:
+				default:
 				{
 					int position = 0;
 					foreach (var segment in this.Segments)
@@ -133,6 +132,8 @@ internal class AmStencilImpl : BaseAmStencil
 							position++;
 						}
 					}
+					if (position != plate.Length)
+						return false;
 				}
 				break;
 
@@ -150,11 +151,10 @@ internal class AmStencilImpl : BaseAmStencil
 							position++;
 						}
 					}
+					if (position != plate.Length)
+						return false;
 				}
 				break;
-
-				default:
-					return false;
 			}
 
 			return true;

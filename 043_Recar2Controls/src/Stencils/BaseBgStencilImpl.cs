@@ -130,8 +130,7 @@ internal class BaseBgStencilImpl : BaseBgStencil
     }
 
     /// <summary>
-    /// Only lengths 6 and 8 are accepted; every other length, a null plate or null Segments returns
-    /// false.
+    /// The plate must fill the segments exactly; a null plate or null Segments returns false.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -140,9 +139,9 @@ internal class BaseBgStencilImpl : BaseBgStencil
             var numPlateChars = plate.Length;
             switch (numPlateChars)
             {
-                // For a six-character plate dash segments are skipped, so only letter and digit
-                // positions are checked against the text.
-                case 6:
+                // For a plate of any length but eight dash segments are skipped, so only letter
+                // and digit positions are checked against the text.
+                default:
                 {
                     var plateIndex = 0;
                     foreach (var segment in Segments)
@@ -151,12 +150,13 @@ internal class BaseBgStencilImpl : BaseBgStencil
                         for (var k = 0; k < segment.Length; k++)
                         {
                             // Returns false when the segments need more characters than the plate
-                            // has; extra trailing characters are not checked.
+                            // has; extra trailing characters are rejected after the loop.
                             if (plateIndex >= plate.Length) return false;
                             if (!MatchPosition(segment.Type, plate[plateIndex])) return false;
                             plateIndex++;
                         }
                     }
+                    if (plateIndex != plate.Length) return false;
                 }
                     break;
                 // For an eight-character plate every segment, dashes included, consumes plate
@@ -171,10 +171,9 @@ internal class BaseBgStencilImpl : BaseBgStencil
                         if (!MatchPosition(segment.Type, plate[plateIndex])) return false;
                         plateIndex++;
                     }
+                    if (plateIndex != plate.Length) return false;
                 }
                     break;
-                default:
-                    return false;
             }
 
             return true;

@@ -140,8 +140,9 @@ internal class BaseCzStencilImpl : BaseCzStencil
     }
 
     /// <summary>
-    /// Accepts only 8 characters, with every segment including dashes, or 6, with dash segments
-    /// skipped; null plate or segments give false.
+    /// Accepts 8 characters with every segment including dashes, or any other length with dash
+    /// segments skipped; the plate must fill the segments exactly. Null plate or segments give
+    /// false.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -168,9 +169,11 @@ internal class BaseCzStencilImpl : BaseCzStencil
                             index++;
                         }
                     }
+                    if (index != plate.Length)
+                        return false;
                     break;
                 }
-                case 6:
+                default:
                 {
                     int index = 0;
 
@@ -190,13 +193,12 @@ internal class BaseCzStencilImpl : BaseCzStencil
                             }
                         }
                     }
+                    if (index != plate.Length)
+                        return false;
                     break;
                 }
-                default: return false;
             }
 
-            // Characters beyond the segment total are not checked, so only the prefix has to
-            // match.
             return true;
         }
 

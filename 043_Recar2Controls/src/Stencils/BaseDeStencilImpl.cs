@@ -145,13 +145,12 @@ internal class BaseDeStencilImpl : BaseDeStencil
 		// A null layout or null plate never matches.
 		if (Segments != null && plate != null)
         {
-            // Only 6 or 8 characters are accepted; any other length is rejected without looking at
-            // the content.
+            // The plate must fill the layout exactly, with no character missing or left over.
             int plateLen = plate.Length;
 
-            // Six characters: dash segments are skipped, so the plate is checked against the
+            // Any length but eight: dash segments are skipped, so the plate is checked against the
             // letter and digit segments alone.
-            if (plateLen == 6)
+            if (plateLen != 8)
             { // no dash
                 int plateLenIteration = 0;
                 foreach (PlateSegment segment in Segments)
@@ -168,8 +167,10 @@ internal class BaseDeStencilImpl : BaseDeStencil
                         }
                     }
                 }
+                if (plateLenIteration != plate.Length)
+                    return false;
             }
-            else if (plateLen == 8)
+            else
             { // with dash
                 int plateLenIndex = 0;
                 foreach (PlateSegment segment in Segments)
@@ -181,11 +182,9 @@ internal class BaseDeStencilImpl : BaseDeStencil
                         plateLenIndex++;
                     }
                 }
+                if (plateLenIndex != plate.Length)
+                    return false;
             }
-            else
-                return false;
-			// Characters after the last segment position are not examined, so a plate may be
-			// longer than the layout's total and still pass.
 			return true;
 		}
 

@@ -134,16 +134,15 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Only plates of length 6 or 8 are checked. A null plate or null Segments gives false. A
-        /// plate shorter than the segment total fails. Characters beyond the segment total are not
-        /// checked.
+        /// A null plate or null Segments gives false. The plate must fill the segments exactly:
+        /// a shorter or longer plate fails.
         /// </summary>
         public override bool Validate(string plate) {
             if (Segments != null && plate != null) {
                 switch (plate.Length) {
-                    // For length 6, '-' segments are skipped, so the plate is compared against the
-                    // letter and digit positions only.
-                    case 6:
+                    // For lengths other than 8, '-' segments are skipped, so the plate is compared
+                    // against the letter and digit positions only.
+                    default:
                         int index = 0;
                         foreach (PlateSegment segment in Segments) {
                             if (segment.Type != '-') {
@@ -159,6 +158,10 @@ namespace Recar2.Controls.Stencils
                                     index++;
                                 }
                             }
+                        }
+
+                        if (index != plate.Length) {
+                            return false;
                         }
 
                         break;
@@ -179,9 +182,11 @@ namespace Recar2.Controls.Stencils
                             }
                         }
 
+                        if (symbolIndex != plate.Length) {
+                            return false;
+                        }
+
                         break;
-                    default:
-                        return false;
                 }
 
                 return true;

@@ -153,9 +153,9 @@ namespace Recar2.Controls.Stencils
             if (Segments != null && plate != null)
             {
                 int plateLenght = plate.Length;
-                // A 6-character input skips dash segments; an 8-character input must match every
-                // segment, dashes included; other lengths fail.
-                if (plateLenght == 6)
+                // An input of any length other than 8 skips dash segments; an 8-character input must
+                // match every segment, dashes included; either way no character may be left over.
+                if (plateLenght != 8)
                 {
                     int symPos = 0;
                     foreach (PlateSegment segment in Segments)
@@ -170,8 +170,10 @@ namespace Recar2.Controls.Stencils
                                 symPos += 1;
                             }
                     }
+                    if (symPos != plate.Length)
+                        return false;
                 }
-                else if (plateLenght == 8)
+                else
                 {
                     int symPos = 0;
                     foreach (PlateSegment segment in Segments)
@@ -185,9 +187,9 @@ namespace Recar2.Controls.Stencils
                             symPos += 1;
                         }
                     }
+                    if (symPos != plate.Length)
+                        return false;
                 }
-                else
-                    return false;
                 return true;
             }
             return false;

@@ -71,7 +71,7 @@ namespace Recar2.Controls.Stencils {
 						location++;
 					}
 				}
-				return true;
+				return location == plate.Length;
 			}
 			return false;
 		}

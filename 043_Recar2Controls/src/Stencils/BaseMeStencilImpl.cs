@@ -166,8 +166,8 @@ internal class BaseMeStencilImpl : BaseMeStencil
 	}
 
 	/// <summary>
-	/// Only plates of 6 or 8 characters can pass; every other length, a null plate or null segments
-	/// gives false.
+	/// Only plates of 6, 7 or 8 characters with no character left over can pass; every other
+	/// length, a null plate or null segments gives false.
 	/// </summary>
 	public override bool Validate(string plate)
 	{
@@ -189,7 +189,7 @@ internal class BaseMeStencilImpl : BaseMeStencil
 						for (var i = 0; i < segment.Length; i++)
 						{
 							// Returns false when the segments need more characters than the plate
-							// has; extra trailing plate characters are not checked.
+							// has.
 							if (platePosition >= plate.Length)
 							{
 								return false;
@@ -204,8 +204,9 @@ internal class BaseMeStencilImpl : BaseMeStencil
 						}
 					}
 
-					return true;
+					return platePosition == plate.Length;
 
+				case 7:
 				case 8:
 					var position = 0;
 					foreach (PlateSegment segment in Segments)
@@ -226,7 +227,7 @@ internal class BaseMeStencilImpl : BaseMeStencil
 						}
 					}
 
-					return true;
+					return position == plate.Length;
 			}
 		}
 

@@ -120,14 +120,17 @@ namespace Recar2.Controls.Stencils
         /// <inheritdoc />
         public override bool Validate(string plate)
         {
-            // Only 6- and 8-character strings are accepted. Longer strings are not checked beyond
+            // Only 4- to 8-character strings are accepted, and no character may be left over past
             // the segments.
             if (Segments != null && plate != null)
             {
                 var len = plate.Length;
                 switch (len)
                 {
+                    case 4:
+                    case 5:
                     case 6:
+                    case 7:
                         {
                             var i = 0;
                             foreach (var seg in Segments)
@@ -147,6 +150,8 @@ namespace Recar2.Controls.Stencils
                                 }
                             }
 
+                            if (i != plate.Length)
+                                return false;
                             break;
                         }
                     case 8:
@@ -166,6 +171,8 @@ namespace Recar2.Controls.Stencils
                                 }
                             }
 
+                            if (i != plate.Length)
+                                return false;
                             break;
                         }
                     default:

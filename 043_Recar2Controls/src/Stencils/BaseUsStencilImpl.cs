@@ -57,8 +57,8 @@ internal class BaseUsStencilImpl : BaseUsStencil
     }
 
     /// <summary>
-    /// Only 6 or 8 character plates pass. At length 6, dash segments are skipped; at length 8, all
-    /// segments are checked. Characters past the pattern are not checked.
+    /// At length 8 all segments are checked; at any other length, dash segments are skipped.
+    /// Characters past the pattern are rejected.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -67,7 +67,7 @@ internal class BaseUsStencilImpl : BaseUsStencil
 
         switch (plate.Length)
         {
-            case 6:
+            default:
             {
                 int pos = 0;
                 foreach (PlateSegment seg in Segments)
@@ -86,7 +86,7 @@ internal class BaseUsStencilImpl : BaseUsStencil
                     }
                 }
 
-                return true;
+                return pos == plate.Length;
             }
             case 8:
             {
@@ -105,10 +105,8 @@ internal class BaseUsStencilImpl : BaseUsStencil
                     }
                 }
 
-                return true;
+                return pos == plate.Length;
             }
-            default:
-                return false;
         }
     }
 

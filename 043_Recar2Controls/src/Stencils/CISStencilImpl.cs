@@ -63,22 +63,20 @@ namespace Recar2.Controls.Stencils
         };
 
         /// <summary>
-        /// Only lengths 6 and 8 are checked at all; every other length, a null plate or null
-        /// Segments gives false.
+        /// Length 8 is checked with the dash segments, every other length without them; a null
+        /// plate or null Segments gives false.
         /// </summary>
         public override bool Validate(string plate) =>
             Segments != null && plate != null
             && plate.Length switch
             {
-                6 => ValidateOneLine(plate),
                 8 => ValidateTwoLines(plate),
-                _ => false
+                _ => ValidateOneLine(plate)
             };
 
         /// <summary>
         /// Dash segments are skipped here, so the plate text holds only the non-dash characters.
-        /// Characters beyond the pattern are not checked, so a pattern shorter than the plate still
-        /// passes.
+        /// Characters beyond the pattern fail, so the plate must fill the pattern exactly.
         /// </summary>
         private bool ValidateOneLine(string plate)
         {
@@ -97,12 +95,12 @@ namespace Recar2.Controls.Stencils
                     }
                 }
             }
-            return true;
+            return plateIndex == plate.Length;
         }
 
         /// <summary>
         /// Every segment, dashes included, must be matched character by character from the start of
-        /// the plate.
+        /// the plate, with no character left over.
         /// </summary>
         private bool ValidateTwoLines(string plate)
         {
@@ -118,7 +116,7 @@ namespace Recar2.Controls.Stencils
                     plateIndex++;
                 }
             }
-            return true;
+            return plateIndex == plate.Length;
         }
 
         /// <summary>

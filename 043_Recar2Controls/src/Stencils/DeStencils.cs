@@ -34,8 +34,7 @@ internal static class DeStencils
                     },
                 };
 
-                // This layout is letter, letter, four digits: SamplePlate "XX9999", which is 6
-                // characters and passes Validate's length rule.
+                // This layout is letter, letter, four digits: SamplePlate "XX9999".
                 return new BaseDeStencilImpl(parameters);
             },
 			"DE_N01_aa0000");
@@ -72,7 +71,6 @@ internal static class DeStencils
                     },
                 };
 
-                // This layout has 7 characters, which Validate's 6-or-8 length rule rejects.
                 return new BaseDeStencilImpl(parameters);
             },
 			"DE_N03_aaa0000");

@@ -127,18 +127,18 @@ namespace Recar2.Controls.Stencils
         /// <inheritdoc/>
         public override bool Validate(string plate)
         {
-            // Only 6- or 8-character plates can pass; other lengths are rejected.
+            // The plate must fill the pattern exactly; no characters may be missing or left over.
             if (Segments == null || plate == null) return false;
 
             switch (plate.Length)
             {
                 // У нас два номера
-                case 6:
+                default:
                     {
                         int i = 0;
                         foreach (PlateSegment segment in Segments)
                         {
-                            // In the 6-character form, dash segments take no plate characters.
+                            // Outside the 8-character form, dash segments take no plate characters.
                             if (segment.Type == '-') continue;
 
                             for (int j = 0; j < segment.Length; j++)
@@ -150,7 +150,7 @@ namespace Recar2.Controls.Stencils
                                 i++;
                             }
                         }
-                        // Plate characters beyond the pattern are not checked.
+                        if (i != plate.Length) return false;
                         break;
                     }
 
@@ -171,11 +171,9 @@ namespace Recar2.Controls.Stencils
                                 i++;
                             }
                         }
+                        if (i != plate.Length) return false;
                         break;
                     }
-
-                default:
-                    return false;
             }
 
             return true;

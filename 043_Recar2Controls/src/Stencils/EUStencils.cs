@@ -31,7 +31,6 @@ namespace Recar2.Controls.Stencils
 					}
 				};
                 
-				// Validate still accepts only 6- or 8-character plates.
 				return new EUStencilImpl(parameters);
 			}, "LPR_EU_X", "LPR_EU_1L3", "LPR_EU_1L4", "LPR_EU_1L5", "LPR_EU_1L6", "LPR_EU_1L7", "LPR_EU_1L8", "LPR_EU_1L9");
 

@@ -218,9 +218,9 @@ namespace Recar2.Controls.Stencils
     }
 
     /// <summary>
-    /// Accepts exactly 6 or 8 characters. With 6, separator segments are skipped and every other
-    /// position must match. With 8, every segment position, separators included, must match in
-    /// order. Any other length, and a null plate or null Segments, returns false.
+    /// With 8 characters, every segment position, separators included, must match in order; with
+    /// any other length, separator segments are skipped and every other position must match. The
+    /// text must fill the pattern exactly. A null plate or null Segments returns false.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -228,7 +228,7 @@ namespace Recar2.Controls.Stencils
       {
         switch (plate.Length)
         {
-          case 6:
+          default:
             var p = 0;
 
             foreach (var s in Segments)
@@ -246,6 +246,8 @@ namespace Recar2.Controls.Stencils
               }
             }
 
+            if (p != plate.Length) return false;
+
             break;
 
           case 8:
@@ -261,13 +263,11 @@ namespace Recar2.Controls.Stencils
               }
             }
 
-            break;
+            if (c != plate.Length) return false;
 
-          default: return false;
+            break;
         }
 
-        // Text longer than the pattern still passes, because characters after the last segment are
-        // never checked.
         return true;
       }
 

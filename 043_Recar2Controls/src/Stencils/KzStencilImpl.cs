@@ -224,10 +224,9 @@ internal class KzStencilImpl : BaseKzStencil
     }
 
     /// <summary>
-    /// Only lengths 6 and 8 are accepted. A 6-character input is checked without the '-' segments,
-    /// as if the dashes had been left out. An 8-character input must supply every position, dashes
-    /// included. The loops only check that the input is long enough for the pattern. Extra
-    /// characters beyond it are not rejected, so a pattern shorter than the input still passes.
+    /// An 8-character input must supply every position, dashes included. Any other input is
+    /// checked without the '-' segments, as if the dashes had been left out. Either way the input
+    /// must fill the pattern exactly.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -239,7 +238,7 @@ internal class KzStencilImpl : BaseKzStencil
 
         switch (plate.Length)
         {
-            case 6:
+            default:
             {
                 var i = 0;
                 foreach (var segment in Segments)
@@ -261,6 +260,10 @@ internal class KzStencilImpl : BaseKzStencil
                         ++i;
                     }
                 }
+                if (i != plate.Length)
+                {
+                    return false;
+                }
                 break;
             }
             case 8:
@@ -278,10 +281,12 @@ internal class KzStencilImpl : BaseKzStencil
                         ++i;
                     }
                 }
+                if (i != plate.Length)
+                {
+                    return false;
+                }
                 break;
             }
-            default:
-                return false;
         }
 
         return true;

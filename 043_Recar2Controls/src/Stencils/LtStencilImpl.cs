@@ -101,18 +101,13 @@ internal class LtStencilImpl : BaseLtStencil
 
         var length = plate.Length;
 
-        // Only 6 or 8 characters are accepted. Any other length fails before the segments are
-        // looked at.
-        if (length is not (6 or 8))
-            return false;
-
-        //если номер из 6 символов
-        if (length == 6)
+        //если номер не из 8 символов
+        if (length != 8)
         {
             //проходим по сегментам
             var pos = 0;
-            // Six-character plates are written without dashes, so dash segments are skipped and
-            // take no position. Characters past the total segment length are not examined.
+            // Plates of other than eight characters are written without dashes, so dash segments
+            // are skipped and take no position. No character may be left past the segments.
             foreach (var segment in Segments)
             {
                 //не проверяем тире
@@ -133,7 +128,7 @@ internal class LtStencilImpl : BaseLtStencil
                 }
             }
 
-            return true;
+            return pos == plate.Length;
         }
 
         //длина 8
@@ -156,6 +151,9 @@ internal class LtStencilImpl : BaseLtStencil
                     pos++;
                 }
             }
+
+            if (pos != plate.Length)
+                return false;
         }
 
         return true;

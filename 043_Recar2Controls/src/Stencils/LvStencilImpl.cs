@@ -135,9 +135,11 @@ internal class LvStencilImpl : BaseLvStencil
     {
         if (Segments is not null && plate is not null)
         {
-            switch (plate.Length)
+            // A plate typed without its dash skips the dash segment, one typed with it matches every
+            // segment; either way no character may be left over.
+            switch (plate.Contains("-"))
             {
-                case 6: // за минусом
+                case false: // без минуса
                     {
                         int i = 0;
                         foreach (var segment in Segments)
@@ -157,9 +159,11 @@ internal class LvStencilImpl : BaseLvStencil
                             }
                         }
 
+                        if (i != plate.Length)
+                            return false;
                         break;
                     }
-                case 8: // без минуса
+                case true: // с минусом
                     {
                         int i = 0;
                         foreach (var segment in Segments)
@@ -176,10 +180,10 @@ internal class LvStencilImpl : BaseLvStencil
                             }
                         }
 
+                        if (i != plate.Length)
+                            return false;
                         break;
                     }
-                default:
-                    return false;
             }
 
             return true;

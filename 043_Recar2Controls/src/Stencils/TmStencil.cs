@@ -231,17 +231,16 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Only plates of exactly 6 or 8 characters are checked. Any other length, or a null plate
-        /// or null Segments, returns false. For 6 characters, '-' segments are skipped and consume
-        /// no plate characters. For 8, every segment consumes characters. Characters beyond the
-        /// ones the segments consume are not checked.
+        /// A null plate or null Segments returns false. For any length but 8, '-' segments are
+        /// skipped and consume no plate characters. For 8, every segment consumes characters.
+        /// Characters beyond the ones the segments consume are rejected.
         /// </summary>
         public override bool Validate(string plate)
         {
             if (Segments != null && plate != null)
             {
                 int length = plate.Length;
-                if (length == 6)
+                if (length != 8)
                 {
                     int index = 0;
 
@@ -261,9 +260,9 @@ namespace Recar2.Controls.Stencils
                         }
                     }
 
-                    return true;
+                    return index == plate.Length;
                 }
-                else if (length == 8)
+                else
                 {
                     int index = 0;
 
@@ -280,7 +279,7 @@ namespace Recar2.Controls.Stencils
                         }
                     }
 
-                    return true;
+                    return index == plate.Length;
                 }
             }
 

@@ -147,9 +147,9 @@ namespace Recar2.Controls.Stencils
 		}
 
 		/// <summary>
-		/// Only plate lengths 6 and 8 are accepted. For length 6 dash segments are skipped, so the
-		/// text is expected without dashes; for length 8 every segment, dashes included, must line
-		/// up with the text.
+		/// For length 8 every segment, dashes included, must line up with the text; for any other
+		/// length dash segments are skipped, so the text is expected without dashes. Either way the
+		/// text must fill the segments exactly.
 		/// </summary>
 		public override bool Validate(string plate)
 		{
@@ -158,7 +158,7 @@ namespace Recar2.Controls.Stencils
 				var length = plate.Length;
 				switch (length)
 				{
-					case 6:
+					default:
 						{
 							int index = 0;
 							foreach (var segment in Segments)
@@ -184,6 +184,10 @@ namespace Recar2.Controls.Stencils
 									index++;
 								}
 							}
+							if (index != plate.Length)
+							{
+								return false;
+							}
 						}
 						break;
 					case 8:
@@ -207,14 +211,14 @@ namespace Recar2.Controls.Stencils
 									curIndex++;
 								}
 							}
+							if (curIndex != plate.Length)
+							{
+								return false;
+							}
 						}
 						break;
-					default:
-						return false;
 				}
 
-				// Characters left over after all segments are matched are not checked, so a
-				// pattern shorter than the text still passes.
 				return true;
 			}
 

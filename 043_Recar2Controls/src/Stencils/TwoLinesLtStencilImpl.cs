@@ -187,9 +187,10 @@ namespace Recar2.Controls.Stencils
             if (Segments != null && plate!=null)
             {
                 int plateLenght = plate.Length;
-                // A 6-character input is the compact form: dash segments are skipped, so the
-                // characters are matched only against letter and digit segments.
-                if (plateLenght == 6)
+                // An input of any length other than 8 is the compact form: dash segments are
+                // skipped, so the characters are matched only against letter and digit segments.
+                // Either way no character may be left over.
+                if (plateLenght != 8)
                 {
                     int symPos = 0;
                     foreach (PlateSegment segment in Segments)
@@ -206,8 +207,10 @@ namespace Recar2.Controls.Stencils
                                 symPos += 1;
                             }
                     }
+                    if (symPos != plate.Length)
+                        return false;
                 }
-                else if (plateLenght == 8)
+                else
                 {
                     int symPos = 0;
                     foreach (PlateSegment segment in Segments)
@@ -221,9 +224,9 @@ namespace Recar2.Controls.Stencils
                             symPos += 1;
                         }
                     }
+                    if (symPos != plate.Length)
+                        return false;
                 }
-                else
-                    return false;
                 return true;
             }
             return false;

@@ -138,8 +138,8 @@ internal class TwoLinesLuStencil : BaseTwoLinesLuStencil
 
     /// <summary>
     /// A 6-character input is checked against the non-dash slots only. An 8-character input is
-    /// checked slot by slot with the dashes included. Any other length, or null text or segments,
-    /// fails.
+    /// checked slot by slot with the dashes included. Any other length, a character left over, or
+    /// null text or segments, fails.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -148,7 +148,7 @@ internal class TwoLinesLuStencil : BaseTwoLinesLuStencil
             switch (plate.Length)
             {
                 // Dash segments are skipped here, so the input must give exactly the letters and
-                // digits in order. Any remaining characters past the slots are not checked.
+                // digits in order, with no character left over.
                 case 6:
                 {
                     int i = 0;
@@ -169,6 +169,8 @@ internal class TwoLinesLuStencil : BaseTwoLinesLuStencil
                         }
                     }
 
+                    if (i != plate.Length)
+                        return false;
                     break;
                 }
                 // Here a dash slot needs a literal '-' or '#' at that position in the input.
@@ -189,6 +191,8 @@ internal class TwoLinesLuStencil : BaseTwoLinesLuStencil
                         }
                     }
 
+                    if (i != plate.Length)
+                        return false;
                     break;
                 }
                 default:

@@ -113,11 +113,11 @@ namespace Recar2.Controls.Stencils {
 		public override bool Validate(string plate) {
 			if (Segments != null && plate != null) {
 				var location = 0;
-				// A 6-character plate is checked without the dash segments, an 8-character one
-				// with them. Any other length is rejected.
-				if (plate.Length == 6) {
+				// A plate of any length but 8 is checked without the dash segments, an 8-character
+				// one with them. No character may be left over.
+				if (plate.Length != 8) {
 					foreach (var segment in Segments) {
-						// Dash segments take no characters from a 6-character plate.
+						// Dash segments take no characters from such a plate.
 						if (segment.Type == '-') continue;
 						for (var i = 0; i < segment.Length; i++) {
 							if (location >= plate.Length) return false;
@@ -125,9 +125,9 @@ namespace Recar2.Controls.Stencils {
 							location++;
 						}
 					}
-					return true;
+					return location == plate.Length;
 
-				} else if (plate.Length == 8) {
+				} else {
 					location = 0;
 					foreach (var segment in Segments) {
 						for (var i = 0; i < segment.Length; i++) {
@@ -136,8 +136,8 @@ namespace Recar2.Controls.Stencils {
 							location++;
 						}
 					}
-					return true;
-				} else return false;
+					return location == plate.Length;
+				}
 			}
 			return false;
 		}

@@ -65,8 +65,8 @@ internal class TwoLinesMarStencil : BaseTwoLinesMarStencil
     }
 
     /// <summary>
-    /// Returns true once every segment position has matched; characters beyond the total segment
-    /// length are ignored, so "123AB45" still passes for segments 3×'9', 2×'X'.
+    /// Returns true when every segment position has matched and no character is left over, so
+    /// "123AB45" fails for segments 3×'9', 2×'X'.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -88,7 +88,7 @@ internal class TwoLinesMarStencil : BaseTwoLinesMarStencil
                     j++;
                 }
             }
-            return true;
+            return j == plate.Length;
         }
         return false;
     }

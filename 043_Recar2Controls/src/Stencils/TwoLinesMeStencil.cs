@@ -113,9 +113,9 @@ class TwoLinesMeStencil : BaseTwoLinesMeStencil
     };
 
     /// <summary>
-    /// Accepts only lengths 8 and 6. Length 8 is matched against every segment, dashes included;
-    /// length 6 skips dash segments. A '#' in the plate matches any slot. Extra characters past the
-    /// pattern are not checked.
+    /// Accepts only lengths 8, 7 and 6. Lengths 8 and 7 are matched against every segment, dashes
+    /// included; length 6 skips dash segments. A '#' in the plate matches any slot. No character may
+    /// be left over past the pattern.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -123,6 +123,7 @@ class TwoLinesMeStencil : BaseTwoLinesMeStencil
         {
             switch (plate.Length)
             {
+                case 7:
                 case 8:
                     int segmIdx = 0;
                     foreach (PlateSegment segm in Segments)
@@ -136,6 +137,8 @@ class TwoLinesMeStencil : BaseTwoLinesMeStencil
                             ++segmIdx;
                         }
                     }
+                    if (segmIdx != plate.Length)
+                        return false;
                     break;
 
                 case 6:
@@ -154,6 +157,8 @@ class TwoLinesMeStencil : BaseTwoLinesMeStencil
                             ++jdx;
                         }
                     }
+                    if (jdx != plate.Length)
+                        return false;
                     break;
 
                 default:

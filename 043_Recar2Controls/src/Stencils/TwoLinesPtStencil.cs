@@ -120,8 +120,8 @@ namespace Recar2.Controls.Stencils
         /// <inheritdoc />
         public override bool Validate(string plate)
         {
-            // Only 6- and 8-character strings are accepted. A null plate or null Segments gives
-            // false.
+            // Only 6-, 7- and 8-character strings with no character left over are accepted. A null
+            // plate or null Segments gives false.
             if (Segments != null && plate != null)
             {
                 var len = plate.Length;
@@ -149,10 +149,13 @@ namespace Recar2.Controls.Stencils
                             }
                         }
 
+                        if (i != plate.Length)
+                            return false;
                         break;
                     }
-                    // The 8-character form checks every segment, dashes included, one character
-                    // per position.
+                    // The 7- and 8-character forms check every segment, dashes included, one
+                    // character per position.
+                    case 7:
                     case 8:
                     {
                         var i = 0;
@@ -170,14 +173,14 @@ namespace Recar2.Controls.Stencils
                             }
                         }
 
+                        if (i != plate.Length)
+                            return false;
                         break;
                     }
                     default:
                         return false;
                 }
 
-                // The length is not required to equal the segment total. Characters past the last
-                // segment are not checked.
                 return true;
             }
 

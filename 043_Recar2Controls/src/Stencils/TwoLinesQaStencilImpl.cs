@@ -214,17 +214,16 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Accepts only strings of length 6 or 8; anything else, or a null plate or null segments,
-        /// is rejected. For length 6 dash segments are skipped; for 8 they must match literal '-'.
-        /// Characters after the template's last slot are not checked, so a 6-digit template accepts
-        /// any 8-character string whose first 6 are digits.
+        /// Rejects a null plate or null segments. For any length other than 8 dash segments are
+        /// skipped; for 8 they must match literal '-'. Either way no character may be left over
+        /// after the template's last slot.
         /// </summary>
         public override bool Validate(string plate)
         {
             if (Segments != null && plate != null)
             {
                 int plateCount = plate.Length;
-                if (plateCount == 6)
+                if (plateCount != 8)
                 {
                     var plateIndex = 0;
                     foreach (var segment in Segments)
@@ -246,8 +245,12 @@ namespace Recar2.Controls.Stencils
                             plateIndex++;
                         }
                     }
+                    if (plateIndex != plate.Length)
+                    {
+                        return false;
+                    }
                 }
-                else if (plateCount == 8)
+                else
                 {
                     var plateIndex = 0;
                     foreach (var segment in Segments)
@@ -265,10 +268,10 @@ namespace Recar2.Controls.Stencils
                             plateIndex++;
                         }
                     }
-                }
-                else
-                {
-                    return false;
+                    if (plateIndex != plate.Length)
+                    {
+                        return false;
+                    }
                 }
                 return true;
             }

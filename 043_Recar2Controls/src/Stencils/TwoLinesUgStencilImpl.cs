@@ -59,9 +59,9 @@ internal class TwoLinesUgStencilImpl : TwoLinesUgStencil
     }
 
     /// <summary>
-    /// Only 6 or 8 character plates pass. At length 6, dash segments are skipped; at length 8,
+    /// Only 7 or 8 character plates pass. At length 7, dash segments are skipped; at length 8,
     /// every segment, dashes included, must match in order. Surplus characters past the pattern are
-    /// not checked.
+    /// rejected.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -70,7 +70,7 @@ internal class TwoLinesUgStencilImpl : TwoLinesUgStencil
 
         switch (plate.Length)
         {
-            case 6:
+            case 7:
             {
                 int pos = 0;
                 foreach (PlateSegment seg in Segments)
@@ -108,7 +108,7 @@ internal class TwoLinesUgStencilImpl : TwoLinesUgStencil
                     }
                 }
 
-                return true;
+                return pos == plate.Length;
             }
             default:
                 return false;

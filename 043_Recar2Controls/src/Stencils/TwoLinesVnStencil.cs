@@ -107,7 +107,7 @@ namespace Recar2.Controls.Stencils
 				switch (plate.Length) // Выполняем правило - для какого размера плашки, которая будет 
 									   // запихнута, мы проверяем
 				{
-					case 6:
+					case var n when n == SamplePlate.Replace("-", "").Length:
 					{
 						int charIndex = 0; // Индекс символа во входящей строке
 						foreach (var segment in Segments) // Все позиционные параметры шаблона
@@ -129,7 +129,7 @@ namespace Recar2.Controls.Stencils
 
 						break;
 					}
-					case 8:
+					case var n when n == SamplePlate.Length:
 					{
 						int inc = 0;
 						foreach (var segment in Segments)
@@ -149,7 +149,7 @@ namespace Recar2.Controls.Stencils
 						break;
 					}
 					default:
-						return false; // Если мы ввели не 6 или не 8 символов, номер неправильный
+						return false; // Если длина не совпала с шаблоном, номер неправильный
 				}
 
 				return true;

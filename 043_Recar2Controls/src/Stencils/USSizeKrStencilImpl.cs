@@ -134,10 +134,10 @@ namespace Recar2.Controls.Stencils
             if (Segments != null && plate != null)
             {
                 int len = plate.Length;
-                // A 6-character plate is treated as written without separators, so dash segments
-                // are skipped. With segments 2x'9', 1x'X', 4x'9', the string "12A3456" has 7
-                // characters and is rejected by the length check.
-                if (len == 6)
+                // A plate of any length but 8 is treated as written without separators, so dash
+                // segments are skipped. With segments 2x'9', 1x'X', 4x'9', the string "12A3456"
+                // passes.
+                if (len != 8)
                 {
                     int idx = 0;
                     foreach (PlateSegment segment in Segments)
@@ -162,8 +162,8 @@ namespace Recar2.Controls.Stencils
                         }
                     }
 
-                    // Trailing plate characters beyond the segment total are not checked here.
-                    return true;
+                    // Trailing plate characters beyond the segment total make the plate fail.
+                    return idx == plate.Length;
                 }
                 // An 8-character plate is checked against every segment, dashes included.
                 if (len == 8)
@@ -185,7 +185,7 @@ namespace Recar2.Controls.Stencils
                         }
                     }
 
-                    return true;
+                    return idx2 == plate.Length;
                 }
 
                 return false;

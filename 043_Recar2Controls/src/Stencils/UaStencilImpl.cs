@@ -325,11 +325,11 @@ internal class UaStencilImpl : BaseUaStencil {
             return false;
         }
 
-        // Only lengths 6 and 8 are accepted. For length 6, dash segments are skipped and only
-        // letters and digits are matched. For length 8, every segment position, dashes included,
-        // must match.
+        // Only the layout's length without its dashes, or with them, is accepted. Without, dash
+        // segments are skipped and only letters and digits are matched. With, every segment
+        // position, dashes included, must match.
         switch (plate.Length) {
-            case 6:
+            case var n when n == SamplePlate.Replace("-", "").Length:
                 var j = 0;
 				
                 foreach (var segment in Segments) {
@@ -350,7 +350,7 @@ internal class UaStencilImpl : BaseUaStencil {
                     }
                 }
                 break;
-            case 8:
+            case var n when n == SamplePlate.Length:
                 var k = 0;
 				
                 foreach (var segment in Segments) {
@@ -371,8 +371,7 @@ internal class UaStencilImpl : BaseUaStencil {
                 return false;
         }
 
-        // Extra characters after the last segment are not checked; only the prefix that the
-        // segments cover has to match.
+        // The length matches the segments, so no character is left over.
         return true;
     	
     }

@@ -214,8 +214,8 @@ internal class UzStencilImpl : BaseUzStencil
         }
     }
     /// <summary>
-    /// Only 6- and 8-character plates can pass; any other length is rejected before segments are
-    /// checked.
+    /// Only plates as long as the layout without its dashes, or with them, can pass; any other
+    /// length is rejected before segments are checked.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -224,9 +224,9 @@ internal class UzStencilImpl : BaseUzStencil
 
         switch (plate.Length)
         {
-            // For 6 characters dash segments are skipped, so the dashed formats are checked
+            // Without dashes, dash segments are skipped, so the dashed formats are checked
             // without their dash.
-            case 6:
+            case var n when n == SamplePlate.Replace("-", "").Length:
                 int i = 0;
                 foreach (Segment s in Segments)
                 {
@@ -234,8 +234,7 @@ internal class UzStencilImpl : BaseUzStencil
                     {
                         for (int j = 0; j < s.Length; j++)
                         {
-                            // Guards plates shorter than the segment total; a plate longer than
-                            // the total still passes, since trailing characters are never checked.
+                            // Guards plates shorter than the segment total.
                             if (i >= plate.Length)
                                 return false;
 
@@ -247,8 +246,8 @@ internal class UzStencilImpl : BaseUzStencil
                 }
                 break;
 
-            // For 8 characters every segment, dash included, must line up with the plate.
-            case 8: // 11-111 111
+            // With dashes, every segment, dash included, must line up with the plate.
+            case var n when n == SamplePlate.Length: // 11-111 111
                 int k = 0;
                 foreach (Segment s in Segments)
                 {

@@ -149,9 +149,8 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// The plate fits only if its length is 6 or 8 and each character matches its segment type
-        /// in order. Extra characters beyond the segments are not checked. Null text or null
-        /// segments return false.
+        /// The plate fits only if its length is 6, 7 or 8 and each character matches its segment type
+        /// in order, with no character left over. Null text or null segments return false.
         /// </summary>
         public override bool Validate(string plate)
         {
@@ -160,12 +159,13 @@ namespace Recar2.Controls.Stencils
                 switch (plate.Length)
                 {
                     case 6:
+                    case 7:
                         {
                             int j = 0;
                             foreach (PlateSegment s in Segments)
                             {
-                                // For 6-character input, dash segments are skipped so the text can
-                                // be typed without dashes. For 8-character input, dashes must
+                                // For 6- or 7-character input, dash segments are skipped so the text
+                                // can be typed without dashes. For 8-character input, dashes must
                                 // appear in the text itself.
                                 if (s.Type == '-')
                                 {
@@ -186,6 +186,11 @@ namespace Recar2.Controls.Stencils
 
                                     j++;
                                 }
+                            }
+
+                            if (j != plate.Length)
+                            {
+                                return false;
                             }
                         }
                         break;
@@ -209,6 +214,11 @@ namespace Recar2.Controls.Stencils
 
                                     j++;
                                 }
+                            }
+
+                            if (j != plate.Length)
+                            {
+                                return false;
                             }
                         }
                         break;

@@ -110,9 +110,8 @@ internal class BasePtStencilImpl : BasePtStencil
 	}
 
 	/// <summary>
-	/// Only lengths 8 and 6 are accepted. Length 8 checks dash positions as well, while length 6
-	/// skips the dash segments. The input is not required to fill every segment, so a shorter match
-	/// still returns true as long as all characters before the end match.
+	/// Only lengths 8, 7 and 6 are accepted. Length 8 checks dash positions as well, while lengths 6
+	/// and 7 skip the dash segments. Every segment must be filled and no character may be left over.
 	/// </summary>
 	public override bool Validate(string? plate) {
 		if(this.Segments != null && plate != null) {
@@ -131,9 +130,11 @@ internal class BasePtStencilImpl : BasePtStencil
 							plateIndex++;
 						}
 
+					if(plateIndex != plate.Length) return false;
 					break;
 				}
-				case 6: {
+				case 6:
+				case 7: {
 					var plateIndex = 0;
 					foreach(var segment in this.Segments) {
 						if(segment.Type == '-')
@@ -149,6 +150,7 @@ internal class BasePtStencilImpl : BasePtStencil
 						}
 					}
 
+					if(plateIndex != plate.Length) return false;
 					break;
 				}
 				default: {
@@ -328,9 +330,9 @@ internal class BasePtStencilImpl : BasePtStencil
 					RenderGlyph(gx, ForegroundBrush!, '-', _charPositions[k++]);
 			}
 			else {
-				for(var j = 0; j < s.Length; j++)
+				for(var j = 0; j < s.Length; j++, k++)
 					if(n < plate.Length && _charPositions.Length >= k + 1)
-						RenderGlyph(gx, ForegroundBrush!, plate[n++], _charPositions[k++]);
+						RenderGlyph(gx, ForegroundBrush!, plate[n++], _charPositions[k]);
 			}
 	}
 

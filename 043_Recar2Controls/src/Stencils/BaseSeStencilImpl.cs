@@ -165,6 +165,9 @@ namespace Recar2.Controls.Stencils {
                             index++;
                         }
                     }
+                    if (index != plate.Length) {
+                        return false;
+                    }
                 }
                 else {
                     return false;

@@ -170,7 +170,7 @@ namespace Recar2.Controls.Stencils
                 new PointF(34.95f, 27.65f),
                 new PointF(30f, 27.65f),
                 new PointF(30f, 26.3f),
-                new PointF(MainPartHeight, 21.35f),
+                new PointF(33.6f, 21.35f),
                 new PointF(30f, 21.35f),
             });
             gp.CloseFigure();
@@ -350,13 +350,13 @@ namespace Recar2.Controls.Stencils
             // without segments never accepts a plate.
             if (Segments != null && plate != null)
             {
-                // Only 6- and 8-character plates are checked; every other length is rejected
-                // before any segment is examined.
+                // A plate as long as the letters and digits of the layout, or as the whole layout,
+                // is checked; every other length is rejected before any segment is examined.
                 switch (plate.Length)
                 {
-                    // For 6 characters, '-' segments are skipped, so the plate is matched against
+                    // Without dashes, '-' segments are skipped, so the plate is matched against
                     // letters and digits only. With segments (2,'X'),(4,'9'), "AB1234" passes.
-                    case 6:
+                    case var n when n == SamplePlate.Replace("-", "").Length:
                         int i = 0;
                         foreach (var segment in Segments)
                         {
@@ -375,9 +375,9 @@ namespace Recar2.Controls.Stencils
                         }
 
                         break;
-                    // For 8 characters, every segment counts, '-' included. A '-' segment needs a
-                    // literal '-' (or '#') at its positions.
-                    case 8:
+                    // As long as the whole layout, every segment counts, '-' included. A '-' segment
+                    // needs a literal '-' (or '#') at its positions.
+                    case var n when n == SamplePlate.Length:
                         int k = 0;
                         foreach (PlateSegment segment in Segments)
                         {
@@ -402,8 +402,7 @@ namespace Recar2.Controls.Stencils
                         return false;
                 }
 
-                // Only as many characters as the segments cover are compared; characters past that
-                // total are not examined.
+                // The length matches the segments, so no character is left over.
                 return true;
             }
 
@@ -982,8 +981,7 @@ namespace Recar2.Controls.Stencils
                         gx.DrawImage(flag, 3.2F, 3.2F);
                         gx.FillPath(Brushes.White, FlagForegroundPath);
                     }
-
-                    if (PlateType == 14)
+                    else if (PlateType == 14)
                     {
                         flag.SetResolution(1100.0F, 1000.0F);
                         gx.DrawImage(flag, 133.2F, 3.2F);

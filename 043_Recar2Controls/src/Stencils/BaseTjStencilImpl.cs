@@ -334,10 +334,9 @@ internal class BaseTjStencilImpl : BaseTjStencil
     }
 
     /// <summary>
-    /// Only lengths 6 and 8 can pass; a null plate, null Segments or any other length gives false.
-    /// At length 6 the '-' segments are skipped, so the text is compared without separators. At
-    /// length 8 every segment, dashes included, consumes characters. The text must be at least as
-    /// long as the segments need, and characters past the last segment are not checked.
+    /// A null plate or null Segments gives false. At any length but 8 the '-' segments are skipped,
+    /// so the text is compared without separators. At length 8 every segment, dashes included,
+    /// consumes characters. The text must be exactly as long as the segments need.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -345,7 +344,7 @@ internal class BaseTjStencilImpl : BaseTjStencil
         {
             switch (plate.Length)
             {
-                case 6:
+                default:
                     {
                         var plateIndex = 0;
                         foreach (var plateSegment in Segments)
@@ -371,7 +370,7 @@ internal class BaseTjStencilImpl : BaseTjStencil
                             }
                         }
 
-                        return true;
+                        return plateIndex == plate.Length;
                     }
                 case 8:
                     {
@@ -394,7 +393,7 @@ internal class BaseTjStencilImpl : BaseTjStencil
                             }
                         }
 
-                        return true;
+                        return plateIndex == plate.Length;
                     }
             }
         }
@@ -447,7 +446,7 @@ internal class BaseTjStencilImpl : BaseTjStencil
             {
                 case 3
                     when Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(2, 'X') &&
-                         Segments[2] == new PlateSegment(2, '9'):
+                         Segments[2] == new PlateSegment(2, '9') && ForegroundBrush != TjStencilParameters.LigthForegroundBrush:
                     // новый ТС
                     PlateType = 1;
                     break;

@@ -129,7 +129,7 @@ namespace Recar2.Controls.Stencils
 		}
 
 		/// <summary>
-		/// Only lengths 6 and 8 are accepted. A 6-character plate is checked against the non-dash
+		/// Only lengths 7 and 8 are accepted. A 7-character plate is checked against the non-dash
 		/// segments only. An 8-character plate is checked against every segment, dashes included.
 		/// Null segments or null text return false.
 		/// </summary>
@@ -142,7 +142,7 @@ namespace Recar2.Controls.Stencils
 					var plateLength = plate.Length;
 					switch (plateLength)
 					{
-						case 6:
+						case 7:
 							{
 								var pos = 0;
 								foreach (var curSegment in Segments.Where(ps => ps.Type != '-'))
@@ -170,6 +170,7 @@ namespace Recar2.Controls.Stencils
 										++pos;
 									}
 								}
+								if (pos != plate.Length) return false;
 							}
 							break;
 						default: return false;

@@ -53,7 +53,7 @@ internal class BaseUgStencilImpl : BaseUgStencil {
 	public override bool Validate(string plate) {
 		if (Segments != null && plate != null) {
 			switch (plate.Length) {
-				case 6:
+				case 7:
 					int j = 0;
 				
 					foreach (var segment in Segments) {
@@ -89,6 +89,10 @@ internal class BaseUgStencilImpl : BaseUgStencil {
 
 						k++;
 					}
+				}
+
+				if (k != plate.Length) {
+					return false;
 				}
 
 				break;

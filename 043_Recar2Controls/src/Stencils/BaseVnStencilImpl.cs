@@ -114,10 +114,9 @@ namespace Recar2.Controls.Stencils
 		#region Public Methods
 
 		/// <summary>
-		/// Only inputs of length 6 or 8 are considered. The length-6 branch skips dash segments,
-		/// while the length-8 branch expects a literal '-' wherever the template has one. Returns
-		/// true once every template position is matched, even if the input has characters left
-		/// over.
+		/// Only inputs as long as the template without its dashes, or with them, are considered. The
+		/// first branch skips dash segments, while the second expects a literal '-' wherever the
+		/// template has one. Returns true once every template position is matched.
 		/// </summary>
 		public override bool Validate(
 			string plate)
@@ -127,7 +126,7 @@ namespace Recar2.Controls.Stencils
 				switch (plate.Length) // Выполняем правило - для какого размера плашки, которая будет 
 									   // запихнута, мы проверяем
 				{
-					case 6:
+					case var n when n == SamplePlate.Replace("-", "").Length:
 					{
 						int charIndex = 0; // Индекс символа во входящей строке
 						foreach (var segment in Segments) // Все позиционные параметры шаблона
@@ -149,7 +148,7 @@ namespace Recar2.Controls.Stencils
 
 						break;
 					}
-					case 8:
+					case var n when n == SamplePlate.Length:
 					{
 						int inc = 0;
 						foreach (var segment in Segments)
@@ -169,7 +168,7 @@ namespace Recar2.Controls.Stencils
 						break;
 					}
 					default:
-						return false; // Если мы ввели не 6 или не 8 символов, номер неправильный
+						return false; // Если длина не совпала с шаблоном, номер неправильный
 				}
 
 				return true;

@@ -151,16 +151,15 @@ namespace Recar2.Controls.Stencils
         /// </summary>
         public override bool Validate(string plate)
         {
-            // A null plate or null Segments never validates. Only lengths 6 and 8 are accepted,
-            // anything else fails whatever the segments are.
+            // A null plate or null Segments never validates. The plate must fill the segments
+            // exactly: no character may be missing or left over.
             if (Segments != null && plate != null)
             {
                 switch (plate.Length)
                 {
-                    // A 6-character plate carries no separators: dash segments are skipped and the
-                    // other segments consume plate characters in order. Characters left over after
-                    // the last segment are not checked.
-                    case 6:
+                    // A plate of any length but 8 carries no separators: dash segments are skipped
+                    // and the other segments consume plate characters in order.
+                    default:
                         int i = 0;
                         foreach (var seg in Segments)
                         {
@@ -176,6 +175,8 @@ namespace Recar2.Controls.Stencils
                                 }
                             }
                         }
+                        if (i != plate.Length)
+                            return false;
                         break;
                     // An 8-character plate is checked position by position against every segment,
                     // dash segments included, so a separator has to stand at the dash position.
@@ -192,9 +193,9 @@ namespace Recar2.Controls.Stencils
                                 n++;
                             }
                         }
+                        if (n != plate.Length)
+                            return false;
                         break;
-                    default:
-                        return false;
                 }
                 return true;
             }
@@ -326,7 +327,8 @@ namespace Recar2.Controls.Stencils
                         break;
                     case 2:
                         //traktor
-                        if (Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(2, 'X'))
+                        if (Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(2, 'X') &&
+                            BackgroundBrush != ByStencilParameters.RedBackgroundBrush)
                         {
                             mode = 6;
                         }

@@ -78,6 +78,8 @@ namespace Recar2.Controls.Stencils
             if (plateSymbol == '#') return true;
             switch (type)
             {
+                case '#':
+                    return true;
                 case '-':
                     return plateSymbol == '-';
                 case '9':
@@ -102,10 +104,10 @@ namespace Recar2.Controls.Stencils
                 var length = plate.Length;
                 switch (length)
                 {
-                    // Six characters means the plate is given without dashes, so dash segments are
-                    // skipped and only letters and digits are matched. For example, with segments
+                    // Any length but eight means the plate is given without dashes, so dash segments
+                    // are skipped and only letters and digits are matched. For example, with segments
                     // 1 X, 3 9, 2 X, the plate "a000aa" passes.
-                    case 6: // обычный
+                    default: // обычный
                         {
                             var symbol = 0;
                             foreach (var seg in Segments)
@@ -120,6 +122,7 @@ namespace Recar2.Controls.Stencils
                                     }
                                 }
                             }
+                            if (symbol != plate.Length) return false;
                             break;
                         }
                     // Eight characters means dashes are included, so every segment position,
@@ -136,13 +139,11 @@ namespace Recar2.Controls.Stencils
                                     symbol++;
                                 }
                             }
+                            if (symbol != plate.Length) return false;
                             break;
                         }
-                    default:
-                        return false;
                 }
 
-                // Characters beyond the total segment length are not checked.
                 return true;
             }
             return false;
@@ -345,6 +346,10 @@ namespace Recar2.Controls.Stencils
                 if (IsRegionLine)
                 {
                     RenderBorderWithRegionSeparator(gx, BorderBrush, BackgroundBrush);
+                }
+                else
+                {
+                    RenderMainPartBackground(gx, BackgroundBrush);
                 }
 
                 // Флаг ДНР.

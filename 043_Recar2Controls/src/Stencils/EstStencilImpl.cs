@@ -73,6 +73,8 @@ namespace Recar2.Controls.Stencils
                     return Char.IsNumber(plateSymbol);
                 case 'X':
                     return Char.IsLetter(plateSymbol);
+                case '#':
+                    return true;
                 default:
                     return false;
             }
@@ -89,9 +91,9 @@ namespace Recar2.Controls.Stencils
                 var length = plate.Length;
                 switch (length)
                 {
-                    // Six characters means no dashes are given, so dash segments are skipped. For
-                    // example, with 3 9 and 3 X, "123abc" passes.
-                    case 6: // обычный
+                    // Any length but eight means no dashes are given, so dash segments are skipped.
+                    // For example, with 3 9 and 3 X, "123abc" passes.
+                    default: // обычный
                         {
                             var symbol = 0;
                             foreach (var seg in Segments)
@@ -106,6 +108,7 @@ namespace Recar2.Controls.Stencils
                                     }
                                 }
                             }
+                            if (symbol != plate.Length) return false;
                             break;
                         }
                     // Eight characters means dashes are included, so all segment positions are
@@ -122,13 +125,11 @@ namespace Recar2.Controls.Stencils
                                     symbol++;
                                 }
                             }
+                            if (symbol != plate.Length) return false;
                             break;
                         }
-                    default:
-                        return false;
                 }
 
-                // Characters past the total segment length are not checked.
                 return true;
             }
             return false;

@@ -243,8 +243,8 @@ namespace Recar2.Controls.Stencils
             if (Segments is null || plate is null)
                 return false;
 
-            // Only plates of 6 or 8 characters can pass. For example, "ABC123" is checked without
-            // the dash and "ABC-123" is rejected by length.
+            // Only plates of 6 or 7 characters can pass. For example, "ABC123" is checked without
+            // the dash and "ABC-123" is checked with it.
             switch (plate.Length)
             {
                 case 6:
@@ -261,16 +261,15 @@ namespace Recar2.Controls.Stencils
                                 pi1++;
                             }
                     return true;
-                case 8:
+                case 7:
                     {
                         var pi = 0;
                         foreach (var segment in Segments)
                         {
                             for (var i = 0; i < segment.Length; i++)
                             {
-                                // For length 8 the text is compared position by position with the
-                                // dash included. With the default segments the eighth character is
-                                // never examined.
+                                // For length 7 the text is compared position by position with the
+                                // dash included.
                                 if (pi >= plate.Length)
                                     return false;
                                 if (!MatchPosition(segment.Type, plate[pi]))

@@ -3,6 +3,7 @@ using Dalledor.Framework;
 
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Linq;
 using System.Text;
 
 using Rectangle = System.Drawing.Rectangle;
@@ -72,14 +73,15 @@ internal class IsrStencilImpl : BaseIsrStencil {
     }
 
     /// <summary>
-    /// Only plates of 6 or 8 characters are accepted; null plate or null Segments gives false.
+    /// Only plates as long as the mask, with or without its separators, are accepted; null plate
+    /// or null Segments gives false.
     /// </summary>
     public override bool Validate(string plate) {
         if(Segments != null && plate != null) {
             var length = plate.Length;
-            // A 6-character plate is the mask without its separators, so '-' segments are skipped;
-            // with 2+3+2 digits, "1234567" would be 7 and fails the length check before this.
-            if(length == 6 ){
+            // A plate as long as the mask without its separators is matched with '-' segments skipped;
+            // with 2+3+2 digits, "1234567" is 7 characters and takes this branch.
+            if(length == Segments.Where(s => s.Type != '-').Sum(s => s.Length)){
                 // Convert and ignore the foreign '-' segment ([2,-],[4,-])
                 int index = 0;
                 foreach (var segment in Segments) {
@@ -98,7 +100,7 @@ internal class IsrStencilImpl : BaseIsrStencil {
                 }
                 return true;
             }
-            else if (length == 8){
+            else if (length == Segments.Sum(s => s.Length)){
                 var index = 0;
                 foreach(var segment in Segments) {
                     for(var j = 0; j < segment.Length; j++) {

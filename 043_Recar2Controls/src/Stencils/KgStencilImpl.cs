@@ -187,8 +187,8 @@ namespace Recar2.Controls.Stencils
     }
 
     /// <summary>
-    /// Only 6- and 8-character input is checked; every other length, a null plate or null Segments,
-    /// returns false.
+    /// Input of any length is checked and must fill the pattern exactly; a null plate or null
+    /// Segments returns false.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -197,16 +197,15 @@ namespace Recar2.Controls.Stencils
         int len = plate.Length;
         switch (len)
         {
-          // Six characters: dash segments are skipped, so the text carries only letters and
-          // digits.
-          case 6:
+          // Other than eight characters: dash segments are skipped, so the text carries only
+          // letters and digits.
+          default:
             int pos = 0;
             foreach (var part in Segments)
             {
               if (part.Type != '-')
               {
-                // Input shorter than the pattern fails here instead of indexing past the end;
-                // longer input is not rejected.
+                // Input shorter than the pattern fails here instead of indexing past the end.
                 for (int i = 0; i < part.Length; i++)
                 {
                   if (pos >= plate.Length)
@@ -222,7 +221,7 @@ namespace Recar2.Controls.Stencils
                 }
               }
             }
-            return true;
+            return pos == plate.Length;
           // Eight characters: every segment, dashes included, must match position by position.
           case 8:
             pos = 0;
@@ -242,7 +241,7 @@ namespace Recar2.Controls.Stencils
                 pos++;
               }
             }
-            return true;
+            return pos == plate.Length;
         }
       }
       return false;

@@ -122,7 +122,7 @@ internal class MdStencilImpl : BaseMdStencil
     }
 
     /// <summary>
-    /// Only 6- or 8-character input is accepted. With 6, dash segments are skipped, so the input is
+    /// Only 4- to 8-character input is accepted. Below 8, dash segments are skipped, so the input is
     /// the plate without separators; with 8, every position including dashes must match.
     /// </summary>
     public override bool Validate(string plate)
@@ -131,7 +131,10 @@ internal class MdStencilImpl : BaseMdStencil
         {
             switch (plate.Length)
             {
+                case 4:
+                case 5:
                 case 6:
+                case 7:
                     {
                         int j = 0;
                         foreach (PlateSegment seg in Segments)
@@ -152,6 +155,10 @@ internal class MdStencilImpl : BaseMdStencil
                                 }
                             }
                         }
+                        if (j != plate.Length)
+                        {
+                            return false;
+                        }
                         break;
                     }
                 case 8:
@@ -171,6 +178,10 @@ internal class MdStencilImpl : BaseMdStencil
                                 }
                                 j++;
                             }
+                        }
+                        if (j != plate.Length)
+                        {
+                            return false;
                         }
                         break;
                     }

@@ -109,8 +109,8 @@ class MngStencilImpl : BaseMngStencil
     };
 
     /// <summary>
-    /// Accepts only lengths 8 and 6; the 8 case also checks dash slots, the 6 case skips them; '#'
-    /// matches any slot.
+    /// Accepts only lengths 7, 8 and 6; the 7 and 8 cases also check dash slots, the 6 case skips
+    /// them; '#' matches any slot.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -118,6 +118,7 @@ class MngStencilImpl : BaseMngStencil
         {
             switch (plate.Length)
             {
+                case 7:
                 case 8:
                     int segmIdx = 0;
                     foreach (PlateSegment segm in Segments)
@@ -131,6 +132,8 @@ class MngStencilImpl : BaseMngStencil
                             ++segmIdx;
                         }
                     }
+                    if (segmIdx != plate.Length)
+                        return false;
                     break;
 
                 case 6:

@@ -76,8 +76,8 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
     /// <param name="plate">Строка с номером машины.</param>
     public override bool Validate(string? plate)
     {
-        // Validation accepts only two lengths. A 6-character plate is checked against the non-dash
-        // segments only; an 8-character plate must cover every segment, dashes included.
+        // A 6-character plate is checked against the non-dash segments only; a 7- or 8-character
+        // plate must cover every segment, dashes included.
         if(Segments == null || plate == null) return false;
 
         switch(plate.Length)
@@ -101,6 +101,7 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
                 // Returns true even if the segments cover fewer characters than the plate length.
                 return true;
             }
+            case 7:
             case 8:
             {
                 var i = 0;
@@ -112,7 +113,7 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
                         if(!MatchPosition(segment.Type, plate[i])) return false;
                     }
                 }
-                return true;
+                return i == plate.Length;
             }
             default:
                 return false;

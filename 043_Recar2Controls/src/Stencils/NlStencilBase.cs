@@ -165,8 +165,9 @@ namespace Recar2.Controls.Stencils
 		{
 			if(Segments != null && plate != null)
 			{
-				// A 6-character plate is compared with dash segments skipped; an 8-character plate
-				// must carry the dash at its own position; any other length fails.
+				// A 6-character plate is compared with dash segments skipped; a 7-character plate
+				// must carry the dash at its own position; any other length, or a character left
+				// over, fails.
 				int platelen = plate.Length;
 				if(platelen == 6)
 				{
@@ -181,8 +182,10 @@ namespace Recar2.Controls.Stencils
 									return false;
 								curpos++;
 							}
+					if(curpos != plate.Length)
+						return false;
 				}
-				else if(platelen == 8)
+				else if(platelen == 7)
 				{
 					int curpos = 0;
 					foreach(PlateSegment s in Segments)
@@ -194,6 +197,8 @@ namespace Recar2.Controls.Stencils
 								return false;
 							curpos++;
 						}
+					if(curpos != plate.Length)
+						return false;
 				}
 				else return false;
 				return true;

@@ -152,8 +152,8 @@ namespace Recar2.Controls.Stencils
     }
 
     /// <summary>
-    /// Null plate or null Segments fail. Only lengths 6 and 8 are checked. A plate longer than the
-    /// layout still passes once every layout position has matched.
+    /// Null plate or null Segments fail. Only lengths 6, 7 and 8 are checked; a 7- or 8-character
+    /// plate must match the whole layout, dashes included, with no character left over.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -191,8 +191,9 @@ namespace Recar2.Controls.Stencils
 
             break;
           }
-          // An eight-character plate is taken to include the dashes, so dash segments are matched
-          // too and need '-' or '#' at their positions.
+          // A seven- or eight-character plate is taken to include the dashes, so dash segments are
+          // matched too and need '-' or '#' at their positions.
+          case 7:
           case 8:
           {
             int pos = 0;
@@ -212,6 +213,11 @@ namespace Recar2.Controls.Stencils
 
                 pos++;
               }
+            }
+
+            if (pos != plate.Length)
+            {
+              return false;
             }
 
             break;

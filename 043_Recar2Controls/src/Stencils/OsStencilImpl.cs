@@ -83,8 +83,9 @@ namespace Recar2.Controls.Stencils
             LetterSize = parameters.LetterSize;
             Segments = parameters.Segments;
 
-            // GetCharPositions reads Segments and BackgroundBrush, so both must be assigned above
-            // this call. Properties assigned after it do not affect the layout built here.
+            // GetCharPositions reads Segments, BackgroundBrush and IsRightRegionLine, so all must be
+            // assigned above this call. Properties assigned after it do not affect the layout.
+            IsRightRegionLine = parameters.IsRightRegionLine;
             _charPositions = GetCharPositions();
             // Built from Segments alone. For segments (1,'X'), (3,'9'), (2,'X') the sample is
             // "X999XX".
@@ -96,7 +97,6 @@ namespace Recar2.Controls.Stencils
             FlagOsYellowBrush = parameters.FlagOsYellowBrush;
 
             IsRSOGlyphs = parameters.IsRSOGlyphs;
-            IsRightRegionLine = parameters.IsRightRegionLine;
         }
 
         /// <summary>
@@ -129,17 +129,16 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// A plate is valid only at length 6 or 8, and only when Segments is set. A null plate or
-        /// null Segments gives false. Leftover plate characters beyond the segments are not
-        /// rejected.
+        /// A plate is valid only when Segments is set and no plate character is left over beyond
+        /// the segments. A null plate or null Segments gives false.
         /// </summary>
         public override bool Validate(string plate)
         {
             if (Segments != null && plate != null)
             {
-                // At length 6, separator segments are skipped, so the plate is matched as letters
-                // and digits only.
-                if (plate.Length == 6)
+                // At any length but 8, separator segments are skipped, so the plate is matched as
+                // letters and digits only.
+                if (plate.Length != 8)
                 {
                     int i = 0;
                     foreach (var segment in Segments)
@@ -165,8 +164,13 @@ namespace Recar2.Controls.Stencils
                             }
                         }
                     }
+
+                    if (i != plate.Length)
+                    {
+                        return false;
+                    }
                 }
-                else if (plate.Length == 8)
+                else
                 {
                     int i = 0;
                     foreach (var segment in Segments)
@@ -186,10 +190,11 @@ namespace Recar2.Controls.Stencils
                             i++;
                         }
                     }
-                }
-                else
-                {
-                    return false;
+
+                    if (i != plate.Length)
+                    {
+                        return false;
+                    }
                 }
 
                 return true;
@@ -483,16 +488,15 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// All three shapes here use borderBrush; the two background brush parameters are not used
-        /// in this method.
+        /// The outer shape uses borderBrush; the main and region panels use their background brushes.
         /// </summary>
         protected static void RenderBorderWithRightRegionSeparator(
                 Graphics gx,
                 Brush borderBrush, Brush mainBackgroundBrush, Brush regionBackgroundBrush)
         {
             FillRoundedRectangle(gx, borderBrush, DefaultPaintRectF, OuterRoundingRadius);
-            FillRoundedRectangle(gx, borderBrush, new RectangleF(BorderSize, BorderSize, RegionRightMainPartWidth, 29.6f), InnerRoundingRadius);
-            FillRoundedRectangle(gx, borderBrush, new RectangleF(RegionRightRegionLeftOffset, BorderSize, RegionRightRegionWidth, 29.6f), InnerRoundingRadius);
+            FillRoundedRectangle(gx, mainBackgroundBrush, new RectangleF(BorderSize, BorderSize, RegionRightMainPartWidth, 29.6f), InnerRoundingRadius);
+            FillRoundedRectangle(gx, regionBackgroundBrush, new RectangleF(RegionRightRegionLeftOffset, BorderSize, RegionRightRegionWidth, 29.6f), InnerRoundingRadius);
         }
 
         /// <summary>

@@ -153,11 +153,12 @@ namespace Recar2.Controls.Stencils {
 
         public override bool Validate(string plate) {
             if (this.Segments != null && plate != null) {
-                // With 6 characters, '-' segments are skipped and the input is compared against
-                // the other segments only. With 8 characters, every segment, dashes included,
-                // takes a position. For example, the 1+2+3 layout sums to 6 characters, so it is
-                // accepted only with a length of 6. Any other length is rejected.
-                if (plate.Length == 6) {
+                // With the non-dash total length, '-' segments are skipped and the input is
+                // compared against the other segments only. With the full total length, every
+                // segment, dashes included, takes a position. For example, the 1+2+3 layout sums to
+                // 6 characters, so it is accepted only with a length of 6. Any other length is
+                // rejected.
+                if (plate.Length == this.Segments.Where(s => s.Type != '-').Sum(s => s.Length)) {
                     int index = 0;
                     foreach (var segment in this.Segments) {
                         if (segment.Type == '-') {
@@ -174,7 +175,7 @@ namespace Recar2.Controls.Stencils {
                         }
                     }
                 }
-                else if (plate.Length == 8) {
+                else if (plate.Length == this.Segments.Sum(s => s.Length)) {
                     int index = 0;
                     foreach (var segment in this.Segments) {
                         for (int j = 0; j < segment.Length; j++) {
@@ -191,8 +192,8 @@ namespace Recar2.Controls.Stencils {
                 else {
                     return false;
                 }
-                // Leftover characters are never checked. A 6-character plate against a 5-character
-                // layout still passes the loop and returns true here.
+                // The length checks above ensure that every character has been compared against
+                // a segment position.
                 return true;
             }
             return false;

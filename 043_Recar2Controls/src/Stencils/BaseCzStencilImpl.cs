@@ -572,8 +572,9 @@ internal class BaseCzStencilImpl : BaseCzStencil
                     // A short plate leaves trailing slots empty instead of throwing.
                     if (numberIndex < plate.Length && _charPositions.Length >= positionIndex + 1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[numberIndex++], _charPositions[positionIndex++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[numberIndex++], _charPositions[positionIndex]);
                     }
+                    positionIndex++;
                 }
             }
             else

@@ -419,8 +419,9 @@ namespace Recar2.Controls.Stencils
                         // plate draws a prefix and no error is raised.
                         if (j < plate.Length && _charPositions!.Length >= kp + 1)
                         {
-                            RenderGlyph(gx, ForegroundBrush!, plate[j++], _charPositions![kp++]);
+                            RenderGlyph(gx, ForegroundBrush!, plate[j++], _charPositions![kp]);
                         }
+                        kp++;
                     }
             }
         }

@@ -417,7 +417,8 @@ internal class IsrStencilImpl : BaseIsrStencil {
                 {
                     // Extra plate characters are dropped and missing ones leave their slots empty.
                     if (i < plate.Length && _charPositions.Length >= index + 1)
-                        RenderGlyph(gx, ForegroundBrush, plate[i++], _charPositions[index++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[i++], _charPositions[index]);
+                    index++;
                 }
             }
        

@@ -490,8 +490,9 @@ internal class LvStencilImpl : BaseLvStencil
                 {
                     if (plateIndex < plate.Length && _charPositions!.Length >= index + 1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[plateIndex++], _charPositions[index++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[plateIndex++], _charPositions[index]);
                     }
+                    index++;
                 }
             }
         }

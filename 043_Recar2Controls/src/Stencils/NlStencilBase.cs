@@ -412,7 +412,8 @@ namespace Recar2.Controls.Stencils
 						// Stops silently when the plate is shorter than the stencil or positions
 						// run out, leaving the rest blank.
 						if(curPlateIndex < plate.Length && _charPositions.Length >= curPositionIndex + 1)
-							RenderGlyph(gx, ForegroundBrush, plate[curPlateIndex++], _charPositions[curPositionIndex++]);
+							RenderGlyph(gx, ForegroundBrush, plate[curPlateIndex++], _charPositions[curPositionIndex]);
+						curPositionIndex++;
 					}
 				}
 			}

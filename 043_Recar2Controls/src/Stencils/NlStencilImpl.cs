@@ -844,8 +844,9 @@ namespace Recar2.Controls.Stencils
             if (curPos < plate.Length && _charPositions.Length >= gIndex + 1)
             {
 
-              RenderGlyph(gx, ForegroundBrush, plate[curPos++], _charPositions[gIndex++]);
+              RenderGlyph(gx, ForegroundBrush, plate[curPos++], _charPositions[gIndex]);
             }
+            gIndex++;
           }
         }
       }

@@ -254,7 +254,8 @@ internal class BaseKsStencilImpl : BaseKsStencil
     }
 
     /// <summary>
-    /// Accepts only lengths 6 and 8; any other length, a null plate or null Segments gives false.
+    /// Accepts a plate that fills the segments exactly, with or without its dashes; a null plate or
+    /// null Segments gives false.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -262,9 +263,9 @@ internal class BaseKsStencilImpl : BaseKsStencil
         {
             switch (plate.Length)
             {
-                // A six-character plate is read without dashes, so dash segments are skipped; for
-                // the first layout, 2+3+2 digits and letters use exactly six characters.
-                case 6:
+                // A plate shorter or longer than the sample is read without dashes, so dash
+                // segments are skipped; for the first layout, 2+3+2 digits and letters use seven.
+                default:
                 {
                     var plateIdx = 0;
                     foreach (var segment in Segments)
@@ -280,14 +281,13 @@ internal class BaseKsStencilImpl : BaseKsStencil
                         }
                     }
 
-                    // Leftover characters past the last segment are not checked, so a length of 6
-                    // or 8 is the only limit on extras.
+                    if (plateIdx != plate.Length) return false;
                     break;
                 }
-                // An eight-character plate must carry its dashes, so every segment, dash ones
+                // A plate as long as the sample must carry its dashes, so every segment, dash ones
                 // included, uses a character; for example "12-AB-345" style layouts with 2+1+2+1+3
                 // need nine, while 3+1+2+1+3 needs ten.
-                case 8:
+                case var length when length == SamplePlate.Length:
                 {
                     var plateIdx = 0;
                     foreach (var segment in Segments)
@@ -300,10 +300,9 @@ internal class BaseKsStencilImpl : BaseKsStencil
                         }
                     }
 
+                    if (plateIdx != plate.Length) return false;
                     break;
                 }
-                default:
-                    return false;
             }
 
             return true;
@@ -655,7 +654,8 @@ internal class BaseKsStencilImpl : BaseKsStencil
                     // Stops drawing when the text runs out or there are no positions left, so
                     // short or over-long input draws only what fits.
                     if (pIdx < plate.Length && _charPositions.Length >= sIdx + 1)
-                        RenderGlyph(gx, ForegroundBrush, plate[pIdx++], _charPositions[sIdx++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[pIdx++], _charPositions[sIdx]);
+                    sIdx++;
                 }
             }
         }

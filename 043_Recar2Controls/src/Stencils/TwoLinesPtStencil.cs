@@ -414,7 +414,8 @@ namespace Recar2.Controls.Stencils
                         // A short plate leaves the remaining boxes empty. Extra characters are
                         // ignored.
                         if (p < plate.Length && _charPositions.Length >= c + 1)
-                            RenderGlyph(gx, ForegroundBrush, plate[p++], _charPositions[c++]);
+                            RenderGlyph(gx, ForegroundBrush, plate[p++], _charPositions[c]);
+                        c++;
                     }
                 }
             }

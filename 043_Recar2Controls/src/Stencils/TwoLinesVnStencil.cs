@@ -470,8 +470,9 @@ namespace Recar2.Controls.Stencils
 					{
 						if (charIndex < plate.Length && _charPositions.Length >= glyphIndex + 1)
 						{
-							RenderGlyph(gx, ForegroundBrush, plate[charIndex++], _charPositions[glyphIndex++]);
+							RenderGlyph(gx, ForegroundBrush, plate[charIndex++], _charPositions[glyphIndex]);
 						}
+						glyphIndex++;
 					}
 				}
 			}

@@ -421,12 +421,12 @@ internal class UaStencilImpl : BaseUaStencil {
                 }
                 else {
                     for (int i = 0; i < segment.Length; i++) {
+                        // Slots past the end of short text are left empty, and pos still
+                        // advances over them, so a later dash segment keeps its own rectangle.
                         if (index < plate.Length) {
-                            // Slots past the end of short text are left empty, but pos is not
-                            // advanced for them, so any later dash segment uses the next unused
-                            // rectangle.
-                            RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[pos++]);
+                            RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[pos]);
                         }
+                        pos++;
                     }
                 }
             }

@@ -727,7 +727,7 @@ internal class UzStencilImpl : BaseUzStencil
                         if (index < plate.Length && _charPositions.Length >= characters + 1)
                         {
                             ForegroundBrush = UzStencilParameters.BlueForegroundBrush;
-                            RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[characters++]);
+                            RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[characters]);
                         }
                     }
                     else
@@ -735,9 +735,10 @@ internal class UzStencilImpl : BaseUzStencil
                         if (index < plate.Length && _charPositions.Length >= characters + 1)
                         {
                             ForegroundBrush = UzStencilParameters.BlackForegroundBrush;
-                            RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[characters++]);
+                            RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[characters]);
                         }
                     }
+                    characters++;
                 }
             }
             else
@@ -745,7 +746,8 @@ internal class UzStencilImpl : BaseUzStencil
                 for (int i = 0; i < s.Length; i++)
                 {
                     if (index < plate.Length && _charPositions.Length >= characters + 1)
-                        RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[characters++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[index++], _charPositions[characters]);
+                    characters++;
                 }
             }
         }

@@ -104,8 +104,7 @@ internal class TwoLinesAmStencilImpl : TwoLinesAmStencil
 	}
 
 	/// <summary>
-	/// Follows the same length rules as the one-line stencil: 6 characters skip dash segments, and
-	/// 8 characters must match all segments.
+	/// 6 characters skip dash segments; 7 or 8 characters must match all segments exactly.
 	/// </summary>
 	public override bool Validate(string plate)
 	{
@@ -134,6 +133,7 @@ internal class TwoLinesAmStencilImpl : TwoLinesAmStencil
 					}
 					break;
 
+				case 7:
 				case 8:
 					{
 						int position = 0;
@@ -148,6 +148,8 @@ internal class TwoLinesAmStencilImpl : TwoLinesAmStencil
 								position++;
 							}
 						}
+						if (position != plate.Length)
+							return false;
 					}
 					break;
 

@@ -81,6 +81,7 @@ namespace Recar2.Controls.Stencils
                 switch (plate.Length)
                 {
                     case 6:
+                    case 7:
                         int i2 = 0;
                         foreach (var segment in this.Segments)
                         {
@@ -103,6 +104,11 @@ namespace Recar2.Controls.Stencils
                             }
                         }
 
+                        if (i2 != plate.Length)
+                        {
+                            return false;
+                        }
+
                         break;
 
                     case 8:
@@ -123,6 +129,11 @@ namespace Recar2.Controls.Stencils
 
                                 ++i;
                             }
+                        }
+
+                        if (i != plate.Length)
+                        {
+                            return false;
                         }
 
                         break;

@@ -126,8 +126,8 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Checks a 6 or 8 character plate against the pattern; the two-line pattern has 8
-        /// positions including the dash.
+        /// Checks a 6 or 7 character plate without dashes, or an 8 character plate with them, against
+        /// the pattern; the two-line pattern has 8 positions including the dash.
         /// </summary>
         public override bool Validate( string plate )
         {
@@ -137,6 +137,7 @@ namespace Recar2.Controls.Stencils
             switch ( plate.Length )
             {
                 case 6:
+                case 7:
                 {
                     var index = 0;
 
@@ -344,9 +345,9 @@ namespace Recar2.Controls.Stencils
                             {
                                 RenderGlyph(gx, ForegroundBrush, plate[pcIndex], _charPositions[segmentsIndex]);
                                 pcIndex++;
-                                segmentsIndex++;
                             }
                         }
+                        segmentsIndex++;
                     }
                 }
             }

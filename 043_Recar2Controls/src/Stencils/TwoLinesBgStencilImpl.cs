@@ -285,9 +285,9 @@ namespace Recar2.Controls.Stencils
             // A null segment list, or an empty or null plate, is always invalid.
             if (Segments == null || string.IsNullOrEmpty(plate)) return false;
 
-            // Only 6- and 8-character input is checked. For length 6, dash segments are skipped,
-            // so the input must omit dashes; for length 8, every segment, including dashes,
-            // consumes input characters.
+            // Only 6-, 7- and 8-character input is checked. For length 6, dash segments are skipped,
+            // so the input must omit dashes; for lengths 7 and 8, every segment, including dashes,
+            // consumes input characters, and the input must end with the last segment.
             switch (plate.Length)
             {
                 case 6:
@@ -319,6 +319,7 @@ namespace Recar2.Controls.Stencils
                     // Input characters left over after all segments are used are not checked, so a
                     // longer input can still pass if its leading characters match.
                     break;
+                case 7:
                 case 8:
                     int loopIdx2 = 0;
 
@@ -338,6 +339,11 @@ namespace Recar2.Controls.Stencils
 
                             ++loopIdx2;
                         }
+                    }
+
+                    if (loopIdx2 != plate.Length)
+                    {
+                        return false;
                     }
 
                     break;

@@ -209,12 +209,12 @@ namespace Recar2.Controls.Stencils
 		/// <inheritdoc />
 		public override bool Validate(string plate)
 		{
-			// Only lengths 6 and 8 can pass; null plate or segments and any other length give
+			// Only lengths 7 and 8 can pass; null plate or segments and any other length give
 			// false.
 			if (Segments != null && plate != null) {
 				var plateTrim = plate;
-				// Six characters means the plate carries no dashes, so dash segments are skipped.
-				if (plateTrim.Length == 6) {
+				// Seven characters means the plate carries no dashes, so dash segments are skipped.
+				if (plateTrim.Length == 7) {
 					var pos = 0;
 					foreach (var segment in Segments) {
 						if (segment.Type != '-') {
@@ -431,8 +431,9 @@ namespace Recar2.Controls.Stencils
 						// Stops drawing when the input runs short or positions run out, so short
 						// or mismatched plates never index past the array.
 						if (pos < plate.Length && _charPositions.Length >= symbol + 1) {
-							RenderGlyph(gx, ForegroundBrush, plate[pos++], _charPositions[symbol++]);
+							RenderGlyph(gx, ForegroundBrush, plate[pos++], _charPositions[symbol]);
 						}
+						symbol++;
 					}
 				}
 			}

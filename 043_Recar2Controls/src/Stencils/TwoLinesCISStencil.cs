@@ -62,8 +62,7 @@ namespace Recar2.Controls.Stencils
                 plate.Length switch
                 {
                     6 => ValidateOneLine(plate),
-                    8 => ValidateTwoLines(plate),
-                    _ => false
+                    _ => ValidateTwoLines(plate)
                 };
 
         private bool ValidateOneLine(string plate)
@@ -100,7 +99,7 @@ namespace Recar2.Controls.Stencils
                     plateIndex++;
                 }
             }
-            return true;
+            return plateIndex == plate.Length;
         }
 
         private string GetSamplePlate()

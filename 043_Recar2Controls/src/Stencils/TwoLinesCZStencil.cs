@@ -117,9 +117,10 @@ namespace Recar2.Controls.Stencils {
             return false;
          }
 
-         // Six characters means the text was entered without dashes, so dash segments are skipped
-         // and only letter and digit positions are checked.
-         if (plate.Length == 6)
+         // Six characters, or as many as the letter and digit positions, means the text was entered
+         // without dashes, so dash segments are skipped and only letter and digit positions are
+         // checked.
+         if (plate.Length == 6 || plate.Length == SamplePlate.Replace("-", "").Length)
          {
             var x = 0;
             foreach (var s in Segments) {
@@ -164,7 +165,7 @@ namespace Recar2.Controls.Stencils {
                }
             }
 
-            return true;
+            return x == plate.Length;
          }
 
          return false;

@@ -141,14 +141,14 @@ namespace Recar2.Controls.Stencils
         /// <inheritdoc/>
         public override bool Validate(string plate)
         {
-            // The same length 6 / 8 rules as the one-line stencil: 2+3+3 accepts 8 characters and
-            // 2+4 and 2+5 accept only 8 with all positions checked on the 2+4 and 2+5 the first 6
-            // or 7.
+            // Length 6, 7 and 8 rules: 2+3+3 accepts 8 characters, 2+4 accepts 6 and 2+5 accepts
+            // 7, with all positions checked and no characters left over.
             if (Segments != null && plate != null)
             {
                 switch (plate.Length)
                 {
                     case 6:
+                    case 7:
                         {
                             var plateIndex = 0;
                             foreach (var segment in Segments)
@@ -171,6 +171,11 @@ namespace Recar2.Controls.Stencils
                                     }
                                 }
                             }
+
+                            if (plateIndex != plate.Length)
+                            {
+                                return false;
+                            }
                         }
                         break;
                     case 8:
@@ -192,6 +197,11 @@ namespace Recar2.Controls.Stencils
 
                                     plateIndex++;
                                 }
+                            }
+
+                            if (plateIndex != plate.Length)
+                            {
+                                return false;
                             }
                         }
                         break;

@@ -167,8 +167,11 @@ namespace Recar2.Controls.Stencils
                 case 'X':
                     return char.IsLetter(plateSymbol);
 
-                // Any type other than '-', '9' or 'X' never matches, so a segment of such a type
-                // makes Validate fail for lengths 6 and 8.
+                case '#':
+                    return char.IsLetter(plateSymbol) || char.IsNumber(plateSymbol);
+
+                // Any type other than '-', '9', 'X' or '#' never matches, so a segment of such a type
+                // makes Validate fail.
                 default:
                     return false;
             }
@@ -186,8 +189,8 @@ namespace Recar2.Controls.Stencils
             if (Segments is null || plate is null)
                 return false;
 
-            // Only plates of 6 or 8 characters can pass. Any other length fails even if it fits
-            // the segments.
+            // A plate of 6 characters is compared without dashes; any other length must match
+            // every segment exactly.
             switch (plate.Length)
             {
                 // For length 6 the dash segments are skipped, so the plate is compared without its
@@ -208,9 +211,9 @@ namespace Recar2.Controls.Stencils
                                 p1++;
                             }
                     return true;
-                // For length 8 every segment, dashes included, must line up with the plate
-                // character by character.
-                case 8:
+                // For any other length every segment, dashes included, must line up with the
+                // plate character by character, with no characters left over.
+                default:
                     {
                         var p = 0;
                         foreach (var segment in Segments)
@@ -224,10 +227,8 @@ namespace Recar2.Controls.Stencils
                                 p++;
                             }
                         }
-                        return true;
+                        return p == plate.Length;
                     }
-                default:
-                    return false;
             }
         }
         #endregion

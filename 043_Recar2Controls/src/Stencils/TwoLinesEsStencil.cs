@@ -140,11 +140,11 @@ namespace Recar2.Controls.Stencils
         /// <inheritdoc/>
         public override bool Validate(string plate)
         {
-            // A plate is accepted only at 6 or 8 characters; every other length is rejected below.
+            // A plate is accepted only at 6, 7 or 8 characters; every other length is rejected below.
             if (Segments == null || plate == null) return false;
 
-            // 6 characters are checked against the pattern with dash segments removed, and 8
-            // characters against the full pattern, dashes included.
+            // 6 characters are checked against the pattern with dash segments removed, and 7 or 8
+            // characters against the full pattern, dashes included, with none left over.
             switch (plate.Length)
             {
                 // У нас два номера
@@ -173,6 +173,7 @@ namespace Recar2.Controls.Stencils
                     }
 
                 // Один номер
+                case 7:
                 case 8:
                     {
                         int i = 0;
@@ -189,6 +190,7 @@ namespace Recar2.Controls.Stencils
                                 i++;
                             }
                         }
+                        if (i != plate.Length) return false;
                         break;
                     }
 

@@ -300,11 +300,14 @@ namespace Recar2.Controls.Stencils
                 // Основная подложка.
                 RenderBorderBackground(gx, BorderBrush);
                 RenderMainPartBackground(gx, BackgroundBrush);
-                // The blue band on the left, 14 units wide, covers the full inner height.
-                gx.FillPath(FlagBackgroundBrush, FlagRects[0]);
+                if (IsEuFlagPresent)
+                {
+                    // The blue band on the left, 14 units wide, covers the full inner height.
+                    gx.FillPath(FlagBackgroundBrush, FlagRects[0]);
 
-                // The stars and the letters are painted over the band, so they must come after it.
-                gx.FillPath(Brushes.White, FlagForegroundPath);
+                    // The stars and the letters are painted over the band, so they must come after it.
+                    gx.FillPath(Brushes.White, FlagForegroundPath);
+                }
             }
             else
             {

@@ -195,8 +195,10 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
             var tmp = 0;
             switch (l)
             {
-                // A six-character plate is checked as having dashes left out, so dash segments are
-                // skipped. Example: segments 2x'9', '-', 3x'X' accept "12ABC".
+                // A four- to six-character plate is checked as having dashes left out, so dash segments
+                // are skipped. Example: segments 2x'9', '-', 3x'X' accept "12ABC".
+                case 4:
+                case 5:
                 case 6:
                     // need to skip dashes
                     tmp = 0;
@@ -221,9 +223,13 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
                             ++tmp;
                         }
                     }
+                    if (tmp != plate.Length)
+                    {
+                        return false;
+                    }
                     break;
-                // Eight characters are compared against every segment, dashes included. Extra
-                // characters beyond the segments are not rejected.
+                // Eight characters are compared against every segment, dashes included, with none
+                // left over.
                 case 8:
                     tmp = 0;
                     foreach (var s in Segments)
@@ -242,6 +248,10 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
 
                             ++tmp;
                         }
+                    }
+                    if (tmp != plate.Length)
+                    {
+                        return false;
                     }
                     break;
                 default:
@@ -457,8 +467,11 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
         {
             RenderBorderBackground(gx, BorderBrush);
             RenderMainPartBackground(gx, BackgroundBrush);
-            gx.FillPath(FlagBackgroundBrush, FlagRects[0]);
-            gx.FillPath(Brushes.White, FlagForegroundPath);
+            if (IsEuFlagPresent)
+            {
+                gx.FillPath(FlagBackgroundBrush, FlagRects[0]);
+                gx.FillPath(Brushes.White, FlagForegroundPath);
+            }
         }
         else
         {

@@ -200,8 +200,8 @@ internal class TwoLinesFrStencil : BaseTwoLinesFrStencil
     }
 
     /// <summary>
-    /// Six characters are checked against non-dash segments, eight against every position; this
-    /// template has seven positions, so an eight-character plate passes once its first seven match.
+    /// Six characters are checked against non-dash segments, seven or eight against every position;
+    /// the plate must then hold exactly as many characters as the template has positions.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -230,6 +230,7 @@ internal class TwoLinesFrStencil : BaseTwoLinesFrStencil
 
                         break;
                     }
+                case 7:
                 case 8:
                     {
                         var index = 0;
@@ -243,6 +244,8 @@ internal class TwoLinesFrStencil : BaseTwoLinesFrStencil
                                 index++;
                             }
                         }
+
+                        if (index != plate.Length) return false;
 
                         break;
                     }

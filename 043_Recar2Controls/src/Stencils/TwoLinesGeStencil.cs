@@ -176,10 +176,10 @@ internal class TwoLinesGeStencil : BaseTwoLinesGeStencil
     }
 
     /// <summary>
-    /// Only lengths 6 and 8 are accepted, and anything else returns false. A length of 6 is checked
-    /// as the plate without its dashes, skipping dash segments. A length of 8 is checked as the
-    /// plate with its dashes, so every segment takes part, dashes included. Characters left over
-    /// after the last segment are never checked.
+    /// Only lengths 6 to 9 are accepted, and anything else returns false. A length of 6 or 7 is
+    /// checked as the plate without its dashes, skipping dash segments. A length of 8 or 9 is
+    /// checked as the plate with its dashes, so every segment takes part, dashes included. No
+    /// characters may be left over after the last segment.
     /// </summary>
     public override bool Validate(string? plate)
     {
@@ -188,6 +188,7 @@ internal class TwoLinesGeStencil : BaseTwoLinesGeStencil
             switch (plate.Length)
             {
                 case 6:
+                case 7:
                     var i = 0;
                     foreach (var s in Segments)
                     {
@@ -208,9 +209,10 @@ internal class TwoLinesGeStencil : BaseTwoLinesGeStencil
                             i++;
                         }
                     }
-                    return true;
+                    return i == plate.Length;
 
                 case 8:
+                case 9:
                     var ii = 0;
                     foreach (var s in Segments)
                     {
@@ -227,7 +229,7 @@ internal class TwoLinesGeStencil : BaseTwoLinesGeStencil
                             ii++;
                         }
                     }
-                    return true;
+                    return ii == plate.Length;
             }
         }
         return false;
@@ -458,8 +460,9 @@ internal class TwoLinesGeStencil : BaseTwoLinesGeStencil
                 {
                     if (plateSymbolIndex < plate.Length && _charPositions.Length >= resultCountSymbols + 1)
                     {
-                        RenderGlyph(gx, ForegroundBrush, plate[plateSymbolIndex++], _charPositions[resultCountSymbols++]);
+                        RenderGlyph(gx, ForegroundBrush, plate[plateSymbolIndex++], _charPositions[resultCountSymbols]);
                     }
+                    resultCountSymbols++;
                 }
             }
         }

@@ -193,6 +193,8 @@ internal class TwoLinesGrStencilImpl : TwoLinesGrStencil
                         j++;
                     }
                 }
+                if (j != plate.Length)
+                    return false;
                 break;
             }
             default:

@@ -123,9 +123,9 @@ internal class TwoLinesHkStencilImpl : TwoLinesHkStencil {
             return false;
         }
 
-        // A six-character plate is compared against the non-dash segments only. For example,
-        // "AB1234" checks against the 2X+4x9 shape.
-        if (plate.Length == 6) {
+        // A plate of four to six characters is compared against the non-dash segments only. For
+        // example, "AB1234" checks against the 2X+4x9 shape.
+        if (plate.Length >= 4 && plate.Length <= 6) {
 
             int iter = 0;
 
@@ -154,6 +154,10 @@ internal class TwoLinesHkStencilImpl : TwoLinesHkStencil {
 
 
             }// foreach
+
+            if (iter != plate.Length) {
+                return false;
+            }
         }
         else if (plate.Length == 8) {
 
@@ -175,10 +179,14 @@ internal class TwoLinesHkStencilImpl : TwoLinesHkStencil {
                 }
 
             }// foreach
+
+            if (iter != plate.Length) {
+                return false;
+            }
         }
         else {
 
-            // Only lengths 6 and 8 are accepted.
+            // Only lengths 4 to 6 and 8 are accepted.
             return false;
         }
 

@@ -175,7 +175,7 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// Only 6- or 8-character input can pass; every other length returns false.
+        /// Only 6-, 7- or 8-character input can pass; every other length returns false.
         /// </summary>
         public override bool Validate(string plate)
         {
@@ -214,7 +214,9 @@ namespace Recar2.Controls.Stencils
                         return true;
                     }
 
-                // With 8 characters every segment is checked, '-' slots included.
+                // With 7 or 8 characters every segment is checked, '-' slots included, and no
+                // characters may be left over.
+                case 7:
                 case 8:
                     {
                         var plateIndex = 0;
@@ -233,7 +235,7 @@ namespace Recar2.Controls.Stencils
                             }
                         }
 
-                        return true;
+                        return plateIndex == plate.Length;
                     }
             }
 

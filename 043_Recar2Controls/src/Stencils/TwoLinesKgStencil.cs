@@ -198,10 +198,10 @@ namespace Recar2.Controls.Stencils
       }
 
       /// <summary>
-      /// Accepts only plate text of length 6 or 8; null text or null Segments also fail. With
-      /// length 6, '-' segments are skipped and use no characters. With length 8, every segment is
-      /// matched, dashes included. The result is true once every segment position has matched.
-      /// Characters past the last segment are not examined.
+      /// Accepts only plate text of length 6, 7 or 8; null text or null Segments also fail. With
+      /// length 6, '-' segments are skipped and use no characters. With length 7 or 8, every
+      /// segment is matched, dashes included. The result is true once every segment position has
+      /// matched and no characters are left past the last segment.
       /// </summary>
       public override bool Validate(string plate)
       {
@@ -228,9 +228,13 @@ namespace Recar2.Controls.Stencils
                            i++;
                         }
                      }
+
+                     if (i != plate.Length)
+                        return false;
                   }
                   return true;
 
+               case 7:
                case 8:
                   {
                      int i = 0;
@@ -247,6 +251,9 @@ namespace Recar2.Controls.Stencils
                            i++;
                         }
                      }
+
+                     if (i != plate.Length)
+                        return false;
                   }
                   return true;
 

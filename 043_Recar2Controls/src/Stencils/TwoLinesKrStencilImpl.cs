@@ -75,6 +75,7 @@ internal class TwoLinesKrStencilImpl : TwoLinesKrStencil
             switch (plate.Length)
             {
                 case 6:
+                case 7:
                     {
                         int plateIndex = 0;
                         foreach (PlateSegment segment in Segments)
@@ -106,7 +107,7 @@ internal class TwoLinesKrStencilImpl : TwoLinesKrStencil
                                 ++plateIndex;
                             }
                         }
-                        return true;
+                        return plateIndex == plate.Length;
                     }
             }
         }

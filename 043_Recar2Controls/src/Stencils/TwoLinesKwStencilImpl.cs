@@ -86,8 +86,8 @@ namespace Recar2.Controls.Stencils
         }
 
         /// <summary>
-        /// A plate is accepted with dashes (8 chars) or without them (6 chars); any other length
-        /// fails before the segments are walked.
+        /// A plate is accepted with dashes (all segment lengths) or without them (non-dash segment
+        /// lengths); any other length fails before the segments are walked.
         /// </summary>
         public override bool Validate(string plate)
         {
@@ -96,24 +96,27 @@ namespace Recar2.Controls.Stencils
                 return false;
             }
 
+            string layout = GetSamplePlate();
+
             bool skipDashes;
-            switch (plate.Length)
+            if (plate.Length == layout.Length)
             {
-                case 8:
-                    skipDashes = false;
-                    break;
-                case 6:
-                    skipDashes = true;
-                    break;
-                default:
-                    return false;
+                skipDashes = false;
+            }
+            else if (plate.Length == layout.Replace("-", "").Length)
+            {
+                skipDashes = true;
+            }
+            else
+            {
+                return false;
             }
 
             int index = 0;
             foreach (var segment in Segments)
             {
-                // In the 6-char form dash segments take no positions in the plate string, so they
-                // are skipped rather than matched.
+                // In the form without dashes dash segments take no positions in the plate string, so
+                // they are skipped rather than matched.
                 if (skipDashes && segment.Type == '-')
                 {
                     continue;
@@ -122,8 +125,8 @@ namespace Recar2.Controls.Stencils
                 for (int i = 0; i < segment.Length; i++)
                 {
                     // The index check stops a read past the end when the segment lengths add up to
-                    // more than the plate length. Characters left over after the last segment are
-                    // not rejected.
+                    // more than the plate length. The plate length was matched to the segments
+                    // above, so no characters are left over after the last segment.
                     if (index >= plate.Length || !MatchPosition(segment.Type, plate[index]))
                     {
                         return false;

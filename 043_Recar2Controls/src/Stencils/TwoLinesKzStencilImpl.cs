@@ -121,8 +121,8 @@ internal class TwoLinesKzStencilImpl : TwoLinesKzStencil
         };
 
     /// <summary>
-    /// A null plate or null Segments is invalid. Only lengths 6 and 8 are accepted, and any other
-    /// length is rejected.
+    /// A null plate or null Segments is invalid. Only lengths 6, 7 and 8 are accepted, and any
+    /// other length is rejected.
     /// </summary>
     public override bool Validate(string plate)
     {
@@ -147,11 +147,14 @@ internal class TwoLinesKzStencilImpl : TwoLinesKzStencil
                             }
                         }
                     }
+                    if (nexposition != plate.Length)
+                        return false;
                     break;
 
                 //8 символьный номер
+                case 7:
                 case 8:
-                    // An 8-character plate is checked against every segment, including '-' ones.
+                    // A 7- or 8-character plate is checked against every segment, including '-' ones.
                     // The dash positions must hold '-' or '#'.
                     var position = 0;
                     foreach (var segment in Segments)
@@ -163,14 +166,14 @@ internal class TwoLinesKzStencilImpl : TwoLinesKzStencil
                             position++;
                         }
                     }
+                    if (position != plate.Length)
+                        return false;
                     break;
 
                 default:
                     return false;
             }
 
-            // The plate is accepted even when the segments cover fewer characters than it has. Any
-            // extra characters are not checked.
             return true;
         }
 

@@ -45,6 +45,15 @@ namespace Recar2.Tests.DalledorVideo
 		}
 
 		[Fact]
+		public void PlusSignInTheCameraUriIsKeptInTheCredentials()
+		{
+			var connection = IPCameraConnectionConfiguration.FromUri(new Uri("rtsp://ad+min:pa+ss@127.0.0.1/stream"));
+
+			Assert.Equal("ad+min", connection.Username);
+			Assert.Equal("pa+ss", connection.Password);
+		}
+
+		[Fact]
 		public void ConnectionOverAnotherProtocolIsRefused()
 		{
 			var provider = new IPCameraSourceProvider();

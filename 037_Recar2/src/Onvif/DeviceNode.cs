@@ -69,14 +69,14 @@ namespace Recar2.Onvif
 
 			State = DeviceNodeState.Updating;
 
-			// Only the first probe address is used; the sidebar also matches devices by this same
-			// first address.
-			Address = DiscoveryResponse.ProbeMatch.Addresses[0];
-
-			var device = new OnvifDeviceEndpoint(Address, AccessCredentials);
-
 			try
 			{
+				// Only the first probe address is used; the sidebar also matches devices by this same
+				// first address.
+				Address = DiscoveryResponse.ProbeMatch.Addresses[0];
+
+				var device = new OnvifDeviceEndpoint(Address, AccessCredentials);
+
 				// The result is unused, but an unauthorized fault here still sends the node to
 				// AuthorizationRequired.
 				var dt = await device.GetSystemDateAndTimeAsync().ConfigureAwait(false);
@@ -141,10 +141,10 @@ namespace Recar2.Onvif
 		{
 			if (DiscoveryResponse.ProbeMatch.Scopes.Contains("onvif://www.onvif.org/Inview2016/"))
 			{
-				var uri = new Uri("http://" + Address.Host + "/onvif/snapshot/1/1");
-
 				try
 				{
+					var uri = new Uri("http://" + Address.Host + "/onvif/snapshot/1/1");
+
 					var snapshot = await TryDownloadSnapshotAsync(uri).ConfigureAwait(false);
 					UpdateSnapshot(_snapshot, snapshot);
 					SnapshotUpdated?.Invoke(this, EventArgs.Empty);

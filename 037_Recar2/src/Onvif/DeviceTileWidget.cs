@@ -94,7 +94,7 @@ namespace Recar2.Onvif
 				IsVisible = false
 			};
 
-			// Assumes discovery returned at least one address; an empty list throws here.
+			// The sidebar makes tiles only for responses with at least one address.
 			string hostName = deviceNode.DiscoveryResponse.ProbeMatch.Addresses[0].Host;
 			// The display name is appended after four spaces only when non-blank, so a camera
 			// without name scopes shows just its host.

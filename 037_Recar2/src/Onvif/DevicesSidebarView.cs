@@ -85,6 +85,10 @@ namespace Recar2.Onvif
 
 		private void OnDeviceDiscovered(DiscoveredDeviceResponse response)
 		{
+			// A response without addresses names no device service to reach, so it gets no tile.
+			if (response.ProbeMatch.Addresses.Count == 0)
+				return;
+
 			// A device already listed under the same first address is only marked as found, so
 			// repeated discovery never duplicates a tile.
 			for (int i = 0; i < _devices.Count; i++)

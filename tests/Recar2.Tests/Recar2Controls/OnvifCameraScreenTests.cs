@@ -68,5 +68,15 @@ namespace Recar2.Tests.Recar2Controls
 				Assert.Equal("rtsp://admin:secret@127.0.0.1:" + camera.RtspPort + "/main", node.GetStreamUri());
 			}
 		}
+
+		[Fact]
+		public void ACameraAnsweringWithoutAnAddressEndsInError()
+		{
+			var match = new ProbeMatch(new EndpointReference("urn:uuid:7"), new string[0], new Uri[0]);
+			var node = new DeviceNode { DiscoveryResponse = new DiscoveredDeviceResponse(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 3702), match) };
+			node.Update();
+			WaitFor(() => node.State != DeviceNodeState.Updating);
+			Assert.Equal(DeviceNodeState.Error, node.State);
+		}
 	}
 }

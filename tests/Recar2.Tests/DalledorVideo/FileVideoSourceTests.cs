@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -91,6 +92,32 @@ namespace Recar2.Tests.DalledorVideo
 			finally
 			{
 				File.Delete(path);
+			}
+		}
+
+		private sealed class RecordingFactory : IVideoFileFactory
+		{
+			private readonly DefaultVideoFileFactory _factory = new DefaultVideoFileFactory();
+			public VideoFile Last;
+			public IEnumerable<Type> SupportedMatrixTypes => _factory.SupportedMatrixTypes;
+			public IEnumerable<IImageMatrix> CreateSupportedMatrixes() => _factory.CreateSupportedMatrixes();
+			public VideoFile Create(string fullName, bool palettePresent) => Last = _factory.Create(fullName, palettePresent);
+		}
+
+		[Fact]
+		public void SetupPanelClosedWithoutApplyClosesTheFileItPreviewed()
+		{
+			using (var file = AviVideoFile.CreateFile(_path, 8, 4, BitCount.RGB24))
+				file.AddFrame(Frame(0));
+
+			var factory = new RecordingFactory();
+			using (var source = new FileVideoSource(new DefaultVideoFileFactory()) { FullName = _path })
+			using (var form = new SingleControlSetupForm(new FileVideoSetupControl(source, factory)))
+			{
+				form.Show();
+				Assert.True(factory.Last.IsOpen);
+				form.Close();
+				Assert.False(factory.Last.IsOpen);
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -74,6 +75,30 @@ namespace Recar2.Tests.DalledorUI
 			restored.LoadFromConfig(new MemoryStorageReader(storage));
 
 			Assert.Equal(10, restored.Value);
+		}
+
+		// A radio-button editor shows the setting's value before any click, and reads it back.
+		[Fact]
+		public void RadioButtonEditorReadsTheSettingsValueBeforeAnyClick()
+		{
+			var setting = new EnumSetting<DayOfWeek>("Day", "Day", SettingCategory.Default, false, DayOfWeek.Wednesday);
+			setting.SettingControlOptions = RadioButtonsControl<DayOfWeek>.CreateSettingControlOptions();
+			using (var editor = new RadioButtonsControl<DayOfWeek> { Setting = setting })
+			{
+				Assert.Equal(DayOfWeek.Wednesday, editor.Value);
+			}
+		}
+
+		// A time-span editor follows a range moved wholly above its old maximum.
+		[Fact]
+		public void TimeSpanEditorTakesARangeAboveItsOldMaximum()
+		{
+			var setting = new TimeSpanSetting("Wait", "Wait", SettingCategory.Default, "{0}", TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(5));
+			using (var editor = new TimeSpanSettingControl { Setting = setting })
+			{
+				setting.SetMinMax(TimeSpan.FromSeconds(20), TimeSpan.FromSeconds(30));
+				Assert.Equal(TimeSpan.FromSeconds(20), editor.Value);
+			}
 		}
 	}
 }

@@ -45,5 +45,21 @@ namespace Recar2.Tests.DalledorWidgets
 			child.IsVisible = false;
 			Assert.Same(root, locator.Locate(root, 15, 15));
 		}
+
+		[Fact]
+		public void HiddenOrDisabledWidgetMovedUnderAParentKeepsItsOwnState()
+		{
+			var root = Make(0, 0, 200, 100);
+			var hidden = Make(10, 10, 80, 80);
+			var disabled = Make(110, 10, 80, 80);
+			hidden.IsVisible = false;
+			disabled.IsEnabled = false;
+
+			hidden.Parent = root;
+			disabled.Parent = root;
+
+			Assert.False(hidden.IsEffectiveVisible);
+			Assert.False(disabled.IsEffectiveEnabled);
+		}
 	}
 }

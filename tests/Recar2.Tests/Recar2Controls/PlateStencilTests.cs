@@ -56,6 +56,36 @@ namespace Recar2.Tests.Recar2Controls
 			Assert.Null(StencilManager.ResolveStencilById("XX_ab_cde"));
 		}
 
+		[Fact]
+		public void NewBackgroundColourIsPainted()
+		{
+			// The plate keeps its 152:32 shape, so the top rows of a taller bitmap show the background.
+			using (var plateImage = new PlateImage { StencilId = "RU_N01_a000aa00", Number = "A123BC77", BackColor = Color.Red })
+			using (var image = new Bitmap(304, 100))
+			using (var g = Graphics.FromImage(image))
+			{
+				plateImage.Paint(g, new Rectangle(0, 0, image.Width, image.Height));
+				plateImage.BackColor = Color.Blue;
+				plateImage.Paint(g, new Rectangle(0, 0, image.Width, image.Height));
+				Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(150, 2).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void ClosedFormDisposesThePlateControl()
+		{
+			var control = new PlateControl();
+			using (var form = new System.Windows.Forms.Form())
+				form.Controls.Add(control);
+			Assert.True(control.IsDisposed);
+		}
+
+		[Fact]
+		public void QuestionMarkIsNotDrawnAsAnAsterisk()
+		{
+			Assert.NotEqual(GlyphFont.GetGlyph('*').PathPoints, GlyphFont.GetGlyph('?').PathPoints);
+		}
+
 		private static Bitmap Draw(string number)
 		{
 			using (var plateImage = new PlateImage())

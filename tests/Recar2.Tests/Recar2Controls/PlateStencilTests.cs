@@ -48,6 +48,30 @@ namespace Recar2.Tests.Recar2Controls
 			}
 		}
 
+		[Theory]
+		[InlineData("KS_N01_00000aa", "12", "12345AB")]
+		[InlineData("ISR_N01_0000000", "12", "1234567")]
+		[InlineData("NL_N01_00aaa0", "1", "12ABC3")]
+		public void PartlyTypedPlateKeepsItsDashesInPlace(string stencilId, string typed, string whole)
+		{
+			// Every glyph of the typed part, dashes included, sits where the whole plate draws it.
+			var stencil = StencilManager.ResolveStencilById(stencilId);
+			using (var background = DrawStencil(stencil, null))
+			using (var part = DrawStencil(stencil, typed))
+			using (var full = DrawStencil(stencil, whole))
+			{
+				int stray = 0;
+				for (int y = 0; y < part.Height; y++)
+					for (int x = 0; x < part.Width; x++)
+					{
+						var c = part.GetPixel(x, y);
+						if (c != background.GetPixel(x, y) && c != full.GetPixel(x, y))
+							stray++;
+					}
+				Assert.Equal(0, stray);
+			}
+		}
+
 		[Fact]
 		public void LprIdentifierFallsBackToItsLengthPattern()
 		{
@@ -97,6 +121,14 @@ namespace Recar2.Tests.Recar2Controls
 					plateImage.Paint(g, new Rectangle(0, 0, image.Width, image.Height));
 				return image;
 			}
+		}
+
+		private static Bitmap DrawStencil(IPlateControlStencil stencil, string number)
+		{
+			var image = new Bitmap(304, 64);
+			using (var g = Graphics.FromImage(image))
+				stencil.Draw(g, new Rectangle(0, 0, image.Width, image.Height), number);
+			return image;
 		}
 
 		private static int CountDark(Bitmap image)

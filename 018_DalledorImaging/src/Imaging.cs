@@ -355,9 +355,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
-                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
-                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
+                                int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -371,9 +371,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
-                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
-                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
+                                int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -392,9 +392,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
-                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
-                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
+                                int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);
@@ -409,9 +409,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0x7C00) >> 7) | ((s & 0x7000) >> 12);
-                                int g = ((s & 0x03e0) >> 2) | ((s & 0x0380) >> 7);
-                                int b = ((s & 0x001f) << 3) | ((s & 0x001c) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
+                                int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);
@@ -442,9 +442,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
-                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
-                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
+                                int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -458,9 +458,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
-                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
-                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
+                                int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                         }
@@ -479,9 +479,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
-                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
-                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
+                                int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);
@@ -496,9 +496,9 @@ namespace Dalledor.Imaging
                             while (i != iNext)
                             {
                                 var s = unchecked((ushort)br.ReadUInt16());
-                                int r = ((s & 0xF800) >> 8) | ((s & 0xE000) >> 13);
-                                int g = ((s & 0x07E0) >> 3) | ((s & 0x0600) >> 9);
-                                int b = ((s & 0x001F) << 3) | ((s & 0x001C) >> 2);
+                                int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
+                                int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
+                                int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
                                 data[i++] = unchecked((byte)((r * 4915) + (g * 9667) + (b * 1802) >> 14));
                             }
                             SkipBytes(stream, alignBytes);

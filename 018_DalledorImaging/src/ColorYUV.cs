@@ -20,11 +20,7 @@ namespace Dalledor.Imaging
 
         public static ColorYUV FromRGB(byte r, byte g, byte b)
         {
-            // U and V are often negative, so they are offset by 128 and clamped to the byte range. Example: pure
-            // red (255,0,0) gives Y of about 76.
-            return new ColorYUV((byte)(0.299 * r + 0.587 * g + 0.114 * b),
-                                PixelColorUtils.ClampToByteRange((int)(-0.14713 * r - 0.28886 * g + 0.436 * b + 128)),
-                                PixelColorUtils.ClampToByteRange((int)(0.615 * r - 0.51499 * g - 0.10001 * b + 128)));
+            return new ColorYUV(new Color24(r, g, b));
         }
 
         public ColorYUV(byte y, byte u, byte v)
@@ -41,7 +37,8 @@ namespace Dalledor.Imaging
             byte b = color.B;
 
             Y = (byte)(0.299 * r + 0.587 * g + 0.114 * b);
-            // The same formulas as FromRGB; keep both in step if one changes.
+            // U and V are often negative, so they are offset by 128 and clamped to the byte range. Example: pure
+            // red (255,0,0) gives Y of about 76.
             U = PixelColorUtils.ClampToByteRange((int)(-0.14713 * r - 0.28886 * g + 0.436 * b + 128));
             V = PixelColorUtils.ClampToByteRange((int)(0.615 * r - 0.51499 * g - 0.10001 * b + 128));
         }

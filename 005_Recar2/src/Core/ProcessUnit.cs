@@ -247,11 +247,8 @@ namespace Recar2.Core
         {
             if (!IsDisposed)
             {
-                // Taking the state out atomically means only one caller cancels it; the worker
-                // thread disposes it on exit, so it is not disposed here.
-                var threadState = Interlocked.Exchange(ref _threadState, null);
-                threadState?.Cancel();
-                threadState?.Thread.Join();
+                // The worker thread disposes its state on exit, so it is not disposed here.
+                CancelAndJoinThread();
 
                 _compositeAlgorithm.Dispose();
 
@@ -326,20 +323,25 @@ namespace Recar2.Core
         {
             if (IsStarted)
             {
-                // Exchange with null makes concurrent Stop or Dispose calls cancel and join the
-                // thread at most once between them.
-                var threadState = Interlocked.Exchange(ref _threadState, null);
-
-                if (threadState != null)
-                {
-                    threadState.Cancel();
-                    // Join waits for the worker to leave its loop and dispose the thread state, so
-                    // after Stop no frame is still being processed.
-                    threadState.Thread.Join();
-                }
+                CancelAndJoinThread();
 
                 BestAverageStage = ProcessUnitStage.Unknown;
                 IsStarted = false;
+            }
+        }
+
+        private void CancelAndJoinThread()
+        {
+            // Exchange with null makes concurrent Stop or Dispose calls cancel and join the
+            // thread at most once between them.
+            var threadState = Interlocked.Exchange(ref _threadState, null);
+
+            if (threadState != null)
+            {
+                threadState.Cancel();
+                // Join waits for the worker to leave its loop and dispose the thread state, so
+                // after Stop no frame is still being processed.
+                threadState.Thread.Join();
             }
         }
 

@@ -105,11 +105,11 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
         private OutputMediaStream? _outputMediaStream;
         private bool _started;
         /// <summary>
-        /// long.MinValue marks "no start timestamp yet"; PreparePacket then leaves timestamps
-        /// unshifted.
+        /// The one offset both timestamps are shifted by: the start DTS, or the start PTS when DTS
+        /// is unset. long.MinValue marks "no start timestamp yet"; PreparePacket then leaves
+        /// timestamps unshifted.
         /// </summary>
-        private long _startPTS;
-        private long _startDTS;
+        private long _startOffset;
 
         public event EventHandler? Started;
 
@@ -141,8 +141,7 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
 
             _inputMediaStream = stream;
             _stats = new StreamRecordingSessionStats();
-            _startDTS = long.MinValue;
-            _startPTS = long.MinValue;
+            _startOffset = long.MinValue;
 
             _factory = factory;
         }
@@ -226,18 +225,16 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
         {
             packet.StreamIndex = _outputMediaStream!.Index;
 
-            // Shifts both timestamps by one offset, the start DTS (or the start PTS when DTS is
-            // unset), so the recording starts at zero; unset timestamps are left alone.
-            var startOffset = _startDTS != long.MinValue ? _startDTS : _startPTS;
-
-            if (startOffset != long.MinValue && packet.PresentationTimestamp != long.MinValue)
+            // Shifts both timestamps by the one start offset, so the recording starts at zero;
+            // unset timestamps are left alone.
+            if (_startOffset != long.MinValue && packet.PresentationTimestamp != long.MinValue)
             {
-                packet.PresentationTimestamp -= startOffset;
+                packet.PresentationTimestamp -= _startOffset;
             }
 
-            if (startOffset != long.MinValue && packet.DecompressionTimestamp != long.MinValue)
+            if (_startOffset != long.MinValue && packet.DecompressionTimestamp != long.MinValue)
             {
-                packet.DecompressionTimestamp -= startOffset;
+                packet.DecompressionTimestamp -= _startOffset;
             }
 
             // Rescaling runs after the shift, converting the start-relative value to the output
@@ -270,8 +267,9 @@ internal sealed class FFmpegImageSourceStreamRecorder : IStreamRecorder
                     // session, not after each flush.
                     if (_stats.StartTime == null)
                     {
-                        _startPTS = packet.PresentationTimestamp;
-                        _startDTS = packet.DecompressionTimestamp;
+                        _startOffset = packet.DecompressionTimestamp != long.MinValue
+                            ? packet.DecompressionTimestamp
+                            : packet.PresentationTimestamp;
                         _stats.StartTime = DateTime.Now;
                         OnStarted(EventArgs.Empty);
                     }

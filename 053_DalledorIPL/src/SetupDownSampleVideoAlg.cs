@@ -179,12 +179,9 @@ namespace Dalledor.IPL
 				// Re-cloning on every refresh shows the algorithm's current settings and drops
 				// unapplied edits.
 				_configuration = _alg.Configuration.Clone();
-				_chNeedDownSample.Checked = _configuration.IsDownsampleEnabled;
-				_chkSmoothing.Checked = _configuration.IsNeedSmoothing;
-				_chkContrast.Checked = _configuration.IsNeedContrast;
 				// NumericUpDown throws if the value is outside 1..20; the catch below logs this
 				// instead of failing the refresh.
-				_numSmoothKoef.Value = _configuration.SmoothCoef;
+				ShowConfiguration();
 			}
 			catch ( Exception ex ) when ( !ex.IsCritical() )
 			{
@@ -195,6 +192,15 @@ namespace Dalledor.IPL
 		protected override void InternalSetDefaults()
 		{
 			_configuration.SetDefaults();
+			ShowConfiguration();
+		}
+
+		/// <summary>
+		/// Shows the panel's own configuration copy in the controls, without cloning the
+		/// algorithm's configuration again.
+		/// </summary>
+		private void ShowConfiguration()
+		{
 			_chNeedDownSample.Checked = _configuration.IsDownsampleEnabled;
 			_chkSmoothing.Checked = _configuration.IsNeedSmoothing;
 			_chkContrast.Checked = _configuration.IsNeedContrast;

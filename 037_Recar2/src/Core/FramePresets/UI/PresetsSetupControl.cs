@@ -229,6 +229,12 @@ namespace Recar2.Core.FramePresets.UI
 			}
 		}
 
+		/// <summary>
+		/// The highest active preset count allowed: the number of presets in the list, but not
+		/// below the control's Minimum.
+		/// </summary>
+		private decimal MaxNumberOfActivePresets => Math.Max(controllers.Count, numNumberOfPresets.Minimum);
+
 		private void UpdateButtonsStatus()
 		{
 			// Remove needs more than one item, so the list cannot be emptied from here; Add stops
@@ -239,9 +245,9 @@ namespace Recar2.Core.FramePresets.UI
 
 			// Deleting presets can leave the active count above the list size, so it is capped
 			// here.
-			if (numNumberOfPresets.Value > Math.Max(controllers.Count, numNumberOfPresets.Minimum))
+			if (numNumberOfPresets.Value > MaxNumberOfActivePresets)
 			{
-				numNumberOfPresets.Value = Math.Max(controllers.Count, numNumberOfPresets.Minimum);
+				numNumberOfPresets.Value = MaxNumberOfActivePresets;
 			}
 		}
 
@@ -321,9 +327,9 @@ namespace Recar2.Core.FramePresets.UI
 		/// </summary>
 		private void OnNumNumberOfPresetsValueChanged(object sender, EventArgs e)
 		{
-			if (numNumberOfPresets.Value > Math.Max(controllers.Count, numNumberOfPresets.Minimum))
+			if (numNumberOfPresets.Value > MaxNumberOfActivePresets)
 			{
-				numNumberOfPresets.Value = Math.Max(controllers.Count, numNumberOfPresets.Minimum);
+				numNumberOfPresets.Value = MaxNumberOfActivePresets;
 
 				return;
 			}

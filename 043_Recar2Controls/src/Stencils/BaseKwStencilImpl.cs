@@ -121,11 +121,9 @@ namespace Recar2.Controls.Stencils
             {
                 int len = plate.Length;
 
-                string layout = GetSamplePlate();
-
                 // Input as long as the non-dash positions skips dash segments, so it is compared
                 // against the digits only. For example, "123456" against 2x'9', '-', 4x'9' passes.
-                if (len == layout.Replace("-", "").Length)
+                if (len == SamplePlate.Replace("-", "").Length)
                 {
                     int idx = 0;
                     foreach (PlateSegment segment in Segments)
@@ -152,7 +150,7 @@ namespace Recar2.Controls.Stencils
                 }
 
                 // Input as long as the whole layout is compared against every segment, dashes included.
-                if (len == layout.Length)
+                if (len == SamplePlate.Length)
                 {
                     int idx2 = 0;
                     foreach (PlateSegment segment in Segments)

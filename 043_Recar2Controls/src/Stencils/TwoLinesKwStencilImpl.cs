@@ -96,14 +96,12 @@ namespace Recar2.Controls.Stencils
                 return false;
             }
 
-            string layout = GetSamplePlate();
-
             bool skipDashes;
-            if (plate.Length == layout.Length)
+            if (plate.Length == SamplePlate.Length)
             {
                 skipDashes = false;
             }
-            else if (plate.Length == layout.Replace("-", "").Length)
+            else if (plate.Length == SamplePlate.Replace("-", "").Length)
             {
                 skipDashes = true;
             }

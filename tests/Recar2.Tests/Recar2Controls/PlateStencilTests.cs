@@ -199,12 +199,8 @@ namespace Recar2.Tests.Recar2Controls
 		{
 			// Belarus's stencil draws its flag image, an embedded resource, beside the number.
 			var stencil = StencilManager.ResolveStencilById("BY_N01_0000aa0");
-			using (var image = new Bitmap(304, 64))
-			{
-				using (var g = Graphics.FromImage(image))
-					stencil.Draw(g, new Rectangle(0, 0, image.Width, image.Height), "1234AB7");
+			using (var image = DrawStencil(stencil, "1234AB7"))
 				Assert.True(CountDark(image) > 100);
-			}
 		}
 
 		[Theory]

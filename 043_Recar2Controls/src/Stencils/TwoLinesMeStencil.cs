@@ -243,7 +243,7 @@ class TwoLinesMeStencil : BaseTwoLinesMeStencil
                             case 2:
                                 for (int pos = 0; pos < segment.Length; ++pos)
                                 {
-                                    list.Add(new RectangleF(new PointF(startX + (15 * idx), SecondLineTopAlign), SymbolSize));
+                                    list.Add(new RectangleF(new PointF((startX * 0.5f) + (15 * idx), SecondLineTopAlign), SymbolSize));
                                     ++idx;
                                 }
                                 break;

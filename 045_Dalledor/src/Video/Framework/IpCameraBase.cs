@@ -108,6 +108,7 @@ namespace Dalledor.Video.Framework
                 request.Credentials = new NetworkCredential(CameraConnectionData.Login, CameraConnectionData.Password);
             }
 
+            using (cancellationToken.Register(request.Abort))
             using (var response = await request.GetResponseAsync().ConfigureAwait(false))
             using (var responseStream = response.GetResponseStream())
             {

@@ -580,9 +580,9 @@ namespace Dalledor.Video
 				return stream;
 
 			// Non-seekable responses are copied into a per-thread stream reused across frames;
-			// only Position is reset, so Length can keep a larger earlier frame's size.
+			// it is emptied first, so no bytes of an earlier frame remain.
 			var result = threadState.FrameCache;
-			result.Position = 0;
+			result.SetLength(0);
 			stream.CopyTo(result);
 			result.Position = 0;
 			return result;
@@ -719,11 +719,8 @@ namespace Dalledor.Video
 
 			try
 			{
-				var threadState = new ThreadState(CaptureThreadProc);
-				// Unlike Start, the old thread is not stopped here: disposing its exit handle
-				// makes its next wait throw ObjectDisposedException and return.
-				Interlocked.Exchange(ref _threadState, threadState)?.Dispose();
-				threadState.Start();
+				// Start stops the old thread before the new one starts.
+				Start();
 			}
 			catch (Exception exc) when (!exc.IsCritical())
 			{
@@ -938,7 +935,7 @@ namespace Dalledor.Video
 									contentLength = originalCount - startIndex;
 									// At least the byte after the boundary is needed to tell a
 									// bare LF from CR LF.
-									if (contentLength < 2)
+									if (contentLength <= boundaryLength)
 										continue;
 
 									// @ Описатель границы.

@@ -200,11 +200,20 @@ namespace Dalledor.Video
         {
             int len = Marshal.SizeOf(obj);
 
-            IntPtr ptr = Marshal.AllocHGlobal(len);
-
             var arr = new byte[len];
 
-            stream.Read(arr, 0, arr.Length);
+            int read = 0;
+            while (read < len)
+            {
+                int n = stream.Read(arr, read, len - read);
+                if (n == 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                read += n;
+            }
+
+            IntPtr ptr = Marshal.AllocHGlobal(len);
 
             Marshal.Copy(arr, 0, ptr, len);
 

@@ -50,7 +50,7 @@ namespace Dalledor.Video
                     DateTimeStyles.AssumeLocal,
                     out DateTimeOffset timestampValue))
                 {
-                    string subsecString = (string) meta.GetQuery("/app1/ifd/{uint=37520}");
+                    string subsecString = (string) meta.GetQuery("/app1/ifd/exif/{ushort=37520}");
                     if (!String.IsNullOrEmpty(subsecString))
                     {
                         if (Int32.TryParse(subsecString, NumberStyles.Integer, CultureInfo.InvariantCulture,
@@ -59,7 +59,7 @@ namespace Dalledor.Video
                             // The sub-second digits are read as thousandths of a second, so "250"
                             // adds 250 ms. A value that does not parse is ignored and the
                             // whole-second time is kept.
-                            timestampValue = timestampValue.AddTicks((int) (TimeSpan.TicksPerMillisecond * subsec / 1000.0));
+                            timestampValue = timestampValue.AddTicks(TimeSpan.TicksPerMillisecond * subsec);
                         }
                     }
 

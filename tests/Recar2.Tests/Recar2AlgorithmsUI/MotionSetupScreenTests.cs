@@ -46,12 +46,12 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 				var graph = (System.Drawing.Bitmap)((PictureBox)screen.Controls.Find("_picMotionGraph", true)[0]).Image;
 				var background = graph.GetPixel(0, 0);
 				Assert.Contains(Enumerable.Range(0, graph.Width * graph.Height), i => graph.GetPixel(i % graph.Width, i / graph.Width) != background);
-				// The background picture (GDI renderer) shows the running mean, half the first frame's grey 90.
+				// The background picture (GDI renderer) shows the running mean, the first frame's grey 90.
 				var picture = screen.Controls.Find("_imgBackground", true)[0];
 				using (var shot = new System.Drawing.Bitmap(picture.Width, picture.Height))
 				{
 					picture.DrawToBitmap(shot, new System.Drawing.Rectangle(0, 0, shot.Width, shot.Height));
-					Assert.Equal(System.Drawing.Color.FromArgb(45, 45, 45).ToArgb(), shot.GetPixel(shot.Width / 2, shot.Height / 2).ToArgb());
+					Assert.Equal(System.Drawing.Color.FromArgb(90, 90, 90).ToArgb(), shot.GetPixel(shot.Width / 2, shot.Height / 2).ToArgb());
 				}
 
 				Assert.True(setup.Apply());

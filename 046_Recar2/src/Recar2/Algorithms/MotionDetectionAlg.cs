@@ -40,7 +40,7 @@ namespace Recar2.Algorithms
         private int _processedPointCount;
 
         /// <summary>
-        /// Weight of the old background in the running average; it starts at 1 after a resize and
+        /// Weight of the old background in the running average; it starts at 0 after a resize and
         /// is capped at KM.
         /// </summary>
         private int _currentFrame;
@@ -510,9 +510,9 @@ namespace Recar2.Algorithms
             // the mean is still forming.
             this._sqoMatrix.Fill( SqoInitValue );
 
-            // 1 rather than 0: the first frame after a resize is averaged half into a mean that
-            // starts from the resized, zero-initialized state.
-            this._currentFrame = 1;
+            // 0: the first frame after a resize is copied directly into the mean, instead of being
+            // averaged into the resized, zero-initialized state.
+            this._currentFrame = 0;
 
             this._motionFrameCount = 0;
             this._noMotionFrameCount = 0;

@@ -147,6 +147,7 @@ namespace Recar2.Algorithms
     protected override void InternalSetDefaults()
     {
       _settings.SetDefaults();
+      _settings.Apply(sourceAlg);
       this.InternalUpdateControl();
       Modify();
     }

@@ -127,6 +127,7 @@ public static partial class PngImage
 		Argument.IsTrue(length >= 57, nameof(length), message: "Too short to contain PNG image.");
 		Argument.IsNotNegative(offset);
 		Argument.IsPositive(length);
+		Argument.IsTrue(offset <= buffer.Length && length <= buffer.Length - offset, nameof(length), message: "Offset and length exceed the array.");
 
 		return WrapCore(buffer, offset, length);
 	}
@@ -282,9 +283,10 @@ public static partial class PngImage
 	{
 		Argument.IsNotNull(source);
 		Argument.IsNotNegative(offset);
-		// Only offset and length are checked individually; that offset plus length fits inside the
-		// array is not checked here.
+		// Offset and length are checked individually, then that offset plus length fits inside the
+		// array.
 		Argument.IsTrue(length >= 57, nameof(source), "Too small to contain PNG image.");
+		Argument.IsTrue(offset <= source.Length && length <= source.Length - offset, nameof(length), message: "Offset and length exceed the array.");
 
 		Argument.IsNotNull(imageDataAllocator);
 		Argument.IsNotNull(outputReference);

@@ -23,7 +23,7 @@ namespace Dalledor.Diagnostics.Logs
         {
             Verify.Argument.IsNeitherNullNorWhitespace(logName, "logName");
 
-            EventLog = new EventLog { Log = logName };
+            EventLog = new EventLog { Log = logName, Source = logName };
             _ownsLogInstance = true;
         }
 

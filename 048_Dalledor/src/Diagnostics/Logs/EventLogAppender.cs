@@ -47,7 +47,7 @@ public sealed class EventLogAppender:Appender
     {
         Verify.Argument.IsNeitherNullNorWhitespace(logName, nameof(logName));
 
-        EventLog = new EventLog() { Log = logName };
+        EventLog = new EventLog() { Log = logName, Source = logName };
         _ownsLogInstance = true;
     }
 

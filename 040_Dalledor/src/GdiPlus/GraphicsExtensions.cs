@@ -127,19 +127,19 @@ namespace Dalledor.GdiPlus
 			{
 				path.AddArc(l, t, 2.0f * topLeftCorner, 2.0f * topLeftCorner, 180, 90);
 			}
-			path.AddLine(l, t, l + w - topRightCorner - 1, t);
+			path.AddLine(l + topLeftCorner, t, l + w - topRightCorner - 1, t);
 
 			if (topRightCorner != 0.0f)
 			{
 				path.AddArc(l + w - 2.0f * topRightCorner - 1, t, 2.0f * topRightCorner, 2.0f * topRightCorner, 270, 90);
 			}
-			path.AddLine(l + w - 1, t, l + w - 1, t + h - bottomRightCorner - 1);
+			path.AddLine(l + w - 1, t + topRightCorner, l + w - 1, t + h - bottomRightCorner - 1);
 
 			if (bottomRightCorner != 0.0f)
 			{
 				path.AddArc(l + w - 2.0f * bottomRightCorner - 1, t + h - 2.0f * bottomRightCorner - 1, 2.0f * bottomRightCorner, 2.0f * bottomRightCorner, 0, 90);
 			}
-			path.AddLine(l + w, t + h - 1, l + bottomLeftCorner, t + h - 1);
+			path.AddLine(l + w - bottomRightCorner - 1, t + h - 1, l + bottomLeftCorner, t + h - 1);
 
 			if (bottomLeftCorner != 0.0f)
 			{

@@ -182,7 +182,7 @@ public static class GraphicsExtensions
 		}
 
 		// top line
-		path.AddLine(arcX, arcY, arcX + rect.Width - topRightCorner - 1, arcY);
+		path.AddLine(arcX + topLeftCorner, arcY, arcX + rect.Width - topRightCorner - 1, arcY);
 
 		// top right arc
 		if (topRightCorner != 0)
@@ -191,7 +191,7 @@ public static class GraphicsExtensions
 		}
 
 		// right line
-		path.AddLine(arcX + rect.Width - 1, arcY, arcX + rect.Width - 1, arcY + rect.Height - bottomRightCorner - 1);
+		path.AddLine(arcX + rect.Width - 1, arcY + topRightCorner, arcX + rect.Width - 1, arcY + rect.Height - bottomRightCorner - 1);
 
 		// bottom right arc
 		if (bottomRightCorner != 0)
@@ -200,7 +200,7 @@ public static class GraphicsExtensions
 		}
 
 		// bottom line
-		path.AddLine(arcX + rect.Width, arcY + rect.Height - 1, arcX + bottomLeftCorner, arcY + rect.Height - 1);
+		path.AddLine(arcX + rect.Width - bottomRightCorner - 1, arcY + rect.Height - 1, arcX + bottomLeftCorner, arcY + rect.Height - 1);
 
 		// bottom left arc
 		if (bottomLeftCorner != 0)

@@ -41,7 +41,7 @@ public static partial class Scalable
         if (argument1 == null)
             return argument0 ?? DefaultImpl<T>.Instance;
 
-        return argument0 == null ? DefaultImpl<T>.Instance : new ScalableBinaryAggregativeOperation<T, T, T>(argument0, argument1, operation!);
+        return argument0 == null ? argument1 : new ScalableBinaryAggregativeOperation<T, T, T>(argument0, argument1, operation!);
     }
 
     /// <summary>

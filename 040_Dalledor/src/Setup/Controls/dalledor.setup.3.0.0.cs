@@ -508,6 +508,7 @@ namespace Dalledor.Setup.Controls
 			// Rows are 24 pixels apart: a 21-pixel control plus V_SPACING of 3. The last row has
 			// no gap below it, so 3 rows give a height of 69.
 			this.Height = 24 * rows - V_SPACING;
+			DoLayout();
 		}
 
 		// Properties
@@ -532,8 +533,6 @@ namespace Dalledor.Setup.Controls
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
-			// Setup places nothing itself. Positions come from the next resize, which Setup's
-			// Height assignment raises when the height actually changes.
 			DoLayout();
 		}
 

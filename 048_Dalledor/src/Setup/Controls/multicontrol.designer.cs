@@ -53,6 +53,7 @@ namespace Dalledor.Setup.Controls {
                 };
             }
             Height = (24 * rows) - V_SPACING;
+            DoLayout();
         }
 
         /// <summary>

@@ -624,6 +624,7 @@ namespace Dalledor.Setup.Controls
 				_updowns[i].ValueChanged += OnValueChanged;
 			}
 			this.Height = 24 * rows - V_SPACING;
+			DoLayout();
 		}
 
 		protected override void OnResize(EventArgs e)

@@ -53,6 +53,7 @@ namespace Dalledor.Setup.Controls {
                 _updowns[i].ValueChanged += OnValueChanged;
             }
             Height = (24 * rows) - V_SPACING;
+            DoLayout();
         }
 
         /// <inheritdoc />

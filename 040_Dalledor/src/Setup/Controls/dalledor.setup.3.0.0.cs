@@ -810,7 +810,9 @@ namespace Dalledor.Setup.Controls
 		public override Dalledor.Setup.Settings.SettingControlOptions GetSettingControlOptions(Type settingType, Type parameterType)
 		{
 			// The same options instance is returned on every call, so every setting described by
-			// this attribute instance shares it.
+			// this attribute instance shares it. The basic properties of this attribute are applied
+			// to it first.
+			ApplyBasicOptions(_controlOptions);
 			return _controlOptions;
 		}
 	}

@@ -100,7 +100,8 @@ public abstract class SettingControlSimpleAttribute : SettingControlAttribute {
     /// <inheritdoc />
     public override SettingControlOptions GetSettingControlOptions(System.Type settingType, System.Type parameterType) {
         // Returns the options given to the constructor on every call and ignores both type
-        // arguments. The basic properties of this attribute are not applied here.
+        // arguments. The basic properties of this attribute are applied to them first.
+        ApplyBasicOptions(_controlOptions);
         return _controlOptions;
     }
 }

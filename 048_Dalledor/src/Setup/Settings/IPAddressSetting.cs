@@ -30,6 +30,7 @@ public sealed class IPAddressSetting : BaseSetting<IPAddress>
 	public IPAddressSetting(SettingMetadata<IPAddress> metadata)
 		: base(metadata)
 	{
+		_formatString = metadata.FormatString ?? "{0}";
 	}
 
 	/// <summary>
@@ -59,8 +60,8 @@ public sealed class IPAddressSetting : BaseSetting<IPAddress>
 	public IPAddressSetting(ISettingValueStorage<IPAddress> storage, string name, string displayName, SettingCategory category, bool advanced, string formatString, IPAddress def)
 		: base(storage, name, displayName, category, advanced, def)
 	{
-		// Only the explicit constructors set this. The metadata constructor leaves it null, so
-		// FormatValue then depends on string.Format's handling of a null format.
+		// The explicit constructors take this from the caller. The metadata constructor takes the
+		// metadata's, or "{0}".
 		_formatString = formatString;
 	}
 

@@ -44,7 +44,7 @@ namespace Recar2.Models
 		{
 			Int32 rootEnd = resourceName.LastIndexOf('.');
 			rootEnd = resourceName.LastIndexOf('.', rootEnd - 1);
-			return resourceName.Substring(0, rootEnd);
+			return rootEnd < 0 ? String.Empty : resourceName.Substring(0, rootEnd);
 		}
 
 		/// <summary>

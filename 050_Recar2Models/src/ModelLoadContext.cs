@@ -108,6 +108,7 @@ namespace Recar2.Models
                 throw new ModelFormatException("Не найдена общая математическая модель для модели '" + ModelId + "'.");
             }
             MathModelWithMapping generalMathModel = LoadMathModelWithMapping(generalNode);
+            IReadOnlyList<string> generalAlphabet = Alphabet;
 
             XElement specialNode = element.Element("Specialized");
             if (specialNode == null)
@@ -132,6 +133,7 @@ namespace Recar2.Models
                 specialMathModels.Add(mathModel);
             }
 
+            Alphabet = generalAlphabet;
             MathModels = new MathModelsCollection(generalMathModel, specialMathModels);
         }
 
@@ -158,9 +160,8 @@ namespace Recar2.Models
             }
 
             string[] mapping = LoadSymbolsList(values);
-            // Alphabet is overwritten on every call. After LoadMathModels it holds the mapping of
-            // the last model read, which is the last Specialized model if any exist, otherwise the
-            // Generic one.
+            // Alphabet is overwritten on every call. LoadMathModels restores the Generic model's
+            // mapping after reading any Specialized models.
             Alphabet = new List<string>(mapping);
 
             // The mapping is parsed before the resource is opened, so a malformed mapping fails

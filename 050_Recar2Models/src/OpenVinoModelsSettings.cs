@@ -54,12 +54,12 @@ namespace Recar2.Models
                 // values when the child is absent.
                 if (detector.DeviceParameters?.Count > 0)
                 {
-                    // This child is opened on the root writer, not on childStorage, so it is not
-                    // nested under the model entry it describes.
-                    var deviceParametersStorage = writer.BeginChildObject("DeviceParameters");
+                    // This child is opened on childStorage, so it is nested under the model entry
+                    // it describes.
+                    var deviceParametersStorage = childStorage.BeginChildObject("DeviceParameters");
                     foreach (var deviceParameter in detector.DeviceParameters)
                         deviceParametersStorage.WriteAttribute(deviceParameter.Key, deviceParameter.Value);
-                    writer.EndChildObject(deviceParametersStorage);
+                    childStorage.EndChildObject(deviceParametersStorage);
                 }
 
                 writer.EndChildObject(childStorage);
@@ -78,10 +78,10 @@ namespace Recar2.Models
 
                 if (detector.DeviceParameters?.Count > 0)
                 {
-                    var deviceParametersStorage = writer.BeginChildObject("DeviceParameters");
+                    var deviceParametersStorage = childStorage.BeginChildObject("DeviceParameters");
                     foreach (var deviceParameter in detector.DeviceParameters)
                         deviceParametersStorage.WriteAttribute(deviceParameter.Key, deviceParameter.Value);
-                    writer.EndChildObject(deviceParametersStorage);
+                    childStorage.EndChildObject(deviceParametersStorage);
                 }
 
                 writer.EndChildObject(childStorage);

@@ -10,7 +10,7 @@ namespace Native {
     [SuppressUnmanagedCodeSecurity]
     static class libdl {
 
-        private const string LibName = "libdl.so";
+        private const string LibName = "libdl.so.2";
 
         /// <summary>
         /// ModuleHandle marshals the returned handle; dlopen returns null on failure.

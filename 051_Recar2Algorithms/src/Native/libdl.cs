@@ -11,7 +11,7 @@ namespace Native;
 [SuppressUnmanagedCodeSecurity]
 internal static class libdl
 {
-    private const string LibName = "libdl.so";
+    private const string LibName = "libdl.so.2";
 
     /// <summary>
     /// Returns the handle as ModuleHandle, while dlclose takes a raw IntPtr.

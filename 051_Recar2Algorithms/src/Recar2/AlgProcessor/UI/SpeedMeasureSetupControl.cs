@@ -498,8 +498,12 @@ namespace Recar2.AlgProcessor.UI
         protected override void InternalSetDefaults()
         {
             // Resets the drawn zone to the whole frame, then refreshes the fields from _areaZone.
-            _roiController.SetArea(AreaF.FullRect); // Обнавляем зону
+            _isModifing = true;
+            _areaZone = AreaF.FullRect;
+            _roiController.SetArea(_areaZone); // Обнавляем зону
             FillNumspec();
+            Modify();
+            _isModifing = false;
         }
 
         /// <summary>

@@ -74,11 +74,12 @@ namespace Recar2.Algorithms.UI
 			var ext = Path.GetExtension( fileName );
 			if ( StringComparer.OrdinalIgnoreCase.Equals( ext, ".bmp" ) )
 			{
-				// Only Matrix and ColorMatrix save natively to .bmp; execution then falls through,
-				// so the GDI+ save below still runs and writes the same file again.
+				// Only Matrix and ColorMatrix save natively to .bmp; other matrices fall through
+				// to the GDI+ save below.
 				if ( imageMatrix is Matrix || imageMatrix is ColorMatrix )
 				{
 					imageMatrix.Save( fileName );
+					return;
 				}
 			}
 

@@ -202,6 +202,7 @@ namespace Recar2.Algorithms.UI
                         _videoBufferSnapshot = _videoBuffer?.ToArray();
                         if (_videoBufferSnapshot != null && _videoBufferSnapshot.Length != 0)
                         {
+                            _bufferPosition = -1;
                             BufferPosition = _videoBufferSnapshot.Length - 1;
                         }
                         else
@@ -384,10 +385,10 @@ namespace Recar2.Algorithms.UI
             // Unsubscribe before disposing the provider, so that no type-change callback reaches a
             // half-disposed source.
             ImageProvider.PreferredMatrixTypeChanged -= OnPreferredMatrixTypeChanged;
-            (ImageProvider as IDisposable)?.Dispose();
             // Capture is stopped before IsActive is set, because the IsActive setter would throw
             // once IsDisposed is true; IsDisposed is therefore set last.
             IsCapturingVideo = false;
+            (ImageProvider as IDisposable)?.Dispose();
             IsActive = false;
             ImageMatrix = null;
             IsDisposed = true;

@@ -117,6 +117,7 @@ namespace Recar2.Algorithms.UI
                             IsVideo = false;
                             // Browsing starts on the newest frame; with 4 buffered frames the
                             // position is 3, and with an empty buffer it is 0.
+                            _bufferPosition = -1;
                             BufferPosition = _buffer.Count > 0 ? _buffer.Count - 1 : 0;
                             break;
 

@@ -63,7 +63,10 @@ namespace Recar2.Algorithms.UI
 
         public void UpdateBufferSize()
         {
-            _buffer.Capacity = Context.UIConfiguration.Parameters.BufferFrameCount;
+            lock (SyncRoot)
+            {
+                _buffer.Capacity = Context.UIConfiguration.Parameters.BufferFrameCount;
+            }
         }
 
         private object SyncRoot { get; } = new object();
@@ -285,6 +288,7 @@ namespace Recar2.Algorithms.UI
                     _subscription = null;
                 }
                 _currentImage.Dispose();
+                _buffer.Dispose();
                 IsCapturingVideo = false;
                 IsActive = false;
                 IsDisposed = true;
@@ -369,7 +373,7 @@ namespace Recar2.Algorithms.UI
             public int Count => _frames.Count;
 
             /// <summary>
-            /// This is the logical start of the ring. While filling, _currentIndex wraps to 0, so
+            /// This is the logical start of the ring. While filling, _currentIndex equals the count, so
             /// index 0 remains the oldest frame.
             /// </summary>
             private int BeginVideoIndex => _currentIndex % _frames.Count;
@@ -426,7 +430,7 @@ namespace Recar2.Algorithms.UI
                 }
                 // For example, with capacity 3 and 3 frames, the index moves 0, 1, 2, 0, always to
                 // the next-oldest slot.
-                _currentIndex = (_currentIndex + 1) % _frames.Count;
+                _currentIndex = (_currentIndex + 1) % Capacity;
             }
 
             public bool TryFetchFrame(Reference<ImageData> reference, int index)

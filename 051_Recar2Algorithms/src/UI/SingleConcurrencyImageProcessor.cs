@@ -84,11 +84,17 @@ internal sealed class SingleConcurrencyImageProcessor : IDisposable
             // so only the newest image can produce a result.
             Interlocked.Exchange(ref _cancellation, cancellation)?.Cancel();
 
-            decisions = await ProcessImageAsyncCore(imageMatrix, parameters, cancellation.Token).ConfigureAwait(false);
-
-            // Clears the shared slot only if it still holds this request's source; if a newer
-            // request replaced it, this one counts as canceled.
-            CancellationTokenSource? current = Interlocked.CompareExchange(ref _cancellation, null, cancellation);
+            CancellationTokenSource? current;
+            try
+            {
+                decisions = await ProcessImageAsyncCore(imageMatrix, parameters, cancellation.Token).ConfigureAwait(false);
+            }
+            finally
+            {
+                // Clears the shared slot only if it still holds this request's source; if a newer
+                // request replaced it, this one counts as canceled.
+                current = Interlocked.CompareExchange(ref _cancellation, null, cancellation);
+            }
             // A result is dropped when a newer request took over or this one was canceled, even if
             // recognition finished.
             bool isCanceled = current != cancellation || cancellation.IsCancellationRequested;

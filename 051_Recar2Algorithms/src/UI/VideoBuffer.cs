@@ -50,29 +50,13 @@ internal sealed class VideoBuffer : IEnumerable<IImageMatrix>
     #endregion
     #region Закрытые методы
 
-    private IImageMatrix? MakeRoom()
+    private void MakeRoom()
     {
-        IImageMatrix? res = null;
-        // The last dequeued frame is returned so Add can reuse it as the buffer for the new copy.
-        while (_queue.Count >= Capacity && _queue.TryDequeue(out res))
+        // Dropped frames are not reused for the new copy, since an enumerator may still hold them.
+        while (_queue.Count >= Capacity && _queue.TryDequeue(out _))
         {
             // NOP
         }
-
-        return res;
-    }
-
-    private static IImageMatrix Copy(IImageMatrix? availableBuffer, IImageMatrix matrix)
-    {
-        // A removed frame is reused only if its data format matches; otherwise the frame is
-        // cloned. The buffer never stores the caller's matrix.
-        if (availableBuffer is not null && availableBuffer.DataFormat == matrix.DataFormat)
-        {
-            matrix.CopyTo(availableBuffer);
-            return availableBuffer;
-        }
-
-        return (IImageMatrix) matrix.Clone();
     }
     #endregion
 
@@ -81,9 +65,10 @@ internal sealed class VideoBuffer : IEnumerable<IImageMatrix>
     public void Add(IImageMatrix matrix)
     {
         Argument.IsNotNull(matrix, nameof(matrix));
-        IImageMatrix? removed = MakeRoom();
+        MakeRoom();
 
-        IImageMatrix toAdd = Copy(removed, matrix);
+        // The buffer never stores the caller's matrix, only a clone of it.
+        IImageMatrix toAdd = (IImageMatrix) matrix.Clone();
         _queue.Enqueue(toAdd);
     }
 

@@ -76,7 +76,6 @@ namespace Dalledor.AppUtility {
             // _thread is cleared before the event is raised, so a handler can call Start again.
             _thread = null;
             OnCheckFailed();
-            _thread = null;
         }
 
         public bool IsRunning => !IsDisposed && _thread is not null;

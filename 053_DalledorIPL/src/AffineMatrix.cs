@@ -56,7 +56,7 @@ namespace Dalledor.IPL
 
         /// <summary>
         /// The index is x + 3*y, so y selects the row and x selects the column within that
-        /// row-major storage. The multiply operator passes (row, column) as (x, y).
+        /// row-major storage. The multiply operator passes (column, row) as (x, y).
         /// </summary>
         public double this[int x, int y]
         {
@@ -310,12 +310,12 @@ namespace Dalledor.IPL
                     for (int k = 0; k < 3; k++)
                     {
                         // Standard 3x3 product: each element is row i of matrix1 dotted with
-                        // column j of matrix2. Under the indexer's layout, i and k are passed in
-                        // the x slot.
-                        sum += matrix1[i, k] * matrix2[k, j];
+                        // column j of matrix2. Under the indexer's layout, column indices are
+                        // passed in the x slot.
+                        sum += matrix1[k, i] * matrix2[j, k];
                     }
 
-                    Result[i, j] += sum;
+                    Result[j, i] += sum;
                 }
             }
 

@@ -61,8 +61,9 @@ public static class Analyzing
                 byte* mend = ptr + matrix.Data.Length, pm = ptr;
                 bool* mb = mpt;
 
-                // The first pixel seeds min and max whether or not the mask selects it, so it
-                // always affects the result.
+                // The first pixel seeds min and max; if the mask does not select it, the first
+                // selected pixel replaces that seed. With nothing selected the first pixel is kept.
+                bool seeded = *mb;
                 min = max = *pm;
                 ++pm;
                 ++mb;
@@ -73,7 +74,12 @@ public static class Analyzing
                     {
                         byte v = *pm;
 
-                        if (min > v)
+                        if (!seeded)
+                        {
+                            min = max = v;
+                            seeded = true;
+                        }
+                        else if (min > v)
                            min = v;
                         else if (max < v)
                             max = v;

@@ -32,9 +32,9 @@ public static class Enhancement
 
         for (int i = 0; i < matrix.Data.Length; i++)
         {
-            // Values outside [lowIn, highIn] give a ratio outside [0, 1], and the byte cast then
-            // works on a value outside the output range.
-            double _x = (matrix.Data[i] - lowIn) / delta1;
+            // Values outside [lowIn, highIn] give a ratio outside [0, 1], so the ratio is clamped
+            // to keep the result in the output range.
+            double _x = Math.Min(Math.Max((matrix.Data[i] - lowIn) / delta1, 0.0), 1.0);
             matrix.Data[i] = (byte)(Math.Floor(_x * delta2 + lowOut));
         }
     }
@@ -64,7 +64,7 @@ public static class Enhancement
         {
             // The normalized ratio is raised to gamma before scaling; with gamma 1 this is the
             // same as the overload without gamma.
-            double _x = Math.Pow((matrix.Data[i] - lowIn) / delta1, gamma);
+            double _x = Math.Pow(Math.Min(Math.Max((matrix.Data[i] - lowIn) / delta1, 0.0), 1.0), gamma);
             matrix.Data[i] = (byte)(Math.Floor(_x * delta2 + lowOut));
         }
     }
@@ -208,8 +208,9 @@ public static class Enhancement
         {
             for (int i = 0; i < 256; i++)
             {
-                // With c = 256 a pixel equal to max gives 256, which does not fit in a byte.
-                table[i] = (byte)(c * Math.Pow((double)i / max, gamma));
+                // With c = 256 a pixel equal to max gives 256, which does not fit in a byte, so
+                // results are capped at 255.
+                table[i] = (byte)Math.Min(255.0, c * Math.Pow((double)i / max, gamma));
             }
 
             for (int i = 0; i < matrix.Width; i++)

@@ -83,12 +83,12 @@ public static class Filtering
 
                     if (filter.Width > 1)
                     {
-                        for (int i = 0; i < matrix.Height; i++)
+                        for (int i = 0; i < bor.Height; i++)
                         {
                             for (int j = 1; j < diff_x + 1 && j < matrix.Width; j++)
                             {
-                                bor[diff_x - j, i + diff_y] = matrix[j, i];
-                                bor[bor.Width - 1 - diff_x + j, i + diff_y] = matrix[matrix.Width - 1 - j, i];
+                                bor[diff_x - j, i] = bor[diff_x + j, i];
+                                bor[bor.Width - 1 - diff_x + j, i] = bor[bor.Width - 1 - diff_x - j, i];
                             }
                         }
                     }
@@ -114,8 +114,9 @@ public static class Filtering
                     }
 
                     // Results are written back into the input, which is safe because only the
-                    // padded copy is read; the sum is truncated by the byte cast.
-                    matrix[i, j] = (byte)tmp;
+                    // padded copy is read; the sum is clamped to the byte range and truncated by
+                    // the byte cast.
+                    matrix[i, j] = (byte)System.Math.Min(System.Math.Max(tmp, 0.0), 255.0);
                 }
             }
         }

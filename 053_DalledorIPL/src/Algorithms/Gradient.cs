@@ -126,7 +126,7 @@ public static class Gradient
             byte* row3 = row2 + width;
             // The mask pointer advances in step with i, so mask[i] gates the pixel at the window
             // centre.
-            bool* maskp1 = maskPtr;
+            bool* maskp1 = maskPtr + width;
             int i = width;
 
             byte* target = ptr + (width * (height - 2));

@@ -487,20 +487,22 @@ namespace Dalledor.IPL
 			double count_maxFract = numpixels * maxFract;
 			
 			int sum_bot = 0;
-			min = 0;
-			// min ends one above the bin at which the low count was reached; with minFract 0 the
-			// loop never runs and min stays 0.
-			while (sum_bot < count_minFract && min < histo.Length) {
-				sum_bot += histo [min++];
+			int lower = 0;
+			// min ends one above the bin at which the low count was reached, at most 255; with
+			// minFract 0 the loop never runs and min stays 0.
+			while (sum_bot < count_minFract && lower < histo.Length) {
+				sum_bot += histo [lower++];
 			}
+			min = (byte)Math.Min(lower, histo.Length - 1);
 			
 			int sum_upper = 0;
-			max = (byte)(histo.Length - 1);
-			// Likewise max ends one below the bin that reached the high count; with maxFract 0 it
-			// stays 255.
-			while (sum_upper < count_maxFract && max >= 0) {
-				sum_upper += histo [max--];
+			int upper = histo.Length - 1;
+			// Likewise max ends one below the bin that reached the high count, at least 0; with
+			// maxFract 0 it stays 255.
+			while (sum_upper < count_maxFract && upper >= 0) {
+				sum_upper += histo [upper--];
 			}
+			max = (byte)Math.Max(upper, 0);
 		}
 		
 		/// <summary>

@@ -523,24 +523,26 @@ public static class Analyzing
         double min2 = c * maxFract;
 
         int sum = 0;
-        min = 0;
+        int lower = 0;
 
-        while (sum < min1 && min < hist.Length)
+        while (sum < min1 && lower < hist.Length)
         {
-            // min is post-incremented, so it ends one past the last bin consumed. With c = 100 and
-            // minFract 0.05 it stops after at least 5 pixels.
-            sum += hist[min++];
+            // lower is post-incremented, so it ends one past the last bin consumed. With c = 100
+            // and minFract 0.05 it stops after at least 5 pixels.
+            sum += hist[lower++];
         }
+
+        min = (byte)Math.Min(lower, hist.Length - 1);
 
         int sum2 = 0;
-        max = (byte)(hist.Length - 1);
+        int upper = hist.Length - 1;
 
-        // max is a byte, so max >= 0 always holds. The loop ends only when sum2 reaches the
-        // target.
-        while (sum2 < min2 && max >= 0)
+        while (sum2 < min2 && upper >= 0)
         {
-            sum2 += hist[max--];
+            sum2 += hist[upper--];
         }
+
+        max = (byte)Math.Max(upper, 0);
     }
 
     /// <summary>

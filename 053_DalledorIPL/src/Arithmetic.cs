@@ -78,11 +78,16 @@ public static class Arithmetic
             "Матрица m2 должна быть меньше m1"
         );
 
-        // Only the start point is checked here, not x + m2.Width or y + m2.Height. Reads from m1
-        // follow row * m1.Width + x, so a window that runs past the right edge reads the start of
-        // the next row.
+        // Both the start point and the far edges x + m2.Width and y + m2.Height are checked here.
+        // Reads from m1 follow row * m1.Width + x, so a window that ran past the right edge would
+        // read the start of the next row.
         Verify.Argument.IsInRange(0, x, m1.Width, nameof(x));
         Verify.Argument.IsInRange(0, y, m1.Height, nameof(y));
+        Verify.Argument.IsFalse(
+            x + m2.Width > m1.Width || y + m2.Height > m1.Height,
+            nameof(m2),
+            "Матрица m2 выходит за границы m1"
+        );
 
         var matrix = new Matrix(m2.Width, m2.Height);
         int i = 0;
@@ -203,8 +208,13 @@ public static class Arithmetic
         );
 
         Verify.Argument.IsInRange(0, x, m1.Width, nameof(x));
-        // y is checked against m1.Width here, while Add checks it against m1.Height.
-        Verify.Argument.IsInRange(0, y, m1.Width, nameof(y));
+        // y is checked against m1.Height here, and the far edges too, as in Add.
+        Verify.Argument.IsInRange(0, y, m1.Height, nameof(y));
+        Verify.Argument.IsFalse(
+            x + m2.Width > m1.Width || y + m2.Height > m1.Height,
+            nameof(m2),
+            "Матрица m2 выходит за границы m1"
+        );
 
         var matrix = new Matrix(m2.Width, m2.Height);
         int i = 0;

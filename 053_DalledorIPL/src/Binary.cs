@@ -106,8 +106,8 @@ public static class Binary
 
         for (int i = 0; i < number; i++)
         {
-            if (labelObjects.Objects[i].CountPixels > minArea &&
-                labelObjects.Objects[i].CountPixels < maxArea)
+            if (labelObjects.Objects[i].CountPixels < minArea ||
+                labelObjects.Objects[i].CountPixels > maxArea)
             {
                 // After RemoveAt, the next object moves to index i. Decrementing i and number
                 // re-checks that slot and keeps the loop within the shortened list.

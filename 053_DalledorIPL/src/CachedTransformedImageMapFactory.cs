@@ -52,5 +52,5 @@ public class CachedTransformedImageMapFactory : ITransformedImageMapFactory
 
 
     [ThreadStatic] [CanBeNull]
-    private CachedTransformedImageMap? _cachedMap;
+    private static CachedTransformedImageMap? _cachedMap;
 }

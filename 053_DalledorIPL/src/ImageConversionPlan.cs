@@ -267,9 +267,9 @@ internal sealed class ImageConversionPlan
                 _lines[i] = new Line(i);
             }
         }
-        // Uses the new height. When the height is zero but the array was kept from a larger size,
-        // index -1 would be read, so zero height must come through an array of length zero.
-        _lastLine = _lines.Length == 0 ? null : _lines[_srcImageSize.Height - 1];
+        // Uses the new height. The array may be kept from a larger size, so a zero height is
+        // checked directly rather than through the array length.
+        _lastLine = _srcImageSize.Height == 0 ? null : _lines[_srcImageSize.Height - 1];
     }
 
     /// <summary>

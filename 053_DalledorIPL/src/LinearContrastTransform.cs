@@ -72,7 +72,7 @@ public partial class LinearContrastTransform: IColorImageTransform
         sum = 0;
         yMax = 0;
         prod = pixels * k2;
-        for (yMax = xn; yMax >= 0; yMax--)
+        for (yMax = xn; yMax > 0; yMax--)
         {
             if (sum > prod) { break; }
             sum += histogramm[yMax];

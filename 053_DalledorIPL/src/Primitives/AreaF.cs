@@ -1,3 +1,4 @@
+using System.Linq;
 using Dalledor.Primitives;
 
 namespace Dalledor.IPL.Primitives
@@ -46,7 +47,17 @@ namespace Dalledor.IPL.Primitives
 
         public bool Equals(AreaF other)
         {
-            return Equals(Points, other.Points);
+            if (ReferenceEquals(Points, other.Points))
+            {
+                return true;
+            }
+
+            if (Points == null || other.Points == null)
+            {
+                return false;
+            }
+
+            return Points.SequenceEqual(other.Points);
         }
 
         #endregion
@@ -70,7 +81,13 @@ namespace Dalledor.IPL.Primitives
                 return 0;
             }
 
-            return Points.GetHashCode();
+            int hash = 17;
+            foreach (var point in Points)
+            {
+                hash = unchecked(hash * 31 + point.GetHashCode());
+            }
+
+            return hash;
         }
 
         #endregion

@@ -17,16 +17,16 @@ namespace Dalledor.IPL.Primitives
         /// </summary>
         private static int? GetIntersectionX(int y, Point p1, Point p2)
         {
-            // An endpoint on the scanline returns its X directly, so a shared vertex can be
-            // reported by both of its edges.
+            // An endpoint on the scanline is reported only when it is the upper end of the edge,
+            // so a vertex between an upward and a downward edge is counted once.
             if (p1.Y == y)
             {
-                return p1.X;
+                return p2.Y > y ? p1.X : (int?)null;
             }
 
             if (p2.Y == y)
             {
-                return p2.X;
+                return p1.Y > y ? p2.X : (int?)null;
             }
 
             if (p1.Y < y && p2.Y < y)

@@ -9,7 +9,7 @@ namespace Dalledor.IPL.Settings
 	public sealed class CorrectDistortionAlgConfiguration : VideoProcessAlgConfigurationBase
 	{
 		/// <summary>
-		/// Fields without a constant here start at 0 and keep that value through SetDefaultsCore.
+		/// Fields without a constant here start at 0 and are reset to 0 by SetDefaultsCore.
 		/// </summary>
 		public static class Defaults
 		{
@@ -342,9 +342,22 @@ namespace Dalledor.IPL.Settings
 		/// </summary>
 		protected override void SetDefaultsCore( )
 		{
-			// Only the values listed in Defaults are set. Angle, offsets, K1, K2, shear, centre
-			// and cuts keep whatever they held.
+			// The values listed in Defaults are set. Angle, offsets, K1, K2, shear, centre
+			// and cuts are reset to 0.
 			IsActive = Defaults.IsActive;
+			Angle = 0;
+			OffsetX = 0;
+			OffsetY = 0;
+			K1 = 0;
+			K2 = 0;
+			ShearX = 0;
+			ShearY = 0;
+			CenterX = 0;
+			CenterY = 0;
+			CutLeft = 0;
+			CutRight = 0;
+			CutTop = 0;
+			CutBottom = 0;
 			ScaleX = Defaults.ScaleX;
 			ScaleY = Defaults.ScaleY;
 			NeedResize = Defaults.NeedResize;
@@ -389,7 +402,7 @@ namespace Dalledor.IPL.Settings
 
 			// Missing keys fall back in two ways. IsActive, ScaleX, ScaleY, the resize size and
 			// NeedResize take Defaults. The rest keep their current value, which is 0 on a fresh
-			// instance because SetDefaultsCore leaves them unset.
+			// instance because SetDefaultsCore sets them to 0.
 			IsActive = reader.TryReadParameter( nameof( IsActive ), Defaults.IsActive );
 			Angle = reader.TryReadParameter( nameof( Angle ), Angle );
 			OffsetX = reader.TryReadParameter( nameof( OffsetX ), OffsetX );

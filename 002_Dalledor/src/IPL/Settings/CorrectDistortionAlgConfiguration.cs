@@ -236,10 +236,22 @@ namespace Dalledor.IPL.Settings
         /// </summary>
         protected override void SetDefaultsCore()
         {
-            // Only the six values that have constants in Defaults are assigned. Angle, K1, K2,
-            // offsets, shears, centres and cuts keep whatever they already hold, which on a new
-            // instance is zero.
+            // The six values that have constants in Defaults are assigned. Angle, K1, K2,
+            // offsets, shears, centres and cuts are reset to zero.
             IsActive = Defaults.IsActive;
+            Angle = 0;
+            OffsetX = 0;
+            OffsetY = 0;
+            K1 = 0;
+            K2 = 0;
+            ShearX = 0;
+            ShearY = 0;
+            CenterX = 0;
+            CenterY = 0;
+            CutLeft = 0;
+            CutRight = 0;
+            CutTop = 0;
+            CutBottom = 0;
             ScaleX = Defaults.ScaleX;
             ScaleY = Defaults.ScaleY;
             NeedResize = Defaults.NeedResize;

@@ -563,11 +563,15 @@ namespace Dalledor.IPL
         {
             if (source is Matrix)
             {
-                FastConvertSizeXY(source, dest);
+                double[,] values = new double[dest.GetLength(0), dest.GetLength(1)];
+                FastConvertSizeXY((Matrix)source, values);
+                Array.Copy(values, dest, values.Length);
             }
             else if (source is ColorMatrix)
             {
-                FastConvertSizeXY(source, dest);
+                Color24[,] values = new Color24[dest.GetLength(0), dest.GetLength(1)];
+                FastConvertSizeXY((ColorMatrix)source, values);
+                Array.Copy(values, dest, values.Length);
             }
             else
             {

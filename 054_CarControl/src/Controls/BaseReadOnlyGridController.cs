@@ -183,10 +183,12 @@ namespace CarControl.Controls
         /// </summary>
         protected virtual void OnCellStateChanged(Object sender, DataGridViewCellStateChangedEventArgs e)
         {
-            if (e.StateChanged == DataGridViewElementStates.Selected)
+            // The grid also reports the cell that loses its selection (ClearSelection does so on
+            // .NET); only the cell that gains it is taken, so the old row is not selected again.
+            if (e.StateChanged == DataGridViewElementStates.Selected && e.Cell.Selected)
             {
-                SetSelectedRowIndex(e.Cell.RowIndex, false);
                 SetSelectedController(e.Cell.RowIndex, false);
+                SetSelectedRowIndex(e.Cell.RowIndex, false);
             }
         }
 
@@ -244,6 +246,7 @@ namespace CarControl.Controls
             if (_selectedController?.GetHashCode() != controller?.GetHashCode())
             {
                 _selectedController = controller;
+                _selectedRowIndex = index;
 
                 if (isOutside)
                 {

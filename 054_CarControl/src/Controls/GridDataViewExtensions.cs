@@ -100,9 +100,9 @@ namespace CarControl.Controls
                 buttonArea.Width -= buttonAdjustment.Width;
                 ButtonRenderer.DrawButton(graphics, buttonArea, System.Windows.Forms.VisualStyles.PushButtonState.Disabled);
 
-                if (FormattedValue is String)
+                if (formattedValue is String)
                 {
-                    TextRenderer.DrawText(graphics, (String)FormattedValue, this.DataGridView.Font, buttonArea, SystemColors.GrayText);
+                    TextRenderer.DrawText(graphics, (String)formattedValue, this.DataGridView.Font, buttonArea, SystemColors.GrayText);
                 }
             }
             else

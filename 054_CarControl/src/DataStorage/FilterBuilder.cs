@@ -33,18 +33,13 @@ namespace CarControl.DataStorage
             BinaryExpression body;
             // Combines with the short-circuit operators. For example, A then B with Or gives A ||
             // B, and adding C with And gives (A || B) && C.
-            if (operatorType == LogicalOperatorType.Or) body = Expression.OrElse(cacheExpression.Body, expression.Body);
-            else body = Expression.AndAlso(cacheExpression.Body, expression.Body);
+            var expressionBody = new ParameterRebinder(expression.Parameters[0], cacheExpression.Parameters[0]).Visit(expression.Body);
+            if (operatorType == LogicalOperatorType.Or) body = Expression.OrElse(cacheExpression.Body, expressionBody);
+            else body = Expression.AndAlso(cacheExpression.Body, expressionBody);
 
             var bodyExpression = Expression.Lambda<Func<T, bool>>(body, cacheExpression.Parameters);
 
-            // The new expression's own parameter differs from the cached one, so its references
-            // are rebound to the cached parameter list.
-            var parameterVisitor = new LambdaParameterPeplacer();
-            parameterVisitor.ReplacmentParameters.AddRange(cacheExpression.Parameters);
-            var newLambdaExpression = (Expression<Func<T, bool>>) parameterVisitor.Visit(bodyExpression);
-
-            _cacheFilter = new BaseFilter<T>(newLambdaExpression);
+            _cacheFilter = new BaseFilter<T>(bodyExpression);
             return _cacheFilter;
         }
 
@@ -54,6 +49,23 @@ namespace CarControl.DataStorage
         public void Reset()
         {
             _cacheFilter = null;
+        }
+
+        private sealed class ParameterRebinder : ExpressionVisitor
+        {
+            private readonly ParameterExpression _from;
+            private readonly ParameterExpression _to;
+
+            public ParameterRebinder(ParameterExpression from, ParameterExpression to)
+            {
+                _from = from;
+                _to = to;
+            }
+
+            protected override Expression VisitParameter(ParameterExpression node)
+            {
+                return node == _from ? _to : base.VisitParameter(node);
+            }
         }
     }
 }

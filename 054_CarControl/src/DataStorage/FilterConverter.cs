@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Linq.Expressions;
 using Dalledor;
 
@@ -65,42 +64,6 @@ namespace CarControl.DataStorage
             };
 
             return (Expression<Func<TTarget, bool>>)conversion.Visit(expression);
-        }
-    }
-
-    /// <summary>
-    /// Replaces each parameter with the entry in ReplacmentParameters that has the same Name.
-    /// Parameters with no matching name are left unchanged.
-    /// </summary>
-    internal sealed class LambdaParameterPeplacer : ExpressionVisitor
-    {
-        internal List<ParameterExpression> ReplacmentParameters { get; set; }
-
-        internal LambdaParameterPeplacer()
-        {
-            this.ReplacmentParameters = new List<ParameterExpression>();
-        }
-
-        public override Expression Visit(Expression node)
-        {
-            // This check comes before base.Visit, so it also covers a lambda's own parameter list,
-            // because VisitLambda visits those through Visit.
-            if (node is ParameterExpression exp)
-                return this.GetParameter(exp);
-
-            return base.Visit(node);
-        }
-
-        private ParameterExpression GetParameter(ParameterExpression originalParameters)
-        {
-            // Matching is by name only, and types are not compared. If two entries share a name,
-            // the first one wins.
-            ParameterExpression originalBaseArgument = ReplacmentParameters.FirstOrDefault(x => x.Name == originalParameters.Name);
-
-            if (originalBaseArgument == null)
-                return originalParameters;
-
-            return originalBaseArgument;
         }
     }
 }

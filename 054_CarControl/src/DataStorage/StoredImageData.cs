@@ -22,6 +22,7 @@ namespace CarControl.DataStorage
             Height = height;
             TimeStamp = timeStamp;
             Format = format;
+            ImageKey = Guid.NewGuid();
             DisplayName = displayName;
             ImageData = imageData;
         }

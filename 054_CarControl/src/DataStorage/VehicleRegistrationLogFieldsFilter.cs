@@ -75,8 +75,8 @@ namespace CarControl.DataStorage
             FilterBuilder<IVehicleRegistrationLogField> builder = new FilterBuilder<IVehicleRegistrationLogField>();
             IFilter<IVehicleRegistrationLogField> result = null;
 
-            // Each set criterion replaces result instead of being combined with the earlier ones,
-            // so when several are given only the last one set is used.
+            // The builder combines each set criterion with the earlier ones by And, so all set
+            // criteria must match.
             if (id.HasValue)
                 result = builder.Create(x => x.Id == id.Value);
 

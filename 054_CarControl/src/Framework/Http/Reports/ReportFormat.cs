@@ -35,7 +35,7 @@ namespace CarControl.Framework.Http.Reports
         /// </summary>
         [DataMember]                                  // MS PowerPoint OpenXml
         [JsonProperty("pptx")]
-        [FileMimeType("vnd.openxmlformats-officedocument.presentationml.presentation")]
+        [FileMimeType("application/vnd.openxmlformats-officedocument.presentationml.presentation")]
         Pptx = 5,
 
         [DataMember]                                  // MS Excel OpenXml

@@ -45,8 +45,8 @@ namespace CarControl.Framework
 		/// <returns>The item with the specified type, or null if not found.</returns>
 		public T FindByType (System.Type type)
 		{
-			// Matches exact runtime types only; subclasses are not matched.
-			return Collection.FirstOrDefault(f => f.GetType() == type);
+			// Matches the given type or any type derived from it.
+			return Collection.FirstOrDefault(f => type?.IsInstanceOfType(f) == true);
 		}
 
 		/// <summary>

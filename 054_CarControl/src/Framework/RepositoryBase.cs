@@ -54,9 +54,8 @@ namespace CarControl.Framework
 		/// <returns>The item with the specified type, or null if not found.</returns>
 		public T FindByType (System.Type type)
 		{
-			// Compares exact runtime types, so an instance of a derived type does not match its
-			// base type.
-			return Collection.FirstOrDefault(f => f.GetType() == type);
+			// Matches the given type or any type derived from it.
+			return Collection.FirstOrDefault(f => type?.IsInstanceOfType(f) == true);
 		}
 	}
 }

@@ -112,8 +112,8 @@ namespace CarControl.Framework.Triggers
     /// </param>
     public ITrigger FindByType(Type type)
     {
-      // Needs an exact runtime type; subclasses of the given type do not match.
-      return Collection.FirstOrDefault(f => f.GetType() == type);
+      // Matches the given type or any type derived from it.
+      return Collection.FirstOrDefault(f => type?.IsInstanceOfType(f) == true);
     }
     
     /// <summary>

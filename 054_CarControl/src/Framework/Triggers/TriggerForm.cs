@@ -224,8 +224,6 @@ namespace CarControl.Framework.Triggers
 
         public void LoadFrom(TriggerController triggerController = null)
         {
-            Verify.Argument.IsNotNull(triggerController, nameof(triggerController));
-
             _triggerController = triggerController;
             // Without a controller, the trigger defaults to enabled, gets a localized default name
             // and an empty comment. The remaining setters treat a null source as empty.

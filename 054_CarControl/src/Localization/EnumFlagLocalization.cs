@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -140,17 +139,21 @@ namespace CarControl.Localization
 				if (displayName == null)
 				{
 					var list = string.Empty;
-					// Convert.ToInt32 throws for long or ulong values above int.MaxValue, and a
-					// bit seen as 1 << 31 comes out negative.
-					var array = GetBitsNum(Convert.ToInt32(key));
+					// Each set bit is boxed back as the enum's underlying type, so it matches the
+					// stored keys for every width and sign.
+					var typeCode = value.GetTypeCode();
+					var bits = typeCode == TypeCode.UInt64 ? Convert.ToUInt64(key) : unchecked((ulong) Convert.ToInt64(key));
+					var array = Enumerable.Range(0, System.Runtime.InteropServices.Marshal.SizeOf(Enum.GetUnderlyingType(EnumType)) * 8)
+						.Where(b => (bits & (1UL << b)) != 0)
+						.Select(b => Convert.ChangeType(Enum.ToObject(EnumType, 1UL << b), typeCode))
+						.ToArray();
 
 					for (var i = 0; i < array.Length; i++)
 					{
 						IStringSource displayN;
 
-						// The lookup key is a boxed int, so it only finds entries when the enum's
-						// underlying type is int; other underlying types box to different types
-						// and never match.
+						// The lookup key is boxed as the enum's underlying type, like the stored
+						// keys.
 						_displayNames.TryGetValue(array[i], out displayN);
 
 						if (displayN != null && !string.IsNullOrWhiteSpace(displayN.ToString()))
@@ -166,30 +169,10 @@ namespace CarControl.Localization
 					}
 
 					// A value whose bits match no fields gives an empty string, not null.
-					displayName = new LocalizedString(list);
+					displayName = new ConstantString(list);
 				}
 
 				return displayName;
-			}
-
-			/// <summary>
-			/// Splits a value into its set single-bit masks, for example 13 -&gt; {1, 4, 8}.
-			/// </summary>
-			private int[] GetBitsNum(int input)
-			{
-				var list = new List<int>();
-
-				var bits = new BitArray(new int[] { input });
-
-				for (var i = 0; i < bits.Count; i++)
-				{
-					if (bits[i])
-					{
-						list.Add(1 << i);
-					}
-				}
-
-				return list.ToArray();
 			}
 
 			/// <summary>

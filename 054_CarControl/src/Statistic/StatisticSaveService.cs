@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Threading.Tasks;
 using Dalledor;
 using CarControl.DataStorage;
@@ -17,8 +18,8 @@ namespace CarControl.Statistic
             Verify.Argument.IsNotNull(statistic, nameof(statistic));
             Verify.Argument.IsNotNull(stream, nameof(stream));
 
-            // Disposing the writer also closes the caller's stream.
-            using (StreamWriter sw = new StreamWriter(stream))
+            // Disposing the writer leaves the caller's stream open.
+            using (StreamWriter sw = new StreamWriter(stream, new UTF8Encoding(false, true), 1024, true))
             {
                 foreach (StatisticEntry statisticEntry in statistic)
                 {
@@ -86,7 +87,7 @@ namespace CarControl.Statistic
             Verify.Argument.IsNotNull(statistic, nameof(statistic));
             Verify.Argument.IsNotNull(stream, nameof(stream));
 
-            using (StreamWriter sw = new StreamWriter(stream))
+            using (StreamWriter sw = new StreamWriter(stream, new UTF8Encoding(false, true), 1024, true))
             {
                 foreach (StatisticEntry statisticEntry in statistic)
                 {

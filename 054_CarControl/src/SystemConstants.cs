@@ -43,7 +43,7 @@ namespace CarControl
 
         public const string DefaultDateTimeFormat = "{0:yyyyMMdd_HHmmssff}";
 
-        public const string DateTimeFormat = "dd.MM.yyyy dd HH:mm";
+        public const string DateTimeFormat = "dd.MM.yyyy HH:mm";
 
         public const string DateFormat = "dd.MM.yyyy";
 

@@ -54,6 +54,9 @@ namespace Dalledor.Http {
             var worker = (WorkerThread)sender;
 
             lock (SyncRoot) {
+                if (IsDisposed)
+                    return;
+
                 if (_queue.Count == 0) {
                     _freeWorkers.Enqueue(worker);
                 }
@@ -208,16 +211,16 @@ namespace Dalledor.Http {
         }
 
         public void Dispose() {
-            // Double-checked under SyncRoot so Dispose cannot run during a Handle call, and two
-            // calls dispose only once.
+            // The flag is double-checked and set under SyncRoot so no Handle call passes it once
+            // disposal starts, and two calls dispose only once.
             if (!IsDisposed) {
                 lock (SyncRoot) {
-                    if (!IsDisposed) {
-                        Dispose(true);
-                        GC.SuppressFinalize(this);
-                        IsDisposed = true;
-                    }
+                    if (IsDisposed)
+                        return;
+                    IsDisposed = true;
                 }
+                Dispose(true);
+                GC.SuppressFinalize(this);
             }
         }
 

@@ -12,8 +12,8 @@ namespace Dalledor.Http.Content
         private const string HttpDateTimeFormat = "ddd, dd MMM yyyy HH:mm:ss \\G\\M\\T";
 
         /// <summary>
-        /// Finds the last '+', or else the last '-'. Because date parts contain '-', an input with
-        /// no offset still matches a '-', e.g. the one in "-05" of a date.
+        /// Finds the last '+', or else the last '-' that comes after the first ':', so the '-'
+        /// separators of the date part are not taken as an offset sign.
         /// </summary>
         private static bool TryGetTimeZoneOffset(string dateTime, out int offset, out int sign)
         {
@@ -21,7 +21,7 @@ namespace Dalledor.Http.Content
             if (offsetStart < 0)
             {
                 offsetStart = dateTime.LastIndexOf("-", StringComparison.Ordinal);
-                if (offsetStart < 0)
+                if (offsetStart < 0 || offsetStart < dateTime.IndexOf(':'))
                 {
                     offset = dateTime.Length;
                     sign = 0;

@@ -81,9 +81,9 @@ namespace Dalledor.Http.Content
                 }
                 else
                 {
-                    // Name includes the namespace when present, unlike the LocalName used
-                    // elsewhere.
-                    AddString(path + PathSeparator + nestedElement.Name, nestedElement.Value);
+                    // The LocalName is used, as elsewhere, so any namespace is left out of the
+                    // key.
+                    AddString(path + PathSeparator + nestedElement.Name.LocalName, nestedElement.Value);
                 }
             }
         }

@@ -147,10 +147,11 @@ namespace Dalledor.Http.Html
                 style = GetEndStyle(elementName);
 
             // An element with no content or children closes as " />"; once content is written,
-            // only a Full style adds an end tag.
+            // a Full or PartialIfNoContent style adds an end tag.
             if (_isAtElementStart && style == HtmlEndElementStyle.PartialIfNoContent)
             {
                 TextWriter.Write(" />");
+                style = HtmlEndElementStyle.None;
             }
             else
             {
@@ -162,7 +163,7 @@ namespace Dalledor.Http.Html
                 }
             }
 
-            if (style == HtmlEndElementStyle.Full)
+            if (style == HtmlEndElementStyle.Full || style == HtmlEndElementStyle.PartialIfNoContent)
             {
                 TextWriter.Write("</");
                 TextWriter.Write(elementName);

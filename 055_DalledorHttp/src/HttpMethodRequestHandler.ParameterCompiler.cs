@@ -355,6 +355,9 @@ namespace Dalledor.Http
 				var ctors = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public);
 				foreach (var ctor in ctors)
 				{
+					if (ctor.GetParameters().Any(p => p.ParameterType == type))
+						continue;
+
 					if (ctorInfo == null)
 					{
 						ctorInfo = ctor;
@@ -387,7 +390,7 @@ namespace Dalledor.Http
 				{
 					var resolutionContext = new ParameterResolutionContext(context.RootParameterResolver, new ParameterResolutionTarget(parameters[i]), context.HttpHandler, context.HttpListenerContext);
 					// Constructor arguments go back through the root resolver, so nested types
-					// recurse. A self-referencing constructor would recurse without end.
+					// recurse. Constructors that take their own type are never picked.
 					var resolvedExpression = context.RootParameterResolver.TryResolve(resolutionContext);
 					if (resolvedExpression == null)
 						return null;

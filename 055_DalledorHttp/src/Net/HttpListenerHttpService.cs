@@ -282,6 +282,26 @@ namespace Dalledor.Http.Net
 			{
 				return;
 			}
+			catch (HttpListenerException)
+			{
+				// A failed accept on a listener that is still running posts the next accept. A
+				// listener being stopped can still report IsListening and then refuse it.
+				if (httpListener.IsListening)
+				{
+					try
+					{
+						httpListener.BeginGetContext(OnGotPendingRequest, httpListener);
+					}
+					catch (InvalidOperationException)
+					{
+					}
+					catch (HttpListenerException)
+					{
+					}
+				}
+
+				return;
+			}
 
 			Tracing.Tracer?.Write(string.Format("HTTP {0}: {1}", context.Request.HttpMethod, context.Request.Url));
 

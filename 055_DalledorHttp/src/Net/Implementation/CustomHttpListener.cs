@@ -144,6 +144,7 @@ namespace Dalledor.Http.Net.Implementation
       /// </summary>
       public void Stop()
       {
+         bool dualMode = Server != null && Server.AddressFamily == AddressFamily.InterNetworkV6 && Server.DualMode;
          if (Server != null) {
             Server.Close();
             Server = null;
@@ -151,6 +152,9 @@ namespace Dalledor.Http.Net.Implementation
          Active = false;
          // Recreate Socket
          Server = new Socket(_serverSockedEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+         if (dualMode) {
+            Server.DualMode = true;
+         }
          if (_exclusiveAddressUse) {
             Server.ExclusiveAddressUse = true;
          }
@@ -167,6 +171,14 @@ namespace Dalledor.Http.Net.Implementation
          }
          catch (SocketException error) {
             Log.Error($"{nameof(CustomHttpListener)}.{nameof(OnGotPendingRequest)} failed. ErrorCode: {error.ErrorCode}", error);
+            try {
+               parentSocket.BeginAccept(OnGotPendingRequest, parentSocket);
+            }
+            catch (SocketException acceptError) {
+               Log.Error($"{nameof(CustomHttpListener)}.{nameof(OnGotPendingRequest)} failed. ErrorCode: {acceptError.ErrorCode}", acceptError);
+            }
+            catch (ObjectDisposedException) {
+            }
             return;
          }
          catch (ObjectDisposedException) {

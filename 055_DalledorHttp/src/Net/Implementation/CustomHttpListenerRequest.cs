@@ -122,11 +122,14 @@ namespace Dalledor.Http.Net.Implementation
          var requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
          for (var i = 1; i < headers.Count; i++)
          {
-            var headerParts = headers[i].Split(new[] { ':' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var headerParts = headers[i].Split(new[] { ':' }, 2, StringSplitOptions.None);
             var key = headerParts[0];
             var value = headerParts[1].TrimStart(' ');
 
-            requestHeaders.Add(key, value);
+            string existing;
+            if (requestHeaders.TryGetValue(key, out existing))
+               value = existing + "," + value;
+            requestHeaders[key] = value;
          }
 
          var request = headers[0];
@@ -147,7 +150,7 @@ namespace Dalledor.Http.Net.Implementation
          var protocolVersion = new Version(versionValue);
 
          var url = new Uri(schema + "://" + host + rawUrl);
-         var hasEntityBody = requestHeaders.ContainsKey("Content-Length") || requestHeaders.ContainsKey("Transfer-Coding");
+         var hasEntityBody = requestHeaders.ContainsKey("Content-Length") || requestHeaders.ContainsKey("Transfer-Encoding");
 
          HttpMethod = method;
          Headers = AsNameValueCollection(requestHeaders);

@@ -163,7 +163,12 @@ namespace Dalledor.Http.Net.Implementation
                     catch (Exception ex)
                     {
                         Log.Error("CustomHttpClient: OnReceived() failed.", ex);
+                        ReleaseResources(state);
                     }
+                }
+                else
+                {
+                    ReleaseResources(state);
                 }
             }
         }

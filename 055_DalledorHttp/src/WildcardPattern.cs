@@ -103,8 +103,10 @@ namespace Dalledor.Http
 						if (action == MatchAction.MoveNext)
 						{
 							// Takes the first occurrence, so a star spans the shortest possible
-							// text.
-							int found = value.IndexOf(whatToFind, valuesStart);
+							// text; a closing literal must sit at the end of the value.
+							int found = part == this._parts[this._parts.Length - 1]
+								? value.IndexOf(whatToFind, value.Length - whatToFind.Length, whatToFind.Length)
+								: value.IndexOf(whatToFind, valuesStart);
 
 							if (found < 0)
 							{
@@ -154,6 +156,11 @@ namespace Dalledor.Http
 				}
 
 				action = partAction;
+			}
+
+			if (action != MatchAction.MoveNext && valuesStart < value.Length)
+			{
+				return false;
 			}
 
 			if (action == MatchAction.MoveNext && onValueDiscovered != null)

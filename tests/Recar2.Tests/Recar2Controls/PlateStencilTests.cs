@@ -238,6 +238,28 @@ namespace Recar2.Tests.Recar2Controls
 		}
 
 		[Fact]
+		public void TwoLineMontenegrinDigitsFollowTheLetters()
+		{
+			// ME_N02 draws "AB" over "CD888": as on the one-line plate, the digits follow the letters.
+			var stencil = StencilManager.ResolveStencilById("ME_N02_aa_aa000");
+			using (var background = DrawStencil(stencil, null))
+			using (var letters = DrawStencil(stencil, "ABCD"))
+			using (var digit = DrawStencil(stencil, "ABCD8"))
+			{
+				int lettersEnd = 0, digitStart = digit.Width;
+				for (int y = digit.Height / 2; y < digit.Height; y++)
+					for (int x = 0; x < digit.Width; x++)
+					{
+						if (letters.GetPixel(x, y) != background.GetPixel(x, y))
+							lettersEnd = System.Math.Max(lettersEnd, x);
+						if (digit.GetPixel(x, y) != letters.GetPixel(x, y))
+							digitStart = System.Math.Min(digitStart, x);
+					}
+				Assert.InRange(digitStart - lettersEnd, 0, 8);
+			}
+		}
+
+		[Fact]
 		public void LprIdentifierFallsBackToItsLengthPattern()
 		{
 			// "LPR_CIS_ab_cde" is not registered; its pattern "LPR_CIS_2L23" is.

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Net;
 using System.Windows.Forms;
 using Dalledor.Controls;
 using Dalledor.Setup;
@@ -77,6 +78,14 @@ namespace Recar2.Tests.DalledorUI
 			Assert.Equal(10, restored.Value);
 		}
 
+		// A setting made from metadata, as the setting attributes make them, shows its address.
+		[Fact]
+		public void AddressSettingFromMetadataFormatsItsValue()
+		{
+			var setting = new IPAddressSetting(new SettingMetadata<IPAddress> { Name = "Camera", DefaultValue = IPAddress.Loopback });
+			Assert.Equal("127.0.0.1", setting.FormatValue(setting.Value));
+		}
+
 		// A radio-button editor shows the setting's value before any click, and reads it back.
 		[Fact]
 		public void RadioButtonEditorReadsTheSettingsValueBeforeAnyClick()
@@ -86,6 +95,20 @@ namespace Recar2.Tests.DalledorUI
 			using (var editor = new RadioButtonsControl<DayOfWeek> { Setting = setting })
 			{
 				Assert.Equal(DayOfWeek.Wednesday, editor.Value);
+			}
+		}
+
+		// A radio-button editor lays out again the buttons it rebuilds when its valid values are updated.
+		[Fact]
+		public void RadioButtonEditorLaysOutItsButtonsAfterAnUpdate()
+		{
+			var setting = new EnumSetting<DayOfWeek>("Day", "Day", SettingCategory.Default, false, DayOfWeek.Wednesday);
+			setting.SettingControlOptions = RadioButtonsControl<DayOfWeek>.CreateSettingControlOptions();
+			using (var editor = new RadioButtonsControl<DayOfWeek> { Width = 400, Setting = setting })
+			{
+				setting.RaiseValidValuesUpdated();
+				var buttons = editor.Controls.OfType<MultiControl<RadioButton>>().Single();
+				Assert.NotEqual(buttons.GetControl(0).Bounds, buttons.GetControl(1).Bounds);
 			}
 		}
 

@@ -39,5 +39,34 @@ namespace Recar2.Tests.Guardant
 				Assert.Equal(0, target.Length);
 			}
 		}
+
+		[Fact]
+		public void PollerStartedAgainFromItsFailureHandlerKeepsRunning()
+		{
+			// With no dongle the first check fails; the CheckFailed handler, run on the polling
+			// thread, starts polling again.
+			using (var protection = new GuardantProtection(new DongleSearchFilter { ProgramNumber = 104 }))
+			using (var poller = new GuardantStatusPoller(protection) { PollInterval = TimeSpan.FromMilliseconds(10) })
+			using (var restarted = new System.Threading.ManualResetEventSlim())
+			{
+				System.Threading.Thread failedThread = null;
+				poller.CheckFailed += (sender, e) =>
+				{
+					if (failedThread != null)
+						return;
+					failedThread = System.Threading.Thread.CurrentThread;
+					poller.PollInterval = TimeSpan.FromSeconds(5);
+					poller.Start();
+					restarted.Set();
+				};
+				poller.Start();
+
+				Assert.True(restarted.Wait(5000));
+				failedThread.Join();
+				Assert.True(poller.IsRunning);
+				poller.Stop();
+				Assert.False(poller.IsRunning);
+			}
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using Dalledor.Imaging;
 using Dalledor.IPL;
+using Dalledor.IPL.Settings;
 using Xunit;
 
 namespace Recar2.Tests.DalledorIPL
@@ -86,6 +87,21 @@ namespace Recar2.Tests.DalledorIPL
 			panel.Apply();
 
 			Assert.Equal(5, alg.Configuration.CutBottom);
+		}
+
+		[Fact]
+		public void DefaultsClearTheCorrection()
+		{
+			var configuration = new CorrectDistortionAlgConfiguration();
+			configuration.Angle = 5;
+			configuration.OffsetX = 3;
+			configuration.CutTop = 2;
+
+			configuration.SetDefaults();
+
+			Assert.Equal(0, configuration.Angle);
+			Assert.Equal(0, configuration.OffsetX);
+			Assert.Equal(0, configuration.CutTop);
 		}
 
 		[Fact]

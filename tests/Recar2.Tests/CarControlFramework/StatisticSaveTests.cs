@@ -67,5 +67,17 @@ namespace Recar2.Tests.CarControlFramework
                 + "Smb:A; P:" + p(0.25) + "; X0:1; Y0:0; X1:2; Y1:0; X2:0; Y2:0; X3:0; Y3:0; :: "
                 + "Smb:7; P:" + p(1) + "; X0:0; Y0:0; X1:0; Y1:0; X2:0; Y2:0; X3:0; Y3:0; :: ", line);
         }
+
+        // The caller owns its stream and goes on using it after saving.
+        [Fact]
+        public void SaveAndSaveAsyncLeaveTheCallersStreamOpen()
+        {
+            var stream = new MemoryStream();
+            new StatisticSaveService().Save(new StatisticEntry[0], stream);
+            new StatisticSaveService().SaveAsync(new StatisticEntry[0], stream).GetAwaiter().GetResult();
+
+            stream.WriteByte(1);
+            Assert.Equal(1, stream.Length);
+        }
     }
 }

@@ -86,6 +86,23 @@ namespace Recar2.Tests.CarControlFramework
             }
         }
 
+        // A new trigger: the dialog is loaded with no trigger and shows the defaults.
+        [Fact]
+        public void LoadingWithoutATriggerShowsTheDefaults()
+        {
+            var activators = new ActivatorFactoriesRepository(new IActivatorFactory[] { new NeverTriggerActivatorFactory() });
+            using (var form = new TriggerForm(activators, new ConditionFactoriesRepository(new IConditionFactory[0]),
+                new ActionFactoriesRepository(new IActionFactory[] { new SoundActionFactory() })))
+            {
+                form.LoadFrom();
+
+                Assert.True(form.IsEnabled);
+                Assert.Equal("New trigger", form.TriggerName);
+                Assert.Equal("", form.TriggerComment);
+                Assert.Empty(form.Actions);
+            }
+        }
+
         // The Add/Remove buttons sit clear of their lists at the designed size (mono scaled the lists
         // over them), and an action added through Add comes back from the dialog.
         [Fact]

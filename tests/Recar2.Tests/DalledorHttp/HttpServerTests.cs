@@ -35,6 +35,7 @@ namespace Recar2.Tests.DalledorHttp
 			http.RegisterHttpHandler<PlateHandler>("/api/plate");
 			http.RegisterHttpHandler<PassHandler>("/api/pass");
 			http.RegisterHttpHandler<RawHandler>("/api/raw");
+			http.RegisterHttpHandler<LaneHandler>("/api/lane");
 			http.Files(Directory).Map("hello.txt", "/static/hello.txt");
 			File.WriteAllText(Path.Combine(Directory, "lanes.json"), "[1,2]");
 			http.Files(Directory).MapAll("*.json", "/data/*.json");
@@ -77,6 +78,13 @@ namespace Recar2.Tests.DalledorHttp
 		[DataMember] public int Gate { get; set; }
 	}
 
+	public class Lane
+	{
+		public Lane(int number) { Number = number; }
+		public Lane(Lane other, int shift) { Number = other.Number + shift; }
+		public int Number { get; }
+	}
+
 	public class PlateHandler : HttpMethodRequestHandler
 	{
 		public PlateHandler(IHttpHandlerServices services) : base(services) { }
@@ -99,6 +107,14 @@ namespace Recar2.Tests.DalledorHttp
 
 		[HttpMethodHandler("GET")]
 		protected Stream Get() => new MemoryStream(Encoding.ASCII.GetBytes("raw bytes"));
+	}
+
+	public class LaneHandler : HttpMethodRequestHandler
+	{
+		public LaneHandler(IHttpHandlerServices services) : base(services) { }
+
+		[HttpMethodHandler("GET")]
+		protected Lane Get(Lane lane) => lane;
 	}
 
 	public class HttpServerTests : IClassFixture<HttpServerFixture>
@@ -202,6 +218,13 @@ namespace Recar2.Tests.DalledorHttp
 			var refused = Send("POST", "/api/pass", r => r.ContentType = "text/xml", "<pass/>");
 			Assert.Equal(HttpStatusCode.NotAcceptable, refused.StatusCode);
 			refused.Close();
+		}
+
+		[Fact]
+		public void ParameterTypeWithACopyConstructorIsBuiltFromTheQuery()
+		{
+			// Lane's widest constructor takes a Lane; the handler is built with the other one.
+			Assert.Equal("{\"Number\":3}", ReadBody(Send("GET", "/api/lane?number=3")));
 		}
 
 		[Fact]

@@ -3,7 +3,6 @@ using Dalledor.Framework;
 
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Linq;
 using System.Text;
 
 using Rectangle = System.Drawing.Rectangle;
@@ -81,7 +80,7 @@ internal class IsrStencilImpl : BaseIsrStencil {
             var length = plate.Length;
             // A plate as long as the mask without its separators is matched with '-' segments skipped;
             // with 2+3+2 digits, "1234567" is 7 characters and takes this branch.
-            if(length == Segments.Where(s => s.Type != '-').Sum(s => s.Length)){
+            if(length == SamplePlate.Replace("-", "").Length){
                 // Convert and ignore the foreign '-' segment ([2,-],[4,-])
                 int index = 0;
                 foreach (var segment in Segments) {
@@ -100,7 +99,7 @@ internal class IsrStencilImpl : BaseIsrStencil {
                 }
                 return true;
             }
-            else if (length == Segments.Sum(s => s.Length)){
+            else if (length == SamplePlate.Length){
                 var index = 0;
                 foreach(var segment in Segments) {
                     for(var j = 0; j < segment.Length; j++) {

@@ -158,7 +158,7 @@ namespace Recar2.Controls.Stencils {
                 // segment, dashes included, takes a position. For example, the 1+2+3 layout sums to
                 // 6 characters, so it is accepted only with a length of 6. Any other length is
                 // rejected.
-                if (plate.Length == this.Segments.Where(s => s.Type != '-').Sum(s => s.Length)) {
+                if (plate.Length == this.SamplePlate.Replace("-", "").Length) {
                     int index = 0;
                     foreach (var segment in this.Segments) {
                         if (segment.Type == '-') {
@@ -175,7 +175,7 @@ namespace Recar2.Controls.Stencils {
                         }
                     }
                 }
-                else if (plate.Length == this.Segments.Sum(s => s.Length)) {
+                else if (plate.Length == this.SamplePlate.Length) {
                     int index = 0;
                     foreach (var segment in this.Segments) {
                         for (int j = 0; j < segment.Length; j++) {

@@ -43,12 +43,9 @@ namespace Dalledor.IPL
             {
                 // Re-cloning drops any unapplied edits held in the working copy.
                 _configuration = _alg.Configuration.Clone();
-                _chNeedDownSample.Checked = _configuration.IsDownsampleEnabled;
-                _chkSmoothing.Checked = _configuration.IsNeedSmoothing;
-                _chkContrast.Checked = _configuration.IsNeedContrast;
                 // The value must lie within the designer's 1–20 range, otherwise NumericUpDown
                 // throws and only the warning below is logged.
-                _numSmoothKoef.Value = _configuration.SmoothCoef;
+                ShowConfiguration();
             }
             catch (Exception ex) when (!ExceptionExtensions.IsCritical(ex))
             {
@@ -59,6 +56,15 @@ namespace Dalledor.IPL
         protected override void InternalSetDefaults()
         {
             _configuration.SetDefaults();
+            ShowConfiguration();
+        }
+
+        /// <summary>
+        /// Shows the panel's own configuration copy in the controls, without cloning the
+        /// algorithm's configuration again.
+        /// </summary>
+        private void ShowConfiguration()
+        {
             _chNeedDownSample.Checked = _configuration.IsDownsampleEnabled;
             _chkSmoothing.Checked = _configuration.IsNeedSmoothing;
             _chkContrast.Checked = _configuration.IsNeedContrast;

@@ -90,35 +90,19 @@ namespace Recar2
 
 				if (_imageTransformers.ContainsKey(channelNum))
 				{
-					using (var transformedImageDataReference = new Reference<ImageData>())
 					using (var dataRef = ((ImageMatrix<byte>)matrix).LockData())
 					using (var refDataRef = Reference.FromInstance(dataRef))
+					// Disposing the reference releases the transformed image, also when the
+					// transform or the kernel call throws.
+					using (var transformedImageDataReference = new Reference<ImageData>())
 					{
-						ImageTransformResult result;
-
-						try
-						{
-							result = _imageTransformers[channelNum].Transform(refDataRef.Value, transformedImageDataReference, _kernel.ImageDataAllocator);
-						}
-						catch
-						{
-							transformedImageDataReference.UnreferenceValue();
-							throw;
-						}
+						ImageTransformResult result = _imageTransformers[channelNum].Transform(refDataRef.Value, transformedImageDataReference, _kernel.ImageDataAllocator);
 
 						// Only the result Success sends the transformed image on. Any other result
 						// falls through and the original matrix is processed.
 						if (result == ImageTransformResult.Success)
 						{
-							try
-							{
-								return _kernel.ProcessImage(new Matrix(transformedImageDataReference.Value), channelNum, cancellationToken);
-							}
-							finally
-							{
-								// The transformed image is released even if the kernel call throws.
-								transformedImageDataReference.UnreferenceValue();
-							}
+							return _kernel.ProcessImage(new Matrix(transformedImageDataReference.Value), channelNum, cancellationToken);
 						}
 					}
 				}
@@ -172,32 +156,15 @@ namespace Recar2
 
 				if (_imageTransformers.ContainsKey(channelNum))
 				{
-					using (var transformedImageDataReference = new Reference<ImageData>())
 					using (var dataRef = ((ImageMatrix<byte>)matrix).LockData())
 					using (var refDataRef = Reference.FromInstance(dataRef))
+					using (var transformedImageDataReference = new Reference<ImageData>())
 					{
-						ImageTransformResult result;
-
-						try
-						{
-							result = _imageTransformers[channelNum].Transform(refDataRef.Value, transformedImageDataReference, _kernel.ImageDataAllocator);
-						}
-						catch
-						{
-							transformedImageDataReference.UnreferenceValue();
-							throw;
-						}
+						ImageTransformResult result = _imageTransformers[channelNum].Transform(refDataRef.Value, transformedImageDataReference, _kernel.ImageDataAllocator);
 
 						if (result == ImageTransformResult.Success)
 						{
-							try
-							{
-								return _kernel.ProcessImageByVariants(new Matrix(transformedImageDataReference.Value), channelNum, cancellationToken).ToArray();
-							}
-							finally
-							{
-								transformedImageDataReference.UnreferenceValue();
-							}
+							return _kernel.ProcessImageByVariants(new Matrix(transformedImageDataReference.Value), channelNum, cancellationToken).ToArray();
 						}
 					}
 				}

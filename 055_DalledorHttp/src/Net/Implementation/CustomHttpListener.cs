@@ -171,14 +171,7 @@ namespace Dalledor.Http.Net.Implementation
          }
          catch (SocketException error) {
             Log.Error($"{nameof(CustomHttpListener)}.{nameof(OnGotPendingRequest)} failed. ErrorCode: {error.ErrorCode}", error);
-            try {
-               parentSocket.BeginAccept(OnGotPendingRequest, parentSocket);
-            }
-            catch (SocketException acceptError) {
-               Log.Error($"{nameof(CustomHttpListener)}.{nameof(OnGotPendingRequest)} failed. ErrorCode: {acceptError.ErrorCode}", acceptError);
-            }
-            catch (ObjectDisposedException) {
-            }
+            BeginAcceptNext(parentSocket);
             return;
          }
          catch (ObjectDisposedException) {
@@ -192,17 +185,25 @@ namespace Dalledor.Http.Net.Implementation
 
             var httpClient = new HttpClient(clientSocket, RequestHandler);
             httpClient.Start();
-            try {
-               parentSocket.BeginAccept(OnGotPendingRequest, parentSocket);
-            }
-            catch (SocketException error) {
-               Log.Error($"{nameof(CustomHttpListener)}.{nameof(OnGotPendingRequest)} failed. ErrorCode: {error.ErrorCode}", error);
-            }
-            catch (ObjectDisposedException) {
-               // На данный момент, данное исключение никуда не отправлено, поскольку происходит при закрытии сокета,
-               // а значит и при закрытии приложения
-               return;
-            }
+            BeginAcceptNext(parentSocket);
+         }
+      }
+
+      /// <summary>
+      /// Posts the accept for the next pending connection. A failure is logged; a closed socket
+      /// ends the accept loop silently.
+      /// </summary>
+      private void BeginAcceptNext(Socket parentSocket)
+      {
+         try {
+            parentSocket.BeginAccept(OnGotPendingRequest, parentSocket);
+         }
+         catch (SocketException error) {
+            Log.Error($"{nameof(CustomHttpListener)}.{nameof(OnGotPendingRequest)} failed. ErrorCode: {error.ErrorCode}", error);
+         }
+         catch (ObjectDisposedException) {
+            // На данный момент, данное исключение никуда не отправлено, поскольку происходит при закрытии сокета,
+            // а значит и при закрытии приложения
          }
       }
 

@@ -764,11 +764,13 @@ namespace Dalledor.Setup.Controls
 			var setting = (IIntervalSetting<DateTime>)sender;
 			var minVal = SettingToControl(setting.Minimum);
 			var maxVal = SettingToControl(setting.Maximum);
+			var minDate = minVal >= DateTimePicker.MinimumDateTime ? minVal : DateTimePicker.MinimumDateTime;
+			var maxDate = maxVal <= DateTimePicker.MaximumDateTime ? maxVal : DateTimePicker.MaximumDateTime;
 
-			if(minVal > ModificatorControl.MaxDate)
-				ModificatorControl.MaxDate = maxVal <= DateTimePicker.MaximumDateTime ? maxVal : DateTimePicker.MaximumDateTime;
-			ModificatorControl.MinDate = minVal >= DateTimePicker.MinimumDateTime ? minVal : DateTimePicker.MinimumDateTime;
-			ModificatorControl.MaxDate = maxVal <= DateTimePicker.MaximumDateTime ? maxVal : DateTimePicker.MaximumDateTime;
+			if(minDate > ModificatorControl.MaxDate)
+				ModificatorControl.MaxDate = maxDate;
+			ModificatorControl.MinDate = minDate;
+			ModificatorControl.MaxDate = maxDate;
 		}
 
 		protected override void DetachFromSetting(IIntervalSetting<DateTime> setting)
@@ -892,10 +894,13 @@ namespace Dalledor.Setup.Controls
 
 			var setting = (IIntervalSetting<TimeSpan>)sender;
 
-			if(new DateTime(2000, 1, 1) + SettingToControl(setting.Minimum) > ModificatorControl.MaxDate)
-				ModificatorControl.MaxDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Maximum);
-			ModificatorControl.MinDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Minimum);
-			ModificatorControl.MaxDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Maximum);
+			var minDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Minimum);
+			var maxDate = new DateTime(2000, 1, 1) + SettingToControl(setting.Maximum);
+
+			if(minDate > ModificatorControl.MaxDate)
+				ModificatorControl.MaxDate = maxDate;
+			ModificatorControl.MinDate = minDate;
+			ModificatorControl.MaxDate = maxDate;
 		}
 
 		protected override void DetachFromSetting(IIntervalSetting<TimeSpan> setting)

@@ -91,12 +91,14 @@ public sealed class DateTimePickerSettingControl : LabeledSettingControl<IInterv
 
 		DateTime minValue = SettingToControl(setting.Minimum);
 		DateTime maxValue = SettingToControl(setting.Maximum);
+		DateTime minDate = minValue >= DateTimePicker.MinimumDateTime ? minValue : DateTimePicker.MinimumDateTime;
+		DateTime maxDate = maxValue <= DateTimePicker.MaximumDateTime ? maxValue : DateTimePicker.MaximumDateTime;
 		// Unlike AttachToSetting, the current value is left as is here. A minimum above the old
 		// maximum needs the new maximum first, as MinDate may not exceed MaxDate.
-		if (minValue > ModificatorControl.MaxDate)
-			ModificatorControl.MaxDate = maxValue <= DateTimePicker.MaximumDateTime ? maxValue : DateTimePicker.MaximumDateTime;
-		ModificatorControl.MinDate = minValue >= DateTimePicker.MinimumDateTime ? minValue : DateTimePicker.MinimumDateTime;
-		ModificatorControl.MaxDate = maxValue <= DateTimePicker.MaximumDateTime ? maxValue : DateTimePicker.MaximumDateTime;
+		if (minDate > ModificatorControl.MaxDate)
+			ModificatorControl.MaxDate = maxDate;
+		ModificatorControl.MinDate = minDate;
+		ModificatorControl.MaxDate = maxDate;
 	}
 
 	protected override void DetachFromSetting(IIntervalSetting<DateTime> setting)

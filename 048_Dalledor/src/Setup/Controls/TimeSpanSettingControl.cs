@@ -102,12 +102,14 @@ public sealed class TimeSpanSettingControl : LabeledSettingControl<IIntervalSett
 			return;
 		}
 
+		DateTime minDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Minimum);
+		DateTime maxDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Maximum);
 		// A minimum above the old maximum needs the new maximum first, as MinDate may not exceed
 		// MaxDate.
-		if ((new DateTime(2000, 1, 1)) + SettingToControl(setting.Minimum) > ModificatorControl.MaxDate)
-			ModificatorControl.MaxDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Maximum);
-		ModificatorControl.MinDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Minimum);
-		ModificatorControl.MaxDate = (new DateTime(2000, 1, 1)) + SettingToControl(setting.Maximum);
+		if (minDate > ModificatorControl.MaxDate)
+			ModificatorControl.MaxDate = maxDate;
+		ModificatorControl.MinDate = minDate;
+		ModificatorControl.MaxDate = maxDate;
 	}
 
 	protected override void DetachFromSetting(IIntervalSetting<TimeSpan> setting)

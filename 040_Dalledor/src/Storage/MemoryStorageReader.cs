@@ -72,17 +72,28 @@ namespace Dalledor.Storage
         /// <returns>An cast value.</returns>
         private static T GetValueHelper<T>(object value)
         {
-            // Conversion is tried in order: null gives default(T), a value already of type T is
-            // cast, string is produced by ToString, and anything else goes through
+            return (T) GetValueHelper(typeof (T), value);
+        }
+
+        /// <summary>
+        /// Gets a value of the object converted to the specified type.
+        /// </summary>
+        /// <param name="type">The value type, or <see langword="null" /> to take the value as it is.</param>
+        /// <param name="value">The object value.</param>
+        /// <returns>A converted value.</returns>
+        private static object GetValueHelper(Type type, object value)
+        {
+            // Conversion is tried in order: null gives the type's default, a value already of the
+            // type is returned, string is produced by ToString, and anything else goes through
             // Convert.ChangeType, which throws on failure. For example, a stored int 42 reads as
             // "42" for string and as 42L for long.
             return value == null
-                                     ? default(T)
-                                     : value is T
-                                           ? (T) value
-                                           : typeof(T) == typeof (string)
-                                                 ? (T) (object) (value.ToString())
-                                                 : (T) (Convert.ChangeType(value, typeof (T)));
+                       ? (type != null && type.IsValueType ? Activator.CreateInstance(type) : null)
+                       : type == null || type.IsInstanceOfType(value)
+                             ? value
+                             : type == typeof (string)
+                                   ? value.ToString()
+                                   : Convert.ChangeType(value, type);
         }
 
         /// <summary>
@@ -175,14 +186,7 @@ namespace Dalledor.Storage
         /// <inheritdoc />
         public object ReadAttribute(Type type, string name)
         {
-            object value = _storage.GetAttributeValue(name);
-            return value == null
-                       ? (type != null && type.IsValueType ? Activator.CreateInstance(type) : null)
-                       : type == null || type.IsInstanceOfType(value)
-                             ? value
-                             : type == typeof (string)
-                                   ? value.ToString()
-                                   : Convert.ChangeType(value, type);
+            return GetValueHelper(type, _storage.GetAttributeValue(name));
         }
 
         /// <inheritdoc />

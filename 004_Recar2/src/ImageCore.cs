@@ -90,7 +90,7 @@ namespace Recar2
 
 				if (_imageTransformers.ContainsKey(channelNum))
 				{
-					using (var dataRef = ((ImageMatrix<byte>)matrix).LockData())
+					using (var dataRef = matrix.LockData())
 					using (var refDataRef = Reference.FromInstance(dataRef))
 					// Disposing the reference releases the transformed image, also when the
 					// transform or the kernel call throws.
@@ -156,7 +156,7 @@ namespace Recar2
 
 				if (_imageTransformers.ContainsKey(channelNum))
 				{
-					using (var dataRef = ((ImageMatrix<byte>)matrix).LockData())
+					using (var dataRef = matrix.LockData())
 					using (var refDataRef = Reference.FromInstance(dataRef))
 					using (var transformedImageDataReference = new Reference<ImageData>())
 					{

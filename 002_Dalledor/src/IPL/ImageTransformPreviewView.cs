@@ -47,10 +47,10 @@ namespace Dalledor.IPL
       Verify.Argument.IsNotNull<ImageTransformSetupContext>(context, "context");
       Verify.Argument.IsNotNull<IParametersProvider<ImageTransformParameters>>(parametersProvider, "parametersProvider");
       this.InitializeComponent();
-      ((System.Windows.Forms.Control) this).Localize(ImageTransformPreviewView.LocalizationScope);
+      this.Localize(ImageTransformPreviewView.LocalizationScope);
       // The first non-null source becomes the active one; it stays null if every entry is null or
       // there are none.
-      IPreviewImageSource defaultPreviewImageSource = (IPreviewImageSource) null;
+      IPreviewImageSource defaultPreviewImageSource = null;
       this._previewSourceSelector = new TabBarWidget()
       {
         Layout = new WidgetLayout()
@@ -68,9 +68,9 @@ namespace Dalledor.IPL
           {
             if (defaultPreviewImageSource == null)
               defaultPreviewImageSource = previewImageSource1;
-            TabHeaderWidget sourceTab = new TabHeaderWidget((Widget) new ImageAndTextContentWidget(previewImageSource1.Description.SmallIcon, previewImageSource1.Description.DisplayName), true);
+            TabHeaderWidget sourceTab = new TabHeaderWidget(new ImageAndTextContentWidget(previewImageSource1.Description.SmallIcon, previewImageSource1.Description.DisplayName), true);
             this._previewSources.Add(sourceTab, previewImageSource1);
-            ((System.Collections.ObjectModel.Collection<Widget>) this._previewSourceSelector.Children).Add((Widget) sourceTab);
+            this._previewSourceSelector.Children.Add(sourceTab);
           }
         }
         // Attached after the tabs are added, so filling the bar does not switch the source while
@@ -86,13 +86,13 @@ namespace Dalledor.IPL
         Smooth = context.PreviewRenderContextType == WidgetRenderContextType.OpenGL,
         BackColor = context.PreviewImageBackground
       };
-      ((System.Collections.ObjectModel.Collection<IWidgetBehavior>) ((Widget) this._previewImageWidget).Behaviors).Add((IWidgetBehavior) new ImageDataDisplayWidgetZoomBehavior());
-      ((System.Collections.ObjectModel.Collection<IWidgetBehavior>) ((Widget) this._previewImageWidget).Behaviors).Add((IWidgetBehavior) new ImageDataDisplayWidgetPanBehavior());
+      this._previewImageWidget.Behaviors.Add(new ImageDataDisplayWidgetZoomBehavior());
+      this._previewImageWidget.Behaviors.Add(new ImageDataDisplayWidgetPanBehavior());
       // The grid is parented to the image widget so it zooms and pans together with the picture;
       // its visibility comes from the GridView toggle.
-      this._gridWidget = new GridWidget((GridWidgetParams) null)
+      this._gridWidget = new GridWidget(null)
       {
-        Parent = (Widget) this._previewImageWidget,
+        Parent = this._previewImageWidget,
         Layout = new WidgetLayout()
         {
           Dock = System.Windows.Forms.DockStyle.Fill
@@ -101,8 +101,8 @@ namespace Dalledor.IPL
       // The GridView sits one pixel down inside the image selector host, next to the widget host
       // that fills the same panel.
       GridView gridView = new GridView(true);
-      ((System.Windows.Forms.Control) gridView).Location = new Point(0, 1);
-      ((System.Windows.Forms.Control) gridView).Parent = (System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost;
+      gridView.Location = new Point(0, 1);
+      gridView.Parent = this._pnlPreviewImageSelectorHost;
       Widget widget = new Widget(WidgetFlags.None)
       {
         Layout = new WidgetLayout()
@@ -120,54 +120,54 @@ namespace Dalledor.IPL
         IsOnTop = false,
         Parent = widget
       };
-      this._previewSourceImageTab = new TabHeaderWidget((Widget) (this._previewSourceImageTabContent = new ImageAndDoubleTextContentWidget(Images.Input, (IStringSource) new LocalizedString(ImageTransformPreviewView.LocalizationScope + "Original", (string) null), (IStringSource) new ConstantString("--"))), false);
-      this._previewTransformedImageTab = new TabHeaderWidget((Widget) (this._previewTransformedImageTabContent = new ImageAndDoubleTextContentWidget(Images.Output, (IStringSource) new LocalizedString(ImageTransformPreviewView.LocalizationScope + "Transformed", (string) null), (IStringSource) new ConstantString("--"))), false);
+      this._previewSourceImageTab = new TabHeaderWidget(this._previewSourceImageTabContent = new ImageAndDoubleTextContentWidget(Images.Input, new LocalizedString(ImageTransformPreviewView.LocalizationScope + "Original", null), new ConstantString("--")), false);
+      this._previewTransformedImageTab = new TabHeaderWidget(this._previewTransformedImageTabContent = new ImageAndDoubleTextContentWidget(Images.Output, new LocalizedString(ImageTransformPreviewView.LocalizationScope + "Transformed", null), new ConstantString("--")), false);
       this._equalsSign = new EqualsSignWidget();
       this._equalsSign.Parent = widget;
       // Keeps the equals sign centred vertically on the source tab and straddling its right edge.
       // For a tab at Left 10, Width 100, Top 0, Height 30 and a 16x16 sign, the sign goes to (102,
       // 7).
-      this._previewSourceImageTab.BoundsChanged += (EventHandler<BoundsChangedEventArgs>) ((_, _) =>
+      this._previewSourceImageTab.BoundsChanged += (_, _) =>
       {
         int x = this._previewSourceImageTab.Left + this._previewSourceImageTab.Width - this._equalsSign.Width / 2;
         int y = this._previewSourceImageTab.Top + (this._previewSourceImageTab.Height - this._equalsSign.Height) / 2;
         this._equalsSign.Location = new Point(x, y);
-      });
-      ((System.Collections.ObjectModel.Collection<Widget>) this._previewImageSelector.Children).Add((Widget) this._previewSourceImageTab);
-      ((System.Collections.ObjectModel.Collection<Widget>) this._previewImageSelector.Children).Add((Widget) this._previewTransformedImageTab);
+      };
+      this._previewImageSelector.Children.Add(this._previewSourceImageTab);
+      this._previewImageSelector.Children.Add(this._previewTransformedImageTab);
       // Starts on the transformed tab. This is set before the change handler is attached, and the
       // thread starts with PreviewOriginal in its own default state.
       this._previewImageSelector.SelectedTab = this._previewTransformedImageTab;
       // The thread is created further down, but this handler only runs on later tab changes, by
       // which time the field is set.
-      this._previewImageSelector.SelectedTabChanged += (EventHandler) ((_, _) => this._previewThread.PreviewOriginal = (object) this._previewImageSelector.SelectedTab == (object) this._previewSourceImageTab);
+      this._previewImageSelector.SelectedTabChanged += (_, _) => this._previewThread.PreviewOriginal = this._previewImageSelector.SelectedTab == this._previewSourceImageTab;
       WidgetHostControl widgetHostControl1 = new WidgetHostControl();
-      ((System.Windows.Forms.Control) widgetHostControl1).Parent = (System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost;
-      ((System.Windows.Forms.Control) widgetHostControl1).Dock = System.Windows.Forms.DockStyle.Fill;
-      widgetHostControl1.Widget = (Widget) this._previewSourceSelector;
+      widgetHostControl1.Parent = this._pnlPreviewSourceSelectorHost;
+      widgetHostControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+      widgetHostControl1.Widget = this._previewSourceSelector;
       WidgetHostControl widgetHostControl2 = new WidgetHostControl();
-      widgetHostControl2.Widget = (Widget) this._previewImageWidget;
-      ((System.Windows.Forms.Control) widgetHostControl2).Dock = System.Windows.Forms.DockStyle.Fill;
-      ((System.Windows.Forms.Control) widgetHostControl2).Parent = (System.Windows.Forms.Control) this._pnlPreviewImageHost;
+      widgetHostControl2.Widget = this._previewImageWidget;
+      widgetHostControl2.Dock = System.Windows.Forms.DockStyle.Fill;
+      widgetHostControl2.Parent = this._pnlPreviewImageHost;
       widgetHostControl2.RenderContextType = context.PreviewRenderContextType;
       WidgetHostControl widgetHostControl3 = new WidgetHostControl();
       widgetHostControl3.Widget = widget;
-      ((System.Windows.Forms.Control) widgetHostControl3).Dock = System.Windows.Forms.DockStyle.Fill;
-      ((System.Windows.Forms.Control) widgetHostControl3).Parent = (System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost;
+      widgetHostControl3.Dock = System.Windows.Forms.DockStyle.Fill;
+      widgetHostControl3.Parent = this._pnlPreviewImageSelectorHost;
       Reference<IImageDataAllocator> imageDataAllocatorReference = context.ImageDataAllocatorReference;
       // A supplied allocator reference is copied so that disposing this view's reference does not
       // release the caller's. Without one, a private allocator is created and owned here.
-      this._imageDataAllocatorReference = (object) imageDataAllocatorReference != null && imageDataAllocatorReference.HasValue ? Reference.Copy<IImageDataAllocator>((IReadOnlyReference<IImageDataAllocator>) context.ImageDataAllocatorReference) : Reference.Create<IImageDataAllocator>(ImageDataAllocator.CreateValueSource());
+      this._imageDataAllocatorReference = imageDataAllocatorReference != null && imageDataAllocatorReference.HasValue ? Reference.Copy<IImageDataAllocator>(context.ImageDataAllocatorReference) : Reference.Create<IImageDataAllocator>(ImageDataAllocator.CreateValueSource());
       this._previewThread = new AsyncImageTransformPreviewThread(this._imageDataAllocatorReference?.Value, parametersProvider);
       this._previewThread.SourceImageSizeChanged += new EventHandler(this.OnSourceImageSizeChanged);
       this._previewThread.TransformedImageSizeChanged += new EventHandler(this.OnTransformedImageSizeChanged);
       this._previewThread.TransformResultChanged += new EventHandler(this.OnTransformResultChanged);
       // Subscribed before the first source is attached, so the first transformed frame is not
       // missed.
-      this._transformedImageSubscription = this._previewThread.Images.Subscribe(new DataReceivedDelegate<IReadOnlyReference<ImageData>>(this.OnTransformedFrameReceived), (ImageSourceSubscriptionOptions) null);
+      this._transformedImageSubscription = this._previewThread.Images.Subscribe(new DataReceivedDelegate<IReadOnlyReference<ImageData>>(this.OnTransformedFrameReceived), null);
       // Assigned through the property so that the source subscription is set up in one place.
       this.PreviewImageSource = defaultPreviewImageSource;
-      gridView.GridVisibilityChanged += (EventHandler<bool>) ((s, b) => this._gridWidget.IsVisible = b);
+      gridView.GridVisibilityChanged += (s, b) => this._gridWidget.IsVisible = b;
     }
 
     /// <summary>
@@ -177,16 +177,16 @@ namespace Dalledor.IPL
     /// </summary>
     private void OnSourceImageSizeChanged(object sender, EventArgs e)
     {
-      if (((System.Windows.Forms.Control) this).IsDisposed)
+      if (this.IsDisposed)
         return;
-      if (((System.Windows.Forms.Control) this).InvokeRequired)
+      if (this.InvokeRequired)
       {
         try
         {
-          ((System.Windows.Forms.Control) this).BeginInvoke((Delegate) new EventHandler(this.OnSourceImageSizeChanged), new object[2]
+          this.BeginInvoke(new EventHandler(this.OnSourceImageSizeChanged), new object[2]
           {
             sender,
-            (object) e
+            e
           });
         }
         catch (ObjectDisposedException)
@@ -198,23 +198,23 @@ namespace Dalledor.IPL
         Dalledor.Primitives.Size sourceImageSize = this._previewThread.SourceImageSize;
         // A zero or negative dimension means no image yet and is shown as "--"; otherwise the text
         // reads like "1920x1080".
-        string text = sourceImageSize.Width > 0 && sourceImageSize.Height > 0 ? string.Format("{0}x{1}", (object) sourceImageSize.Width, (object) sourceImageSize.Height) : "--";
-        this._previewSourceImageTabContent.TextSource2 = (IStringSource) new ConstantString(text);
+        string text = sourceImageSize.Width > 0 && sourceImageSize.Height > 0 ? string.Format("{0}x{1}", sourceImageSize.Width, sourceImageSize.Height) : "--";
+        this._previewSourceImageTabContent.TextSource2 = new ConstantString(text);
       }
     }
 
     private void OnTransformedImageSizeChanged(object sender, EventArgs e)
     {
-      if (((System.Windows.Forms.Control) this).IsDisposed)
+      if (this.IsDisposed)
         return;
-      if (((System.Windows.Forms.Control) this).InvokeRequired)
+      if (this.InvokeRequired)
       {
         try
         {
-          ((System.Windows.Forms.Control) this).BeginInvoke((Delegate) new EventHandler(this.OnTransformedImageSizeChanged), new object[2]
+          this.BeginInvoke(new EventHandler(this.OnTransformedImageSizeChanged), new object[2]
           {
             sender,
-            (object) e
+            e
           });
         }
         catch (ObjectDisposedException)
@@ -224,8 +224,8 @@ namespace Dalledor.IPL
       else
       {
         Dalledor.Primitives.Size transformedImageSize = this._previewThread.TransformedImageSize;
-        string text = transformedImageSize.Width > 0 && transformedImageSize.Height > 0 ? string.Format("{0}x{1}", (object) transformedImageSize.Width, (object) transformedImageSize.Height) : "--";
-        this._previewTransformedImageTabContent.TextSource2 = (IStringSource) new ConstantString(text);
+        string text = transformedImageSize.Width > 0 && transformedImageSize.Height > 0 ? string.Format("{0}x{1}", transformedImageSize.Width, transformedImageSize.Height) : "--";
+        this._previewTransformedImageTabContent.TextSource2 = new ConstantString(text);
       }
     }
 
@@ -235,16 +235,16 @@ namespace Dalledor.IPL
     /// </summary>
     private void OnTransformResultChanged(object sender, EventArgs e)
     {
-      if (((System.Windows.Forms.Control) this).IsDisposed)
+      if (this.IsDisposed)
         return;
-      if (((System.Windows.Forms.Control) this).InvokeRequired)
+      if (this.InvokeRequired)
       {
         try
         {
-          ((System.Windows.Forms.Control) this).BeginInvoke((Delegate) new EventHandler(this.OnTransformResultChanged), new object[2]
+          this.BeginInvoke(new EventHandler(this.OnTransformResultChanged), new object[2]
           {
             sender,
-            (object) e
+            e
           });
         }
         catch (ObjectDisposedException)
@@ -269,12 +269,12 @@ namespace Dalledor.IPL
         IDisposable imageSubscription = this._sourceImageSubscription;
         if (imageSubscription != null)
           imageSubscription.Dispose();
-        this._sourceImageSubscription = (IDisposable) null;
+        this._sourceImageSubscription = null;
         this._previewImageSource = value;
         // Null leaves the view with no source subscription, and no new frames reach the thread.
         if (value == null)
           return;
-        this._sourceImageSubscription = value.Images.Subscribe(new DataReceivedDelegate<IReadOnlyReference<ImageData>>(this.OnSourceFrameReceived), (ImageSourceSubscriptionOptions) null);
+        this._sourceImageSubscription = value.Images.Subscribe(new DataReceivedDelegate<IReadOnlyReference<ImageData>>(this.OnSourceFrameReceived), null);
       }
     }
 
@@ -282,7 +282,7 @@ namespace Dalledor.IPL
     {
       IPreviewImageSource previewImageSource;
       // A tab missing from the map, such as a null selection, clears the source.
-      this.PreviewImageSource = (object) this._previewSourceSelector.SelectedTab != null && this._previewSources.TryGetValue(this._previewSourceSelector.SelectedTab, out previewImageSource) ? previewImageSource : (IPreviewImageSource) null;
+      this.PreviewImageSource = this._previewSourceSelector.SelectedTab != null && this._previewSources.TryGetValue(this._previewSourceSelector.SelectedTab, out previewImageSource) ? previewImageSource : null;
     }
 
     /// <summary>
@@ -291,7 +291,7 @@ namespace Dalledor.IPL
     /// </summary>
     private void OnSourceFrameReceived(IReadOnlyReference<ImageData> imageData, IMetadataProvider metadata)
     {
-      if (((System.Windows.Forms.Control) this).Disposing || ((System.Windows.Forms.Control) this).IsDisposed)
+      if (this.Disposing || this.IsDisposed)
         return;
       // The meaning of the false flag is defined by the preview thread.
       this._previewThread.UpdateSourceImage(imageData, false);
@@ -299,7 +299,7 @@ namespace Dalledor.IPL
 
     private void OnTransformedFrameReceived(IReadOnlyReference<ImageData> imageData, IMetadataProvider metadata)
     {
-      if (((System.Windows.Forms.Control) this).Disposing || ((System.Windows.Forms.Control) this).IsDisposed)
+      if (this.Disposing || this.IsDisposed)
         return;
       this._previewImageWidget.UpdateImage(imageData);
     }
@@ -336,30 +336,30 @@ namespace Dalledor.IPL
       this._pnlPreviewImageHost = new System.Windows.Forms.Panel();
       this._pnlPreviewSourceSelectorHost = new System.Windows.Forms.Panel();
       this._pnlPreviewImageSelectorHost = new System.Windows.Forms.Panel();
-      ((System.Windows.Forms.Control) this).SuspendLayout();
-      ((System.Windows.Forms.Control) this._pnlPreviewImageHost).Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-      ((System.Windows.Forms.Control) this._pnlPreviewImageHost).Location = new Point(0, 23);
-      ((System.Windows.Forms.Control) this._pnlPreviewImageHost).Name = "_pnlPreviewImageHost";
-      ((System.Windows.Forms.Control) this._pnlPreviewImageHost).Size = new Size(640, 480);
-      ((System.Windows.Forms.Control) this._pnlPreviewImageHost).TabIndex = 10;
-      ((System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost).Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-      ((System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost).Location = new Point(0, 0);
-      ((System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost).Name = "_pnlPreviewSourceSelectorHost";
-      ((System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost).Size = new Size(640, 23);
-      ((System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost).TabIndex = 9;
-      ((System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost).Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-      ((System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost).Location = new Point(0, 503);
-      ((System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost).Name = "_pnlPreviewImageSelectorHost";
-      ((System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost).Size = new Size(640, 33);
-      ((System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost).TabIndex = 9;
+      this.SuspendLayout();
+      this._pnlPreviewImageHost.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+      this._pnlPreviewImageHost.Location = new Point(0, 23);
+      this._pnlPreviewImageHost.Name = "_pnlPreviewImageHost";
+      this._pnlPreviewImageHost.Size = new Size(640, 480);
+      this._pnlPreviewImageHost.TabIndex = 10;
+      this._pnlPreviewSourceSelectorHost.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+      this._pnlPreviewSourceSelectorHost.Location = new Point(0, 0);
+      this._pnlPreviewSourceSelectorHost.Name = "_pnlPreviewSourceSelectorHost";
+      this._pnlPreviewSourceSelectorHost.Size = new Size(640, 23);
+      this._pnlPreviewSourceSelectorHost.TabIndex = 9;
+      this._pnlPreviewImageSelectorHost.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+      this._pnlPreviewImageSelectorHost.Location = new Point(0, 503);
+      this._pnlPreviewImageSelectorHost.Name = "_pnlPreviewImageSelectorHost";
+      this._pnlPreviewImageSelectorHost.Size = new Size(640, 33);
+      this._pnlPreviewImageSelectorHost.TabIndex = 9;
       this.AutoScaleDimensions = new SizeF(96f, 96f);
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-      this.Controls.Add((System.Windows.Forms.Control) this._pnlPreviewImageHost);
-      this.Controls.Add((System.Windows.Forms.Control) this._pnlPreviewImageSelectorHost);
-      this.Controls.Add((System.Windows.Forms.Control) this._pnlPreviewSourceSelectorHost);
+      this.Controls.Add(this._pnlPreviewImageHost);
+      this.Controls.Add(this._pnlPreviewImageSelectorHost);
+      this.Controls.Add(this._pnlPreviewSourceSelectorHost);
       this.Name = nameof (ImageTransformPreviewView);
       this.Size = new Size(640, 536);
-      ((System.Windows.Forms.Control) this).ResumeLayout(false);
+      this.ResumeLayout(false);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ namespace Dalledor.IPL
       }
       else
       {
-        this._viewFactories[typeof (TParameters)] = (Func<IImageTransformParameters, Control>) (p => factory((TParameters) (object) p));
+        this._viewFactories[typeof (TParameters)] = p => factory((TParameters) (object) p);
       }
     }
 
@@ -67,7 +67,7 @@ namespace Dalledor.IPL
     public Control TryCreateControl(IImageTransformParameters parameters)
     {
       Func<IImageTransformParameters, Control> func;
-      return parameters != null && this._viewFactories.TryGetValue(parameters.GetType(), out func) ? func(parameters) : (Control) null;
+      return parameters != null && this._viewFactories.TryGetValue(parameters.GetType(), out func) ? func(parameters) : null;
     }
   }
 }

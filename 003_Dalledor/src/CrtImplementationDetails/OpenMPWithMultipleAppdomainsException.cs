@@ -47,7 +47,7 @@ namespace CrtImplementationDetails
 
                 // Prepares the handler ahead of time so it can run during unload without needing
                 // preparation then.
-                RuntimeHelpers.PrepareDelegate((Delegate)handler);
+                RuntimeHelpers.PrepareDelegate(handler);
 
                 this.Push(handler);
             }

@@ -21,7 +21,7 @@ namespace Dalledor.Imaging
 				byte[] array = buffer.Array as byte[];
 				if ( array != null )
 				{
-					target.Write( array, (Int32) buffer.Offset, source.Slice0.Stride );
+					target.Write( array, buffer.Offset, source.Slice0.Stride );
 					return;
 				}
 			}

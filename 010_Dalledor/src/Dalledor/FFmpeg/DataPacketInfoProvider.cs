@@ -28,7 +28,7 @@ namespace Dalledor.FFmpeg
             AVRational timeBase = avpacket->time_base;
 
             // * 10000000 for ticks [ffmpeg -> .NET]
-            long ticks = Mathematics.Rescale(timestampUnits, timeBase.num * (long)TimeSpan.TicksPerSecond, timeBase.den);
+            long ticks = Mathematics.Rescale(timestampUnits, timeBase.num * TimeSpan.TicksPerSecond, timeBase.den);
             packetInfoContainer.SetValue(PacketInfoKeys.PresentationTimestamp, new TimeSpan(ticks));
         }
 

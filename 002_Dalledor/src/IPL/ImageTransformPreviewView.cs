@@ -61,15 +61,15 @@ namespace Dalledor.IPL
       if (context.PreviewImageSources != null)
       {
         this._previewSources = new System.Collections.Generic.Dictionary<TabHeaderWidget, IPreviewImageSource>();
-        foreach (IPreviewImageSource previewImageSource1 in (System.Collections.Generic.IEnumerable<IPreviewImageSource>) context.PreviewImageSources)
+        foreach (IPreviewImageSource previewImageSource in (System.Collections.Generic.IEnumerable<IPreviewImageSource>) context.PreviewImageSources)
         {
           // Null entries are skipped, so the tab count can be lower than the list count.
-          if (previewImageSource1 != null)
+          if (previewImageSource != null)
           {
             if (defaultPreviewImageSource == null)
-              defaultPreviewImageSource = previewImageSource1;
-            TabHeaderWidget sourceTab = new TabHeaderWidget(new ImageAndTextContentWidget(previewImageSource1.Description.SmallIcon, previewImageSource1.Description.DisplayName), true);
-            this._previewSources.Add(sourceTab, previewImageSource1);
+              defaultPreviewImageSource = previewImageSource;
+            TabHeaderWidget sourceTab = new TabHeaderWidget(new ImageAndTextContentWidget(previewImageSource.Description.SmallIcon, previewImageSource.Description.DisplayName), true);
+            this._previewSources.Add(sourceTab, previewImageSource);
             this._previewSourceSelector.Children.Add(sourceTab);
           }
         }
@@ -141,19 +141,19 @@ namespace Dalledor.IPL
       // The thread is created further down, but this handler only runs on later tab changes, by
       // which time the field is set.
       this._previewImageSelector.SelectedTabChanged += (_, _) => this._previewThread.PreviewOriginal = this._previewImageSelector.SelectedTab == this._previewSourceImageTab;
-      WidgetHostControl widgetHostControl1 = new WidgetHostControl();
-      widgetHostControl1.Parent = this._pnlPreviewSourceSelectorHost;
-      widgetHostControl1.Dock = System.Windows.Forms.DockStyle.Fill;
-      widgetHostControl1.Widget = this._previewSourceSelector;
-      WidgetHostControl widgetHostControl2 = new WidgetHostControl();
-      widgetHostControl2.Widget = this._previewImageWidget;
-      widgetHostControl2.Dock = System.Windows.Forms.DockStyle.Fill;
-      widgetHostControl2.Parent = this._pnlPreviewImageHost;
-      widgetHostControl2.RenderContextType = context.PreviewRenderContextType;
-      WidgetHostControl widgetHostControl3 = new WidgetHostControl();
-      widgetHostControl3.Widget = widget;
-      widgetHostControl3.Dock = System.Windows.Forms.DockStyle.Fill;
-      widgetHostControl3.Parent = this._pnlPreviewImageSelectorHost;
+      WidgetHostControl sourceSelectorHostControl = new WidgetHostControl();
+      sourceSelectorHostControl.Parent = this._pnlPreviewSourceSelectorHost;
+      sourceSelectorHostControl.Dock = System.Windows.Forms.DockStyle.Fill;
+      sourceSelectorHostControl.Widget = this._previewSourceSelector;
+      WidgetHostControl previewImageHostControl = new WidgetHostControl();
+      previewImageHostControl.Widget = this._previewImageWidget;
+      previewImageHostControl.Dock = System.Windows.Forms.DockStyle.Fill;
+      previewImageHostControl.Parent = this._pnlPreviewImageHost;
+      previewImageHostControl.RenderContextType = context.PreviewRenderContextType;
+      WidgetHostControl imageSelectorHostControl = new WidgetHostControl();
+      imageSelectorHostControl.Widget = widget;
+      imageSelectorHostControl.Dock = System.Windows.Forms.DockStyle.Fill;
+      imageSelectorHostControl.Parent = this._pnlPreviewImageSelectorHost;
       Reference<IImageDataAllocator> imageDataAllocatorReference = context.ImageDataAllocatorReference;
       // A supplied allocator reference is copied so that disposing this view's reference does not
       // release the caller's. Without one, a private allocator is created and owned here.
@@ -266,9 +266,9 @@ namespace Dalledor.IPL
       {
         if (this._previewImageSource == value)
           return;
-        IDisposable imageSubscription = this._sourceImageSubscription;
-        if (imageSubscription != null)
-          imageSubscription.Dispose();
+        IDisposable sourceImageSubscription = this._sourceImageSubscription;
+        if (sourceImageSubscription != null)
+          sourceImageSubscription.Dispose();
         this._sourceImageSubscription = null;
         this._previewImageSource = value;
         // Null leaves the view with no source subscription, and no new frames reach the thread.
@@ -312,12 +312,12 @@ namespace Dalledor.IPL
     {
       if (disposing)
       {
-        IDisposable imageSubscription = this._sourceImageSubscription;
-        if (imageSubscription != null)
-          imageSubscription.Dispose();
-        IDisposable imageSubscription1 = this._transformedImageSubscription;
-        if (imageSubscription1 != null)
-          imageSubscription1.Dispose();
+        IDisposable sourceImageSubscription = this._sourceImageSubscription;
+        if (sourceImageSubscription != null)
+          sourceImageSubscription.Dispose();
+        IDisposable transformedImageSubscription = this._transformedImageSubscription;
+        if (transformedImageSubscription != null)
+          transformedImageSubscription.Dispose();
         AsyncImageTransformPreviewThread transformPreviewThread = this._previewThread;
         if (transformPreviewThread != null)
           transformPreviewThread.Dispose();

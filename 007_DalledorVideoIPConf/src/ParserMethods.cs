@@ -22,14 +22,14 @@ namespace Dalledor.Video.IPConf
         public ArraySegment<byte> Feed(ArraySegment<byte> data)
         {
             var array = data.Array;
-            var offset2 = data.Offset + data.Count;
-            for (var offset = data.Offset; offset < offset2; ++offset)
+            var endOffset = data.Offset + data.Count;
+            for (var offset = data.Offset; offset < endOffset; ++offset)
             {
                 if (array[offset] == 0x0D)
                 {
                     // A CR as the last byte is remembered, so that a LF arriving first in the next
                     // chunk still ends the line.
-                    if (offset == offset2 - 1)
+                    if (offset == endOffset - 1)
                     {
                         _gotR = true;
                         if (offset > data.Offset)
@@ -44,10 +44,10 @@ namespace Dalledor.Video.IPConf
                         var nextOffset = offset + 2;
                         // Returns the bytes after the CRLF, or an empty segment when the chunk
                         // ends there.
-                        var length2 = data.Count - (nextOffset - data.Offset);
-                        if (length2 <= 0)
+                        var remainingLength = data.Count - (nextOffset - data.Offset);
+                        if (remainingLength <= 0)
                             return new ArraySegment<byte>();
-                        return new ArraySegment<byte>(array, nextOffset, length2);
+                        return new ArraySegment<byte>(array, nextOffset, remainingLength);
                     }
                 }
 
@@ -60,10 +60,10 @@ namespace Dalledor.Video.IPConf
                     {
                         Complete();
                         var nextOffset = offset + 1;
-                        var length2 = data.Count - (nextOffset - data.Offset);
-                        if (length2 <= 0)
+                        var remainingLength = data.Count - (nextOffset - data.Offset);
+                        if (remainingLength <= 0)
                             return new ArraySegment<byte>();
-                        return new ArraySegment<byte>(array, nextOffset, length2);
+                        return new ArraySegment<byte>(array, nextOffset, remainingLength);
                     }
                 }
             }

@@ -30,13 +30,13 @@ namespace Recar2
 			{
 				Rectangle imageBounds = new Rectangle(0, 0, source.Value.Width, source.Value.Height);
                 // Without an inflater, the plate rectangle is only clipped to the image.
-                Rectangle region2 = (plateBoundsInflater != null)
+                Rectangle cropRegion = (plateBoundsInflater != null)
                     ? plateBoundsInflater.InflateRectangle(plateRegion, imageBounds)
                     : Rectangle.Intersect(plateRegion, imageBounds);
 
-				if (region2.Width > 0 && region2.Height > 0)
+				if (cropRegion.Width > 0 && cropRegion.Height > 0)
 				{
-					ImageData subImageMatrix = SubImage.TryCreate(source.Value, ref region2);
+					ImageData subImageMatrix = SubImage.TryCreate(source.Value, ref cropRegion);
 					if (subImageMatrix != null)
 					{
 						try

@@ -57,7 +57,7 @@ namespace Dalledor.Video
 
                 _txtIP.KeyDown += _numNetSourcePort_KeyDown;
                 _txtIP.TextChanged += _numNetSourcePort_ValueChanged;
-                _txtIP.FieldChangedEvent += Handler;
+                _txtIP.FieldChangedEvent += OnIPFieldChanged;
 
                 if (state == VideoSourceState.Running)
                 {
@@ -67,7 +67,7 @@ namespace Dalledor.Video
 
             return true;
         }
-        private void Handler(Int32 e1, String e2)
+        private void OnIPFieldChanged(Int32 field, String text)
         {
             if (!_updating)
                 Modify();

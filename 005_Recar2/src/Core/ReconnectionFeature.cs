@@ -52,12 +52,12 @@ namespace Recar2.Core {
 
 
 		[NotNull]
-		private ReconnectiontFeatureConfiguration Configuration {
+		private ReconnectionFeatureConfiguration Configuration {
 			get;
 		}
 
 
-		private Timer VideoChannelLastFrameWathchTimer {
+		private Timer VideoChannelLastFrameWatchTimer {
 			get;
 		}
 
@@ -125,9 +125,9 @@ namespace Recar2.Core {
 			this.VideoChannelContext = videoChannelContext;
 			Log = videoChannelContext.Log;
 
-			Configuration = new ReconnectiontFeatureConfiguration();
+			Configuration = new ReconnectionFeatureConfiguration();
 
-			VideoChannelLastFrameWathchTimer = new Timer(OnVideoChannelLastFrameWatchTimer);
+			VideoChannelLastFrameWatchTimer = new Timer(OnVideoChannelLastFrameWatchTimer);
 			CyclicReconnectTimer = new Timer(OnReconnectionCyclicTimerTick);
 
 			Configuration.ParametersChanged += OnParametersChanged;
@@ -158,20 +158,20 @@ namespace Recar2.Core {
 		}
 
 
-		private void SetVideoChannelLastFrameWathchTimerState(VideoChannelLastFrameWathchTimerState state) {
+		private void SetVideoChannelLastFrameWatchTimerState(VideoChannelLastFrameWatchTimerState state) {
 			switch (state) {
-				case VideoChannelLastFrameWathchTimerState.On:
-					VideoChannelLastFrameWathchTimer.Change(Parameters.UpdateMatrixTimeout, Parameters.UpdateMatrixTimeout);
+				case VideoChannelLastFrameWatchTimerState.On:
+					VideoChannelLastFrameWatchTimer.Change(Parameters.UpdateMatrixTimeout, Parameters.UpdateMatrixTimeout);
 					break;
 
-				case VideoChannelLastFrameWathchTimerState.Off:
-					VideoChannelLastFrameWathchTimer.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+				case VideoChannelLastFrameWatchTimerState.Off:
+					VideoChannelLastFrameWatchTimer.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
 					break;
 			}
 		}
 
 
-		private enum VideoChannelLastFrameWathchTimerState {
+		private enum VideoChannelLastFrameWatchTimerState {
 			On,
 			Off
 		}
@@ -214,7 +214,7 @@ namespace Recar2.Core {
 				this.VideoChannelContext.ImageSource.State.Type == ImageSourceStateType.Play && Difference < Parameters.UpdateMatrixTimeout) {
 				PublishSignalReceivedEvent();
 
-				SetVideoChannelLastFrameWathchTimerState(VideoChannelLastFrameWathchTimerState.On);
+				SetVideoChannelLastFrameWatchTimerState(VideoChannelLastFrameWatchTimerState.On);
 
 				if (Parameters.CyclicReconnection) {
 					SetCyclicReconnectTimerState(CyclicReconnectTimerState.On);
@@ -281,10 +281,10 @@ namespace Recar2.Core {
 			}
 
 			if (Parameters.Reconnection && !ReconnectionIsWorking) {
-				VideoChannelLastFrameWathchTimer.Change(Parameters.UpdateMatrixTimeout, Parameters.UpdateMatrixTimeout);
+				VideoChannelLastFrameWatchTimer.Change(Parameters.UpdateMatrixTimeout, Parameters.UpdateMatrixTimeout);
 			}
 			else if (!Parameters.Reconnection) {
-				SetVideoChannelLastFrameWathchTimerState(VideoChannelLastFrameWathchTimerState.Off);
+				SetVideoChannelLastFrameWatchTimerState(VideoChannelLastFrameWatchTimerState.Off);
 			}
 		}
 
@@ -295,7 +295,7 @@ namespace Recar2.Core {
 			LastFrameTimestamp = DateTime.Now;
 
 			if (Parameters.Reconnection) {
-				SetVideoChannelLastFrameWathchTimerState(VideoChannelLastFrameWathchTimerState.On);
+				SetVideoChannelLastFrameWatchTimerState(VideoChannelLastFrameWatchTimerState.On);
 			}
 
 			if (Parameters.CyclicReconnection) {
@@ -305,7 +305,7 @@ namespace Recar2.Core {
 
 
 		private void OnVideoChannelStopped(object sender, EventArgs e) {
-			SetVideoChannelLastFrameWathchTimerState(VideoChannelLastFrameWathchTimerState.Off);
+			SetVideoChannelLastFrameWatchTimerState(VideoChannelLastFrameWatchTimerState.Off);
 			SetCyclicReconnectTimerState(CyclicReconnectTimerState.Off);
 		}
 
@@ -322,7 +322,7 @@ namespace Recar2.Core {
 							// Both timers stop during the reconnect so the cyclic restart cannot
 							// interfere and the watch timer does not fire again.
 							SetCyclicReconnectTimerState(CyclicReconnectTimerState.Off);
-							SetVideoChannelLastFrameWathchTimerState(VideoChannelLastFrameWathchTimerState.Off);	
+							SetVideoChannelLastFrameWatchTimerState(VideoChannelLastFrameWatchTimerState.Off);	
 
 							ThreadPool.QueueUserWorkItem(StartReconnect);
 						}

@@ -7,7 +7,7 @@ namespace Recar2.Core {
 	/// Holds the current reconnection parameters, loads and saves them, and raises
 	/// ParametersChanged when they are replaced.
 	/// </summary>
-	internal sealed class ReconnectiontFeatureConfiguration {
+	internal sealed class ReconnectionFeatureConfiguration {
 
 		#region Events
 
@@ -79,7 +79,7 @@ namespace Recar2.Core {
 		}
 
 
-		public ReconnectiontFeatureConfiguration() {
+		public ReconnectionFeatureConfiguration() {
 
 			Defaults = ReconnectionFeatureParameters.Defaults;
 

@@ -218,9 +218,9 @@ namespace Recar2.Core {
                 return externalResult;
             }
 
-            DetectFrameResult algorithmeResult = DetectByAlgorithm(matrix, parameters);
-            if (!algorithmeResult.IsFailed) {
-                return algorithmeResult;
+            DetectFrameResult algorithmResult = DetectByAlgorithm(matrix, parameters);
+            if (!algorithmResult.IsFailed) {
+                return algorithmResult;
             }
             return externalResult;
         }

@@ -26,7 +26,7 @@ namespace Recar2.Core.FramePresets
         private IDisposable Subscription { get; set; }
         #endregion
 
-        #region Constructos
+        #region Constructors
         public BrightnessCheckService(IImageSourceImages imagesStream)
         {
             Verify.Argument.IsNotNull(imagesStream, nameof(imagesStream));

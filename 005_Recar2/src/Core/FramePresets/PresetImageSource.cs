@@ -553,7 +553,7 @@ namespace Recar2.Core.FramePresets
         }
         #endregion
 
-        #region ConfiguratioSerialize
+        #region ConfigurationSerialize
         private sealed class SerializableConfigurationImpl : ISerializableConfiguration
         {
             #region Properties

@@ -6,8 +6,8 @@ namespace Recar2.Tests.DalledorImagingCodecs
 {
 	/// <summary>
 	/// The older Dalledor.Imaging API (003) that 054's CompressedMatrixHelper stores images with:
-	/// JpegImage/PngImage.Write into a stream (Module1's stream destinations), the registered
-	/// converters to the JPEG/PNG formats (Module1's buffer chains), and back.
+	/// JpegImage/PngImage.Write into a stream (WriteDestinations' stream destinations), the registered
+	/// converters to the JPEG/PNG formats (WriteDestinations' buffer chains), and back.
 	/// </summary>
 	public class OlderImagingApiTests
 	{

@@ -69,16 +69,16 @@ namespace Dalledor.Imaging
 			unsafe
 			{
 				// The buffer chain collects output of unknown size in blocks of bufferSize bytes.
-				jpeg_destination_mgr* buffersChainDest = Module1.jpeg_buffer_chain_dest( bufferSize );
+				jpeg_destination_mgr* buffersChainDest = WriteDestinations.jpeg_buffer_chain_dest( bufferSize );
 				try
 				{
 					JpegImage.compress( source, _colorSpace, buffersChainDest, _writer, writeOptions );
 					// The chain must be copied out before the finally block frees it.
-					Utility.WriteBuffer( Module1.jpeg_buffer_chain_dest_get( buffersChainDest ), target, targetBufferAllocator, source.Width, source.Height );
+					Utility.WriteBuffer( WriteDestinations.jpeg_buffer_chain_dest_get( buffersChainDest ), target, targetBufferAllocator, source.Width, source.Height );
 				}
 				finally
 				{
-					Module1.jpeg_buffer_chain_dest_free( buffersChainDest );
+					WriteDestinations.jpeg_buffer_chain_dest_free( buffersChainDest );
 				}
 			}
 

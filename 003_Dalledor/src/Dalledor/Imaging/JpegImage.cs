@@ -149,14 +149,14 @@ namespace Dalledor.Imaging
 					{
 						// The destination manager is native memory; the finally block frees it
 						// even if compression throws.
-						jpeg_destination_mgr* streamDest = Module1.jpeg_stream_dest( stream, bufferSize );
+						jpeg_destination_mgr* streamDest = WriteDestinations.jpeg_stream_dest( stream, bufferSize );
 						try
 						{
 							JpegImage.compress( imageData, formatOptions.ColorSpace, streamDest, formatOptions.WriteMethod, options );
 						}
 						finally
 						{
-							Module1.jpeg_stream_dest_free( streamDest );
+							WriteDestinations.jpeg_stream_dest_free( streamDest );
 						}
 					}
 				}

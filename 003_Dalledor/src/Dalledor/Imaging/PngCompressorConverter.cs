@@ -87,14 +87,14 @@ namespace Dalledor.Imaging
                 8192;
 
             // Native output context; it must be freed on every path, hence the try/finally below.
-            var context = Module1.png_buffer_chain_dest(bufferSize);
+            var context = WriteDestinations.png_buffer_chain_dest(bufferSize);
 
             try
             {
                 PngImage.compress(source, _bitDepth, _colorType, context, _writer, options);
 
                 // Only read after compression completes, so it holds the whole encoded stream.
-                var buffer = Module1.png_buffer_chain_dest_get(context);
+                var buffer = WriteDestinations.png_buffer_chain_dest_get(context);
 
                 // Copies the encoded bytes into the target, tagging them with the source's width
                 // and height.
@@ -102,7 +102,7 @@ namespace Dalledor.Imaging
             }
             finally
             {
-                Module1.png_buffer_chain_dest_free(context);
+                WriteDestinations.png_buffer_chain_dest_free(context);
             }
 
             // Keeps this converter, and with it the writer delegate handed to native code, alive

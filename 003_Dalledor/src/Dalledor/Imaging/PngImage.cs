@@ -144,14 +144,14 @@ namespace Dalledor.Imaging
 					{
 						// The write context is native memory; the finally block frees it even if
 						// compression throws.
-						png_io_write_context* writeIo = Module1.png_stream_dest( stream, bufferSize );
+						png_io_write_context* writeIo = WriteDestinations.png_stream_dest( stream, bufferSize );
 						try
 						{
 							PngImage.compress( imageData, formatOptions.BitDepth, formatOptions.ColorType, writeIo, formatOptions.WriteMethod, options );
 						}
 						finally
 						{
-							Module1.png_stream_dest_free( writeIo );
+							WriteDestinations.png_stream_dest_free( writeIo );
 						}
 					}
 				}

@@ -26,7 +26,7 @@ namespace Dalledor.Imaging
 	/// collect the output in a chain of blocks. The JPEG ones are Dalledor.Imaging.Jpeg's
 	/// destination managers over libjpeg; the PNG ones hand libpng its write callbacks.
 	/// </summary>
-	internal static unsafe class Module1
+	internal static unsafe class WriteDestinations
 	{
 		private delegate void PngWriteCallback( png_struct* png, byte* data, nuint size );
 

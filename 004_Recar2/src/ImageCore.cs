@@ -259,9 +259,9 @@ namespace Recar2
 			public DurationSync(Int64 duration)
 			{
 				_slim = new ManualResetEventSlim();
-				// Fires once after duration milliseconds and sets the event. A period of -1 turns
-				// periodic signalling off.
-				_timer = new Timer(_ => _slim.Set(), null, duration, -1);
+				// Fires once after duration milliseconds and sets the event. An infinite period
+				// turns periodic signalling off.
+				_timer = new Timer(_ => _slim.Set(), null, duration, Timeout.Infinite);
 			}
 
 			public void Dispose()

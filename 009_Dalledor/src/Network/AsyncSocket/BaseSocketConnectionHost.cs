@@ -140,7 +140,7 @@ namespace Dalledor.Network.AsyncSocket
         Utility.LoopSleep( ref loopIdx );
       }
 
-      _waitConnectionsDisposing.WaitOne( -1, false );
+      _waitConnectionsDisposing.WaitOne( Timeout.Infinite, false );
     }
 
       /// <summary>
@@ -291,7 +291,7 @@ namespace Dalledor.Network.AsyncSocket
         }
       }
 
-      _waitCreatersDisposing.WaitOne( -1, false );
+      _waitCreatersDisposing.WaitOne( Timeout.Infinite, false );
     }
 
       /// <summary>

@@ -1065,20 +1065,20 @@ namespace Dalledor.Imaging
         /// </summary>
         private static unsafe void RegisterYUV411PConverters()
         {
-            ImageDataFormat dstFmt = ImageDataFormat.YUV411P;
-            RegisterConverter(dstFmt, dstFmt, CopyPlanarImage);
-            RegisterConverter(dstFmt, ImageDataFormat.Y8,     Y8_to_Y8);
+            ImageDataFormat yuv411p = ImageDataFormat.YUV411P;
+            RegisterConverter(yuv411p, yuv411p, CopyPlanarImage);
+            RegisterConverter(yuv411p, ImageDataFormat.Y8,     Y8_to_Y8);
             // Y8_to_Y16 is registered as the route from YUV411P to Y16, reading the luma plane as
             // 8-bit samples.
-            RegisterConverter(dstFmt, ImageDataFormat.Y16,    Y8_to_Y16);
-            RegisterConverter(dstFmt, ImageDataFormat.BGR24,  new UnsafePlanarToPackedConversionDelegate(YUV411P_to_BGR24));
-            RegisterConverter(dstFmt, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV411P_to_BGRX32));
+            RegisterConverter(yuv411p, ImageDataFormat.Y16,    Y8_to_Y16);
+            RegisterConverter(yuv411p, ImageDataFormat.BGR24,  new UnsafePlanarToPackedConversionDelegate(YUV411P_to_BGR24));
+            RegisterConverter(yuv411p, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV411P_to_BGRX32));
             // The reverse routes go into YUV411P. They use the 4:1:1 converters, not the 4×4-block
             // functions above.
-            RegisterConverter(ImageDataFormat.Y8,     dstFmt, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV411P));
-            RegisterConverter(ImageDataFormat.Y16,    dstFmt, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV411P));
-            RegisterConverter(ImageDataFormat.BGR24,  dstFmt, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV411P));
-            RegisterConverter(ImageDataFormat.BGRX32, dstFmt, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV411P));
+            RegisterConverter(ImageDataFormat.Y8,     yuv411p, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV411P));
+            RegisterConverter(ImageDataFormat.Y16,    yuv411p, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV411P));
+            RegisterConverter(ImageDataFormat.BGR24,  yuv411p, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV411P));
+            RegisterConverter(ImageDataFormat.BGRX32, yuv411p, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV411P));
         }
     }
 }

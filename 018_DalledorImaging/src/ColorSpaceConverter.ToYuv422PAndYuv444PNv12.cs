@@ -115,22 +115,22 @@ namespace Dalledor.Imaging
 
 		private static unsafe void RegisterYUV444PConverters()
 		{
-			ImageDataFormat df = ImageDataFormat.YUV444P;
+			ImageDataFormat yuv444p = ImageDataFormat.YUV444P;
 
 			// Each Register method adds the identity copy, the conversions from this format to
 			// grey and packed colour, and the reverse conversions from those formats.
-			RegisterConverter(df, df, CopyPlanarImage);
-			RegisterConverter(df, ImageDataFormat.Y8, Y8_to_Y8);
+			RegisterConverter(yuv444p, yuv444p, CopyPlanarImage);
+			RegisterConverter(yuv444p, ImageDataFormat.Y8, Y8_to_Y8);
 			// Converting to Y16 reads only the 8-bit luma plane, which is why the Y8 reader is
 			// registered.
-			RegisterConverter(df, ImageDataFormat.Y16, Y8_to_Y16);
-			RegisterConverter(df, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV444P_to_BGR24));
-			RegisterConverter(df, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV444P_to_BGRX32));
+			RegisterConverter(yuv444p, ImageDataFormat.Y16, Y8_to_Y16);
+			RegisterConverter(yuv444p, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV444P_to_BGR24));
+			RegisterConverter(yuv444p, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV444P_to_BGRX32));
 
-			RegisterConverter(ImageDataFormat.Y8, df, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV444P));
-			RegisterConverter(ImageDataFormat.Y16, df, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV444P));
-			RegisterConverter(ImageDataFormat.BGR24, df, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV444P));
-			RegisterConverter(ImageDataFormat.BGRX32, df, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV444P));
+			RegisterConverter(ImageDataFormat.Y8, yuv444p, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV444P));
+			RegisterConverter(ImageDataFormat.Y16, yuv444p, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV444P));
+			RegisterConverter(ImageDataFormat.BGR24, yuv444p, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV444P));
+			RegisterConverter(ImageDataFormat.BGRX32, yuv444p, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV444P));
 		}
 
 		public static unsafe void YUV444P_to_BGR24(byte* y, int ystride, byte* u, int ustride, byte* v, int vstride, byte* rgb, int rgbStride, int width, int height)
@@ -248,18 +248,18 @@ namespace Dalledor.Imaging
 
 		private static unsafe void RegisterNV12Converters()
 		{
-			ImageDataFormat df = ImageDataFormat.NV12;
+			ImageDataFormat nv12 = ImageDataFormat.NV12;
 
-			RegisterConverter(df, df, CopyNVPlanarImage);
-			RegisterConverter(df, ImageDataFormat.Y8, Y8_to_Y8);
-			RegisterConverter(df, ImageDataFormat.Y16, Y8_to_Y16);
-			RegisterConverter(df, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(NV12_to_BGR24));
-			RegisterConverter(df, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(NV12_to_BGRX32));
+			RegisterConverter(nv12, nv12, CopyNVPlanarImage);
+			RegisterConverter(nv12, ImageDataFormat.Y8, Y8_to_Y8);
+			RegisterConverter(nv12, ImageDataFormat.Y16, Y8_to_Y16);
+			RegisterConverter(nv12, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(NV12_to_BGR24));
+			RegisterConverter(nv12, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(NV12_to_BGRX32));
 
-			RegisterConverter(ImageDataFormat.Y8, df, new UnsafePackedToPlanarConversionDelegate(Y8_to_NV12));
-			RegisterConverter(ImageDataFormat.Y16, df, new UnsafePackedToPlanarConversionDelegate(Y16_to_NV12));
-			RegisterConverter(ImageDataFormat.BGR24, df, new UnsafePackedToPlanarConversionDelegate(BGR24_to_NV12));
-			RegisterConverter(ImageDataFormat.BGRX32, df, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_NV12));
+			RegisterConverter(ImageDataFormat.Y8, nv12, new UnsafePackedToPlanarConversionDelegate(Y8_to_NV12));
+			RegisterConverter(ImageDataFormat.Y16, nv12, new UnsafePackedToPlanarConversionDelegate(Y16_to_NV12));
+			RegisterConverter(ImageDataFormat.BGR24, nv12, new UnsafePackedToPlanarConversionDelegate(BGR24_to_NV12));
+			RegisterConverter(ImageDataFormat.BGRX32, nv12, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_NV12));
 		}
 
 		/// <summary>
@@ -672,18 +672,18 @@ namespace Dalledor.Imaging
 
 		private static unsafe void RegisterNV21Converters()
 		{
-			ImageDataFormat df = ImageDataFormat.NV21;
+			ImageDataFormat nv21 = ImageDataFormat.NV21;
 
-			RegisterConverter(df, df, CopyNVPlanarImage);
-			RegisterConverter(df, ImageDataFormat.Y8, Y8_to_Y8);
-			RegisterConverter(df, ImageDataFormat.Y16, Y8_to_Y16);
-			RegisterConverter(df, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(NV21_to_BGR24));
-			RegisterConverter(df, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(NV21_to_BGRX32));
+			RegisterConverter(nv21, nv21, CopyNVPlanarImage);
+			RegisterConverter(nv21, ImageDataFormat.Y8, Y8_to_Y8);
+			RegisterConverter(nv21, ImageDataFormat.Y16, Y8_to_Y16);
+			RegisterConverter(nv21, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(NV21_to_BGR24));
+			RegisterConverter(nv21, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(NV21_to_BGRX32));
 
-			RegisterConverter(ImageDataFormat.Y8, df, new UnsafePackedToPlanarConversionDelegate(Y8_to_NV21));
-			RegisterConverter(ImageDataFormat.Y16, df, new UnsafePackedToPlanarConversionDelegate(Y16_to_NV21));
-			RegisterConverter(ImageDataFormat.BGR24, df, new UnsafePackedToPlanarConversionDelegate(BGR24_to_NV21));
-			RegisterConverter(ImageDataFormat.BGRX32, df, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_NV21));
+			RegisterConverter(ImageDataFormat.Y8, nv21, new UnsafePackedToPlanarConversionDelegate(Y8_to_NV21));
+			RegisterConverter(ImageDataFormat.Y16, nv21, new UnsafePackedToPlanarConversionDelegate(Y16_to_NV21));
+			RegisterConverter(ImageDataFormat.BGR24, nv21, new UnsafePackedToPlanarConversionDelegate(BGR24_to_NV21));
+			RegisterConverter(ImageDataFormat.BGRX32, nv21, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_NV21));
 		}
 
 		/// <summary>

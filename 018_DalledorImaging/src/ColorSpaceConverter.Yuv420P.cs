@@ -11,17 +11,17 @@ namespace Dalledor.Imaging
         /// </summary>
         private static unsafe void RegisterYUV420PConverters()
         {
-            var yuv = ImageDataFormat.YUV420P;
-            RegisterConverter(yuv, yuv, CopyPlanarImage);
-            RegisterConverter(yuv, ImageDataFormat.Y8, Y8_to_Y8);
-            RegisterConverter(yuv, ImageDataFormat.Y16, Y8_to_Y16);
-            RegisterConverter(yuv, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV420P_to_BGR24));
-            RegisterConverter(yuv, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV420P_to_BGRX32));
+            var yuv420p = ImageDataFormat.YUV420P;
+            RegisterConverter(yuv420p, yuv420p, CopyPlanarImage);
+            RegisterConverter(yuv420p, ImageDataFormat.Y8, Y8_to_Y8);
+            RegisterConverter(yuv420p, ImageDataFormat.Y16, Y8_to_Y16);
+            RegisterConverter(yuv420p, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV420P_to_BGR24));
+            RegisterConverter(yuv420p, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV420P_to_BGRX32));
 
-            RegisterConverter(ImageDataFormat.Y8, yuv, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV420P));
-            RegisterConverter(ImageDataFormat.Y16, yuv, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV420P));
-            RegisterConverter(ImageDataFormat.BGR24, yuv, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV420P));
-            RegisterConverter(ImageDataFormat.BGRX32, yuv, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV420P));
+            RegisterConverter(ImageDataFormat.Y8, yuv420p, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV420P));
+            RegisterConverter(ImageDataFormat.Y16, yuv420p, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV420P));
+            RegisterConverter(ImageDataFormat.BGR24, yuv420p, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV420P));
+            RegisterConverter(ImageDataFormat.BGRX32, yuv420p, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV420P));
         }
 
         /// <summary>

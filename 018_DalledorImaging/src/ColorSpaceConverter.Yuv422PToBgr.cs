@@ -11,17 +11,17 @@ namespace Dalledor.Imaging
         /// </summary>
         private static unsafe void RegisterYUV422PConverters()
         {
-            var yuv = ImageDataFormat.YUV422P;
-            RegisterConverter(yuv, yuv, CopyPlanarImage);
-            RegisterConverter(yuv, ImageDataFormat.Y8, Y8_to_Y8);
-            RegisterConverter(yuv, ImageDataFormat.Y16, Y8_to_Y16);
-            RegisterConverter(yuv, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV422P_to_BGR24));
-            RegisterConverter(yuv, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV422P_to_BGRX32));
+            var yuv422p = ImageDataFormat.YUV422P;
+            RegisterConverter(yuv422p, yuv422p, CopyPlanarImage);
+            RegisterConverter(yuv422p, ImageDataFormat.Y8, Y8_to_Y8);
+            RegisterConverter(yuv422p, ImageDataFormat.Y16, Y8_to_Y16);
+            RegisterConverter(yuv422p, ImageDataFormat.BGR24, new UnsafePlanarToPackedConversionDelegate(YUV422P_to_BGR24));
+            RegisterConverter(yuv422p, ImageDataFormat.BGRX32, new UnsafePlanarToPackedConversionDelegate(YUV422P_to_BGRX32));
 
-            RegisterConverter(ImageDataFormat.Y8, yuv, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV422P));
-            RegisterConverter(ImageDataFormat.Y16, yuv, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV422P));
-            RegisterConverter(ImageDataFormat.BGR24, yuv, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV422P));
-            RegisterConverter(ImageDataFormat.BGRX32, yuv, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV422P));
+            RegisterConverter(ImageDataFormat.Y8, yuv422p, new UnsafePackedToPlanarConversionDelegate(Y8_to_YUV422P));
+            RegisterConverter(ImageDataFormat.Y16, yuv422p, new UnsafePackedToPlanarConversionDelegate(Y16_to_YUV422P));
+            RegisterConverter(ImageDataFormat.BGR24, yuv422p, new UnsafePackedToPlanarConversionDelegate(BGR24_to_YUV422P));
+            RegisterConverter(ImageDataFormat.BGRX32, yuv422p, new UnsafePackedToPlanarConversionDelegate(BGRX32_to_YUV422P));
         }
 
         /// <summary>

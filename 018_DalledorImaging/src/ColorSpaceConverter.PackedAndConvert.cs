@@ -1694,7 +1694,7 @@ namespace Dalledor.Imaging
             int processingWidth = source.Width;
             int processingHeight = source.Height;
 
-            Y8_to_Y8((byte*)(IntPtr)source.Slice0.Pointer, source.Slice0.Stride, (byte*)(IntPtr)target.Slice0.Pointer, target.Slice0.Stride, processingWidth, processingHeight);
+            Y8_to_Y8((byte*)source.Slice0.Pointer, source.Slice0.Stride, (byte*)target.Slice0.Pointer, target.Slice0.Stride, processingWidth, processingHeight);
 
             // Slice0 is copied at full size. The two chroma slices use the reduced size set by the
             // format's horizontal and vertical subsampling factors, and both chroma slices share
@@ -1702,8 +1702,8 @@ namespace Dalledor.Imaging
             processingWidth = PixelColorUtils.Reduce(processingWidth, source.Format.HChromaSubSamplingFactor);
             processingHeight = PixelColorUtils.Reduce(processingHeight, source.Format.VChromaSubSamplingFactor);
 
-            Y8_to_Y8((byte*)(IntPtr)source.Slice1.Pointer, source.Slice1.Stride, (byte*)(IntPtr)target.Slice1.Pointer, target.Slice1.Stride, processingWidth, processingHeight);
-            Y8_to_Y8((byte*)(IntPtr)source.Slice2.Pointer, source.Slice2.Stride, (byte*)(IntPtr)target.Slice2.Pointer, target.Slice2.Stride, processingWidth, processingHeight);
+            Y8_to_Y8((byte*)source.Slice1.Pointer, source.Slice1.Stride, (byte*)target.Slice1.Pointer, target.Slice1.Stride, processingWidth, processingHeight);
+            Y8_to_Y8((byte*)source.Slice2.Pointer, source.Slice2.Stride, (byte*)target.Slice2.Pointer, target.Slice2.Stride, processingWidth, processingHeight);
         }
 
         #endregion

@@ -41,11 +41,11 @@ namespace Dalledor.Imaging
         /// count of zero or less writes nothing.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        protected static void WriteAlignBytes(Stream steram, int align)
+        protected static void WriteAlignBytes(Stream stream, int align)
         {
             while(align > 0)
             {
-                steram.WriteByte(0);
+                stream.WriteByte(0);
                 align--;
             }
         }

@@ -85,22 +85,22 @@ namespace Dalledor.Imaging
                                 {
                                     // The number values come from the frame's rectangle, while
                                     // positions come from r.
-                                    string text2 = string.Format(CultureInfo.InvariantCulture, "{0}", frame.Rect.Width);
-                                    SizeF size = graphics.MeasureString(text2, image.CoordsFont);
+                                    string widthText = string.Format(CultureInfo.InvariantCulture, "{0}", frame.Rect.Width);
+                                    SizeF size = graphics.MeasureString(widthText, image.CoordsFont);
                                     // The width is centred under the bottom edge: for r from 100
                                     // to 300 and text 40 wide, x = (100 + 300 - 40) / 2 = 180.
-                                    graphics.DrawString(text2, image.CoordsFont, brush,
+                                    graphics.DrawString(widthText, image.CoordsFont, brush,
                                         (r.Left + r.Right - size.Width) / 2, r.Bottom);
                                 }
 
                                 //вывод высоты фрейма по центру--
                                 if ((frame.ShowCoords & BoundsSpecified.Height) != 0)
                                 {
-                                    string text2 = string.Format(CultureInfo.InvariantCulture, "{0}", frame.Rect.Height);
-                                    SizeF size = graphics.MeasureString(text2, image.CoordsFont);
+                                    string heightText = string.Format(CultureInfo.InvariantCulture, "{0}", frame.Rect.Height);
+                                    SizeF size = graphics.MeasureString(heightText, image.CoordsFont);
                                     // The height is drawn to the right of the frame, centred
                                     // vertically.
-                                    graphics.DrawString(text2, image.CoordsFont, brush,
+                                    graphics.DrawString(heightText, image.CoordsFont, brush,
                                         r.Right, (r.Top + r.Bottom - size.Height) / 2);
                                 }
 

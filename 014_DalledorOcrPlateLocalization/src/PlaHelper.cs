@@ -195,15 +195,15 @@ namespace Dalledor.Ocr.PlateLocalization
             double v = max - min;
             fixed (short* data = input.Data)
             {
-                fixed (byte* ptr1 = output.Data)
+                fixed (byte* outputData = output.Data)
                 {
-                    short* ptr = data;
-                    short* numPtr2 = ptr + input.Count;
-                    byte* numPtr3 = ptr1;
-                    while (ptr < numPtr2)
+                    short* source = data;
+                    short* sourceEnd = source + input.Count;
+                    byte* target = outputData;
+                    while (source < sourceEnd)
                     {
-                        int num = (int)(0.5 + 255 * (*(ptr++) - min) / v);
-                        *(numPtr3++) = (byte)(num >= 0 ? num > 255 ? (byte)255 : num : 0);
+                        int value = (int)(0.5 + 255 * (*(source++) - min) / v);
+                        *(target++) = (byte)(value >= 0 ? value > 255 ? 255 : value : 0);
                     }
                 }
             }

@@ -122,9 +122,9 @@ namespace Recar2.Algorithms
                     right = Math.Min(matrix.Width, right);
                     y = Math.Max(0, y);
                     bottom = Math.Min(matrix.Height, bottom);
-                    int width2 = right - x;
+                    int zoneWidth = right - x;
                     int height = bottom - y;
-                    localizationZones.Add(new Rectangle(x, y, width2, height));
+                    localizationZones.Add(new Rectangle(x, y, zoneWidth, height));
                 }
             }
 

@@ -84,7 +84,7 @@ namespace Recar2.Algorithms
 	/// </summary>
 	public class OpenVinoVehicleDetectorDecoder
 	{
-		private readonly float[] _x;
+		private readonly float[] _values;
 
 		[NotNull]
 		private Blob Output { get; }
@@ -96,18 +96,14 @@ namespace Recar2.Algorithms
 			// The buffer holds every element of the four-dimensional output blob, so Decode can
 			// read it without touching unmanaged memory.
 			var dimension = output.GetDimensions();
-			var x = dimension.Dimension0;
-			var y = dimension.Dimension1;
-			var z = dimension.Dimension2;
-			var k = dimension.Dimension3;
 
-			_x = new float[x * y * z * k];
+			_values = new float[dimension.Dimension0 * dimension.Dimension1 * dimension.Dimension2 * dimension.Dimension3];
 		}
 
 		/// <summary>
 		/// Создать локальный буфер и скопировать данные из неуправляемой памяти для последующей обработки
 		/// </summary>
-		private void CreateManaged() => Marshal.Copy(Output.GetBuffer(), _x, 0, _x.Length);
+		private void CreateManaged() => Marshal.Copy(Output.GetBuffer(), _values, 0, _values.Length);
 
 		/// <summary>
 		/// Разбор ответа сети
@@ -124,17 +120,17 @@ namespace Recar2.Algorithms
 			// Each record is seven floats: image id, class id, confidence and four normalized
 			// corners; an image id of -1 ends the list. With width 640, an XMin of 0.25 becomes
 			// pixel 160.
-			while (_x[i] != -1)
+			while (_values[i] != -1)
 			{
                 result.Add(new OpenVinoVehicleDetectionResult
                 {
-                    ImageId = (int)_x[i++],
-                    ClassId = (int)_x[i++],
-                    Confidence = _x[i++],
-                    XMin = (int)(_x[i++] * Size.Width),
-                    YMin = (int)(_x[i++] * Size.Height),
-                    XMax = (int)(_x[i++] * Size.Width),
-                    YMax = (int)(_x[i++] * Size.Height)
+                    ImageId = (int)_values[i++],
+                    ClassId = (int)_values[i++],
+                    Confidence = _values[i++],
+                    XMin = (int)(_values[i++] * Size.Width),
+                    YMin = (int)(_values[i++] * Size.Height),
+                    XMax = (int)(_values[i++] * Size.Width),
+                    YMax = (int)(_values[i++] * Size.Height)
                 });
 			}
 			return result;

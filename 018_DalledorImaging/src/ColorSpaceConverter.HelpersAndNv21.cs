@@ -327,15 +327,15 @@ namespace Dalledor.Imaging {
 
                 while (qy0 != qdx) {
 
-                    int ubase = quv[0] - 128;
-                    int vbase = quv[1] - 128;
+                    int vbase = quv[0] - 128;
+                    int ubase = quv[1] - 128;
 
                     // The first chroma byte feeds the red term and the second feeds blue. The
                     // coefficients match RVMultiplier, GVMultiplier, GUMultiplier and BUMultiplier
                     // in YUVToRGB.
-                    int rc = 13074 * ubase;
-                    int gc = -6660 * ubase + -3203 * vbase;
-                    int bc = 16531 * vbase;
+                    int rc = 13074 * vbase;
+                    int gc = -6660 * vbase + -3203 * ubase;
+                    int bc = 16531 * ubase;
 
                     YUVToRGB.WriteBGRXx2(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier,
                                              ((int)qy0[1] - 16) * YUVToRGB.YMultiplier,
@@ -356,12 +356,12 @@ namespace Dalledor.Imaging {
                 // full block.
                 if (exw > 0) {
 
-                    int ubase = quv[0] - 128;
-                    int vbase = quv[1] - 128;
+                    int vbase = quv[0] - 128;
+                    int ubase = quv[1] - 128;
 
-                    int rc = 13074 * ubase;
-                    int gc = -6660 * ubase + -3203 * vbase;
-                    int bc = 16531 * vbase;
+                    int rc = 13074 * vbase;
+                    int gc = -6660 * vbase + -3203 * ubase;
+                    int bc = 16531 * ubase;
 
                     YUVToRGB.WriteBGRXx1(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier, rc, gc, bc);
                     YUVToRGB.WriteBGRXx1(q1, ((int)qy1[0] - 16) * YUVToRGB.YMultiplier, rc, gc, bc);
@@ -385,12 +385,12 @@ namespace Dalledor.Imaging {
 
                 while (qy0 != qdx) {
 
-                    int ubase = quv[0] - 128;
-                    int vbase = quv[1] - 128;
+                    int vbase = quv[0] - 128;
+                    int ubase = quv[1] - 128;
 
-                    int rc = 13074 * ubase;
-                    int gc = -6660 * ubase + -3203 * vbase;
-                    int bc = 16531 * vbase;
+                    int rc = 13074 * vbase;
+                    int gc = -6660 * vbase + -3203 * ubase;
+                    int bc = 16531 * ubase;
 
                     YUVToRGB.WriteBGRXx2(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier,
                                              ((int)qy0[1] - 16) * YUVToRGB.YMultiplier,
@@ -402,12 +402,12 @@ namespace Dalledor.Imaging {
 
                 if (exw > 0) {
 
-                    int ubase = quv[0] - 128;
-                    int vbase = quv[1] - 128;
+                    int vbase = quv[0] - 128;
+                    int ubase = quv[1] - 128;
 
-                    int rc = 13074 * ubase;
-                    int gc = -6660 * ubase + -3203 * vbase;
-                    int bc = 16531 * vbase;
+                    int rc = 13074 * vbase;
+                    int gc = -6660 * vbase + -3203 * ubase;
+                    int bc = 16531 * ubase;
 
                     YUVToRGB.WriteBGRXx1(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier, rc, gc, bc);
                 }
@@ -443,34 +443,33 @@ namespace Dalledor.Imaging {
 
                 while (p0 != qdx) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    byte r01 = p0[3];
+                    byte b01 = p0[3];
                     byte g01 = p0[4];
-                    byte b01 = p0[5];
+                    byte r01 = p0[5];
 
-                    byte r10 = p1[0];
+                    byte b10 = p1[0];
                     byte g10 = p1[1];
-                    byte b10 = p1[2];
+                    byte r10 = p1[2];
 
-                    byte r11 = p1[3];
+                    byte b11 = p1[3];
                     byte g11 = p1[4];
-                    byte b11 = p1[5];
+                    byte r11 = p1[5];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
-                    qy0[1] = RGBToYUV.GetY(b01, g01, r01);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
+                    qy0[1] = RGBToYUV.GetY(r01, g01, b01);
 
-                    qy1[0] = RGBToYUV.GetY(b10, g10, r10);
-                    qy1[1] = RGBToYUV.GetY(b11, g11, r11);
+                    qy1[0] = RGBToYUV.GetY(r10, g10, b10);
+                    qy1[1] = RGBToYUV.GetY(r11, g11, b11);
 
                     // Integer average of four samples, truncated. For example, 255, 255, 255 and
-                    // 254 give 254. The names rb and bb hold the swapped channels so that the
-                    // argument order matches GetY.
-                    int rb = (b00 + b01 + b10 + b11) / 4;
+                    // 254 give 254.
+                    int rb = (r00 + r01 + r10 + r11) / 4;
                     int gb = (g00 + g01 + g10 + g11) / 4;
-                    int bb = (r00 + r01 + r10 + r11) / 4;
+                    int bb = (b00 + b01 + b10 + b11) / 4;
 
                     // V is written first and U second, the interleaving this writer uses for NV21
                     // chroma.
@@ -486,22 +485,22 @@ namespace Dalledor.Imaging {
 
                 if (exw > 0) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    byte r10 = p1[0];
+                    byte b10 = p1[0];
                     byte g10 = p1[1];
-                    byte b10 = p1[2];
+                    byte r10 = p1[2];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
 
-                    qy1[0] = RGBToYUV.GetY(b10, g10, r10);
+                    qy1[0] = RGBToYUV.GetY(r10, g10, b10);
 
                     // Odd column: only two vertical samples exist, so the average is over 2.
-                    int rb = (b00 + b10) / 2;
+                    int rb = (r00 + r10) / 2;
                     int gb = (g00 + g10) / 2;
-                    int bb = (r00 + r10) / 2;
+                    int bb = (b00 + b10) / 2;
 
                     quv[0] = RGBToYUV.GetV(rb, gb, bb);
                     quv[1] = RGBToYUV.GetU(rb, gb, bb);
@@ -524,20 +523,20 @@ namespace Dalledor.Imaging {
 
                 while (p0 != qdx) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    byte r01 = p0[3];
+                    byte b01 = p0[3];
                     byte g01 = p0[4];
-                    byte b01 = p0[5];
+                    byte r01 = p0[5];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
-                    qy0[1] = RGBToYUV.GetY(b01, g01, r01);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
+                    qy0[1] = RGBToYUV.GetY(r01, g01, b01);
 
-                    int rb = (b00 + b01) / 2;
+                    int rb = (r00 + r01) / 2;
                     int gb = (g00 + g01) / 2;
-                    int bb = (r00 + r01) / 2;
+                    int bb = (b00 + b01) / 2;
 
                     quv[0] = RGBToYUV.GetV(rb, gb, bb);
                     quv[1] = RGBToYUV.GetU(rb, gb, bb);
@@ -551,13 +550,13 @@ namespace Dalledor.Imaging {
                 // pixel.
                 if (exw > 0) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
-                    quv[0] = RGBToYUV.GetV(b00, g00, r00);
-                    quv[1] = RGBToYUV.GetU(b00, g00, r00);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
+                    quv[0] = RGBToYUV.GetV(r00, g00, b00);
+                    quv[1] = RGBToYUV.GetU(r00, g00, b00);
                 }
             }
         }
@@ -590,31 +589,31 @@ namespace Dalledor.Imaging {
 
                 while (p0 != qdx) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    byte r01 = p0[4];
+                    byte b01 = p0[4];
                     byte g01 = p0[5];
-                    byte b01 = p0[6];
+                    byte r01 = p0[6];
 
-                    byte r10 = p1[0];
+                    byte b10 = p1[0];
                     byte g10 = p1[1];
-                    byte b10 = p1[2];
+                    byte r10 = p1[2];
 
-                    byte r11 = p1[4];
+                    byte b11 = p1[4];
                     byte g11 = p1[5];
-                    byte b11 = p1[6];
+                    byte r11 = p1[6];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
-                    qy0[1] = RGBToYUV.GetY(b01, g01, r01);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
+                    qy0[1] = RGBToYUV.GetY(r01, g01, b01);
 
-                    qy1[0] = RGBToYUV.GetY(b10, g10, r10);
-                    qy1[1] = RGBToYUV.GetY(b11, g11, r11);
+                    qy1[0] = RGBToYUV.GetY(r10, g10, b10);
+                    qy1[1] = RGBToYUV.GetY(r11, g11, b11);
 
-                    int rb = (b00 + b01 + b10 + b11) / 4;
+                    int rb = (r00 + r01 + r10 + r11) / 4;
                     int gb = (g00 + g01 + g10 + g11) / 4;
-                    int bb = (r00 + r01 + r10 + r11) / 4;
+                    int bb = (b00 + b01 + b10 + b11) / 4;
 
                     quv[0] = RGBToYUV.GetV(rb, gb, bb);
                     quv[1] = RGBToYUV.GetU(rb, gb, bb);
@@ -628,21 +627,21 @@ namespace Dalledor.Imaging {
 
                 if (exw > 0) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    byte r10 = p1[0];
+                    byte b10 = p1[0];
                     byte g10 = p1[1];
-                    byte b10 = p1[2];
+                    byte r10 = p1[2];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
 
-                    qy1[0] = RGBToYUV.GetY(b10, g10, r10);
+                    qy1[0] = RGBToYUV.GetY(r10, g10, b10);
 
-                    int rb = (b00 + b10) / 2;
+                    int rb = (r00 + r10) / 2;
                     int gb = (g00 + g10) / 2;
-                    int bb = (r00 + r10) / 2;
+                    int bb = (b00 + b10) / 2;
 
                     quv[0] = RGBToYUV.GetV(rb, gb, bb);
                     quv[1] = RGBToYUV.GetU(rb, gb, bb);
@@ -664,20 +663,20 @@ namespace Dalledor.Imaging {
 
                 while (p0 != qdx) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    byte r01 = p0[4];
+                    byte b01 = p0[4];
                     byte g01 = p0[5];
-                    byte b01 = p0[6];
+                    byte r01 = p0[6];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
-                    qy0[1] = RGBToYUV.GetY(b01, g01, r01);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
+                    qy0[1] = RGBToYUV.GetY(r01, g01, b01);
 
-                    int rb = (b00 + b01) / 2;
+                    int rb = (r00 + r01) / 2;
                     int gb = (g00 + g01) / 2;
-                    int bb = (r00 + r01) / 2;
+                    int bb = (b00 + b01) / 2;
 
                     quv[0] = RGBToYUV.GetV(rb, gb, bb);
                     quv[1] = RGBToYUV.GetU(rb, gb, bb);
@@ -689,13 +688,13 @@ namespace Dalledor.Imaging {
 
                 if (exw > 0) {
 
-                    byte r00 = p0[0];
+                    byte b00 = p0[0];
                     byte g00 = p0[1];
-                    byte b00 = p0[2];
+                    byte r00 = p0[2];
 
-                    qy0[0] = RGBToYUV.GetY(b00, g00, r00);
-                    quv[0] = RGBToYUV.GetV(b00, g00, r00);
-                    quv[1] = RGBToYUV.GetU(b00, g00, r00);
+                    qy0[0] = RGBToYUV.GetY(r00, g00, b00);
+                    quv[0] = RGBToYUV.GetV(r00, g00, b00);
+                    quv[1] = RGBToYUV.GetU(r00, g00, b00);
                 }
             }
         }

@@ -717,12 +717,11 @@ namespace Dalledor.Imaging
 
 				for (; yLine != yEnd; yLine += 2, yLineNext += 2, uData += 2, rgbLine += 6, rgbLineNext += 6)
 				{
-					int u = *uData - 128, v = uData[1] - 128;
+					int v = *uData - 128, u = uData[1] - 128;
 
-					// In NV21 the first byte of each pair is V, so the variable named u holds V
-					// and v holds U; the coefficients are swapped to match, making vr the red term
-					// from V and vg the blue term from U.
-					int vr = 13074 * u, ug = -6660 * u - 3203 * v, vg = 16531 * v;
+					// In NV21 the first byte of each pair is V and the second is U; vr is the red
+					// term from V and vg the blue term from U.
+					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
 					int y0 = (*yLine - 16) * 9535,
 					    y1 = (yLine[1] - 16) * 9535;
 
@@ -736,9 +735,9 @@ namespace Dalledor.Imaging
 
 				if (rmw > 0)
 				{
-					int u = *uData - 128, v = uData[1] - 128;
+					int v = *uData - 128, u = uData[1] - 128;
 
-					int vr = 13074 * u, ug = -6660 * u - 3203 * v, vg = 16531 * v;
+					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
 					int y0 = (*yLine - 16) * 9535,
 					    y1 = (*yLineNext - 16) * 9535;
 					
@@ -756,9 +755,9 @@ namespace Dalledor.Imaging
 
 				for (; yData != yEnd; yData += 2, uData += 2, rgbLineEnd += 6)
 				{
-					int u = *uData - 128, v = uData[1] - 128;
+					int v = *uData - 128, u = uData[1] - 128;
 
-					int vr = 13074 * u, ug = -6660 * u - 3203 * v, vg = 16531 * v;
+					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
 					int y0 = (*yData - 16) * 9535, 
 					    y1 = (yData[1] - 16) * 9535;
 					
@@ -767,9 +766,9 @@ namespace Dalledor.Imaging
 
 				if (rmw > 0)
 				{
-					int u = *uData - 128, v = uData[1] - 128;
+					int v = *uData - 128, u = uData[1] - 128;
 
-					int vr = 13074 * u, ug = -6660 * u - 3203 * v, vg = 16531 * v;
+					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
 					int y0 = (*yData - 16) * 9535;
 					
 					YUVToRGB.WriteBGRx1(rgbLineEnd, y0, vr, ug, vg);

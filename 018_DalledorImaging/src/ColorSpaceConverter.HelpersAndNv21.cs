@@ -330,12 +330,10 @@ namespace Dalledor.Imaging {
                     int vbase = quv[0] - 128;
                     int ubase = quv[1] - 128;
 
-                    // The first chroma byte feeds the red term and the second feeds blue. The
-                    // coefficients match RVMultiplier, GVMultiplier, GUMultiplier and BUMultiplier
-                    // in YUVToRGB.
-                    int rc = 13074 * vbase;
-                    int gc = -6660 * vbase + -3203 * ubase;
-                    int bc = 16531 * ubase;
+                    // The first chroma byte feeds the red term and the second feeds blue.
+                    int rc = YUVToRGB.RVMultiplier * vbase;
+                    int gc = YUVToRGB.GVMultiplier * vbase + YUVToRGB.GUMultiplier * ubase;
+                    int bc = YUVToRGB.BUMultiplier * ubase;
 
                     YUVToRGB.WriteBGRXx2(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier,
                                              ((int)qy0[1] - 16) * YUVToRGB.YMultiplier,
@@ -359,9 +357,9 @@ namespace Dalledor.Imaging {
                     int vbase = quv[0] - 128;
                     int ubase = quv[1] - 128;
 
-                    int rc = 13074 * vbase;
-                    int gc = -6660 * vbase + -3203 * ubase;
-                    int bc = 16531 * ubase;
+                    int rc = YUVToRGB.RVMultiplier * vbase;
+                    int gc = YUVToRGB.GVMultiplier * vbase + YUVToRGB.GUMultiplier * ubase;
+                    int bc = YUVToRGB.BUMultiplier * ubase;
 
                     YUVToRGB.WriteBGRXx1(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier, rc, gc, bc);
                     YUVToRGB.WriteBGRXx1(q1, ((int)qy1[0] - 16) * YUVToRGB.YMultiplier, rc, gc, bc);
@@ -388,9 +386,9 @@ namespace Dalledor.Imaging {
                     int vbase = quv[0] - 128;
                     int ubase = quv[1] - 128;
 
-                    int rc = 13074 * vbase;
-                    int gc = -6660 * vbase + -3203 * ubase;
-                    int bc = 16531 * ubase;
+                    int rc = YUVToRGB.RVMultiplier * vbase;
+                    int gc = YUVToRGB.GVMultiplier * vbase + YUVToRGB.GUMultiplier * ubase;
+                    int bc = YUVToRGB.BUMultiplier * ubase;
 
                     YUVToRGB.WriteBGRXx2(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier,
                                              ((int)qy0[1] - 16) * YUVToRGB.YMultiplier,
@@ -405,9 +403,9 @@ namespace Dalledor.Imaging {
                     int vbase = quv[0] - 128;
                     int ubase = quv[1] - 128;
 
-                    int rc = 13074 * vbase;
-                    int gc = -6660 * vbase + -3203 * ubase;
-                    int bc = 16531 * ubase;
+                    int rc = YUVToRGB.RVMultiplier * vbase;
+                    int gc = YUVToRGB.GVMultiplier * vbase + YUVToRGB.GUMultiplier * ubase;
+                    int bc = YUVToRGB.BUMultiplier * ubase;
 
                     YUVToRGB.WriteBGRXx1(q0, ((int)qy0[0] - 16) * YUVToRGB.YMultiplier, rc, gc, bc);
                 }

@@ -700,7 +700,7 @@ namespace Dalledor.Video
       // stride, so the converter always sees rows top-down.
       if (bih.biHeight > 0)
       {
-        imagePtr = (IntPtr)((IntPtr)imagePtr + stride*(h - 1));
+        imagePtr = imagePtr + stride*(h - 1);
         stride = -stride;
       }
 

@@ -22,7 +22,7 @@ public class YoloOutputDecoder
         _boxes = new List<YoloResult>();
 
         var dims = output.GetDimensions();
-        _outBlobH = (int)dims.Dimension2;
+        _outBlobH = dims.Dimension2;
         _sideSize = _outBlobH;
         _sqSize = _outBlobH * _outBlobH;
 

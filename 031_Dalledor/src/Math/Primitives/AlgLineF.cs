@@ -93,27 +93,27 @@ namespace Dalledor.Math.Primitives
         public static AlgLineF operator *(AlgLineF line, float value)
         {
             return new AlgLineF(
-                (AlgVector2F)((AlgVector2F)line.Point1 * value), 
-                (AlgVector2F)((AlgVector2F)line.Point2 * value));
+                (AlgVector2F)line.Point1 * value, 
+                (AlgVector2F)line.Point2 * value);
         }
         public static AlgLineF operator *(AlgLineF line, AlgSizeF coordScaling)
         {
             return new AlgLineF(
-                (AlgVector2F)((AlgVector2F)line.Point1 * (AlgVector2F)coordScaling), 
-                (AlgVector2F)((AlgVector2F)line.Point2 * (AlgVector2F)coordScaling));
+                (AlgVector2F)line.Point1 * (AlgVector2F)coordScaling, 
+                (AlgVector2F)line.Point2 * (AlgVector2F)coordScaling);
         }
 
         public static AlgLineF operator /(AlgLineF line, float value)
         {
             return new AlgLineF(
-                (AlgVector2F)((AlgVector2F)line.Point1 / value),
-                (AlgVector2F)((AlgVector2F)line.Point2 / value));
+                (AlgVector2F)line.Point1 / value,
+                (AlgVector2F)line.Point2 / value);
         }
         public static AlgLineF operator /(AlgLineF line, AlgSizeF coordScaling)
         {
             return new AlgLineF(
-                (AlgVector2F)((AlgVector2F)line.Point1 / (AlgVector2F)coordScaling), 
-                (AlgVector2F)((AlgVector2F)line.Point2 / (AlgVector2F)coordScaling));
+                (AlgVector2F)line.Point1 / (AlgVector2F)coordScaling, 
+                (AlgVector2F)line.Point2 / (AlgVector2F)coordScaling);
         }
 
         public AlgLineF ToAbsolute(AlgSizeF size)

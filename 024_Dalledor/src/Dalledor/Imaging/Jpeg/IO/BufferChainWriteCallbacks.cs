@@ -137,7 +137,7 @@ namespace Dalledor.Imaging.Jpeg.IO
         /// </summary>
         private static bool AppendEntry(jpeg_destination_mgr_chain* mgr)
         {
-            var written = (int)mgr->chain.buffer_size - (int)mgr->jpeg_mgr.free_in_buffer;
+            var written = mgr->chain.buffer_size - (int)mgr->jpeg_mgr.free_in_buffer;
             if (written <= 0)
                 return false;
 
@@ -173,7 +173,7 @@ namespace Dalledor.Imaging.Jpeg.IO
         private static void term_destination_chain(jpeg_compress_struct* cinfo)
         {
             var mgr = GetManager(cinfo);
-            var written = (int)mgr->chain.buffer_size - (int)mgr->jpeg_mgr.free_in_buffer;
+            var written = mgr->chain.buffer_size - (int)mgr->jpeg_mgr.free_in_buffer;
             if (written > 0)
             {
                 var entry = WrapAsChainEntry(mgr, written);

@@ -24,9 +24,9 @@ namespace Dalledor.Video.IPConf
         private static IImageMatrix EmptyMatrix { get; } = new Matrix();
 
         private readonly Image _image;
-        private StreamCapturteMethodController? _activeController;
+        private StreamCaptureMethodController? _activeController;
         private IPCameraConnectionConfiguration? _configuration;
-        private readonly List<StreamCapturteMethodController> _controllers;
+        private readonly List<StreamCaptureMethodController> _controllers;
         private readonly BalloonNotificationService _notificationService;
         private readonly FpsCounter _fpsCounter;
         private ControlWidgetAdapter _widgetAdapter;
@@ -46,7 +46,7 @@ namespace Dalledor.Video.IPConf
             this.ConfigurationContext = context;
             _fpsCounter = new FpsCounter();
             _notificationService = new BalloonNotificationService();
-            _controllers = new List<StreamCapturteMethodController>();
+            _controllers = new List<StreamCaptureMethodController>();
             _image = new Image
             {
                 Dock = DockStyle.Fill,
@@ -110,7 +110,7 @@ namespace Dalledor.Video.IPConf
 
                 rect.Y += rect.Height;
 
-                var controller = new StreamCapturteMethodController(m, radioButton);
+                var controller = new StreamCaptureMethodController(m, radioButton);
                 radioButton.Tag = controller;
 
                 radioButton.CheckedChanged += OnCaptureMethodCheckedChanged;
@@ -171,7 +171,7 @@ namespace Dalledor.Video.IPConf
         }
 
         private ConfigurationContext ConfigurationContext { [DebuggerStepThrough] get; }
-        private StreamCapturteMethodController? ActiveController
+        private StreamCaptureMethodController? ActiveController
         {
             [DebuggerStepThrough]
             get => _activeController;
@@ -215,7 +215,7 @@ namespace Dalledor.Video.IPConf
 
             if (radioButton.Checked)
             {
-                ActiveController = radioButton.Tag as StreamCapturteMethodController;
+                ActiveController = radioButton.Tag as StreamCaptureMethodController;
             }
         }
 
@@ -290,7 +290,7 @@ namespace Dalledor.Video.IPConf
             return true;
         }
 
-        private sealed class StreamCapturteMethodController
+        private sealed class StreamCaptureMethodController
         {
             public event EventHandler<MatrixUpdatedEventArgs>? ImageMatrixUpdated;
             public event EventHandler? ExceptionChanged;
@@ -306,7 +306,7 @@ namespace Dalledor.Video.IPConf
                 ExceptionChanged?.Invoke(this, e);
             }
 
-            public StreamCapturteMethodController(StreamCaptureMethod method, RadioButton selector)
+            public StreamCaptureMethodController(StreamCaptureMethod method, RadioButton selector)
             {
                 Method = method;
                 Selector = selector;

@@ -17,8 +17,8 @@ internal partial class VideoPreviewStepView2
     private readonly WidgetHostControl _widgetHost;
     private readonly ImageDataDisplayWidget _imageDataDisplayWidget;
     private IPCameraConnectionConfiguration _configuration;
-    private readonly List<StreamCapturteMethodController> _controllers;
-    private StreamCapturteMethodController _activeController;
+    private readonly List<StreamCaptureMethodController> _controllers;
+    private StreamCaptureMethodController _activeController;
     private readonly BalloonNotificationService _notificationService;
     private readonly FpsCounter _fpsCounter;
     private readonly FpsWidget _fpsWidget;
@@ -43,7 +43,7 @@ internal partial class VideoPreviewStepView2
 
         _fpsCounter = new FpsCounter();
         _notificationService = new BalloonNotificationService();
-        _controllers = new List<StreamCapturteMethodController>();
+        _controllers = new List<StreamCaptureMethodController>();
         _widgetHost = new WidgetHostControl()
         {
             Dock = DockStyle.Fill,
@@ -97,7 +97,7 @@ internal partial class VideoPreviewStepView2
                 Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right
             };
             bounds.Y += bounds.Height;
-            var controller = new StreamCapturteMethodController(cm, rb);
+            var controller = new StreamCaptureMethodController(cm, rb);
             rb.Tag = controller;
             rb.CheckedChanged += OnCaptureMethodCheckedChanged;
             controller.ExceptionChanged += OnControllerExceptionChanged;
@@ -115,7 +115,7 @@ internal partial class VideoPreviewStepView2
             return;
         }
 
-        _exceptionWidget.Exception = ((StreamCapturteMethodController)sender).Exception;
+        _exceptionWidget.Exception = ((StreamCaptureMethodController)sender).Exception;
     }
 
     private void OnFrameReceived(IReadOnlyReference<ImageData> frameImageDataReference, IMetadataProvider frameMetadataProvider)
@@ -126,7 +126,7 @@ internal partial class VideoPreviewStepView2
 
     private ConfigurationContext ConfigurationContext { get; }
 
-    private StreamCapturteMethodController ActiveController
+    private StreamCaptureMethodController ActiveController
     {
         get { return _activeController; }
         set
@@ -168,7 +168,7 @@ internal partial class VideoPreviewStepView2
         // to null.
         if (rb.Checked)
         {
-            this.ActiveController = rb.Tag as StreamCapturteMethodController;
+            this.ActiveController = rb.Tag as StreamCaptureMethodController;
         }
     }
 
@@ -261,7 +261,7 @@ internal partial class VideoPreviewStepView2
         return true;
     }
 
-    private sealed class StreamCapturteMethodController : IDisposable
+    private sealed class StreamCaptureMethodController : IDisposable
     {
         private IPCameraConnectionConfiguration _configuration;
         private bool _isEnabled;
@@ -276,7 +276,7 @@ internal partial class VideoPreviewStepView2
             this.ExceptionChanged?.Invoke(this, e);
         }
 
-        public StreamCapturteMethodController(StreamCaptureMethod method, RadioButton selector, bool ownsImageSource = false)
+        public StreamCaptureMethodController(StreamCaptureMethod method, RadioButton selector, bool ownsImageSource = false)
         {
             this.Method = method;
             this.Selector = selector;

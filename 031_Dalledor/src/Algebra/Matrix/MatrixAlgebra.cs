@@ -101,29 +101,28 @@ namespace Dalledor.Algebra.Matrix {
 			// Инициализация переменных
 			var length = matr.Columns;
 			double Det = 1;
-			// Despite the names, visableColumns holds the first (row) indices still active and
-			// visableRows the second (column) indices. Each step removes the pivot's pair, which
-			// gives full pivoting over the remaining block.
-			var visableColumns = new List<int>();
-			var visableRows = new List<int>();
+			// activeRows holds the row indices still active and activeColumns the column indices.
+			// Each step removes the pivot's pair, which gives full pivoting over the remaining block.
+			var activeRows = new List<int>();
+			var activeColumns = new List<int>();
 			for (int i = 0; i < length; i++) {
-				visableColumns.Add(i);
-				visableRows.Add(i);
+				activeRows.Add(i);
+				activeColumns.Add(i);
 			}
 
-			int imaxElem = 0, jmaxElem = 0;
+			int pivotColumn = 0, pivotRow = 0;
 
 			for (int k = 0; k < length - 1; k++) {
 				//Поиск максимального элемента
 				double maxElem = 0;
-				for (int i = 0; i < visableColumns.Count; i++) {
-					for (int j = 0; j < visableRows.Count; j++) {
+				for (int i = 0; i < activeRows.Count; i++) {
+					for (int j = 0; j < activeColumns.Count; j++) {
 						// With <=, the last of equal maxima wins, so an all-zero block still sets
 						// the indices before the return below.
-						if (maxElem <= Math.Abs(tmpMatr[visableColumns[i], visableRows[j]])) {
-							maxElem = Math.Abs(tmpMatr[visableColumns[i], visableRows[j]]);
-							jmaxElem = visableColumns[i];
-							imaxElem = visableRows[j];
+						if (maxElem <= Math.Abs(tmpMatr[activeRows[i], activeColumns[j]])) {
+							maxElem = Math.Abs(tmpMatr[activeRows[i], activeColumns[j]]);
+							pivotRow = activeRows[i];
+							pivotColumn = activeColumns[j];
 						}
 					}
 				}
@@ -135,35 +134,35 @@ namespace Dalledor.Algebra.Matrix {
 				}
 
 				// The pivot's signed value is taken here because the search used absolute values.
-				maxElem = tmpMatr[jmaxElem, imaxElem];
-				int s = (visableColumns.IndexOf(jmaxElem) + visableRows.IndexOf(imaxElem))%2 == 0 ? 1 : -1;
+				maxElem = tmpMatr[pivotRow, pivotColumn];
+				int s = (activeRows.IndexOf(pivotRow) + activeColumns.IndexOf(pivotColumn))%2 == 0 ? 1 : -1;
 				Det *= maxElem*s;
 
 				//нормирование строки, в которой был найден max элемен
 				// ReSharper disable once ForCanBeConvertedToForeach
-				for (int i = 0; i < visableRows.Count; i++) {
+				for (int i = 0; i < activeColumns.Count; i++) {
 					// The pivot row is divided by the pivot, whose value is already included in
 					// Det.
-					tmpMatr[jmaxElem, visableRows[i]] /= maxElem;
+					tmpMatr[pivotRow, activeColumns[i]] /= maxElem;
 				}
 
-				visableColumns.Remove(jmaxElem);
-				visableRows.Remove(imaxElem);
+				activeRows.Remove(pivotRow);
+				activeColumns.Remove(pivotColumn);
 
 				//Прямой ход метода Гаусса
-				for (int i = 0; i < visableColumns.Count; i++) {
-					for (int j = 0; j < visableRows.Count; j++) {
-						// The multiplier tmpMatr[row, imaxElem] lies in the pivot column, which
-						// was just removed from visableRows, so it does not change while its row
+				for (int i = 0; i < activeRows.Count; i++) {
+					for (int j = 0; j < activeColumns.Count; j++) {
+						// The multiplier tmpMatr[row, pivotColumn] lies in the pivot column, which
+						// was just removed from activeColumns, so it does not change while its row
 						// is updated.
-						tmpMatr[visableColumns[i], visableRows[j]] -= tmpMatr[jmaxElem, visableRows[j]]*tmpMatr[visableColumns[i], imaxElem];
+						tmpMatr[activeRows[i], activeColumns[j]] -= tmpMatr[pivotRow, activeColumns[j]]*tmpMatr[activeRows[i], pivotColumn];
 					}
 				}
 			}
 			// After length − 1 steps, one row and one column remain. A 1×1 matrix skips the loop
 			// and returns its only element. For an empty matrix the lists are empty and indexing
 			// them throws ArgumentOutOfRangeException.
-			Det *= tmpMatr[visableColumns[0], visableRows[0]];
+			Det *= tmpMatr[activeRows[0], activeColumns[0]];
 
 			return Det;
 		}
@@ -217,32 +216,32 @@ namespace Dalledor.Algebra.Matrix {
 				// Snapshot taken before the rotation. The loop below overwrites rows and columns
 				// indexC and indexR while it still needs their old values.
 				Matrix tmp = new Matrix(tmpMatrix);
-				// Despite the names, s is the cosine and c is the sine: s = 1/√(t² + 1) and c =
-				// t·s, so s² + c² = 1. For t = 1 both are about 0.7071.
-				double s = 1/(Math.Sqrt(w*w + 1));
-				double c = w*s;
+				// cos = 1/√(t² + 1) and sin = t·cos, so cos² + sin² = 1. For t = 1 both are about
+				// 0.7071.
+				double cos = 1/(Math.Sqrt(w*w + 1));
+				double sin = w*cos;
 
 				//Умножения матрицы на ортогональную матрицу слева и справа A = (~S)AS
 				for (int i = 0; i < n; i++) {
 					// Each row and its matching column are written together, which keeps the
 					// working matrix symmetric.
-					tmpMatrix[i, indexC] = tmpMatrix[indexC, i] = tmp[indexC, i]*s + tmp[indexR, i]*c;
-					tmpMatrix[i, indexR] = tmpMatrix[indexR, i] = -tmp[indexC, i]*c + tmp[indexR, i]*s;
+					tmpMatrix[i, indexC] = tmpMatrix[indexC, i] = tmp[indexC, i]*cos + tmp[indexR, i]*sin;
+					tmpMatrix[i, indexR] = tmpMatrix[indexR, i] = -tmp[indexC, i]*sin + tmp[indexR, i]*cos;
 				}
 
-				double k = s*s;
-				double l = c*c;
+				double k = cos*cos;
+				double l = sin*sin;
 				// The loop above also wrote the four entries where rows and columns indexC and
 				// indexR cross. They are set here from the snapshot with the two-sided formula,
 				// and the pivot pair is set to exactly zero.
-				tmpMatrix[indexC, indexC] = tmp[indexC, indexC]*k + 2*tmp[indexC, indexR]*s*c + tmp[indexR, indexR]*l;
-				tmpMatrix[indexR, indexR] = tmp[indexC, indexC]*l - 2*tmp[indexC, indexR]*s*c + tmp[indexR, indexR]*k;
+				tmpMatrix[indexC, indexC] = tmp[indexC, indexC]*k + 2*tmp[indexC, indexR]*cos*sin + tmp[indexR, indexR]*l;
+				tmpMatrix[indexR, indexR] = tmp[indexC, indexC]*l - 2*tmp[indexC, indexR]*cos*sin + tmp[indexR, indexR]*k;
 				tmpMatrix[indexR, indexC] = tmpMatrix[indexC, indexR] = 0;
 
 				tmp = UnitMatrix(n);
-				tmp[indexC, indexC] = tmp[indexR, indexR] = s;
-				tmp[indexC, indexR] = -c;
-				tmp[indexR, indexC] = c;
+				tmp[indexC, indexC] = tmp[indexR, indexR] = cos;
+				tmp[indexC, indexR] = -sin;
+				tmp[indexR, indexC] = sin;
 
 				// Accumulates the rotations. The columns of vect are the eigenvectors for the
 				// diagonal entries of the result, in the same order.

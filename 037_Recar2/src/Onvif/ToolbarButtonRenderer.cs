@@ -42,22 +42,21 @@ namespace Recar2.Onvif
 						}
 						using (var pen = new Pen(WhiteThemeColors.ButtonBorderPressed))
 						{
-							int top_x = location.X;
-							// Despite its name, top_y holds the right edge x coordinate: for X=10,
-							// Width=200 it is 209.
-							int top_y = location.X + widget.Width - 1;
+							int left_x = location.X;
+							// The right edge x coordinate: for X=10, Width=200 it is 209.
+							int right_x = location.X + widget.Width - 1;
 							int start_y = location.Y;
 							// The bottom border sits one pixel above the last row, which is left
 							// for the highlight line drawn below.
 							int end_y = location.Y + widget.Height - 2;
 							//outer borders
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x + 1, start_y, top_y - 1, start_y);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x + 1, end_y, top_y - 1, end_y);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x + 1, start_y, right_x - 1, start_y);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x + 1, end_y, right_x - 1, end_y);
 							// The vertical lines stop one pixel short of each end, and the
 							// horizontals start one pixel in, so the corners stay open and look
 							// rounded.
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x, start_y + 1, top_x, end_y - 1);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_y, start_y + 1, top_y, end_y - 1);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x, start_y + 1, left_x, end_y - 1);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, right_x, start_y + 1, right_x, end_y - 1);
 						}
 						using (var pen = new Pen(WhiteThemeColors.ButtonBorderPressedHightLight))
 						{
@@ -89,15 +88,15 @@ namespace Recar2.Onvif
 						}
 						using (var pen = new Pen(WhiteThemeColors.ButtonBorderMouseOver))
 						{
-							int top_x = location.X;
-							int top_y = location.X + widget.Width - 1;
+							int left_x = location.X;
+							int right_x = location.X + widget.Width - 1;
 							int start_y = location.Y;
 							int end_y = location.Y + widget.Height - 2;
 							//outer borders
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x + 1, start_y, top_y - 1, start_y);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x + 1, end_y, top_y - 1, end_y);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x, start_y + 1, top_x, end_y - 1);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_y, start_y + 1, top_y, end_y - 1);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x + 1, start_y, right_x - 1, start_y);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x + 1, end_y, right_x - 1, end_y);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x, start_y + 1, left_x, end_y - 1);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, right_x, start_y + 1, right_x, end_y - 1);
 						}
 						using (var pen = new Pen(WhiteThemeColors.ButtonBorderMouseOverHightLight))
 						{
@@ -127,15 +126,15 @@ namespace Recar2.Onvif
 						}
 						using (var pen = new Pen(WhiteThemeColors.ButtonBorder))
 						{
-							int top_x = location.X;
-							int top_y = location.X + widget.Width - 1;
+							int left_x = location.X;
+							int right_x = location.X + widget.Width - 1;
 							int start_y = location.Y;
 							int end_y = location.Y + widget.Height - 2;
 							//outer borders
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x + 1, start_y, top_y - 1, start_y);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x + 1, end_y, top_y - 1, end_y);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_x, start_y + 1, top_x, end_y - 1);
-							gdiPlusRenderContext.Graphics.DrawLine(pen, top_y, start_y + 1, top_y, end_y - 1);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x + 1, start_y, right_x - 1, start_y);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x + 1, end_y, right_x - 1, end_y);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, left_x, start_y + 1, left_x, end_y - 1);
+							gdiPlusRenderContext.Graphics.DrawLine(pen, right_x, start_y + 1, right_x, end_y - 1);
 						}
 						using (var pen = new Pen(WhiteThemeColors.ButtonBorderHightLight))
 						{

@@ -18,7 +18,7 @@ namespace Dalledor.Geometry
         /// This is a 4x4 homogeneous matrix. It multiplies the column (x, y, z, 1) of a point in
         /// the initial system and gives that point in the final system.
         /// </summary>
-        private readonly Matrix _curentTransform; // начальнаяСК -> конечнаяСК 
+        private readonly Matrix _currentTransform; // начальнаяСК -> конечнаяСК 
         /// <summary>
         /// This is the reverse mapping. The four-argument constructor takes it as given and does
         /// not check it against the forward matrix.
@@ -52,14 +52,14 @@ namespace Dalledor.Geometry
             // Point.ToColumn returns.
             if (initalToFinal.Columns != 4 || finalToInital.Columns != 4)
                 throw new ArgumentException("Матрица не соответствует линейному преобразованию!");
-            _curentTransform = initalToFinal;
+            _currentTransform = initalToFinal;
             _backTransform = finalToInital;
         }
 
         /// <summary>
         /// Возвращает матрицу перехода из начального в конечное состояние
         /// </summary>
-        public Matrix MatrixCurentTransform => _curentTransform;
+        public Matrix MatrixCurentTransform => _currentTransform;
 
         /// <summary>
         /// Возвращает матрицу перехода из конечного в начальечное состояние

@@ -8,7 +8,7 @@ namespace Dalledor.Geometry.Algorithms
     using Math = System.Math;
     public static class Algorithm
     {
-        private class PointsShpere
+        private class PointsSphere
         {
             private readonly int _numLineInPoint;
             private readonly double _dAngle;
@@ -20,8 +20,8 @@ namespace Dalledor.Geometry.Algorithms
             /// </summary>
             /// <param name="numBand">Количество разгрузочных полос</param>
             /// <param name="coordSystem">Координатная система, к которой будут идти точки</param>
-            public PointsShpere(int numBand, ICoordinateSystem3D coordSystem) : this(numBand, 200, coordSystem) { }
-            public PointsShpere(int numBand, double radius, ICoordinateSystem3D coordsSystem, int numLineInPoint = 6)
+            public PointsSphere(int numBand, ICoordinateSystem3D coordSystem) : this(numBand, 200, coordSystem) { }
+            public PointsSphere(int numBand, double radius, ICoordinateSystem3D coordsSystem, int numLineInPoint = 6)
             {
                 // Doubling keeps the band count even, so there is a middle line and both halves
                 // are symmetric. For numBand = 2: Bands = 4, Lines = 5, polar step π/4.
@@ -293,15 +293,15 @@ namespace Dalledor.Geometry.Algorithms
             // Unit radius; nz is doubled into the band count, so nz = 30 gives 60 bands and 61
             // lines. Points are stored in global index order, which is what the triangle indexes
             // refer to.
-            var shpere = new PointsShpere(nz, 1, cs, numLineInPoint);
-            var numPoints = shpere.CountPoints;
+            var sphere = new PointsSphere(nz, 1, cs, numLineInPoint);
+            var numPoints = sphere.CountPoints;
             var points = new Point[numPoints];
             for (var i = 0; i < numPoints; i++)
-                points[i] = shpere.GetPoint(i);
-            var indexses = new TriangleIndexes[shpere.CountTriangles];
-            for (var i = 0; i < shpere.CountTriangles; i++)
-                indexses[i] = shpere.GetTriangle(i);
-            return new Surface(points, indexses);
+                points[i] = sphere.GetPoint(i);
+            var indexes = new TriangleIndexes[sphere.CountTriangles];
+            for (var i = 0; i < sphere.CountTriangles; i++)
+                indexes[i] = sphere.GetTriangle(i);
+            return new Surface(points, indexes);
         }
         public static Surface TriangleSphere(ICoordinateSystem3D cs, int nz)
         {

@@ -265,8 +265,8 @@ namespace Dalledor.Math.Primitives
         {
             // Returns 0 when GetCrossPoint reports a crossing; otherwise returns the smallest
             // endpoint-to-endpoint distance.
-            CrossPointResult crossPoiuntResult = GetCrossPoint(line);
-            if (crossPoiuntResult.hasCross)
+            CrossPointResult crossPointResult = GetCrossPoint(line);
+            if (crossPointResult.hasCross)
             {
                 return 0;
             }

@@ -49,7 +49,7 @@ internal sealed class BaseStrategy : IProcessingStrategy
     var quadWarpType = Resources.CompositeParametersProvider.Parameters.QuadWarpType;
     var confidenceCalcType = Resources.CompositeParametersProvider.Parameters.ConfidenceCalcType;
 
-    SRVariant[] recogVarians = null;
+    SRVariant[] recogVariants = null;
     SRVariant[] lprVariants = null;
     SRVariant[] lprWhiteOnBlackVariants = null;
 
@@ -98,7 +98,7 @@ internal sealed class BaseStrategy : IProcessingStrategy
     Parallel.Invoke(new ParallelOptions
       {
         CancellationToken = context.CancellationToken
-      }, () => recogVarians = getRecogVariants?.Invoke(), () => lprVariants = getLprVariants?.Invoke(),
+      }, () => recogVariants = getRecogVariants?.Invoke(), () => lprVariants = getLprVariants?.Invoke(),
       () => lprWhiteOnBlackVariants = getLprWhiteOnBlackVariants?.Invoke());
 
     // Normal and inverted network results are concatenated; if only one is present it is used
@@ -107,6 +107,6 @@ internal sealed class BaseStrategy : IProcessingStrategy
       ? lprVariants.Concat(lprWhiteOnBlackVariants ?? Array.Empty<SRVariant>()).ToArray()
       : lprWhiteOnBlackVariants;
 
-    return SharedResources.MergeVariants(context, recogVarians, lprVariantsMerge, Log);
+    return SharedResources.MergeVariants(context, recogVariants, lprVariantsMerge, Log);
   }
 }

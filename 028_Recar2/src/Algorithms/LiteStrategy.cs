@@ -55,7 +55,7 @@ internal sealed class LiteStrategy : IProcessingStrategy
     var quadWarpType = Resources.CompositeParametersProvider.Parameters.QuadWarpType;
     var confidenceCalcType = Resources.CompositeParametersProvider.Parameters.ConfidenceCalcType;
 
-    SRVariant[] recogVarians = null;
+    SRVariant[] recogVariants = null;
     SRVariant[] lprVariants = null;
     SRVariant[] lprWhiteOnBlackVariants = null;
 
@@ -102,7 +102,7 @@ internal sealed class LiteStrategy : IProcessingStrategy
     System.Threading.Tasks.Parallel.Invoke(new System.Threading.Tasks.ParallelOptions
       {
         CancellationToken = context.CancellationToken
-      }, () => recogVarians = getRecogVariants?.Invoke(), () => lprVariants = getLprVariants?.Invoke(),
+      }, () => recogVariants = getRecogVariants?.Invoke(), () => lprVariants = getLprVariants?.Invoke(),
       () => lprWhiteOnBlackVariants = getLprWhiteOnBlackVariants?.Invoke());
 
     // Normal and inverted network results are concatenated; if only one is present it is used
@@ -111,6 +111,6 @@ internal sealed class LiteStrategy : IProcessingStrategy
       ? lprVariants.Concat(lprWhiteOnBlackVariants ?? System.Array.Empty<SRVariant>()).ToArray()
       : lprWhiteOnBlackVariants;
 
-    return SharedResources.MergeVariants(context, recogVarians, lprVariantsMerge, Log);
+    return SharedResources.MergeVariants(context, recogVariants, lprVariantsMerge, Log);
   }
 }

@@ -60,7 +60,7 @@ internal sealed class PreLocalizationStrategy : IProcessingStrategy
 		var quadWarpType = Resources.CompositeParametersProvider.Parameters.QuadWarpType;
 		var confCalcType = Resources.CompositeParametersProvider.Parameters.ConfidenceCalcType;
 
-		SRVariant[]? recogVarians = null,
+		SRVariant[]? recogVariants = null,
 			lprVariants = null,
 			lprWhiteOnBlackVariants = null;
 
@@ -106,7 +106,7 @@ internal sealed class PreLocalizationStrategy : IProcessingStrategy
 		// Each branch writes its own variable; unset delegates leave their result null.
 		// Cancellation makes Parallel.Invoke throw OperationCanceledException.
 		Parallel.Invoke(
-			parallelOpts, () => recogVarians = getRecogVariants?.Invoke(),
+			parallelOpts, () => recogVariants = getRecogVariants?.Invoke(),
 			                  () => lprVariants = getLprVariants?.Invoke(),
 			                  () => lprWhiteOnBlackVariants = getLprWhiteOnBlackVariants?.Invoke());
 
@@ -116,6 +116,6 @@ internal sealed class PreLocalizationStrategy : IProcessingStrategy
 			? [..lprVariants, ..lprWhiteOnBlackVariants ?? []]
 			: lprWhiteOnBlackVariants;
 
-		return SharedResources.MergeVariants(context, recogVarians, variants, Log);
+		return SharedResources.MergeVariants(context, recogVariants, variants, Log);
 	}
 }

@@ -62,7 +62,7 @@ internal sealed class YoloLocalizationStrategy
 		var quadWarpType = Resources.CompositeParametersProvider.Parameters.QuadWarpType;
 		var confCalcType = Resources.CompositeParametersProvider.Parameters.ConfidenceCalcType;
 
-		SRVariant[]? recogVarians = null,
+		SRVariant[]? recogVariants = null,
 			lprVariants = null,
 			lprWhiteOnBlackVariants = null;
 
@@ -92,7 +92,7 @@ internal sealed class YoloLocalizationStrategy
 		// Unset delegates leave their result null; cancellation makes Parallel.Invoke throw
 		// OperationCanceledException.
 		Parallel.Invoke(
-			parallelOpts, () => recogVarians = getRecogVariants?.Invoke(),
+			parallelOpts, () => recogVariants = getRecogVariants?.Invoke(),
 			                  () => lprVariants = getLprVariants?.Invoke(),
 			                  () => lprWhiteOnBlackVariants = getLprWhiteOnBlackVariants?.Invoke());
 
@@ -100,6 +100,6 @@ internal sealed class YoloLocalizationStrategy
 			? [..lprVariants, ..lprWhiteOnBlackVariants ?? []]
 			: lprWhiteOnBlackVariants;
 
-		return SharedResources.MergeVariants(context, recogVarians, variants, Log);
+		return SharedResources.MergeVariants(context, recogVariants, variants, Log);
 	}
 }

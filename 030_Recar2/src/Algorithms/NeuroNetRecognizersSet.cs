@@ -123,7 +123,7 @@ namespace Recar2.Algorithms
 
         #endregion
 
-        #region IEnumerable<NeuroNetRecognzersPool> Members
+        #region IEnumerable<NeuroNetRecognizersPool> Members
 
         /// <summary>
         ///	Возвращает перечислитель, выполняющий перебор всех пулов нейросетевых распознавателей цифр-знаков.

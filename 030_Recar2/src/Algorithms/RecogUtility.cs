@@ -209,7 +209,7 @@ namespace Recar2.Algorithms
             return res;
         }
 
-        private static int BWLabelNew(Matrix matrix, byte threshold, SymbolProperties symbolProperies, out int[] ux1,
+        private static int BWLabelNew(Matrix matrix, byte threshold, SymbolProperties symbolProperties, out int[] ux1,
             out int[] ux2, out int[] yy, out int[] begin, out int[] end, out int[] nxt, out int[] nyt, out int[] vxt,
             out int[] vyt, out double[] cx, out double[] cy, out int[] pl)
         {
@@ -227,9 +227,9 @@ namespace Recar2.Algorithms
 
             int uk = GetUk(matrix, threshold, p1, u1, u2, p2, p);
 
-            int kob = GetKob(matrix, symbolProperies.MinSquare, symbolProperies.MaxSquare,
-                symbolProperies.MinWidth, symbolProperies.MaxWidth, symbolProperies.MinHeight,
-                symbolProperies.MaxHeight, out ux1, out ux2, out yy, out begin, out end, out nxt, out nyt, out vxt,
+            int kob = GetKob(matrix, symbolProperties.MinSquare, symbolProperties.MaxSquare,
+                symbolProperties.MinWidth, symbolProperties.MaxWidth, symbolProperties.MinHeight,
+                symbolProperties.MaxHeight, out ux1, out ux2, out yy, out begin, out end, out nxt, out nyt, out vxt,
                 out vyt, out cx, out cy, out pl, uk, u1, u2, p1, p2, p);
 
             return kob;

@@ -57,8 +57,8 @@ namespace Recar2.Algorithms.Strategies
 					{
 						var replaceCoordinatesForSymbols = ReplaceCoords(symbolCoords, preRecogCoords, parameters.ThSymbolsIntersection);
 
-						var replaceSymboleRecogn = RecognizeSymbols(symbolRecognizer, context, layout, replaceCoordinatesForSymbols, stencSymbsIndexes, parameters.SymbolRecogMinProbability);
-						recognVariant = MergeSymbols(recognVariant, replaceSymboleRecogn, layout);
+						var replaceSymbolsRecogn = RecognizeSymbols(symbolRecognizer, context, layout, replaceCoordinatesForSymbols, stencSymbsIndexes, parameters.SymbolRecogMinProbability);
+						recognVariant = MergeSymbols(recognVariant, replaceSymbolsRecogn, layout);
 					}
 
 					var prerecogLength = vari.Length;

@@ -27,7 +27,7 @@ namespace Recar2.Onvif
 			Width = 200;
 			Height = 150;
 
-			_snaphot = new ImageDataDisplayWidget()
+			_snapshot = new ImageDataDisplayWidget()
 			{
 				Layout = new WidgetLayout()
 				{
@@ -42,9 +42,9 @@ namespace Recar2.Onvif
 			};
 			// Crop bounds depend on both widget size and image size, so they must be recomputed
 			// whenever the tile resizes.
-			_snaphot.SizeChanged += (s, e) =>
+			_snapshot.SizeChanged += (s, e) =>
 			{
-				_snaphot.ImageRenderBounds = PickRenderBounds(_snaphot.Size, new Dalledor.Primitives.Size(_snaphot.ImageSize.Width, _snaphot.ImageSize.Height));
+				_snapshot.ImageRenderBounds = PickRenderBounds(_snapshot.Size, new Dalledor.Primitives.Size(_snapshot.ImageSize.Width, _snapshot.ImageSize.Height));
 			};
 
 			_noPreview = new NoPreviewAvailableWidget()
@@ -220,19 +220,19 @@ namespace Recar2.Onvif
 					if (image is not null)
 					{
 						// Sync bounds with image.
-						_snaphot.ImageRenderBounds = PickRenderBounds(_snaphot.Size, image.Size);
+						_snapshot.ImageRenderBounds = PickRenderBounds(_snapshot.Size, image.Size);
 
 						// Update and show.
-						_snaphot.UpdateImage(DeviceNode.Snapshot);
-						_snaphot.IsVisible = true;
+						_snapshot.UpdateImage(DeviceNode.Snapshot);
+						_snapshot.IsVisible = true;
 						_noPreview.IsVisible = false;
 					}
 					else
 					{
 						_noPreview.IsVisible = true;
-						_snaphot.IsVisible = false;
-						_snaphot.Clear();
-						_snaphot.ImageRenderBounds = null;
+						_snapshot.IsVisible = false;
+						_snapshot.Clear();
+						_snapshot.ImageRenderBounds = null;
 					}
 				}
 			}));
@@ -313,7 +313,7 @@ namespace Recar2.Onvif
 
 		#endregion
 
-		private readonly ImageDataDisplayWidget _snaphot;
+		private readonly ImageDataDisplayWidget _snapshot;
 		private readonly NoPreviewAvailableWidget _noPreview;
 		private readonly CameraHostNameWidget _hostName;
 		private readonly CameraMessageWidget _message;

@@ -16,7 +16,7 @@ namespace Recar2.Controllers.Widgets
         public VideoDisabledMessageWidget()
             : base(WidgetFlags.None)
         {
-            _resources = new WidgetResources(this, _openGlResoures = new OpenGlResources());
+            _resources = new WidgetResources(this, _openGlResources = new OpenGlResources());
         }
 
         public string Text
@@ -71,7 +71,7 @@ namespace Recar2.Controllers.Widgets
 
             if (!string.IsNullOrWhiteSpace(Text))
             {
-                _openGlResoures.Font.DrawString(Text, bounds, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                _openGlResources.Font.DrawString(Text, bounds, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
         }
 
@@ -97,7 +97,7 @@ namespace Recar2.Controllers.Widgets
         private static Font DefaultFont { get; } = SystemFonts.MessageBoxFont;
 
         private readonly WidgetResources _resources;
-        private readonly OpenGlResources _openGlResoures;
+        private readonly OpenGlResources _openGlResources;
 
         private string _text;
     }

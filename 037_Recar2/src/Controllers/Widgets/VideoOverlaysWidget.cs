@@ -41,7 +41,7 @@ namespace Recar2.Controllers.Widgets
             // move when visibility flips.
             PlateImage.IsVisibleChanged += (sender, args) =>
                 {
-                    DecisionInfo.Location = GetDecisonInfoLocation();
+                    DecisionInfo.Location = GetDecisionInfoLocation();
                 };
 
             DecisionInfo = new DecisionInfoWidget
@@ -164,7 +164,7 @@ namespace Recar2.Controllers.Widgets
             return new Size(Width / 2, (int)(Width / 9.5));
         }
 
-        private Point GetDecisonInfoLocation()
+        private Point GetDecisionInfoLocation()
         {
             // With the plate image hidden, decision info takes its place.
             if (!PlateImage.IsVisible)
@@ -174,7 +174,7 @@ namespace Recar2.Controllers.Widgets
             return new Point(PlateImage.Location.X, PlateImage.Location.Y + PlateImage.Size.Height + 2);
         }
 
-        private Size GetDecisonInfoSize()
+        private Size GetDecisionInfoSize()
         {
             return new Size(Width, Height);
         }
@@ -193,8 +193,8 @@ namespace Recar2.Controllers.Widgets
             // Plate size must be set before decision info is placed, because that placement reads
             // the plate height.
             PlateImage.Size = GetPlateImageSize();
-            DecisionInfo.Location = GetDecisonInfoLocation();
-            DecisionInfo.Size = GetDecisonInfoSize();
+            DecisionInfo.Location = GetDecisionInfoLocation();
+            DecisionInfo.Size = GetDecisionInfoSize();
 
             base.OnSizeChanged(e);
         }

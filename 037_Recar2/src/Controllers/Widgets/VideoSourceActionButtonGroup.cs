@@ -16,14 +16,14 @@ namespace Recar2.Controllers.Widgets
     internal sealed class VideoSourceActionButtonGroup : Widget
     {
         private readonly WidgetResources _resources;
-        private readonly OpenGlResources _openGlResoures;
+        private readonly OpenGlResources _openGlResources;
 
         public VideoSourceActionButtonGroup([NotNull] IVideoSourceActionGroup group) : base(WidgetFlags.None)
         {
             Group = group;
             // The OpenGL resources are registered with the widget so their font is allocated and
             // freed with the GL context.
-            _resources = new WidgetResources(this, _openGlResoures = new OpenGlResources());
+            _resources = new WidgetResources(this, _openGlResources = new OpenGlResources());
         }
 
         public IVideoSourceActionGroup Group { get; }
@@ -76,7 +76,7 @@ namespace Recar2.Controllers.Widgets
             {
                 var groupTextArea = rect;
                 groupTextArea.Height = DpiConverter.DefaultToCurrent.RescaleY(15);
-                _openGlResoures.Font.DrawString(
+                _openGlResources.Font.DrawString(
                     displayName,
                     groupTextArea,
                     Color.White,

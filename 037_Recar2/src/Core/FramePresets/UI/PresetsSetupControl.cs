@@ -107,7 +107,7 @@ namespace Recar2.Core.FramePresets.UI
 			// The casts fit because the controls cap frames at 1000 and the brightness and preset
 			// counts at 255 or less.
 			var numberOfFrames = (ushort)numNumberOfFrames.Value;
-			var numberActivecPresets = (byte)numNumberOfPresets.Value;
+			var numberActivePresets = (byte)numNumberOfPresets.Value;
 			var lowerLimitBrightness = (byte)numLowerLimit.Value;
 			var upperLimitBrightness = (byte)numUpperLimit.Value;
 
@@ -119,7 +119,7 @@ namespace Recar2.Core.FramePresets.UI
 
 			// All values are read from the controls at once and passed to one new parameters
 			// object, so any change made so far reaches the image source only here.
-			this.ImageSource.Parameters = new PresetImageSourceParameters(presets, isAutoAdjust, autoAdjustInterval, numberActivecPresets, numberOfFrames, lowerLimitBrightness, upperLimitBrightness);
+			this.ImageSource.Parameters = new PresetImageSourceParameters(presets, isAutoAdjust, autoAdjustInterval, numberActivePresets, numberOfFrames, lowerLimitBrightness, upperLimitBrightness);
 
 			return base.InternalApply();
 		}
@@ -285,12 +285,12 @@ namespace Recar2.Core.FramePresets.UI
 			EditSelectedPreset();
 		}
 
-		private void OnFrameCountWithoutPrestsValueChanged(object sender, EventArgs e)
+		private void OnFrameCountWithoutPresetsValueChanged(object sender, EventArgs e)
 		{
 			Modify();
 		}
 
-		private void OnFrameCountWithoutPrestsValueScroll(object sender, ScrollEventArgs e)
+		private void OnFrameCountWithoutPresetsValueScroll(object sender, ScrollEventArgs e)
 		{
 			Modify();
 		}

@@ -40,10 +40,10 @@ namespace Dalledor.Widgets
 
             protected virtual void RegisterResources(RenderContext context)
             {
-                var containter = context.Resources;
+                var container = context.Resources;
 
                 // Lazy allocation builds the font sprites only when a widget first uses them.
-                containter.RegisterResource("SystemFonts.MessageBoxFont", new SpriteFontResource(SystemFonts.MessageBoxFont ?? SystemFonts.DefaultFont)
+                container.RegisterResource("SystemFonts.MessageBoxFont", new SpriteFontResource(SystemFonts.MessageBoxFont ?? SystemFonts.DefaultFont)
                 {
                     Allocation = ResourceAllocation.Lazy
                 });

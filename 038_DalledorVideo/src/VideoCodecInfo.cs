@@ -28,7 +28,7 @@ namespace Dalledor.Video
         /// <summary>
         /// Список всех кодеков
         /// </summary>
-        private static readonly List<VideoCodecInfo> _сodecs;
+        private static readonly List<VideoCodecInfo> _codecs;
 	    #endregion
 
         #region Свойства
@@ -41,7 +41,7 @@ namespace Dalledor.Video
         /// <summary>
         /// Все известные программе видео-кодеки
         /// </summary>
-        public static IEnumerable<VideoCodecInfo> Codecs => _сodecs;
+        public static IEnumerable<VideoCodecInfo> Codecs => _codecs;
 
         /// <summary>
         /// Несжатый видео поток
@@ -51,9 +51,9 @@ namespace Dalledor.Video
 	        // Returns null only if no entry has this code; the static constructor adds it.
 	        get
 	        {
-	            lock (_сodecs)
+	            lock (_codecs)
 	            {
-	                return _сodecs.Find(c => c.FourCC == 541215044u); // 'DIB '
+	                return _codecs.Find(c => c.FourCC == 541215044u); // 'DIB '
 	            }
 	            
 	        }
@@ -66,9 +66,9 @@ namespace Dalledor.Video
 	    {
 			get
 			{
-                lock (_сodecs)
+                lock (_codecs)
                 {
-                    return _сodecs.Find(c => c.FourCC == 1684633208u); // 'xvid'
+                    return _codecs.Find(c => c.FourCC == 1684633208u); // 'xvid'
                 }
                 
 			}
@@ -169,17 +169,17 @@ namespace Dalledor.Video
 	    static VideoCodecInfo()
 	    {
 	        Log = LogManager.GetCurrentClassLog();
-            _сodecs = new List<VideoCodecInfo>();
-	        lock (_сodecs)
+            _codecs = new List<VideoCodecInfo>();
+	        lock (_codecs)
 	        {
-                _сodecs.Add(new VideoCodecInfo(541215044u, "Без сжатия"));         // 'DIB '
-                _сodecs.Add(new VideoCodecInfo(1684633208u, "XVID"));              // 'xvid'
-                _сodecs.Add(new VideoCodecInfo(1701605997u, "Microsoft RLE"));     // 'mrle'
-                _сodecs.Add(new VideoCodecInfo(1668707181u, "Microsoft Video 1")); // 'msvc'
-                _сodecs.Add(new VideoCodecInfo(2021026148u, "DIVX_"));             // 'divx'
+                _codecs.Add(new VideoCodecInfo(541215044u, "Без сжатия"));         // 'DIB '
+                _codecs.Add(new VideoCodecInfo(1684633208u, "XVID"));              // 'xvid'
+                _codecs.Add(new VideoCodecInfo(1701605997u, "Microsoft RLE"));     // 'mrle'
+                _codecs.Add(new VideoCodecInfo(1668707181u, "Microsoft Video 1")); // 'msvc'
+                _codecs.Add(new VideoCodecInfo(2021026148u, "DIVX_"));             // 'divx'
 	        }
 	        // The first entry is the default, the same code that Uncompressed looks up.
-	        CurrentCodec = _сodecs[0];
+	        CurrentCodec = _codecs[0];
 	    }
 
 	    #endregion
@@ -241,15 +241,15 @@ namespace Dalledor.Video
 			// 0 means no codec was chosen; it is never added to the list.
 			if (fourcc == 0)
 				return null;
-            VideoCodecInfo coddecInfo = null;
+            VideoCodecInfo codecInfo = null;
 
-            lock (_сodecs)
+            lock (_codecs)
             {
-                coddecInfo = _сodecs.Find(c => c.FourCC == fourcc);
+                codecInfo = _codecs.Find(c => c.FourCC == fourcc);
             }
-			if (coddecInfo != null)
+			if (codecInfo != null)
 			{
-				return coddecInfo;
+				return codecInfo;
 			}
             
             // Если мы забрались сюда, то такого кодека у нас нет
@@ -261,20 +261,20 @@ namespace Dalledor.Video
         /// </summary>
         private static VideoCodecInfo AddCodec(uint fourcc)
         {
-            lock (_сodecs)
+            lock (_codecs)
             {
                 try
                 {
                     // Checked again under the lock because another thread may have added the code
                     // after GetCodec's lookup. In that case null is returned rather than the
                     // existing entry.
-                    if (_сodecs.Find(c => c.FourCC == fourcc) == null)
+                    if (_codecs.Find(c => c.FourCC == fourcc) == null)
                     {
                         // No display name is known, so the four characters themselves become the
                         // name.
                         string name = FourCCToString(fourcc);
                         VideoCodecInfo info = new VideoCodecInfo(fourcc, name);
-                        _сodecs.Add(info);
+                        _codecs.Add(info);
                         return info;
                     }
                 }

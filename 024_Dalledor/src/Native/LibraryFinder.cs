@@ -297,9 +297,9 @@ namespace Native
             }
 
             /// <inheritdoc />
-            public OptionalLibraryLocation Optional(string name, int major, int minor, int pacth)
+            public OptionalLibraryLocation Optional(string name, int major, int minor, int patch)
             {
-                return AddOptional(_fileNameFormatter.Format(name, major, minor, pacth));
+                return AddOptional(_fileNameFormatter.Format(name, major, minor, patch));
             }
 
             /// <summary>

@@ -532,15 +532,15 @@ namespace Recar2.Com
 
 			// Frames can only be pushed after SetVideoSource has attached the dispatch source to
 			// this channel.
-			var dispacher = _core.GetChannel(channel).ImageSource as DispatchImageSource;
-			if (dispacher == null)
+			var dispatcher = _core.GetChannel(channel).ImageSource as DispatchImageSource;
+			if (dispatcher == null)
 			{
 				throw new InvalidOperationException("DispatchVideoSource not connected.");
 			}
 
 			// data is a raw address passed by the host. The frame it points to must stay valid for
 			// the duration of this call.
-			dispacher.DispatchData(format, new IntPtr(data), stride, width, height);
+			dispatcher.DispatchData(format, new IntPtr(data), stride, width, height);
 		}
 
 		#endregion

@@ -156,7 +156,7 @@ namespace Dalledor.Video
                 {
                     if ( EnableDeviceAutoSelect )
                     {
-                        ICaptureDevice autoSelectdDevice = null;
+                        ICaptureDevice autoSelectedDevice = null;
 
                         // Picks the first non-null device that no source uses. If every device is
                         // in use, it falls back to the first non-null one. For example, [null, A
@@ -169,23 +169,23 @@ namespace Dalledor.Video
                                 continue;
                             }
 
-                            if ( autoSelectdDevice == null )
-                                autoSelectdDevice = deviceVariant;
+                            if ( autoSelectedDevice == null )
+                                autoSelectedDevice = deviceVariant;
 
                             if ( !deviceVariant.UsedBySource )
                             {
-                                autoSelectdDevice = deviceVariant;
+                                autoSelectedDevice = deviceVariant;
                                 break;
                             }
                         }
 
-                        if ( autoSelectdDevice != null )
+                        if ( autoSelectedDevice != null )
                         {
                             // The lock is re-entrant. A ValueChanged handler running here on this
                             // thread can take it again, and an attach done there makes the attach
                             // below be skipped.
-                            CaptureDevice.Value = autoSelectdDevice;
-                            device = ( TDevice )autoSelectdDevice;
+                            CaptureDevice.Value = autoSelectedDevice;
+                            device = ( TDevice )autoSelectedDevice;
                         }
                         else
                         {

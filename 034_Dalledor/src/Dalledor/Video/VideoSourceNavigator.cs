@@ -637,8 +637,8 @@ namespace Dalledor.Video
 		void _btnNavOnClick(object sender, EventArgs args)
 		{
 			// The map is rebuilt on every click so it always reflects the buttons assigned now.
-			// Unassigned (null) buttons are skipped by ControlDictonary.Add.
-			var actions = new ControlDictonary
+			// Unassigned (null) buttons are skipped by ControlDictionary.Add.
+			var actions = new ControlDictionary
 				{
 					{ _btnFirst, FirstFrame },
 					{ _btnPrev, PrevFrame },
@@ -722,7 +722,7 @@ namespace Dalledor.Video
 		/// A dictionary whose collection-initializer Add ignores null keys, so buttons that are not
 		/// set can be listed without checks.
 		/// </summary>
-		sealed class ControlDictonary : Dictionary<object, Action>
+		sealed class ControlDictionary : Dictionary<object, Action>
 		{
 			public new void Add(object key, Action value)
 			{

@@ -26,7 +26,7 @@ namespace Recar2.IXRINO
             double[] VT1 = AlgConstants.VT1;
             double[] VT2 = AlgConstants.VT2;
 
-            int num = offset;
+            int featureIndex = offset;
 
             double averageY = 0;
             double averageX = 0;
@@ -219,38 +219,38 @@ namespace Recar2.IXRINO
             // Each group writes four values: the share of pixels on that side, the mean offset,
             // the extreme offset and the mean squared offset. They are scaled by normMomen or
             // moment, and negative sides are negated so the values are not negative.
-            x[num++] = M0YL / square;
-            x[num++] = -YL / (M0YL * normMomen);
-            x[num++] = -MinYL / normMomen;
-            x[num++] = Y2L / (M0YL * moment);
-            x[num++] = M0YR / square;
-            x[num++] = YR / (M0YR * normMomen);
-            x[num++] = MaxYR / normMomen;
-            x[num++] = Y2R / (M0YR * moment);
-            x[num++] = M0L / square;
-            x[num++] = -MYL / (M0L * normMomen);
-            x[num++] = -MinXL / normMomen;
-            x[num++] = M2YL / (M0L * moment);
-            x[num++] = M0R / square;
-            x[num++] = MYR / (M0R * normMomen);
-            x[num++] = MaxXR / normMomen;
-            x[num++] = M2YR / (M0R * moment);
-            x[num++] = M0LU / square;
-            x[num++] = -MYLU / (M0LU * normMomen);
-            x[num++] = -MinLU / normMomen;
-            x[num++] = M2YLU / (M0LU * moment);
-            x[num++] = M0RU / square;
-            x[num++] = MYRU / (M0RU * normMomen);
-            x[num++] = MaxRU / normMomen;
-            x[num++] = M2YRU / (M0RU * moment);
-            x[num++] = M0LL / square;
-            x[num++] = -MYLL / (M0LL * normMomen);
-            x[num++] = -MinLL / normMomen;
-            x[num++] = M2YLL / (M0LL * moment);
-            x[num++] = M0RL / square;
-            x[num++] = MYRL / (M0RL * normMomen);
-            x[num++] = MaxRL / normMomen;
-            x[num++] = M2YRL / (M0RL * moment);
+            x[featureIndex++] = M0YL / square;
+            x[featureIndex++] = -YL / (M0YL * normMomen);
+            x[featureIndex++] = -MinYL / normMomen;
+            x[featureIndex++] = Y2L / (M0YL * moment);
+            x[featureIndex++] = M0YR / square;
+            x[featureIndex++] = YR / (M0YR * normMomen);
+            x[featureIndex++] = MaxYR / normMomen;
+            x[featureIndex++] = Y2R / (M0YR * moment);
+            x[featureIndex++] = M0L / square;
+            x[featureIndex++] = -MYL / (M0L * normMomen);
+            x[featureIndex++] = -MinXL / normMomen;
+            x[featureIndex++] = M2YL / (M0L * moment);
+            x[featureIndex++] = M0R / square;
+            x[featureIndex++] = MYR / (M0R * normMomen);
+            x[featureIndex++] = MaxXR / normMomen;
+            x[featureIndex++] = M2YR / (M0R * moment);
+            x[featureIndex++] = M0LU / square;
+            x[featureIndex++] = -MYLU / (M0LU * normMomen);
+            x[featureIndex++] = -MinLU / normMomen;
+            x[featureIndex++] = M2YLU / (M0LU * moment);
+            x[featureIndex++] = M0RU / square;
+            x[featureIndex++] = MYRU / (M0RU * normMomen);
+            x[featureIndex++] = MaxRU / normMomen;
+            x[featureIndex++] = M2YRU / (M0RU * moment);
+            x[featureIndex++] = M0LL / square;
+            x[featureIndex++] = -MYLL / (M0LL * normMomen);
+            x[featureIndex++] = -MinLL / normMomen;
+            x[featureIndex++] = M2YLL / (M0LL * moment);
+            x[featureIndex++] = M0RL / square;
+            x[featureIndex++] = MYRL / (M0RL * normMomen);
+            x[featureIndex++] = MaxRL / normMomen;
+            x[featureIndex++] = M2YRL / (M0RL * moment);
 
             // For each degree 0..179, this measures the width of the object's projection onto
             // (cos, sin) using run endpoints only. The projection along a run changes
@@ -299,13 +299,13 @@ namespace Recar2.IXRINO
 
             // The ratio of the narrowest to the widest projection width, which is near 1 for round
             // shapes.
-            x[num++] = maxDist == 0 ? 1 : minDist / maxDist;
-            x[num++] = square / (normMomen * normMomen);
-            x[num++] = minDist / normMomen;
-            x[num++] = maxDist / normMomen;
-            x[num++] = MaxLine / normMomen;
-            x[num++] = Math.Sqrt(moment) / normMomen;
-            x[num++] = sk / normMomen;
+            x[featureIndex++] = maxDist == 0 ? 1 : minDist / maxDist;
+            x[featureIndex++] = square / (normMomen * normMomen);
+            x[featureIndex++] = minDist / normMomen;
+            x[featureIndex++] = maxDist / normMomen;
+            x[featureIndex++] = MaxLine / normMomen;
+            x[featureIndex++] = Math.Sqrt(moment) / normMomen;
+            x[featureIndex++] = sk / normMomen;
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace Recar2.IXRINO
         /// </summary>
         public static void CalculateSignsLite(FlatObject flatObject, double[] x, int offset = 0)
         {
-            int num = offset;
+            int featureIndex = offset;
 
             double averageY = 0;
             double averageX = 0;
@@ -472,28 +472,28 @@ namespace Recar2.IXRINO
             if (normMomen == 0)
                 normMomen = 1;
 
-            x[num++] = M0YL / square;
-            x[num++] = -MinYL / normMomen;
-            x[num++] = M0YR / square;
-            x[num++] = YR / (M0YR * normMomen);
-            x[num++] = MaxYR / normMomen;
-            x[num++] = M0L / square;
-            x[num++] = -MYL / (M0L * normMomen);
-            x[num++] = -MinXL / normMomen;
-            x[num++] = M0R / square;
-            x[num++] = MYR / (M0R * normMomen);
-            x[num++] = MaxXR / normMomen;
-            x[num++] = M0LU / square;
-            x[num++] = -MinLU / normMomen;
-            x[num++] = M0RU / square;
-            x[num++] = MYRU / (M0RU * normMomen);
-            x[num++] = MaxRU / normMomen;
-            x[num++] = M0LL / square;
-            x[num++] = -MYLL / (M0LL * normMomen);
-            x[num++] = -MinLL / normMomen;
-            x[num++] = M0RL / square;
-            x[num++] = MYRL / (M0RL * normMomen);
-            x[num++] = MaxRL / normMomen;
+            x[featureIndex++] = M0YL / square;
+            x[featureIndex++] = -MinYL / normMomen;
+            x[featureIndex++] = M0YR / square;
+            x[featureIndex++] = YR / (M0YR * normMomen);
+            x[featureIndex++] = MaxYR / normMomen;
+            x[featureIndex++] = M0L / square;
+            x[featureIndex++] = -MYL / (M0L * normMomen);
+            x[featureIndex++] = -MinXL / normMomen;
+            x[featureIndex++] = M0R / square;
+            x[featureIndex++] = MYR / (M0R * normMomen);
+            x[featureIndex++] = MaxXR / normMomen;
+            x[featureIndex++] = M0LU / square;
+            x[featureIndex++] = -MinLU / normMomen;
+            x[featureIndex++] = M0RU / square;
+            x[featureIndex++] = MYRU / (M0RU * normMomen);
+            x[featureIndex++] = MaxRU / normMomen;
+            x[featureIndex++] = M0LL / square;
+            x[featureIndex++] = -MYLL / (M0LL * normMomen);
+            x[featureIndex++] = -MinLL / normMomen;
+            x[featureIndex++] = M0RL / square;
+            x[featureIndex++] = MYRL / (M0RL * normMomen);
+            x[featureIndex++] = MaxRL / normMomen;
 
             double sk = 0;
             for (int i = 0; i < square; i++)
@@ -501,10 +501,10 @@ namespace Recar2.IXRINO
 
             sk /= square;
 
-            x[num++] = square / (normMomen * normMomen);
-            x[num++] = MaxLine / normMomen;
-            x[num++] = Math.Sqrt(moment) / normMomen;
-            x[num++] = sk / normMomen;
+            x[featureIndex++] = square / (normMomen * normMomen);
+            x[featureIndex++] = MaxLine / normMomen;
+            x[featureIndex++] = Math.Sqrt(moment) / normMomen;
+            x[featureIndex++] = sk / normMomen;
         }
         
         /// <summary>

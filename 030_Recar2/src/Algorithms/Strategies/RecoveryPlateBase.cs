@@ -130,22 +130,22 @@ namespace Recar2.Algorithms.Strategies
 			var j = 0;
 			foreach (var t in coords1)
 			{
-				var flag = false;
+				var intersects = false;
 
 				foreach (var t1 in coords2)
 				{
-					flag = CheckIntersectRectangles(t, t1, threshold);
-					if (flag)
+					intersects = CheckIntersectRectangles(t, t1, threshold);
+					if (intersects)
 					{
 						coords[j] = t1;
 						j++;
 					}
 
-					if (flag)
+					if (intersects)
 						break;
 				}
 
-				if (!flag)
+				if (!intersects)
 				{
 					coords[j] = t;
 					j++;

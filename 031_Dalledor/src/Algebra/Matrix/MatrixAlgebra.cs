@@ -863,7 +863,7 @@ namespace Dalledor.Algebra.Matrix {
 			vector = UnitMatrix(n);
 			var tmpE = new Column(n);
 
-			bool flag;
+			bool converged;
 			do {
 				Matrix p = UnitMatrix(n);
 
@@ -898,18 +898,18 @@ namespace Dalledor.Algebra.Matrix {
 				eigValue = eigValue*p;
 				// Accumulates the product of all Q factors over every step.
 				vector = vector*p;
-				flag = true;
+				converged = true;
 
 				// ReSharper disable once ForCanBeConvertedToForeach
 				for (int i = 0; i < n - 2; i++) {
 					if (Math.Abs(tmpE[i] - eigValue[i, i]) > error) {
-						flag = false;
+						converged = false;
 						break;
 					}
 				}
 
 				tmpE = (Column) Diagonal(eigValue);
-			} while (!flag);
+			} while (!converged);
 
 			// A subdiagonal entry that has not decayed marks a 2×2 block, which is reported as a
 			// complex pair. Its square is tested against √error: with the default 1e-9, |a| above

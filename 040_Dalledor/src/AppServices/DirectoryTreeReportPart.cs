@@ -11,14 +11,14 @@ namespace Dalledor.AppServices
         /// <summary>
         /// Entry name used unless ReportEntryName is set before Write.
         /// </summary>
-        private const string DefalutReportEntryName = "Directory.txt";
+        private const string DefaultReportEntryName = "Directory.txt";
 
         public DirectoryTreeReportPart(string directoryName)
         {
             Verify.Argument.IsNeitherNullNorWhitespace(directoryName, nameof(directoryName));
 
             DirectoryName = directoryName;
-            ReportEntryName = DefalutReportEntryName;
+            ReportEntryName = DefaultReportEntryName;
         }
 
         public string DirectoryName { get; }

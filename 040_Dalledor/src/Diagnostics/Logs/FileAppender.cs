@@ -47,7 +47,7 @@ public sealed class FileAppender : Appender
 		// MaxFileSize of 0 turns rotation off.
 		if (_writer != null && MaxFileSize != 0 && _writer.Count >= MaxFileSize)
 		{
-			OverrollFile();
+			RollOverFile();
 		}
 
 		if (_writer == null)
@@ -100,7 +100,7 @@ public sealed class FileAppender : Appender
 		return true;
 	}
 
-	private void OverrollFile()
+	private void RollOverFile()
 	{
 		this.CloseFile();
 		this.RenameAndDeleteFile();

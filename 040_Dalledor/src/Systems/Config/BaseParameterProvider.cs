@@ -517,7 +517,7 @@ namespace Dalledor.Systems.Config
                     }
                 }
 
-                var treateBagsAsSections = (flags & MergeFlags.TreatPropertyBagsAsSections) ==
+                var treatBagsAsSections = (flags & MergeFlags.TreatPropertyBagsAsSections) ==
                                            MergeFlags.TreatPropertyBagsAsSections;
                 var setValues = (flags & MergeFlags.ChangeDuplicatedParameters) ==
                                 MergeFlags.ChangeDuplicatedParameters;
@@ -535,7 +535,7 @@ namespace Dalledor.Systems.Config
                             // Overwriting takes priority over bag merging when both flags are set.
                             paramToBeUpdated.SetValue(p);
                         }
-                        else if (treateBagsAsSections && paramToBeUpdated.ContainsPropertyBag && p.ContainsPropertyBag)
+                        else if (treatBagsAsSections && paramToBeUpdated.ContainsPropertyBag && p.ContainsPropertyBag)
                         {
                             // merge the source property bag into the existing one
                             var sourceBag = (PropertyBag)p.Value;

@@ -85,16 +85,16 @@ namespace Dalledor.Systems.Config
 
 			// Tries a constructor taking the bag, then the parameterless one. Serializer
 			// attributes are not consulted here.
-			return propertyBag.CreateObjectInstance(true /* custom contructor */, false /* do not check serialization attributes */, true /* allow default constructor */);
+			return propertyBag.CreateObjectInstance(true /* custom constructor */, false /* do not check serialization attributes */, true /* allow default constructor */);
 		}
 
 		void IValueSerializer.InitObjectDefaults(Object obj)
 		{
 			// Attributes are read again through reflection on every call, and each default is
 			// written straight into obj.
-			foreach(ConfigAtom cnfg in GetAtoms(obj))
+			foreach(ConfigAtom atom in GetAtoms(obj))
 			{
-				cnfg.SetDefaultValue();
+				atom.SetDefaultValue();
 			}
 		}
 	}

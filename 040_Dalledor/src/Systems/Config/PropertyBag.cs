@@ -49,7 +49,7 @@ namespace Dalledor.Systems.Config
 				{
 					Object resultObject = null;
 
-					int atIdx = - 1;
+					int creatorIndex = - 1;
 					// Every creating serializer runs. The last one to produce an object wins.
 					for (int i = 0; i < cfgValueAttrs.Length; i++)
 					{
@@ -57,7 +57,7 @@ namespace Dalledor.Systems.Config
 						if (cfgAttr.Serializer.CanCreateObject)
 						{
 							resultObject = cfgAttr.Serializer.CreateObject(this);
-							atIdx = i;
+							creatorIndex = i;
 						}
 					}
 
@@ -72,7 +72,7 @@ namespace Dalledor.Systems.Config
 							// creating one is skipped.
 							for (int i = 0; i < cfgValueAttrs.Length; i++)
 							{
-								if (i != atIdx)
+								if (i != creatorIndex)
 								{
 									cfgValueAttrs[i].Serializer.CreateSerializationProxy(resultObject).LoadState(this);
 								}
@@ -85,12 +85,12 @@ namespace Dalledor.Systems.Config
 
 			if (checkDefaultConstructor)
 			{
-				System.Reflection.ConstructorInfo contructor = ContainedType.GetConstructor(Type.EmptyTypes);
-				if (contructor != null)
+				System.Reflection.ConstructorInfo constructor = ContainedType.GetConstructor(Type.EmptyTypes);
+				if (constructor != null)
 				{
 					// State is loaded from this bag afterwards, so the object does not keep only
 					// its constructor defaults.
-					Object resultObject = contructor.Invoke(null);
+					Object resultObject = constructor.Invoke(null);
 
 					/* For exta security (717 bug) run load state even if standard constructor is used */
 					SupportedTypes.LoadStateHelper(this, resultObject);
@@ -107,7 +107,7 @@ namespace Dalledor.Systems.Config
 		///<returns></returns>
 		public Object CreateObjectInstance()
 		{
-			return CreateObjectInstance(true /* custom contructor */, true /* check SerializationProxy */, true /* allow default constructor */);
+			return CreateObjectInstance(true /* custom constructor */, true /* check SerializationProxy */, true /* allow default constructor */);
 		}
 
 		///<summary>

@@ -272,14 +272,14 @@ namespace Dalledor.Systems.Config {
 			XmlDocument doc = new XmlDocument();
 			XmlElement root = doc.CreateElement(CONFIGURATION_STRING);
 			doc.AppendChild(root);
-			foreach (KeyValuePair<string, Section> i in sections) {
-				XmlElement sect = doc.CreateElement(XmlConvert.EncodeName(i.Key));
-				foreach (Parameter j in i.Value) {
+			foreach (KeyValuePair<string, Section> entry in sections) {
+				XmlElement sect = doc.CreateElement(XmlConvert.EncodeName(entry.Key));
+				foreach (Parameter parameter in entry.Value) {
 					try {
-						SerializeValue(config, doc, sect, j, true);
+						SerializeValue(config, doc, sect, parameter, true);
 					}
 					catch (Exception ex) {
-						Log.Error($"Error serializing parameter '{sect.Name}\\{j.Name}' ({j.Type})", ex);
+						Log.Error($"Error serializing parameter '{sect.Name}\\{parameter.Name}' ({parameter.Type})", ex);
 					}
 				}
 				root.AppendChild(sect);

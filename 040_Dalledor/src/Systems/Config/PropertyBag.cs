@@ -92,7 +92,7 @@ namespace Dalledor.Systems.Config
 					// its constructor defaults.
 					Object resultObject = constructor.Invoke(null);
 
-					/* For exta security (717 bug) run load state even if standard constructor is used */
+					/* For extra security run load state even if standard constructor is used */
 					SupportedTypes.LoadStateHelper(this, resultObject);
 
 					return resultObject;
@@ -130,7 +130,7 @@ namespace Dalledor.Systems.Config
 			{
 				Object resultObject = constructor.Invoke(null);
 
-				/* For exta security (717 bug) run load state even if standard constructor is used */
+				/* For extra security run load state even if standard constructor is used */
 				SupportedTypes.LoadStateHelper(this, resultObject);
 
 				return (T)resultObject;

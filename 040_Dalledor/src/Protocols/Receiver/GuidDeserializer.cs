@@ -18,7 +18,7 @@ namespace Dalledor.Protocols.Receiver
             Byte[] array = data.Array;
 
             return new Guid(
-                ((UInt32)array[offset + 3] << 24) | ((UInt32)array[offset + 2] << 16) | ((UInt32)array[offset + 1] << 8) | ((Byte)array[offset + 0]),
+                ((UInt32)array[offset + 3] << 24) | ((UInt32)array[offset + 2] << 16) | ((UInt32)array[offset + 1] << 8) | array[offset + 0],
                 (UInt16)((UInt32)array[offset + 5] << 8 | (UInt32)array[offset + 4]),
                 (UInt16)((UInt32)array[offset + 7] << 8 | (UInt32)array[offset + 6]),
                 array[offset + 8],

@@ -8,7 +8,7 @@ using Dalledor.Primitives;
 namespace Dalledor.Imaging.Png;
 
 /// <summary>
-/// The libpng work behind PngImage's public entry points (Library.2.cs): header parsing, the
+/// The libpng work behind PngImage's public entry points (PngImage.cs): header parsing, the
 /// write path (into a stream, custom callbacks or a buffer chain) and the read path.
 /// </summary>
 public static partial class PngImage

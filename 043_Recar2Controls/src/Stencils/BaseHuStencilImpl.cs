@@ -107,25 +107,25 @@ internal class BaseHuStencilImpl : BaseHuStencil
 		// separator.
 		case 6:
 		{
-			int num2 = 0;
+			int plateIndex = 0;
 			{
-				foreach (PlateSegment segment2 in Segments)
+				foreach (PlateSegment segment in Segments)
 				{
-					if (segment2.Type == '-')
+					if (segment.Type == '-')
 					{
 						continue;
 					}
-					for (int k = 0; k < segment2.Length; k++)
+					for (int k = 0; k < segment.Length; k++)
 					{
-						if (num2 >= plate.Length)
+						if (plateIndex >= plate.Length)
 						{
 							return false;
 						}
-						if (!MatchPosition(segment2.Type, plate[num2]))
+						if (!MatchPosition(segment.Type, plate[plateIndex]))
 						{
 							return false;
 						}
-						num2++;
+						plateIndex++;
 					}
 				}
 				break;
@@ -135,20 +135,20 @@ internal class BaseHuStencilImpl : BaseHuStencil
 		// place.
 		case 7:
 		{
-			int num = 0;
+			int plateIndex = 0;
 			foreach (PlateSegment segment in Segments)
 			{
 				for (int j = 0; j < segment.Length; j++)
 				{
-					if (num >= plate.Length)
+					if (plateIndex >= plate.Length)
 					{
 						return false;
 					}
-					if (!MatchPosition(segment.Type, plate[num]))
+					if (!MatchPosition(segment.Type, plate[plateIndex]))
 					{
 						return false;
 					}
-					num++;
+					plateIndex++;
 				}
 			}
 			break;
@@ -193,7 +193,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 		List<RectangleF> positions = new List<RectangleF>();
 		// Base x offset; characters advance 15 units each, and later groups are shifted by
 		// multiplying this base.
-		float y = 24f;
+		float baseX = 24f;
 		int type = 0;
 		int i = 0;
 		// Layout 1 is three letters, a dash, then three digits.
@@ -214,7 +214,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 				{
 					for (int j = 0; j < segment.Length; j++)
 					{
-						positions.Add(new RectangleF(new PointF(y + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}
@@ -224,7 +224,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 					{
 						// Dash group starts at 24 × 1.25 = 30, so with k = 3 it lands at 30 + 45 =
 						// 75.
-						positions.Add(new RectangleF(new PointF(y * 1.25f + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX * 1.25f + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}
@@ -234,7 +234,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 					{
 						// Final group starts at 24 × 1.5 = 36, which leaves a wider gap after the
 						// dash.
-						positions.Add(new RectangleF(new PointF(y * InnerRoundingRadius + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX * InnerRoundingRadius + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}
@@ -249,7 +249,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 				{
 					for (int n = 0; n < segment.Length; n++)
 					{
-						positions.Add(new RectangleF(new PointF(y + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}
@@ -257,7 +257,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 				{
 					for (int num = 0; num < segment.Length; num++)
 					{
-						positions.Add(new RectangleF(new PointF(y + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}
@@ -267,7 +267,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 					{
 						// Dash group starts at 24 × 1.2 = 28.8; with k = 4 it lands at 28.8 + 60 =
 						// 88.8.
-						positions.Add(new RectangleF(new PointF(y * BorderSize + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX * BorderSize + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}
@@ -275,7 +275,7 @@ internal class BaseHuStencilImpl : BaseHuStencil
 				{
 					for (int num3 = 0; num3 < segment.Length; num3++)
 					{
-						positions.Add(new RectangleF(new PointF(y * InnerRoundingRadius + 15f * (float)k, MainTextTopAlign), SymbolSize));
+						positions.Add(new RectangleF(new PointF(baseX * InnerRoundingRadius + 15f * (float)k, MainTextTopAlign), SymbolSize));
 						k++;
 					}
 				}

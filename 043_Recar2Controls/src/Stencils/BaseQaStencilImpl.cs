@@ -211,7 +211,7 @@ namespace Recar2.Controls.Stencils
         {
             if (Segments != null)
             {
-                int num = 0;
+                int charIndex = 0;
                 List<RectangleF> chars = new List<RectangleF>();
                 const float top = 5.0F;
                 var start = 40;
@@ -243,8 +243,8 @@ namespace Recar2.Controls.Stencils
                             {
                                 // Seven digits start at x = 40 and step by 15, so the last one is
                                 // at 130.
-                                chars.Add(new RectangleF(new PointF(start + (spacing * num), top), SymbolSize));
-                                num++;
+                                chars.Add(new RectangleF(new PointF(start + (spacing * charIndex), top), SymbolSize));
+                                charIndex++;
                             }
 
                             break;
@@ -255,8 +255,8 @@ namespace Recar2.Controls.Stencils
                             {
                                 // Six digits start at 45. Each shorter layout shifts right to keep
                                 // the digit group roughly centred.
-                                chars.Add(new RectangleF(new PointF(start + 5 + (spacing * num), top), SymbolSize));
-                                num++;
+                                chars.Add(new RectangleF(new PointF(start + 5 + (spacing * charIndex), top), SymbolSize));
+                                charIndex++;
                             }
 
                             break;
@@ -266,8 +266,8 @@ namespace Recar2.Controls.Stencils
                             for (int j = 0; j < seg.Length; j++)
                             {
                                 // Five digits start at 40 + 15 = 55.
-                                chars.Add(new RectangleF(new PointF(start + spacing + (spacing * num), top), SymbolSize));
-                                num++;
+                                chars.Add(new RectangleF(new PointF(start + spacing + (spacing * charIndex), top), SymbolSize));
+                                charIndex++;
                             }
 
                             break;
@@ -277,8 +277,8 @@ namespace Recar2.Controls.Stencils
                             for (int j = 0; j < seg.Length; j++)
                             {
                                 // Four digits start at 60, and the last one is at 60 + 45 = 105.
-                                chars.Add(new RectangleF(new PointF(start + 20 + (spacing * num), top), SymbolSize));
-                                num++;
+                                chars.Add(new RectangleF(new PointF(start + 20 + (spacing * charIndex), top), SymbolSize));
+                                charIndex++;
                             }
 
                             break;

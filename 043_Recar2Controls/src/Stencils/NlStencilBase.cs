@@ -432,11 +432,11 @@ namespace Recar2.Controls.Stencils
 				}
 				if(PlateType == 18 || PlateType == 19)
 				{
-					Bitmap tmp = NlStencilResources.SvgNlHologram.Value;
+					Bitmap hologram = NlStencilResources.SvgNlHologram.Value;
 					// Setting 600 dpi fixes the hologram's drawn size in the scaled units; it
 					// alters the shared cached bitmap each time.
-					tmp.SetResolution(600, 600);
-					gx.DrawImage(tmp, 26.2f, 41.2f);
+					hologram.SetResolution(600, 600);
+					gx.DrawImage(hologram, 26.2f, 41.2f);
 				}
 			}
 			else

@@ -192,7 +192,7 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
         {
             var l = plate.Length;
 
-            var tmp = 0;
+            var plateIndex = 0;
             switch (l)
             {
                 // A four- to six-character plate is checked as having dashes left out, so dash segments
@@ -201,7 +201,7 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
                 case 5:
                 case 6:
                     // need to skip dashes
-                    tmp = 0;
+                    plateIndex = 0;
                     foreach (var s in Segments)
                     {
                         if (s.Type == '-')
@@ -210,20 +210,20 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
                         }
                         for (var j = 0; j < s.Length; j++)
                         {
-                            if (tmp >= plate.Length)
+                            if (plateIndex >= plate.Length)
                             {
                                 return false;
                             }
 
-                            if (!MatchPosition((char)s.Type, plate[tmp]))
+                            if (!MatchPosition((char)s.Type, plate[plateIndex]))
                             {
                                 return false;
                             }
 
-                            ++tmp;
+                            ++plateIndex;
                         }
                     }
-                    if (tmp != plate.Length)
+                    if (plateIndex != plate.Length)
                     {
                         return false;
                     }
@@ -231,25 +231,25 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
                 // Eight characters are compared against every segment, dashes included, with none
                 // left over.
                 case 8:
-                    tmp = 0;
+                    plateIndex = 0;
                     foreach (var s in Segments)
                     {
                         for (var j = 0; j < s.Length; j++)
                         {
-                            if (tmp >= plate.Length)
+                            if (plateIndex >= plate.Length)
                             {
                                 return false;
                             }
 
-                            if (!MatchPosition((char)s.Type, plate[tmp]))
+                            if (!MatchPosition((char)s.Type, plate[plateIndex]))
                             {
                                 return false;
                             }
 
-                            ++tmp;
+                            ++plateIndex;
                         }
                     }
-                    if (tmp != plate.Length)
+                    if (plateIndex != plate.Length)
                     {
                         return false;
                     }

@@ -144,17 +144,17 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
             var pos = 0;
             var result = new List<RectangleF>();
             var flagSize = 10f;
-            var num = 0;
+            var layout = 0;
             var line = 0;
             // Reads Segments[0] and Segments[1], so the list needs at least two entries. Only a
-            // 4-digit then 3-letter pattern gets a layout: num 2 with the abbreviation flag, num 3
+            // 4-digit then 3-letter pattern gets a layout: 2 with the abbreviation flag, 3
             // with an empty flag. Any other combination yields no positions.
             if(Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(3, 'X') && FlagType == MngFlagType.IsMngAbbreviation)
-                num = 2;
+                layout = 2;
             else
             {
                 if(Segments[0] == new PlateSegment(4, '9') && Segments[1] == new PlateSegment(3, 'X') && FlagType == MngFlagType.None)
-                    num = 3;
+                    layout = 3;
             }
 
             foreach(PlateSegment segment in Segments)
@@ -162,7 +162,7 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
                 // In layout 2 the first line starts at x = 11.2 + 15·pos, giving 11.2, 26.2, 41.2
                 // and 56.2 for four digits. The second line starts at 16.8, which is flagSize plus
                 // 6.8.
-                if(num == 2)
+                if(layout == 2)
                 {
                     if(line == 0)
                     {
@@ -184,7 +184,7 @@ internal class TwoLinesMngStencilImpl : TwoLinesMngStencil
                         }  
                     }
                 }
-                else if(num == 3)
+                else if(layout == 3)
                 {
                     // In layout 3 the first line starts at x = 10. The second starts at 24.5 (10 ×
                     // 2.45), so the letters sit further right.

@@ -152,10 +152,10 @@ namespace Recar2.Controls.Stencils
         {
             if (Segments != null && plate != null)
             {
-                int plateLenght = plate.Length;
+                int plateLength = plate.Length;
                 // An input of any length other than 8 skips dash segments; an 8-character input must
                 // match every segment, dashes included; either way no character may be left over.
-                if (plateLenght != 8)
+                if (plateLength != 8)
                 {
                     int symPos = 0;
                     foreach (PlateSegment segment in Segments)

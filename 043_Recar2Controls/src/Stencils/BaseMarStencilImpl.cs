@@ -92,7 +92,7 @@ namespace Recar2.Controls.Stencils {
 		/// Draws a 1-unit bar 5 units left of the slot and another 8 units past its right edge,
 		/// both 3 units taller than the slot and starting InnerRoundingRadius below its top.
 		/// </summary>
-		private static void RenderVericalesLines(Graphics gx, RectangleF symbolPos) {
+		private static void RenderVerticalLines(Graphics gx, RectangleF symbolPos) {
 			// A new brush is made on each call.
 			var brush = new SolidBrush(Color.Black);
 			var leftVert = symbolPos.X -5;
@@ -267,12 +267,12 @@ namespace Recar2.Controls.Stencils {
 					for(var i = 0; i < segment.Length; i++) {
 						if(plateLocation < plate.Length && _charPositions.Length >= stencilLocation+1) {
 							var item = plate[plateLocation++];
-							var symbolPositon = _charPositions[stencilLocation++];
+							var symbolPosition = _charPositions[stencilLocation++];
 							// A non-letter consumes the letter slot but draws nothing. A drawn
 							// letter gets vertical bars on each side.
 							if(char.IsLetter(item)) {
-								RenderGlyph(gx, ForegroundBrush, item, symbolPositon);
-								RenderVericalesLines(gx, symbolPositon);
+								RenderGlyph(gx, ForegroundBrush, item, symbolPosition);
+								RenderVerticalLines(gx, symbolPosition);
 							}
 						}
 					}

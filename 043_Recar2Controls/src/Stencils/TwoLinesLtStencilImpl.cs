@@ -186,11 +186,11 @@ namespace Recar2.Controls.Stencils
             // If either the segments or the input are null, the result is false.
             if (Segments != null && plate!=null)
             {
-                int plateLenght = plate.Length;
+                int plateLength = plate.Length;
                 // An input of any length other than 8 is the compact form: dash segments are
                 // skipped, so the characters are matched only against letter and digit segments.
                 // Either way no character may be left over.
-                if (plateLenght != 8)
+                if (plateLength != 8)
                 {
                     int symPos = 0;
                     foreach (PlateSegment segment in Segments)

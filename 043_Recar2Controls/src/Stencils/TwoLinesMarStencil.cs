@@ -121,7 +121,7 @@ internal class TwoLinesMarStencil : BaseTwoLinesMarStencil
     /// The separator sits 1 + 15 units to the right of the glyph box; for a glyph at x 12 and width
     /// 13 it lands at x 41, running from y+3 for height+3.
     /// </summary>
-    private static void RenderVericalLine(Graphics gx, RectangleF symbolPos)
+    private static void RenderVerticalLine(Graphics gx, RectangleF symbolPos)
     {
         var brush = new SolidBrush(Color.Black);
         float y = symbolPos.Y + 3f;
@@ -360,7 +360,7 @@ internal class TwoLinesMarStencil : BaseTwoLinesMarStencil
                             {
                                 RenderGlyph(gx, ForegroundBrush, curChar, characterPosition);
                                 //Vertical line
-                                RenderVericalLine(gx, characterPosition);
+                                RenderVerticalLine(gx, characterPosition);
 
                             }
                         }

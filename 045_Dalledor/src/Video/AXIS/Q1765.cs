@@ -107,14 +107,14 @@ namespace Dalledor.Video.AXIS
         /// limits. Lines without exactly one '=' or with blank parts are skipped. A repeated key
         /// makes Dictionary.Add throw, and an absent key throws KeyNotFoundException.
         /// </summary>
-        public async Task<PositionData> GetCurrenPosition()
+        public async Task<PositionData> GetCurrentPosition()
         {
             // The invariant culture keeps number formatting in the URI independent of the user's
             // locale.
             var requestUri = string.Format(CultureInfo.InvariantCulture, CurrentPositionQuery, _cameraConnectionData.Host);
-            var responce = await SendRequestAsync(requestUri);
+            var response = await SendRequestAsync(requestUri);
             var dict = new Dictionary<string, string>();
-            var pairs = responce.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            var pairs = response.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var pair in pairs)
             {
                 var data = pair.Split('=');
@@ -235,16 +235,16 @@ namespace Dalledor.Video.AXIS
 
             try
             {
-                var postion = await GetCurrenPosition().ConfigureAwait(false);
+                var position = await GetCurrentPosition().ConfigureAwait(false);
                 // An empty or inverted range leaves nothing to step through, and the step size
                 // would be zero or negative.
-                if (postion.MinFocus >= postion.MaxFocus)
+                if (position.MinFocus >= position.MaxFocus)
                 {
                     return;
                 }
 
-                var focus = postion.Focus;
-                var range = postion.MaxFocus - postion.MinFocus;
+                var focus = position.Focus;
+                var range = position.MaxFocus - position.MinFocus;
                 // Truncation toward zero. A range under 10 makes the step 0, so the first pass
                 // finds newValue equal to focus and exits.
                 var newDelta = (int)(range * delta);
@@ -256,13 +256,13 @@ namespace Dalledor.Video.AXIS
                     var newValue = focus + newDelta;
 
                     // Ограничиваем диапазон
-                    if (newValue > postion.MaxFocus)
+                    if (newValue > position.MaxFocus)
                     {
-                        newValue = postion.MaxFocus;
+                        newValue = position.MaxFocus;
                     }
-                    if (newValue < postion.MinFocus)
+                    if (newValue < position.MinFocus)
                     {
-                        newValue = postion.MinFocus;
+                        newValue = position.MinFocus;
                     }
 
                     // Проверяем, дошли ли до предела

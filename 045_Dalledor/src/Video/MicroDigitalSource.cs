@@ -183,13 +183,13 @@ namespace Dalledor.Video
         {
             int len = Marshal.SizeOf(obj);
 
-            IntPtr i = Marshal.AllocHGlobal(len);
+            IntPtr ptr = Marshal.AllocHGlobal(len);
 
-            Marshal.Copy(bytes, 0, i, len);
+            Marshal.Copy(bytes, 0, ptr, len);
 
-            obj = Marshal.PtrToStructure(i, obj.GetType());
+            obj = Marshal.PtrToStructure(ptr, obj.GetType());
 
-            Marshal.FreeHGlobal(i);
+            Marshal.FreeHGlobal(ptr);
         }
 
         /// <summary>

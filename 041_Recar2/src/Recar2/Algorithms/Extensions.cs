@@ -27,15 +27,15 @@ namespace Recar2.Algorithms
 			Verify.Argument.IsNotNull(str2, nameof(str2));
 
 			int n = (str1.Length < str2.Length) ? str1.Length : str2.Length;
-			int len = System.Math.Abs(str1.Length - str2.Length);
+			int mismatches = System.Math.Abs(str1.Length - str2.Length);
 			for (int i = 0; i < n; i++)
 			{
 				if (str1[i] != str2[i])
 				{
-					len++;
+					mismatches++;
 				}
 			}
-			return len;
+			return mismatches;
 		}
 
 		/// <summary>
@@ -45,7 +45,7 @@ namespace Recar2.Algorithms
 		public static int MismatchCount(this string str1, string str2, char ignore)
 		{
 			int n   = (str1.Length < str2.Length) ? str1.Length : str2.Length;
-			int len = System.Math.Abs(str1.Length - str2.Length);
+			int mismatches = System.Math.Abs(str1.Length - str2.Length);
 			for (int i = 0; i < n; i++)
 			{
 				if (!str1[i].Equals(str2[i]))
@@ -54,12 +54,12 @@ namespace Recar2.Algorithms
 					{
 						if (!str2[i].Equals(ignore))
 						{
-							len++;
+							mismatches++;
 						}
 					}
 				}
 			}
-			return len;
+			return mismatches;
 		}
 
 		/// <summary>
@@ -68,7 +68,7 @@ namespace Recar2.Algorithms
 		public static int MismatchCount(this Symbol[] str1, Symbol[] str2, string ignore)
 		{
 			int n   = (str1.Length < str2.Length) ? str1.Length : str2.Length;
-			int len = System.Math.Abs(str1.Length - str2.Length);
+			int mismatches = System.Math.Abs(str1.Length - str2.Length);
 
 			for (int i = 0; i < n; i++)
 			{
@@ -81,12 +81,12 @@ namespace Recar2.Algorithms
 					{
 						if (symb2 != ignore)
 						{
-							len++;
+							mismatches++;
 						}
 					}
 				}
 			}
-			return len;
+			return mismatches;
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace Recar2.Controls.Stencils
         /// </summary>
         protected static Matrix SetScale(Rectangle rect)
         {
-            var scale = rect.Width / (Single)DrawRegionWidth;
+            var scale = rect.Width / DrawRegionWidth;
             var gm = new Matrix();
             if (rect.X != 0 || rect.Y != 0)
             {

@@ -63,7 +63,7 @@ namespace Recar2.Controls.Stencils {
         protected static Matrix SetScale(Rectangle rect) {
             // The scale depends only on width, so height scales by the same factor. For example, a
             // width of 304 gives a scale of 2, and the height is drawn as 64.
-            float scale = rect.Width / (float)DrawRegionWidth;
+            float scale = rect.Width / DrawRegionWidth;
             var result = new Matrix();
             // Translation is applied before scaling, so the stencil's origin lands at the rect's
             // top-left, and the stencil units are then scaled from there.

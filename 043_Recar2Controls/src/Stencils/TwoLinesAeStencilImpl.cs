@@ -168,7 +168,7 @@ namespace Recar2.Controls.Stencils
 									continue;
 								}
 
-								for (int segIndex = 0; segIndex < (int)segment.Length; segIndex++)
+								for (int segIndex = 0; segIndex < segment.Length; segIndex++)
 								{
 									if (index >= plate.Length)
 									{
@@ -195,7 +195,7 @@ namespace Recar2.Controls.Stencils
 							int curIndex = 0;
 							foreach (var segment in Segments)
 							{
-								for (int curSegIndex = 0; curSegIndex < (int)segment.Length; curSegIndex++)
+								for (int curSegIndex = 0; curSegIndex < segment.Length; curSegIndex++)
 								{
 									if (curIndex >= plate.Length)
 									{

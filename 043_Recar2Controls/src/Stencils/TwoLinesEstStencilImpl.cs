@@ -215,7 +215,7 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
                                 return false;
                             }
 
-                            if (!MatchPosition((char)s.Type, plate[plateIndex]))
+                            if (!MatchPosition(s.Type, plate[plateIndex]))
                             {
                                 return false;
                             }
@@ -241,7 +241,7 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
                                 return false;
                             }
 
-                            if (!MatchPosition((char)s.Type, plate[plateIndex]))
+                            if (!MatchPosition(s.Type, plate[plateIndex]))
                             {
                                 return false;
                             }
@@ -279,7 +279,7 @@ internal class TwoLinesEstStencilImpl : TwoLinesEstStencil
             {
                 for (var j = 0; j < s.Length; j++)
                 {
-                    sb.Append((char)s.Type);
+                    sb.Append(s.Type);
                 }
             }
 

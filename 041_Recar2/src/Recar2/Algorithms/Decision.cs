@@ -78,9 +78,8 @@ namespace Recar2.Algorithms
             bestVariant = variants.FirstOrDefault();
             if (BestFrame.Data.Variants.Any())
             {
-                var temp = variants
-                    .Where(v => v.ZoneId == zoneNum && v.Variant.Stencil.Id == numbersByStencil.Stencil.Id);
-                bestVariant = temp
+                bestVariant = variants
+                    .Where(v => v.ZoneId == zoneNum && v.Variant.Stencil.Id == numbersByStencil.Stencil.Id)
                     .OrderByDescending(v => v.Variant.Estimate.Confidence)
                     .FirstOrDefault();
 

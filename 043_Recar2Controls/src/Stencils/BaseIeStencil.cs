@@ -37,7 +37,7 @@ public abstract class BaseIeStencil : BasePlateControlStencil
 	/// <summary>
 	/// Базовый дефолтный прямоугольник для отрисовки, не зависит от DPI.
 	/// </summary>
-	protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0f, 0f, 152f, 32f);
+	protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0f, 0f, DrawRegionWidth, DrawRegionHeight);
 
 	/// <summary>
 	/// Ширина рамки, она же высота, не зависит от DPI.
@@ -96,7 +96,7 @@ public abstract class BaseIeStencil : BasePlateControlStencil
 	{
 		// Scale comes from the width alone, so height follows the 152:32 ratio. For example, a
 		// width of 304 gives 2×.
-		float scale = (float)rect.Width / 152f;
+		float scale = (float)rect.Width / DrawRegionWidth;
 		Matrix matrix = new Matrix();
 		// Translating before scaling keeps the offset in target pixels rather than in plate units.
 		if ((rect.X != 0) | (rect.Y != 0))

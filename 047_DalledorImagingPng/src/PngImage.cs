@@ -114,7 +114,7 @@ public static partial class PngImage
 		Argument.IsNotNull(buffer);
 		// 57 bytes is the minimum length every entry point here accepts as able to hold a PNG
 		// image.
-		Argument.IsTrue(buffer.Length >= 57, nameof(buffer), message: "Too short to contain PNG image.");
+		Argument.IsTrue(buffer.Length >= Library.MinimumPngImageSize, nameof(buffer), message: "Too short to contain PNG image.");
 
 		return WrapCore(buffer, 0, buffer.Length);
 	}
@@ -124,7 +124,7 @@ public static partial class PngImage
 		Argument.IsNotNull(buffer);
 		// The length check runs before IsPositive, so a zero or negative length fails with the
 		// "too short" message.
-		Argument.IsTrue(length >= 57, nameof(length), message: "Too short to contain PNG image.");
+		Argument.IsTrue(length >= Library.MinimumPngImageSize, nameof(length), message: "Too short to contain PNG image.");
 		Argument.IsNotNegative(offset);
 		Argument.IsPositive(length);
 		Argument.IsTrue(offset <= buffer.Length && length <= buffer.Length - offset, nameof(length), message: "Offset and length exceed the array.");
@@ -136,7 +136,7 @@ public static partial class PngImage
 	{
 		// ArraySegment is a struct, so no null check is made here; the Count check is the only
 		// validation.
-		Argument.IsTrue(buffer.Count >= 57, nameof(buffer), message: "Too short to contain PNG image.");
+		Argument.IsTrue(buffer.Count >= Library.MinimumPngImageSize, nameof(buffer), message: "Too short to contain PNG image.");
 
 		return WrapCore(buffer.Array, buffer.Offset, buffer.Count);
 	}
@@ -190,7 +190,7 @@ public static partial class PngImage
 		Argument.IsTrue(source.Format == DataFormat, nameof(source), "Must be of PNG format.");
 		// The stride of a PNG slice is its byte length, so this applies the same 57-byte minimum
 		// as the array overloads.
-		Argument.IsTrue(source.Slice0.Stride >= 57, nameof(source), "Must contain PNG image.");
+		Argument.IsTrue(source.Slice0.Stride >= Library.MinimumPngImageSize, nameof(source), "Must contain PNG image.");
 
 		Argument.IsNotNull(imageDataAllocator);
 		Argument.IsNotNull(outputReference);
@@ -267,7 +267,7 @@ public static partial class PngImage
 	public static unsafe bool TryDecode(byte[] source, IImageDataAllocator imageDataAllocator, Reference<ImageData> outputReference, ImageDataFormat? preferredFormat = null)
 	{
 		Argument.IsNotNull(source);
-		Argument.IsTrue(source.Length >= 57, nameof(source), message: "Source does not contain PNG image.");
+		Argument.IsTrue(source.Length >= Library.MinimumPngImageSize, nameof(source), message: "Source does not contain PNG image.");
 		
 		Argument.IsNotNull(imageDataAllocator);
 		Argument.IsNotNull(outputReference);
@@ -285,7 +285,7 @@ public static partial class PngImage
 		Argument.IsNotNegative(offset);
 		// Offset and length are checked individually, then that offset plus length fits inside the
 		// array.
-		Argument.IsTrue(length >= 57, nameof(source), "Too small to contain PNG image.");
+		Argument.IsTrue(length >= Library.MinimumPngImageSize, nameof(source), "Too small to contain PNG image.");
 		Argument.IsTrue(offset <= source.Length && length <= source.Length - offset, nameof(length), message: "Offset and length exceed the array.");
 
 		Argument.IsNotNull(imageDataAllocator);
@@ -298,7 +298,7 @@ public static partial class PngImage
 
 	public static unsafe bool TryDecode(ArraySegment<byte> source, IImageDataAllocator imageDataAllocator, Reference<ImageData> outputReference, ImageDataFormat? preferredFormat = null)
 	{
-		Argument.IsTrue(source.Count >= 57, nameof(source), message: "Source does not contain PNG image.");
+		Argument.IsTrue(source.Count >= Library.MinimumPngImageSize, nameof(source), message: "Source does not contain PNG image.");
 		
 		Argument.IsNotNull(imageDataAllocator);
 		Argument.IsNotNull(outputReference);

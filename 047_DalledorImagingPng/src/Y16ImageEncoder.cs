@@ -10,7 +10,7 @@ internal sealed unsafe class Y16ImageEncoder
     : DirectPackedImageEncoder
 {
     private Y16ImageEncoder()
-        : base(16, 0)
+        : base(16, png_h.C.PNG_COLOR_TYPE_GRAY)
     {
     }
 

@@ -10,7 +10,7 @@ internal sealed unsafe class Y8ImageEncoder
     : DirectPackedImageEncoder
 {
     private Y8ImageEncoder()
-        : base(8, 0)
+        : base(8, png_h.C.PNG_COLOR_TYPE_GRAY)
     {
     }
 

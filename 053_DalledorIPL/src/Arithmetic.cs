@@ -47,17 +47,17 @@ public static class Arithmetic
     {
         Verify.Argument.IsNotNull(matrix, nameof(matrix));
 
-        var matrix2 = new Matrix(matrix.Width, matrix.Height);
+        var result = new Matrix(matrix.Width, matrix.Height);
 
 
         for (var index = 0; index < matrix.Data.Length; index++)
         {
             // The constant is widened with the pixel, so 250 + 10 gives 260 and is clamped to 255.
             int sum = matrix.Data[index] + val;
-            matrix2.Data[index] = sum > 255 ? (byte)255 : (byte)sum;
+            result.Data[index] = sum > 255 ? (byte)255 : (byte)sum;
         }
 
-        return matrix2;
+        return result;
     }
 
     /// <summary>
@@ -179,14 +179,14 @@ public static class Arithmetic
     {
         Verify.Argument.IsNotNull(matrix, nameof(matrix));
 
-        var matrix2 = new Matrix(matrix.Width, matrix.Height);
+        var result = new Matrix(matrix.Width, matrix.Height);
         for (var index = 0; index < matrix.Data.Length; index++)
         {
             int sum = matrix.Data[index] - val;
-            matrix2.Data[index] = sum < 0 ? (byte)0 : (byte)sum;
+            result.Data[index] = sum < 0 ? (byte)0 : (byte)sum;
         }
 
-        return matrix2;
+        return result;
     }
 
     /// <summary>
@@ -274,17 +274,17 @@ public static class Arithmetic
     {
         Verify.Argument.IsNotNull(matrix, nameof(matrix));
 
-        var matrix2 = new Matrix(matrix.Width, matrix.Height);
+        var result = new Matrix(matrix.Width, matrix.Height);
 
         for (var index = 0; index < matrix.Data.Length; index++)
         {
             int sum = matrix.Data[index] - val;
             // This gives the distance to the constant. For example, a pixel of 10 with val 200
             // gives 190.
-            matrix2.Data[index] = sum < 0 ? (byte)-sum : (byte)sum;
+            result.Data[index] = sum < 0 ? (byte)-sum : (byte)sum;
         }
 
-        return matrix2;
+        return result;
     }
 
     /// <summary>
@@ -296,11 +296,11 @@ public static class Arithmetic
     {
         Verify.Argument.IsNotNull(matrix, nameof(matrix));
 
-        var matrix2 = new Matrix(matrix.Width, matrix.Height);
-        matrix2.Fill(255);
-        // With all pixels of matrix2 at 255, |p - 255| equals 255 - p, so the result is the same
+        var white = new Matrix(matrix.Width, matrix.Height);
+        white.Fill(255);
+        // With all pixels of white at 255, |p - 255| equals 255 - p, so the result is the same
         // as Invert.
-        return AbsDiff(matrix, matrix2);
+        return AbsDiff(matrix, white);
     }
 
     /// <summary>

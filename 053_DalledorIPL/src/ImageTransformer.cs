@@ -259,9 +259,9 @@ namespace Dalledor.IPL
                     // Without a spatial step the target takes the source dimensions so color
                     // correction maps pixels one to one.
                     target.Resize(source.Width, source.Height);
-                    using (ImageData imageData1 = source.LockData())
-                    using (ImageData imageData2 = target.LockData())
-                        _colorTransformer.Process(imageData1, imageData2);
+                    using (ImageData sourceData = source.LockData())
+                    using (ImageData targetData = target.LockData())
+                        _colorTransformer.Process(sourceData, targetData);
                 }
                 count++;
             }
@@ -297,9 +297,9 @@ namespace Dalledor.IPL
                 else
                 {
                     target.Resize(source.Width, source.Height);
-                    using (ImageData imageData1 = source.LockData())
-                    using (ImageData imageData2 = target.LockData())
-                        _colorTransformer.Process(imageData1, imageData2);
+                    using (ImageData sourceData = source.LockData())
+                    using (ImageData targetData = target.LockData())
+                        _colorTransformer.Process(sourceData, targetData);
                 }
                 count++;
             }
@@ -336,9 +336,9 @@ namespace Dalledor.IPL
                 else
                 {
                     target.Resize(source.Width, source.Height);
-                    using (ImageData imageData1 = source.LockData())
-                    using (ImageData imageData2 = target.LockData())
-                        _colorTransformer.Process(imageData1, imageData2);
+                    using (ImageData sourceData = source.LockData())
+                    using (ImageData targetData = target.LockData())
+                        _colorTransformer.Process(sourceData, targetData);
                 }
                 count++;
             }

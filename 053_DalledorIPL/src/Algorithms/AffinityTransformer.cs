@@ -85,7 +85,7 @@ public readonly struct AffinityTransformer
         double E = 0.0;
         double F = 0.0;
 
-        int num = 0;
+        int index = 0;
         // dest is paired with source by position, so dest must not be longer than source; extra
         // source entries only affect the t terms.
         foreach (var rect in dest)
@@ -95,7 +95,7 @@ public readonly struct AffinityTransformer
             int p = rect.Y;
             int q = rect.Bottom;
 
-            RectangleD s = source[num];
+            RectangleD s = source[index];
 
             // Right-hand sides: A = Σx·x', B = Σy·x', C = Σx' for the x' row, and D, E, F give the
             // same sums for y'.
@@ -106,7 +106,7 @@ public readonly struct AffinityTransformer
             E += s.Y * p + s.Bottom * q;
             F += p + q;
 
-            num++;
+            index++;
         }
 
         // Multiplying the inverse matrix by the right-hand sides yields the least-squares u and v
@@ -152,19 +152,19 @@ public readonly struct AffinityTransformer
         int n = source.Length;
         // Same determinant as the rectangle constructor, with n = 4 points. Collinear source
         // points are rejected.
-        double num = n * D * E + 2.0 * A * B * C - D * B * B - n * C * C - A * A * E;
+        double determinant = n * D * E + 2.0 * A * B * C - D * B * B - n * C * C - A * A * E;
 
-        if (Math.Abs(num) < double.Epsilon)
+        if (Math.Abs(determinant) < double.Epsilon)
         {
             throw new ArgumentException("There is more than one transformation.", nameof(source));
         }
 
-        double a = (n * E - B * B) / num;
-        double b = (A * B - n * C) / num;
-        double c = (C * B - A * E) / num;
-        double d = (n * D - A * A) / num;
-        double e = (A * C - D * B) / num;
-        double f = (D * E - C * C) / num;
+        double a = (n * E - B * B) / determinant;
+        double b = (A * B - n * C) / determinant;
+        double c = (C * B - A * E) / determinant;
+        double d = (n * D - A * A) / determinant;
+        double e = (A * C - D * B) / determinant;
+        double f = (D * E - C * C) / determinant;
 
         double g = 0.0;
         double h = 0.0;

@@ -157,7 +157,7 @@ namespace Dalledor.Diagnostics.Logs
         {
             // Zero capacity gives a fork with no buffer of its own.
             Argument.IsNotNegative(bufferCapacity, nameof(bufferCapacity));
-            var obj = filter is null
+            var fork = filter is null
                 ? new ForkedLogViewSink(this, bufferCapacity, SyncRoot)
                 : new ForkedFilteringLogViewSink(this, bufferCapacity, SyncRoot, filter);
             // Copying under the parent lock keeps a concurrent Post from landing between the
@@ -167,12 +167,12 @@ namespace Dalledor.Diagnostics.Logs
                 if (copyBuffer && _buffer is not null)
                 {
                     // PostCore is used because the shared lock is already held.
-                    if (filter is null) foreach (var item in _buffer) obj.PostCore(item);
-                    else foreach (var item in _buffer) if (filter(item)) obj.PostCore(item);
+                    if (filter is null) foreach (var item in _buffer) fork.PostCore(item);
+                    else foreach (var item in _buffer) if (filter(item)) fork.PostCore(item);
                 }
-                _sinks.Add(obj);
+                _sinks.Add(fork);
             }
-            return obj;
+            return fork;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Dalledor.Setup
         /// twice this.
         /// </summary>
         private const int VERTICAL_SPACING = 3;
-        private const int HORISONTAL_SPACING = 1;
+        private const int HORIZONTAL_SPACING = 1;
         private const AnchorStyles DEFAULT_ANCHOR = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
         /// <summary>
@@ -430,7 +430,7 @@ namespace Dalledor.Setup
                 groupContainer.SuspendLayout();
 
                 // Size the GroupBox and populate with the Controls representing the Setting
-                int horizontalOffset = groupContainer.DisplayRectangle.X + HORISONTAL_SPACING;
+                int horizontalOffset = groupContainer.DisplayRectangle.X + HORIZONTAL_SPACING;
                 int internalVerticalOffset = groupContainer.DisplayRectangle.Y + VERTICAL_SPACING;
                 int interiorWidth = groupContainer.DisplayRectangle.Size.Width - 2;
                 foreach( INamedParameter param in parameters )

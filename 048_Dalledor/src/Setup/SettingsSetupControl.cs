@@ -18,7 +18,7 @@ namespace Dalledor.Setup
     public class SettingsSetupControl : CommonSetupControl
     {
         private const int VERTICAL_SPACING = 3;
-        private const int HORISONTAL_SPACING = 1;
+        private const int HORIZONTAL_SPACING = 1;
         private const AnchorStyles DEFAULT_ANCHOR = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 
         protected readonly List<BaseSettingControl> _controls;

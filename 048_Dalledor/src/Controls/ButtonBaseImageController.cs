@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Dalledor.Layout;
 namespace Dalledor.Controls;
 
 /// <summary>
@@ -80,6 +81,6 @@ internal sealed class ButtonBaseImageController : IIconResourceController
         int deviceDpi = Diagnostics.ExceptionForm.DeviceDpiOf(Button);
         // The size is scaled before dividing to limit truncation: 16 at 144 DPI gives 24 and at
         // 120 DPI gives 20. A null resource clears the image.
-        Button.Image = IconResource?.GetIcon(DefaultImageSize * deviceDpi / 96);
+        Button.Image = IconResource?.GetIcon(DefaultImageSize * deviceDpi / DpiUtility.DefaultDpi);
     }
 }

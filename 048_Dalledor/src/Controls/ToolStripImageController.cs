@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Dalledor.Layout;
 namespace Dalledor.Controls;
 
 /// <summary>
@@ -112,6 +113,6 @@ internal sealed class ToolStripImageController : IIconResourceController
             return;
         int deviceDpi = Diagnostics.ExceptionForm.DeviceDpiOf(Item.Owner);
         // For example, 16 at 192 DPI gives 32. A null resource clears the image.
-        Item.Image = IconResource?.GetIcon(DefaultImageSize * deviceDpi / 96);
+        Item.Image = IconResource?.GetIcon(DefaultImageSize * deviceDpi / DpiUtility.DefaultDpi);
     }
 }

@@ -13,6 +13,7 @@ using Dalledor.Controls;
 using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
 using Dalledor.GdiPlus;
+using Dalledor.Layout;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 
@@ -25,7 +26,7 @@ namespace Dalledor.Diagnostics
         /// Control.DeviceDpi, which mono's WinForms lacks (MissingMethodException); there the
         /// default 96 DPI stands for it. Used by the form, ExceptionDisplay, LogView and VideoGrid.
         /// </summary>
-        internal static int DeviceDpiOf(Control control) => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi(control) : 96;
+        internal static int DeviceDpiOf(Control control) => Type.GetType("Mono.Runtime") == null ? ControlDeviceDpi(control) : DpiUtility.DefaultDpi;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static int ControlDeviceDpi(Control control) => control.DeviceDpi;
@@ -89,7 +90,7 @@ namespace Dalledor.Diagnostics
             public Size Measure()
             {
                 // Margins are given at 96 DPI and scaled to the control's DPI.
-                var dpiConverter = DeviceDpi == 96 ? DpiConverter.Identity : new DpiConverter(Dpi.Default, new Dpi(DeviceDpi));
+                var dpiConverter = DeviceDpi == DpiUtility.DefaultDpi ? DpiConverter.Identity : new DpiConverter(Dpi.Default, new Dpi(DeviceDpi));
 
                 int leftMargin = dpiConverter.RescaleX(6);
                 int rightMargin = dpiConverter.RescaleX(5);
@@ -143,7 +144,7 @@ namespace Dalledor.Diagnostics
             protected override void OnPaint(PaintEventArgs e)
             {
                 var g = e.Graphics;
-                var dpiConverter = DeviceDpi == 96 ? DpiConverter.Identity : new DpiConverter(Dpi.Default, new Dpi(DeviceDpi));
+                var dpiConverter = DeviceDpi == DpiUtility.DefaultDpi ? DpiConverter.Identity : new DpiConverter(Dpi.Default, new Dpi(DeviceDpi));
 
                 int leftMargin = dpiConverter.RescaleX(6);
                 int rightMargin = dpiConverter.RescaleX(5);
@@ -167,7 +168,7 @@ namespace Dalledor.Diagnostics
                 };
 
                 // Integer maths: 24 px at 144 DPI, 20 px at 120 DPI.
-                var iconSize = 16 * DeviceDpi / 96;
+                var iconSize = 16 * DeviceDpi / DpiUtility.DefaultDpi;
                 var titleImage = Style switch
                 {
                     ExceptionFormStyle.Information => LogViewIconSet.Default.Info?.GetIcon(iconSize),
@@ -513,9 +514,9 @@ namespace Dalledor.Diagnostics
         protected override void OnLoad(EventArgs e)
         {
             // 16 px icons scaled to the device DPI: 24 px at 144 DPI.
-            _picClock.Image = ClockIcon.GetIcon(16 * DeviceDpi / 96);
-            _picSendEmail.Image = MailIcon.GetIcon(16 * DeviceDpi / 96);
-            _picCopyToClipboard.Image = CopyIcon.GetIcon(16 * DeviceDpi / 96);
+            _picClock.Image = ClockIcon.GetIcon(16 * DeviceDpi / DpiUtility.DefaultDpi);
+            _picSendEmail.Image = MailIcon.GetIcon(16 * DeviceDpi / DpiUtility.DefaultDpi);
+            _picCopyToClipboard.Image = CopyIcon.GetIcon(16 * DeviceDpi / DpiUtility.DefaultDpi);
 
             base.OnLoad(e);
         }
@@ -613,7 +614,7 @@ namespace Dalledor.Diagnostics
 
             g.DrawString(text, font, SystemBrushes.WindowText, rect, sf);
 
-            int icon_size = 13 * DeviceDpi / 96;
+            int icon_size = 13 * DeviceDpi / DpiUtility.DefaultDpi;
             var icon = expanded ? CollapseIcon.GetIcon(icon_size) : ExpandIcon.GetIcon(icon_size);
             if (icon is not null)
                 g.DrawImage(icon, (height - icon_size) / 2, (height - icon_size) / 2, icon_size, icon_size);
@@ -647,7 +648,7 @@ namespace Dalledor.Diagnostics
 
             g.DrawString(text, font, SystemBrushes.WindowText, rect, sf);
 
-            int icon_size = 13 * DeviceDpi / 96;
+            int icon_size = 13 * DeviceDpi / DpiUtility.DefaultDpi;
             var icon = expanded ? CollapseIcon.GetIcon(icon_size) : ExpandIcon.GetIcon(icon_size);
             if (icon != null)
                 g.DrawImage(icon, (height - icon_size) / 2, (height - icon_size) / 2, icon_size, icon_size);
@@ -675,7 +676,7 @@ namespace Dalledor.Diagnostics
 
             g.DrawString(text, font, SystemBrushes.WindowText, rect, sf);
 
-            int icon_size = 13 * DeviceDpi / 96;
+            int icon_size = 13 * DeviceDpi / DpiUtility.DefaultDpi;
             var icon = expanded ? CollapseIcon.GetIcon(icon_size) : ExpandIcon.GetIcon(icon_size);
             if (icon != null)
                 g.DrawImage(icon, (height - icon_size) / 2, (height - icon_size) / 2, icon_size, icon_size);

@@ -30,7 +30,7 @@ public static partial class Scalable
         if (value == 0 || valueDpi == 0)
             return DefaultImpl<double>.Instance;
 
-        return valueDpi == 96
+        return valueDpi == DpiUtility.DefaultDpi
             ? new ScalableDoubleValue(value)
             : new ScalableDoubleValueForDpi(value, valueDpi);
     }

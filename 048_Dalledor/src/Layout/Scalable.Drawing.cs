@@ -195,7 +195,7 @@ public static partial class Scalable
 
             // Values given at 96 need no stored source density, so the wrapper that scales from 96
             // is used.
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalablePointValue(value)
                 : new ScalablePointForDpiValue(value, valueDpi);
         }
@@ -218,7 +218,7 @@ public static partial class Scalable
             if (value == global::System.Drawing.Size.Empty || valueDpi == 0)
                 return DefaultImpl<Size>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableSizeValue(value)
                 : new ScalableSizeForDpiValue(value, valueDpi);
         }
@@ -242,7 +242,7 @@ public static partial class Scalable
             if (value == global::System.Drawing.Rectangle.Empty || valueDpi == 0)
                 return DefaultImpl<Rectangle>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableRectangleValue(value)
                 : new ScalableRectangleForDpiValue(value, valueDpi);
         }
@@ -283,7 +283,7 @@ public static partial class Scalable
             if (value == PointF.Empty || valueDpi == 0)
                 return DefaultImpl<PointF>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalablePointFValue(value)
                 : new ScalablePointFForDpiValue(value, valueDpi);
         }
@@ -303,7 +303,7 @@ public static partial class Scalable
             if (value == SizeF.Empty || valueDpi == 0)
                 return DefaultImpl<SizeF>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableSizeFValue(value)
                 : new ScalableSizeFForDpiValue(value, valueDpi);
         }
@@ -323,7 +323,7 @@ public static partial class Scalable
             if (value == RectangleF.Empty || valueDpi == 0)
                 return DefaultImpl<RectangleF>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableRectangleFValue(value)
                 : new ScalableRectangleFForDpiValue(value, valueDpi);
         }

@@ -33,7 +33,7 @@ public static partial class Scalable
         if (value == 0 || valueDpi == 0)
             return DefaultImpl<int>.Instance;
 
-        return valueDpi == 96
+        return valueDpi == DpiUtility.DefaultDpi
             ? new ScalableInt32Value(value)
             : new ScalableInt32ValueForDpi(value, valueDpi);
     }

@@ -20,7 +20,7 @@ public static partial class Scalable
         if (value == Padding.Empty || valueDpi == 0)
             return DefaultImpl<Padding>.Instance;
 
-        return valueDpi == 96
+        return valueDpi == DpiUtility.DefaultDpi
             ? new PaddingValue(value)
             : new PaddingForDpiValue(value, valueDpi);
     }

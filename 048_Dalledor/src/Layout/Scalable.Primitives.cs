@@ -226,7 +226,7 @@ public static partial class Scalable
             if (value == Dalledor.Primitives.Point.Empty || valueDpi == 0)
                 return DefaultImpl<Point>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalablePointValue(value)
                 : new ScalablePointForDpiValue(value, valueDpi);
         }
@@ -249,7 +249,7 @@ public static partial class Scalable
             if (value == Dalledor.Primitives.Size.Empty || valueDpi == 0)
                 return DefaultImpl<Size>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableSizeValue(value)
                 : new ScalableSizeForDpiValue(value, valueDpi);
         }
@@ -273,7 +273,7 @@ public static partial class Scalable
             if (value == Dalledor.Primitives.Rectangle.Empty || valueDpi == 0)
                 return DefaultImpl<Rectangle>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableRectangleValue(value)
                 : new ScalableRectangleForDpiValue(value, valueDpi);
         }
@@ -314,7 +314,7 @@ public static partial class Scalable
             if (value == PointF.Empty || valueDpi == 0)
                 return DefaultImpl<PointF>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalablePointFValue(value)
                 : new ScalablePointFForDpiValue(value, valueDpi);
         }
@@ -334,7 +334,7 @@ public static partial class Scalable
             if (value == SizeF.Empty || valueDpi == 0)
                 return DefaultImpl<SizeF>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableSizeFValue(value)
                 : new ScalableSizeFForDpiValue(value, valueDpi);
         }
@@ -354,7 +354,7 @@ public static partial class Scalable
             if (value == RectangleF.Empty || valueDpi == 0)
                 return DefaultImpl<RectangleF>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableRectangleFValue(value)
                 : new ScalableRectangleFForDpiValue(value, valueDpi);
         }
@@ -394,7 +394,7 @@ public static partial class Scalable
             if (value == PointD.Empty || valueDpi == 0)
                 return DefaultImpl<PointD>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalablePointDValue(value)
                 : new ScalablePointDForDpiValue(value, valueDpi);
         }
@@ -414,7 +414,7 @@ public static partial class Scalable
             if (value == SizeD.Empty || valueDpi == 0)
                 return DefaultImpl<SizeD>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableSizeDValue(value)
                 : new ScalableSizeDForDpiValue(value, valueDpi);
         }
@@ -437,7 +437,7 @@ public static partial class Scalable
             if (value == RectangleD.Empty || valueDpi == 0)
                 return DefaultImpl<RectangleD>.Instance;
 
-            return valueDpi == 96
+            return valueDpi == DpiUtility.DefaultDpi
                 ? new ScalableRectangleDValue(value)
                 : new ScalableRectangleDForDpiValue(value, valueDpi);
         }

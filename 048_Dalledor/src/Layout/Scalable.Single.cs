@@ -29,7 +29,7 @@ public static partial class Scalable
         if (value == 0 || valueDpi == 0)
             return DefaultImpl<float>.Instance;
 
-        return valueDpi == 96
+        return valueDpi == DpiUtility.DefaultDpi
             ? new ScalableSingleValue(value)
             : new ScalableSingleValueForDpi(value, valueDpi);
     }

@@ -185,7 +185,7 @@ public static partial class Scalable
             _original = original;
             // Seeding 96 with the original means Scale is never called for 96, and that density
             // returns the instance passed in.
-            _cache.Add(96, original);
+            _cache.Add(DpiUtility.DefaultDpi, original);
         }
 
         public T GetValue(int dpi)

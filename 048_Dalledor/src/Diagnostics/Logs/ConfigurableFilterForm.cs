@@ -7,6 +7,7 @@ using System.Runtime.Versioning;
 using System.Windows.Forms;
 
 using Dalledor.Controls;
+using Dalledor.Layout;
 using Dalledor.Localization;
 using Dalledor.Localization.WinForms;
 
@@ -119,7 +120,7 @@ namespace Dalledor.Diagnostics.Logs
 			_lstLevels.LargeImageList = null;
 			_imgLevels.Images.Clear();
 			// Icons are sized for the form's DPI: 16 px at 96 DPI, 24 px at 144 DPI.
-			_imgLevels.ImageSize = new Size(16 * DeviceDpi / 96, 16 * DeviceDpi / 96);
+			_imgLevels.ImageSize = new Size(16 * DeviceDpi / DpiUtility.DefaultDpi, 16 * DeviceDpi / DpiUtility.DefaultDpi);
 			_imgLevels.Images.Add(LogViewIconSet.Default.Fatal?.GetIcon(DeviceDpi));
 			_imgLevels.Images.Add(LogViewIconSet.Default.Error?.GetIcon(DeviceDpi));
 			_imgLevels.Images.Add(LogViewIconSet.Default.Warning?.GetIcon(DeviceDpi));

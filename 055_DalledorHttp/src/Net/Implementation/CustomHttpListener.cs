@@ -10,7 +10,7 @@ namespace Dalledor.Http.Net.Implementation
    /// </summary>
    public class CustomHttpListener
    {
-      private readonly IPEndPoint _serverSockedEndPoint;
+      private readonly IPEndPoint _serverSocketEndPoint;
       private bool _exclusiveAddressUse;
 
       public event EventHandler<IHttpListenerContext> RequestReceived;
@@ -30,7 +30,7 @@ namespace Dalledor.Http.Net.Implementation
       /// <value>Локальная конечная точка сервера.</value>
       public EndPoint LocalEndPoint
       {
-         get { return Active ? Server.LocalEndPoint : _serverSockedEndPoint; }
+         get { return Active ? Server.LocalEndPoint : _serverSocketEndPoint; }
       }
 
       /// <summary>
@@ -70,8 +70,8 @@ namespace Dalledor.Http.Net.Implementation
       {
          Verify.Argument.IsNotNull(localEndPoint, nameof(localEndPoint));
 
-         _serverSockedEndPoint = localEndPoint;
-         Server = new Socket(_serverSockedEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+         _serverSocketEndPoint = localEndPoint;
+         Server = new Socket(_serverSocketEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
       }
 
       /// <summary>
@@ -84,8 +84,8 @@ namespace Dalledor.Http.Net.Implementation
          Verify.Argument.IsNotNull(localAddress, nameof(localAddress));
          Verify.Argument.IsInRange(IPEndPoint.MinPort, port, IPEndPoint.MaxPort, nameof(port));
 
-         _serverSockedEndPoint = new IPEndPoint(localAddress, port);
-         Server = new Socket(_serverSockedEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+         _serverSocketEndPoint = new IPEndPoint(localAddress, port);
+         Server = new Socket(_serverSocketEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
       }
 
       /// <summary>
@@ -96,8 +96,8 @@ namespace Dalledor.Http.Net.Implementation
       {
          Verify.Argument.IsInRange(IPEndPoint.MinPort, port, IPEndPoint.MaxPort, nameof(port));
 
-         _serverSockedEndPoint = new IPEndPoint(IPAddress.Any, port);
-         Server = new Socket(_serverSockedEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+         _serverSocketEndPoint = new IPEndPoint(IPAddress.Any, port);
+         Server = new Socket(_serverSocketEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
       }
 
       /// <summary>
@@ -125,7 +125,7 @@ namespace Dalledor.Http.Net.Implementation
          if (Server == null) {
             throw new InvalidOperationException("CustomHttpListener: Invalid Socket Handle");
          }
-         Server.Bind(_serverSockedEndPoint);
+         Server.Bind(_serverSocketEndPoint);
          try {
             Server.Listen(backlog);
             // Вызываем асинхронную операцию "Принять"
@@ -151,7 +151,7 @@ namespace Dalledor.Http.Net.Implementation
          }
          Active = false;
          // Recreate Socket
-         Server = new Socket(_serverSockedEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+         Server = new Socket(_serverSocketEndPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
          if (dualMode) {
             Server.DualMode = true;
          }

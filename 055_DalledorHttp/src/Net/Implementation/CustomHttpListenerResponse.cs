@@ -12,7 +12,7 @@ namespace Dalledor.Http.Net.Implementation
         private WebHeaderCollection _headers;
         private int _statusCode;
         private long _contentLength;
-        private string _statusDescrition;
+        private string _statusDescription;
         private Version _protocolVersion;
 
         private ResponseState _responseState;
@@ -98,13 +98,13 @@ namespace Dalledor.Http.Net.Implementation
         {
             get
             {
-                return _statusDescrition ?? (_statusDescrition =
-                    ((HttpStatusCode) StatusCode).GetDefaultDescription()) ?? (_statusDescrition = string.Empty);
+                return _statusDescription ?? (_statusDescription =
+                    ((HttpStatusCode) StatusCode).GetDefaultDescription()) ?? (_statusDescription = string.Empty);
             }
             set
             {
                 Verify.Argument.IsNotNull(value, nameof(value));
-                _statusDescrition = value;
+                _statusDescription = value;
             }
         }
 
@@ -192,9 +192,9 @@ namespace Dalledor.Http.Net.Implementation
         {
             _responseState = ResponseState.SentHeaders;
 
-            using (var sheadersStream = new MemoryStream())
+            using (var headersStream = new MemoryStream())
             {
-                using (var strWriter = new StreamWriter(sheadersStream, Encoding.ASCII, 1024, true))
+                using (var strWriter = new StreamWriter(headersStream, Encoding.ASCII, 1024, true))
                 {
                     var numFormat = CultureInfo.InvariantCulture;
                     strWriter.Write("HTTP/");
@@ -223,13 +223,13 @@ namespace Dalledor.Http.Net.Implementation
                     strWriter.Write("\r\n");
                 }
 
-                sheadersStream.Seek(0, SeekOrigin.Begin);
+                headersStream.Seek(0, SeekOrigin.Begin);
                 var curSocket = HttpContext.ClientSocket;
                 if ((curSocket != null) && (curSocket.Connected))
                 {
                     using (var sockStream = new NetworkStream(curSocket, FileAccess.Write, false))
                     {
-                        sheadersStream.WriteTo(sockStream);
+                        headersStream.WriteTo(sockStream);
                     }
                 }
             }

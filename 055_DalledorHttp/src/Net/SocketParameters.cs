@@ -1,4 +1,5 @@
 using System;
+using Dalledor.Http.Net.Implementation;
 
 namespace Dalledor.Http.Net
 {
@@ -27,7 +28,7 @@ namespace Dalledor.Http.Net
 			// Port 0 and 65535 are both accepted.
 			Verify.Argument.IsInRange(0, listenPort, ushort.MaxValue, "listenPort");
 			// Backlog must lie between 1 and 100 inclusive, so 0 is rejected.
-			Verify.Argument.IsInRange(1, backlog, 100, "backlog");
+			Verify.Argument.IsInRange(HttpConstants.MinimumBacklog, backlog, HttpConstants.MaximumBacklog, "backlog");
 
 			ListenPort = listenPort;
 			Backlog = backlog;

@@ -120,7 +120,7 @@ namespace Dalledor.Http.Net.Implementation
       /// <exception cref="System.InvalidOperationException">Активен прослушиватель, параметр Socket имеет значение NULL, или Биндинга не выполнялось.</exception>
       public void Start(int backlog = 100)
       {
-         Verify.Argument.IsInRange(1, backlog, 100, "backlog");
+         Verify.Argument.IsInRange(HttpConstants.MinimumBacklog, backlog, HttpConstants.MaximumBacklog, "backlog");
          Verify.Argument.IsFalse(Active, "Active");
          if (Server == null) {
             throw new InvalidOperationException("CustomHttpListener: Invalid Socket Handle");

@@ -37,7 +37,7 @@ namespace Dalledor.Http.Net.Implementation
             OutputStream = new HttpResponseStream(httpContext);
 
             ContentType = string.Empty;
-            StatusCode = 200;
+            StatusCode = (int) HttpStatusCode.OK;
 
             IsDisposed = false;
         }
@@ -88,7 +88,7 @@ namespace Dalledor.Http.Net.Implementation
             set
             {
                 Verify.State.IsNotDisposed(this, IsDisposed);
-                if (value < 100 || value > 999)
+                if (value < HttpConstants.MinimumStatusCode || value > HttpConstants.MaximumStatusCode)
                     throw new ProtocolViolationException("Net invalid status");
                 _statusCode = value;
             }
@@ -184,7 +184,7 @@ namespace Dalledor.Http.Net.Implementation
         public void Redirect(string url)
         {
             Headers.Set(HttpResponseHeader.Location, url);
-            StatusCode = 302;
+            StatusCode = (int) HttpStatusCode.Found;
             StatusDescription = HttpStatusCode.Found.GetDefaultDescription();
         }
 

@@ -138,38 +138,38 @@ namespace CarControl.Localization
 
 				if (displayName == null)
 				{
-					var list = string.Empty;
+					var names = string.Empty;
 					// Each set bit is boxed back as the enum's underlying type, so it matches the
 					// stored keys for every width and sign.
 					var typeCode = value.GetTypeCode();
 					var bits = typeCode == TypeCode.UInt64 ? Convert.ToUInt64(key) : unchecked((ulong) Convert.ToInt64(key));
-					var array = Enumerable.Range(0, System.Runtime.InteropServices.Marshal.SizeOf(Enum.GetUnderlyingType(EnumType)) * 8)
+					var flagValues = Enumerable.Range(0, System.Runtime.InteropServices.Marshal.SizeOf(Enum.GetUnderlyingType(EnumType)) * 8)
 						.Where(b => (bits & (1UL << b)) != 0)
 						.Select(b => Convert.ChangeType(Enum.ToObject(EnumType, 1UL << b), typeCode))
 						.ToArray();
 
-					for (var i = 0; i < array.Length; i++)
+					for (var i = 0; i < flagValues.Length; i++)
 					{
-						IStringSource displayN;
+						IStringSource flagDisplayName;
 
 						// The lookup key is boxed as the enum's underlying type, like the stored
 						// keys.
-						_displayNames.TryGetValue(array[i], out displayN);
+						_displayNames.TryGetValue(flagValues[i], out flagDisplayName);
 
-						if (displayN != null && !string.IsNullOrWhiteSpace(displayN.ToString()))
+						if (flagDisplayName != null && !string.IsNullOrWhiteSpace(flagDisplayName.ToString()))
 						{
 							// Checked so the delimiter goes only between names, for example "A, B"
 							// with no leading ", ".
-							if (!string.IsNullOrWhiteSpace(list))
+							if (!string.IsNullOrWhiteSpace(names))
 							{
-								list += delimiter;
+								names += delimiter;
 							}
-							list += displayN;
+							names += flagDisplayName;
 						}
 					}
 
 					// A value whose bits match no fields gives an empty string, not null.
-					displayName = new ConstantString(list);
+					displayName = new ConstantString(names);
 				}
 
 				return displayName;

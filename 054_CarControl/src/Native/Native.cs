@@ -415,7 +415,7 @@ namespace Native
             {
                 // Pinned so the address taken for each WritePrinter call stays valid for the whole
                 // loop.
-                var g = GCHandle.Alloc(data, GCHandleType.Pinned);
+                var pinnedData = GCHandle.Alloc(data, GCHandleType.Pinned);
                 try
                 {
                     int offset = 0;
@@ -445,7 +445,7 @@ namespace Native
                 }
                 finally
                 {
-                    g.Free();
+                    pinnedData.Free();
                 }
             }
             finally

@@ -12,7 +12,7 @@ namespace CarControl.Services
     public class LatinToCyrilicConverter : IPlateCharConverter
     {
         // <c1, c2>  c1 - заменяемая буква, c2 - на что заменяем
-        private static readonly IReadOnlyDictionary<char, char> _charConvertationTable
+        private static readonly IReadOnlyDictionary<char, char> _charConversionTable
             = new Dictionary<char, char>
         {
             {'A', 'А'},
@@ -33,15 +33,15 @@ namespace CarControl.Services
 
         private static char ChangeCharEncoding(char c)
         {
-            char c2;
-            if (!_charConvertationTable.TryGetValue(c, out c2))
+            char converted;
+            if (!_charConversionTable.TryGetValue(c, out converted))
             {
                 // Characters not in the table are upper-cased, so lower-case Latin letters pass
                 // through unmapped as upper-case Latin.
-                c2 = char.ToUpper(c);
+                converted = char.ToUpper(c);
             }
 
-            return c2;
+            return converted;
         }
 
         /// <summary>

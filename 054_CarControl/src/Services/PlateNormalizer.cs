@@ -49,13 +49,13 @@ namespace CarControl.Services
 
         private static char SanitizeChar(char c)
         {
-            char c2;
-            if (!_charSubstitutionTable.TryGetValue(c, out c2))
+            char substituted;
+            if (!_charSubstitutionTable.TryGetValue(c, out substituted))
             {
-                c2 = char.ToUpper(c);
+                substituted = char.ToUpper(c);
             }
 
-            return c2;
+            return substituted;
         }
 
         public string Normalize([NotNull] string plate)

@@ -62,11 +62,11 @@ namespace CarControl.Services
         {
             get
             {
-                var v = VehicleImages.FirstOrDefault(x => x.Order == CurrentImageIndex);
+                var image = VehicleImages.FirstOrDefault(x => x.Order == CurrentImageIndex);
 
                 // No image has this order, so the index is used as a list position instead, and
                 // the last image is returned when that position is out of range.
-                if (v == null)
+                if (image == null)
                 {
                     if (CurrentImageIndex < VehicleImages.Count)
                     {
@@ -79,7 +79,7 @@ namespace CarControl.Services
                 }
                 else
                 {
-                    return v;
+                    return image;
                 }
             }
         }

@@ -21,8 +21,7 @@ namespace CarControl
 
             // Evaluation is deferred: read runs again on every enumeration, and items it maps to
             // null are dropped.
-            IEnumerable<T> list = collectionStorage.GetChildStorages().Select(r => read(r)).Where(l => l != null);
-            return list;
+            return collectionStorage.GetChildStorages().Select(r => read(r)).Where(l => l != null);
         }
 
         public static IEnumerable<T> TryReadCollection<T>(this IObjectStorageReader reader, string name, Func<IObjectStorageReader, T> read, IEnumerable<T> defaultValue) 

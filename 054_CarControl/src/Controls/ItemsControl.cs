@@ -85,7 +85,7 @@ namespace CarControl.Controls
             control.Width = this.ClientSize.Width;
             control.Top = _controls.Count == 0 ? 0 : _controls[_controls.Count-1].Bottom;
             _controls.Add(control);
-            SetupClckHandler(control);
+            SetupClickHandler(control);
             control.Enter += OnControlClick;
 
             this.Controls.Add(control);
@@ -134,13 +134,13 @@ namespace CarControl.Controls
 
             if (index > 0)
             {
-                var control2 = _controls[index-1];
+                var controlAbove = _controls[index-1];
 
-                control.Top = control2.Top;
-                control2.Top = control.Bottom;
+                control.Top = controlAbove.Top;
+                controlAbove.Top = control.Bottom;
 
                 _controls[index - 1] = control;
-                _controls[index] = control2;
+                _controls[index] = controlAbove;
             }
         }
         /// <summary>
@@ -154,13 +154,13 @@ namespace CarControl.Controls
 
             if (index >= 0 && index < _controls.Count-1)
             {
-                var control2 = _controls[index+1];
+                var controlBelow = _controls[index+1];
 
-                control2.Top = control.Top;
-                control.Top = control2.Bottom;
+                controlBelow.Top = control.Top;
+                control.Top = controlBelow.Bottom;
 
                 _controls[index + 1] = control;
-                _controls[index] = control2;
+                _controls[index] = controlBelow;
             }
         }
         /// <summary>
@@ -180,7 +180,7 @@ namespace CarControl.Controls
 
         #region Private methods
 
-        private void SetupClckHandler(Control control)
+        private void SetupClickHandler(Control control)
         {
             control.Click += OnControlClick;
         }

@@ -134,9 +134,9 @@ namespace CarControl.DataStorage
             {
                 for (int i = 0; i < StatisticEntries.Count; i++)
                 {
-                    var platemetaData = StatisticEntries[i].PlateMetadata;
-                    SizeD size = platemetaData.ToRectangleDalledorPrimitives().Size;
-                    FillDistibution(size);
+                    var plateMetadata = StatisticEntries[i].PlateMetadata;
+                    SizeD size = plateMetadata.ToRectangleDalledorPrimitives().Size;
+                    FillDistribution(size);
                 }
             }
             else
@@ -148,7 +148,7 @@ namespace CarControl.DataStorage
                     for (int j = 0; j < plateSize.Symbols.Count; j++)
                     {
                         SizeD size = plateSize.Symbols[j].ToRectangleDalledorPrimitives().Size;
-                        FillDistibution(size);
+                        FillDistribution(size);
                     }
                 }
             }
@@ -180,16 +180,16 @@ namespace CarControl.DataStorage
                 {
                     var entry = StatisticEntries[j];
                     var plateSize = entry.PlateMetadata.ToRectangleDalledorPrimitives().Size;
-                    var prcentSize = CalculatePrcentSize(plateSize, entry.VehicleImageSize);
+                    var percentSize = CalculatePercentSize(plateSize, entry.VehicleImageSize);
 
                     // FirstOrDefault picks the smallest limit at or above the fraction and returns
                     // 0 when the fraction is above 1, so those entries are dropped by the check
                     // below.
-                    var widthRange = widthRanges.FirstOrDefault(x => x >= prcentSize.Width);
-                    var heightRange = heightRanges.FirstOrDefault(x => x >= prcentSize.Height);
+                    var widthRange = widthRanges.FirstOrDefault(x => x >= percentSize.Width);
+                    var heightRange = heightRanges.FirstOrDefault(x => x >= percentSize.Height);
                     if (widthRange > 0 && heightRange > 0)
                     {
-                        FillDistibution(new SizeD(widthRange, heightRange));
+                        FillDistribution(new SizeD(widthRange, heightRange));
                     }
                 }
             }
@@ -202,13 +202,13 @@ namespace CarControl.DataStorage
                     for (int k = 0; k < plateSize.Symbols.Count; k++)
                     {
                         var symbolSize = plateSize.Symbols[k].ToRectangleDalledorPrimitives().Size;
-                        var prcentSymbolSize = CalculatePrcentSize(symbolSize, entry.VehicleImageSize);
+                        var percentSymbolSize = CalculatePercentSize(symbolSize, entry.VehicleImageSize);
 
-                        var widthSize = widthRanges.FirstOrDefault(x => x >= prcentSymbolSize.Width);
-                        var heightSize = heightRanges.FirstOrDefault(x => x >= prcentSymbolSize.Height);
+                        var widthSize = widthRanges.FirstOrDefault(x => x >= percentSymbolSize.Width);
+                        var heightSize = heightRanges.FirstOrDefault(x => x >= percentSymbolSize.Height);
                         if (widthSize > 0 && heightSize > 0)
                         {
-                            FillDistibution(new SizeD(widthSize, heightSize));
+                            FillDistribution(new SizeD(widthSize, heightSize));
                         }
                     }
                 }
@@ -218,7 +218,7 @@ namespace CarControl.DataStorage
         /// <summary>
         /// Width and height are counted independently, so one size adds one to each dictionary.
         /// </summary>
-        private void FillDistibution(SizeD size)
+        private void FillDistribution(SizeD size)
         {
             if (WidthDistribution.TryGetValue(size.Width, out int widthCount))
             {
@@ -306,20 +306,20 @@ namespace CarControl.DataStorage
                 var plateSize = entry.PlateMetadata;
                 PlateCount += 1;
                 Size size = entry.PlateMetadata.ToRectangleDalledorPrimitives().Size;
-                var prcentSize = CalculatePrcentSize(size, entry.VehicleImageSize);
+                var percentSize = CalculatePercentSize(size, entry.VehicleImageSize);
 
-                var widthRange = widthRanges.FirstOrDefault(x => x >= prcentSize.Width);
-                var heightRange = heightRanges.FirstOrDefault(x => x >= prcentSize.Height);
+                var widthRange = widthRanges.FirstOrDefault(x => x >= percentSize.Width);
+                var heightRange = heightRanges.FirstOrDefault(x => x >= percentSize.Height);
                 if (widthRange > 0 && heightRange > 0)
                 {
-                    var prcentSizePlate = new SizeD(widthRange, heightRange);
-                    if (GroupByPlate.TryGetValue(prcentSizePlate, out int count))
+                    var plateBucket = new SizeD(widthRange, heightRange);
+                    if (GroupByPlate.TryGetValue(plateBucket, out int count))
                     {
-                        GroupByPlate[prcentSizePlate] += 1;
+                        GroupByPlate[plateBucket] += 1;
                     }
                     else
                     {
-                        GroupByPlate.Add(prcentSizePlate, 1);
+                        GroupByPlate.Add(plateBucket, 1);
                     }
                 }
 
@@ -327,20 +327,20 @@ namespace CarControl.DataStorage
                 {
                     SymbolsCount += 1;
                     var symbolSize = plateSize.Symbols[k].ToRectangleDalledorPrimitives().Size;
-                    var prcentSymbolSize = CalculatePrcentSize(symbolSize, entry.VehicleImageSize);
+                    var percentSymbolSize = CalculatePercentSize(symbolSize, entry.VehicleImageSize);
 
-                    var widthSize = widthRanges.FirstOrDefault(x => x >= prcentSymbolSize.Width);
-                    var heightSize = heightRanges.FirstOrDefault(x => x >= prcentSymbolSize.Height);
+                    var widthSize = widthRanges.FirstOrDefault(x => x >= percentSymbolSize.Width);
+                    var heightSize = heightRanges.FirstOrDefault(x => x >= percentSymbolSize.Height);
                     if (widthSize > 0 && heightSize > 0)
                     {
-                        var prcentSize1 = new SizeD(widthSize, heightSize);
-                        if (GroupBySymbols.TryGetValue(prcentSize1, out int symbolCount))
+                        var symbolBucket = new SizeD(widthSize, heightSize);
+                        if (GroupBySymbols.TryGetValue(symbolBucket, out int symbolCount))
                         {
-                            GroupBySymbols[prcentSize1] += 1;
+                            GroupBySymbols[symbolBucket] += 1;
                         }
                         else
                         {
-                            GroupBySymbols.Add(prcentSize1, 1);
+                            GroupBySymbols.Add(symbolBucket, 1);
                         }
                     }
                 }
@@ -361,7 +361,7 @@ namespace CarControl.DataStorage
         /// Divides by the image size and rounds to two decimals. For example, 120 by 40 pixels in a
         /// 1200 by 800 image gives 0.1 by 0.05. A zero image dimension produces infinity or NaN.
         /// </summary>
-        private SizeD CalculatePrcentSize(Size size, Size imageSize)
+        private SizeD CalculatePercentSize(Size size, Size imageSize)
         {
             return new SizeD(
                 Math.Round(size.Width * 1d / imageSize.Width, 2),

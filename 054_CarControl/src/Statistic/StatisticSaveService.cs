@@ -27,51 +27,51 @@ namespace CarControl.Statistic
                     {
                         // The first part holds the whole plate text followed by plate-level
                         // estimate and corner coordinates.
-                        var inputText1 = "Plate:";
+                        var plateText = "Plate:";
                         // The second part holds one block per symbol, each ending with "::".
-                        var inputText2 = "";
+                        var symbolsText = "";
 
                         foreach (var symbol in statisticEntry.PlateMetadata.Symbols)
                         {
 
                             // Appending each symbol value builds the plate text, for example
                             // "Plate:AB12".
-                            inputText1 += symbol.Value;
+                            plateText += symbol.Value;
 
-                            inputText2 += "Smb:" + symbol.Value + "; ";
+                            symbolsText += "Smb:" + symbol.Value + "; ";
 
                             // Estimate is printed with four decimals, for example 0.93 becomes
                             // 0.9300; the decimal separator follows the current culture.
-                            inputText2 += string.Format("P:{0:0.0000}; ", symbol.Estimate);
-                            inputText2 += string.Format("X0:{0}; ", symbol.X0);
-                            inputText2 += string.Format("Y0:{0}; ", symbol.Y0);
-                            inputText2 += string.Format("X1:{0}; ", symbol.X1);
-                            inputText2 += string.Format("Y1:{0}; ", symbol.Y1);
-                            inputText2 += string.Format("X2:{0}; ", symbol.X2);
-                            inputText2 += string.Format("Y2:{0}; ", symbol.Y2);
-                            inputText2 += string.Format("X3:{0}; ", symbol.X3);
-                            inputText2 += string.Format("Y3:{0}; ", symbol.Y3);
-                            inputText2 += ":: ";
+                            symbolsText += string.Format("P:{0:0.0000}; ", symbol.Estimate);
+                            symbolsText += string.Format("X0:{0}; ", symbol.X0);
+                            symbolsText += string.Format("Y0:{0}; ", symbol.Y0);
+                            symbolsText += string.Format("X1:{0}; ", symbol.X1);
+                            symbolsText += string.Format("Y1:{0}; ", symbol.Y1);
+                            symbolsText += string.Format("X2:{0}; ", symbol.X2);
+                            symbolsText += string.Format("Y2:{0}; ", symbol.Y2);
+                            symbolsText += string.Format("X3:{0}; ", symbol.X3);
+                            symbolsText += string.Format("Y3:{0}; ", symbol.Y3);
+                            symbolsText += ":: ";
                         }
 
                         // Appended after the loop so the separator follows the complete plate
                         // text.
-                        inputText1 += "; ";
+                        plateText += "; ";
 
-                        inputText1 += string.Format("P:{0:0.0000}; ", statisticEntry.PlateMetadata.Estimate);
-                        inputText1 += string.Format("X0:{0}; ", statisticEntry.PlateMetadata.X0);
-                        inputText1 += string.Format("Y0:{0}; ", statisticEntry.PlateMetadata.Y0);
-                        inputText1 += string.Format("X1:{0}; ", statisticEntry.PlateMetadata.X1);
-                        inputText1 += string.Format("Y1:{0}; ", statisticEntry.PlateMetadata.Y1);
-                        inputText1 += string.Format("X2:{0}; ", statisticEntry.PlateMetadata.X2);
-                        inputText1 += string.Format("Y2:{0}; ", statisticEntry.PlateMetadata.Y2);
-                        inputText1 += string.Format("X3:{0}; ", statisticEntry.PlateMetadata.X3);
-                        inputText1 += string.Format("Y3:{0}; ", statisticEntry.PlateMetadata.Y3);
-                        inputText1 += ":: ";
+                        plateText += string.Format("P:{0:0.0000}; ", statisticEntry.PlateMetadata.Estimate);
+                        plateText += string.Format("X0:{0}; ", statisticEntry.PlateMetadata.X0);
+                        plateText += string.Format("Y0:{0}; ", statisticEntry.PlateMetadata.Y0);
+                        plateText += string.Format("X1:{0}; ", statisticEntry.PlateMetadata.X1);
+                        plateText += string.Format("Y1:{0}; ", statisticEntry.PlateMetadata.Y1);
+                        plateText += string.Format("X2:{0}; ", statisticEntry.PlateMetadata.X2);
+                        plateText += string.Format("Y2:{0}; ", statisticEntry.PlateMetadata.Y2);
+                        plateText += string.Format("X3:{0}; ", statisticEntry.PlateMetadata.X3);
+                        plateText += string.Format("Y3:{0}; ", statisticEntry.PlateMetadata.Y3);
+                        plateText += ":: ";
 
                         // Final line: plate text, plate estimate and corners, then every symbol
                         // block in recognition order.
-                        var inputText = inputText1 + inputText2;
+                        var inputText = plateText + symbolsText;
 
                         sw.WriteLine(inputText);
                     }
@@ -93,42 +93,42 @@ namespace CarControl.Statistic
                 {
                     if (statisticEntry.PlateMetadata.Symbols.Count > 0)
                     {
-                        var inputText1 = "Plate:";
-                        var inputText2 = "";
+                        var plateText = "Plate:";
+                        var symbolsText = "";
 
                         foreach (var symbol in statisticEntry.PlateMetadata.Symbols)
                         {
 
-                            inputText1 += symbol.Value;
+                            plateText += symbol.Value;
 
-                            inputText2 += "Smb:" + symbol.Value + "; ";
+                            symbolsText += "Smb:" + symbol.Value + "; ";
 
-                            inputText2 += string.Format("P:{0:0.0000}; ", symbol.Estimate);
-                            inputText2 += string.Format("X0:{0}; ", symbol.X0);
-                            inputText2 += string.Format("Y0:{0}; ", symbol.Y0);
-                            inputText2 += string.Format("X1:{0}; ", symbol.X1);
-                            inputText2 += string.Format("Y1:{0}; ", symbol.Y1);
-                            inputText2 += string.Format("X2:{0}; ", symbol.X2);
-                            inputText2 += string.Format("Y2:{0}; ", symbol.Y2);
-                            inputText2 += string.Format("X3:{0}; ", symbol.X3);
-                            inputText2 += string.Format("Y3:{0}; ", symbol.Y3);
-                            inputText2 += ":: ";
+                            symbolsText += string.Format("P:{0:0.0000}; ", symbol.Estimate);
+                            symbolsText += string.Format("X0:{0}; ", symbol.X0);
+                            symbolsText += string.Format("Y0:{0}; ", symbol.Y0);
+                            symbolsText += string.Format("X1:{0}; ", symbol.X1);
+                            symbolsText += string.Format("Y1:{0}; ", symbol.Y1);
+                            symbolsText += string.Format("X2:{0}; ", symbol.X2);
+                            symbolsText += string.Format("Y2:{0}; ", symbol.Y2);
+                            symbolsText += string.Format("X3:{0}; ", symbol.X3);
+                            symbolsText += string.Format("Y3:{0}; ", symbol.Y3);
+                            symbolsText += ":: ";
                         }
 
-                        inputText1 += "; ";
+                        plateText += "; ";
                         
-                        inputText1 += string.Format("P:{0:0.0000}; ", statisticEntry.PlateMetadata.Estimate);
-                        inputText1 += string.Format("X0:{0}; ", statisticEntry.PlateMetadata.X0);
-                        inputText1 += string.Format("Y0:{0}; ", statisticEntry.PlateMetadata.Y0);
-                        inputText1 += string.Format("X1:{0}; ", statisticEntry.PlateMetadata.X1);
-                        inputText1 += string.Format("Y1:{0}; ", statisticEntry.PlateMetadata.Y1);
-                        inputText1 += string.Format("X2:{0}; ", statisticEntry.PlateMetadata.X2);
-                        inputText1 += string.Format("Y2:{0}; ", statisticEntry.PlateMetadata.Y2);
-                        inputText1 += string.Format("X3:{0}; ", statisticEntry.PlateMetadata.X3);
-                        inputText1 += string.Format("Y3:{0}; ", statisticEntry.PlateMetadata.Y3);
-                        inputText1 += ":: ";
+                        plateText += string.Format("P:{0:0.0000}; ", statisticEntry.PlateMetadata.Estimate);
+                        plateText += string.Format("X0:{0}; ", statisticEntry.PlateMetadata.X0);
+                        plateText += string.Format("Y0:{0}; ", statisticEntry.PlateMetadata.Y0);
+                        plateText += string.Format("X1:{0}; ", statisticEntry.PlateMetadata.X1);
+                        plateText += string.Format("Y1:{0}; ", statisticEntry.PlateMetadata.Y1);
+                        plateText += string.Format("X2:{0}; ", statisticEntry.PlateMetadata.X2);
+                        plateText += string.Format("Y2:{0}; ", statisticEntry.PlateMetadata.Y2);
+                        plateText += string.Format("X3:{0}; ", statisticEntry.PlateMetadata.X3);
+                        plateText += string.Format("Y3:{0}; ", statisticEntry.PlateMetadata.Y3);
+                        plateText += ":: ";
 
-                        var inputText = inputText1 + inputText2;
+                        var inputText = plateText + symbolsText;
 
                         await sw.WriteLineAsync(inputText).ConfigureAwait(false);
 

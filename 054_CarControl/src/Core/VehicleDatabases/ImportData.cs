@@ -16,7 +16,7 @@ namespace CarControl.Core.VehicleDatabases
             LongPlatesCount      = DefaultLongPlatesCount;
             DuplicatePlatesCount = DefaultDuplicatePlatesCount;
 
-            Percent = DefaultPersent;
+            Percent = DefaultPercent;
 
             _uniquePlates = new List<string>();
         }
@@ -68,7 +68,7 @@ namespace CarControl.Core.VehicleDatabases
         private const int DefaultLongPlatesCount      = 0;
         private const int DefaultDuplicatePlatesCount = 0;
 
-        private const int DefaultPersent = 0;
+        private const int DefaultPercent = 0;
 
         private readonly List<string> _uniquePlates;
     }

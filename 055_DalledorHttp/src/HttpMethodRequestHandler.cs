@@ -646,7 +646,7 @@ namespace Dalledor.Http
 					if (typeof(Task).IsAssignableFrom(Description.MethodInfo.ReturnType))
 					{
 						// context.IsExecutingAsynchronously = true;
-						var setAsynFlagCall = Expression.Assign(PropertyOf<IHttpListenerContext>(context, "IsExecutingAsynchronously"), Expression.Constant(true));
+						var setAsyncFlagCall = Expression.Assign(PropertyOf<IHttpListenerContext>(context, "IsExecutingAsynchronously"), Expression.Constant(true));
 
 						// task.ContinueWith(HandleTaskResult)
 						if (Description.MethodInfo.ReturnType == typeof(Task))
@@ -656,7 +656,7 @@ namespace Dalledor.Http
 							var handleTaskResult = typeof (Task).GetMethod("ContinueWith", new [] {typeof (Action<Task>)});
 							var callContinueMethod = Expression.Call(resultParameter, handleTaskResult, PropertyOf<TaskResultHandler>(handlerCall, "HandleTaskResultAction"));
 
-							body = Expression.Block(typeof(void), new[] { resultParameter }, callMethod, setAsynFlagCall, callContinueMethod);
+							body = Expression.Block(typeof(void), new[] { resultParameter }, callMethod, setAsyncFlagCall, callContinueMethod);
 						}
 						else
 						{
@@ -674,7 +674,7 @@ namespace Dalledor.Http
 							var handleTaskResult = Description.MethodInfo.ReturnType.GetMethod("ContinueWith", new [] {typeof (Action<>).MakeGenericType(Description.MethodInfo.ReturnType)});
 							var callContinueMethod = Expression.Call(resultParameter, handleTaskResult, Expression.Property(handlerCall, taskResultHandlerType.GetProperty("HandleTaskResultAction")));
 
-							body = Expression.Block(typeof(void), new[] { resultParameter }, callMethod, setAsynFlagCall, callContinueMethod);
+							body = Expression.Block(typeof(void), new[] { resultParameter }, callMethod, setAsyncFlagCall, callContinueMethod);
 						}
 					}
 					else
@@ -835,13 +835,13 @@ namespace Dalledor.Http
 	                }
 	                else
 	                {
-						var ematches = task.Exception;
-						if (ematches != null)
+						var taskException = task.Exception;
+						if (taskException != null)
 		                {
 			                // HttpHandlerException?
-			                if (ematches.InnerExceptions.Count == 1)
+			                if (taskException.InnerExceptions.Count == 1)
 			                {
-				                var httpHandlerException = (ematches.InnerExceptions[0] as HttpHandlerException);
+				                var httpHandlerException = (taskException.InnerExceptions[0] as HttpHandlerException);
 				                if (httpHandlerException != null)
 				                {
 					                if (!Context.Response.IsDisposed)
@@ -946,13 +946,13 @@ namespace Dalledor.Http
 			        }
 			        else
 			        {
-				        var ematches = task.Exception;
-				        if (ematches != null)
+				        var taskException = task.Exception;
+				        if (taskException != null)
 				        {
 					        // HttpHandlerException?
-					        if (ematches.InnerExceptions.Count == 1)
+					        if (taskException.InnerExceptions.Count == 1)
 					        {
-						        var httpHandlerException = (ematches.InnerExceptions[0] as HttpHandlerException);
+						        var httpHandlerException = (taskException.InnerExceptions[0] as HttpHandlerException);
 						        if (httpHandlerException != null)
 						        {
 							        if (!Context.Response.IsDisposed)

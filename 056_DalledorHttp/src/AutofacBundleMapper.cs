@@ -19,7 +19,7 @@ namespace Dalledor.Http
         /// Entries without an "order" value sort last; OrderBy is stable, so ties keep registration
         /// order.
         /// </summary>
-        private static string[] ResoveResourceUris<T>(
+        private static string[] ResolveResourceUris<T>(
             IComponentContext c,
             Func<T, string> getUri)
         {
@@ -170,7 +170,7 @@ namespace Dalledor.Http
         {
             this.MapCore(
                 relativeUri: relativeUri,
-                resolveUris: c => ResoveResourceUris<CssEntry>(c, e => e.Uri),
+                resolveUris: c => ResolveResourceUris<CssEntry>(c, e => e.Uri),
                 transform: transform,
                 cacheControl: cacheControl,
                 cacheConfiguration: cacheConfiguration,
@@ -188,7 +188,7 @@ namespace Dalledor.Http
         {
             this.MapCore(
                 relativeUri: relativeUri,
-                resolveUris: c => ResoveResourceUris<ScriptEntry>(c, e => e.Uri),
+                resolveUris: c => ResolveResourceUris<ScriptEntry>(c, e => e.Uri),
                 transform: transform,
                 cacheControl: cacheControl,
                 cacheConfiguration: cacheConfiguration,

@@ -28,14 +28,14 @@ namespace Dalledor.Http.Content
                     statusUpdated = true;
                 }
             }
-            var stauusNotModifiedSet = false;
+            var statusNotModifiedSet = false;
             if (contentMetadata.LastModified.HasValue)
             {
                 var value = request.Headers.Get("If-Modified-Since");
                 if (!string.IsNullOrWhiteSpace(value))
                 {
-                    DateTime unexpectedLastModified;
-                    if (!DateTimeExtensions.TryParseHttpFormat(value, out unexpectedLastModified))
+                    DateTime ifModifiedSince;
+                    if (!DateTimeExtensions.TryParseHttpFormat(value, out ifModifiedSince))
                     {
                         return false;
                     }
@@ -43,14 +43,14 @@ namespace Dalledor.Http.Content
                     // times still allow not modified. Compared as Last-Modified is sent: in UTC,
                     // to the whole second.
                     DateTimeExtensions.TryParseHttpFormat(contentMetadata.LastModified.Value.ToHttpFormat(), out var lastModified);
-                    if (lastModified > unexpectedLastModified)
+                    if (lastModified > ifModifiedSince)
                     {
                         return false;
                     }
-                    stauusNotModifiedSet = true;
+                    statusNotModifiedSet = true;
                 }
             }
-            return statusUpdated || stauusNotModifiedSet;
+            return statusUpdated || statusNotModifiedSet;
         }
     }
 }

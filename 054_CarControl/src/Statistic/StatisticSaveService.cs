@@ -71,9 +71,7 @@ namespace CarControl.Statistic
 
                         // Final line: plate text, plate estimate and corners, then every symbol
                         // block in recognition order.
-                        var inputText = plateText + symbolsText;
-
-                        sw.WriteLine(inputText);
+                        sw.WriteLine(plateText + symbolsText);
                     }
                 }
             }
@@ -128,9 +126,7 @@ namespace CarControl.Statistic
                         plateText += string.Format("Y3:{0}; ", statisticEntry.PlateMetadata.Y3);
                         plateText += ":: ";
 
-                        var inputText = plateText + symbolsText;
-
-                        await sw.WriteLineAsync(inputText).ConfigureAwait(false);
+                        await sw.WriteLineAsync(plateText + symbolsText).ConfigureAwait(false);
 
                     }
                 }

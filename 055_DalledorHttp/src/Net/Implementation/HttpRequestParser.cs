@@ -92,8 +92,7 @@ namespace Dalledor.Http.Net.Implementation
                         else
                         {
                             // invalid line break, leave char 0x0D to append at end of buffer
-                            var segment2 = CutString(ref segment, position + 1, 0);
-                            _builder.Append(segment2);
+                            _builder.Append(CutString(ref segment, position + 1, 0));
                         }                        
                     }
                     else
@@ -106,8 +105,7 @@ namespace Dalledor.Http.Net.Implementation
                 }
                 else
                 {
-                    var segment2 = Encoding.ASCII.GetString(segment.Array, segment.Offset, segment.Count);
-                    _builder.Append(segment2);
+                    _builder.Append(Encoding.ASCII.GetString(segment.Array, segment.Offset, segment.Count));
                     break;
                 }
             }

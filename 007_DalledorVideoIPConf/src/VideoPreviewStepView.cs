@@ -37,13 +37,13 @@ namespace Dalledor.Video.IPConf
         /// </summary>
         static string GetLocalizedString(string stringId, string fallback = null) => Locale.Current.GetString(LocalizationScope + stringId, fallback);
 
-        #region StreamCapturteMethodController
+        #region StreamCaptureMethodController
 
         /// <summary>
         /// Pairs one capture method with its radio button and its own video source. The source is
         /// created once here and lives as long as the view.
         /// </summary>
-        sealed class StreamCapturteMethodController
+        sealed class StreamCaptureMethodController
         {
             IImageMatrix _imageMatrix;
             IPCameraConnectionConfiguration _configuration;
@@ -59,7 +59,7 @@ namespace Dalledor.Video.IPConf
                 ExceptionChanged?.Invoke(this, e);
             }
 
-            public StreamCapturteMethodController(StreamCaptureMethod method, RadioButton selector)
+            public StreamCaptureMethodController(StreamCaptureMethod method, RadioButton selector)
             {
                 Method = method;
                 Selector = selector;
@@ -520,7 +520,7 @@ namespace Dalledor.Video.IPConf
 
         #endregion
 
-        readonly List<StreamCapturteMethodController> _controllers;
+        readonly List<StreamCaptureMethodController> _controllers;
 
         readonly Image _image;
 
@@ -528,7 +528,7 @@ namespace Dalledor.Video.IPConf
 
         readonly FpsCounter _fpsCounter;
 
-        StreamCapturteMethodController _activeController;
+        StreamCaptureMethodController _activeController;
 
         IPCameraConnectionConfiguration _configuration;
 
@@ -552,7 +552,7 @@ namespace Dalledor.Video.IPConf
 
             _fpsCounter = new FpsCounter();
             _notificationService = new BalloonNotificationService();
-            _controllers = new List<StreamCapturteMethodController>();
+            _controllers = new List<StreamCaptureMethodController>();
             _image = new Image
             {
                 Dock = DockStyle.Fill,
@@ -627,7 +627,7 @@ namespace Dalledor.Video.IPConf
 
                     selectorBounds.Y += selectorBounds.Height;
 
-                    var controller = new StreamCapturteMethodController(method, selector);
+                    var controller = new StreamCaptureMethodController(method, selector);
                     // OnCaptureMethodCheckedChanged finds the controller through this tag.
                     selector.Tag = controller;
                     selector.CheckedChanged += OnCaptureMethodCheckedChanged;
@@ -646,7 +646,7 @@ namespace Dalledor.Video.IPConf
             if (!ReferenceEquals(sender, ActiveController))
                 return;
 
-            _exceptionWidget.Exception = ((StreamCapturteMethodController)sender).Exception;
+            _exceptionWidget.Exception = ((StreamCaptureMethodController)sender).Exception;
         }
 
         /// <summary>
@@ -687,7 +687,7 @@ namespace Dalledor.Video.IPConf
 
         ConfigurationContext ConfigurationContext { get; }
 
-        StreamCapturteMethodController ActiveController
+        StreamCaptureMethodController ActiveController
         {
             get { return _activeController; }
             set
@@ -730,7 +730,7 @@ namespace Dalledor.Video.IPConf
             // checked one changes the active controller.
             if (selector.Checked)
             {
-                ActiveController = selector.Tag as StreamCapturteMethodController;
+                ActiveController = selector.Tag as StreamCaptureMethodController;
             }
         }
 

@@ -27,7 +27,7 @@ namespace Dalledor.NeuroNet {
 			if (_manage_pointer) {
 				NeuroLayer* stru = _layer;
 				if (stru != null) {
-					Module1.delete(stru);
+					NeuroNetNative.delete(stru);
 					_layer = null;
 				}
 			}
@@ -37,7 +37,7 @@ namespace Dalledor.NeuroNet {
 			if (_manage_pointer) {
 				NeuroLayer* stru = _layer;
 				if (stru != null) {
-					Module1.delete(stru);
+					NeuroNetNative.delete(stru);
 					_layer = null;
 				}
 			}

@@ -7,7 +7,7 @@ using Dalledor.NeuroNet;
 /// Native entry points for allocation and for constructing layers and networks; callers own the
 /// returned pointers and must release each with the matching free or delete.
 /// </summary>
-internal class Module1
+internal class NeuroNetNative
 {
 	/// <summary>
 	/// Memory from _aligned_malloc must be released with _aligned_free, never with delete or

@@ -15,7 +15,7 @@ namespace Recar2.Algorithms;
 /// </summary>
 public class QPointNetOutputDecoder
 {
-    private readonly float[] _x;
+    private readonly float[] _values;
     private float[] _classes;
     private float[] _coordinates;
 
@@ -32,7 +32,7 @@ public class QPointNetOutputDecoder
 
         // The buffer is sized from the first two dimensions. The first 8 values are corner
         // coordinates and the rest are class scores.
-        _x = new float[dim0 * dim1];
+        _values = new float[dim0 * dim1];
     }
 
     [NotNull]
@@ -41,7 +41,7 @@ public class QPointNetOutputDecoder
     private void CreateManaged()
     {
         var buffer = Output.GetBuffer();
-        Marshal.Copy(buffer, _x, 0, _x.Length);
+        Marshal.Copy(buffer, _values, 0, _values.Length);
     }
 
     public PlateCornersDetectionResult? Decode(Rectangle roi)
@@ -49,23 +49,23 @@ public class QPointNetOutputDecoder
         CreateManaged();
         // Class scores start after the 8 coordinate values and are turned into probabilities by
         // softmax.
-        _classes = new List<float>(_x).GetRange(8, _x.Length - 8).ToArray();
-        _coordinates = new List<float>(_x).GetRange(0, 8).ToArray();
+        _classes = new List<float>(_values).GetRange(8, _values.Length - 8).ToArray();
+        _coordinates = new List<float>(_values).GetRange(0, 8).ToArray();
         BlobExtensions.SoftmaxUnsafe(_classes);
 
         // Coordinates are fractions of the roi and are truncated towards zero. Example: 0.5 with
         // roi X=100, W=200 gives 200.
-        var x1 = roi.X + (int)(_x[0] * roi.Width);
-        var y1 = roi.Y + (int)(_x[1] * roi.Height);
+        var x1 = roi.X + (int)(_values[0] * roi.Width);
+        var y1 = roi.Y + (int)(_values[1] * roi.Height);
 
-        var x2 = roi.X + (int)(_x[2] * roi.Width);
-        var y2 = roi.Y + (int)(_x[3] * roi.Height);
+        var x2 = roi.X + (int)(_values[2] * roi.Width);
+        var y2 = roi.Y + (int)(_values[3] * roi.Height);
 
-        var x3 = roi.X + (int)(_x[4] * roi.Width);
-        var y3 = roi.Y + (int)(_x[5] * roi.Height);
+        var x3 = roi.X + (int)(_values[4] * roi.Width);
+        var y3 = roi.Y + (int)(_values[5] * roi.Height);
 
-        var x4 = roi.X + (int)(_x[6] * roi.Width);
-        var y4 = roi.Y + (int)(_x[7] * roi.Height);
+        var x4 = roi.X + (int)(_values[6] * roi.Width);
+        var y4 = roi.Y + (int)(_values[7] * roi.Height);
 
         // The highest-probability class becomes the stencil type and its probability the
         // confidence. Ties resolve to the first index.

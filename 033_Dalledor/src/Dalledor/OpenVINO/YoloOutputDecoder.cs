@@ -12,7 +12,7 @@ namespace Dalledor.OpenVINO
     public class YoloOutputDecoder
     {
         private readonly BoundingBox[] _boxes;
-        private readonly float[] _x;
+        private readonly float[] _values;
         private readonly int _outBlobC;
         private readonly int _outBlobH;
         private readonly int _outBlobW;
@@ -39,7 +39,7 @@ namespace Dalledor.OpenVINO
             _sideSize   = _outBlobH;
             _mapSize    = _sideSize * _sideSize;
 
-            _x = new float[_outBlobC * _outBlobH * _outBlobW];
+            _values = new float[_outBlobC * _outBlobH * _outBlobW];
             // One slot per grid cell, anchor and class: with 169 cells, 3 anchors and 80 classes
             // that is 40,560 boxes.
             _boxes = new BoundingBox[_mapSize * parameters.Num * parameters.Classes];
@@ -82,7 +82,7 @@ namespace Dalledor.OpenVINO
             for (int c = 0; c < _outBlobC; c++)
                 for (int h = 0; h < _outBlobH; h++)
                     for (int w = 0; w < _outBlobW; w++)
-                        _x[h * _outBlobW * _outBlobC + w * _outBlobC + c] = @in[c * _outBlobW * _outBlobH + h * _outBlobW + w];
+                        _values[h * _outBlobW * _outBlobC + w * _outBlobC + c] = @in[c * _outBlobW * _outBlobH + h * _outBlobW + w];
         }
 
         private void RestoreBoxes(Rectangle roi)
@@ -104,22 +104,22 @@ namespace Dalledor.OpenVINO
                     int scaleIndex = objectIndex + 4;
                     int classesIndex = objectIndex + 5;
 
-                    float confidence = _x[scaleIndex];
+                    float confidence = _values[scaleIndex];
                     // Objectness under 0.5 zeroes every class score of this anchor.
                     if (confidence < 0.5f)
                         confidence = 0;
 
                     // The sigmoid offset stays within the cell; dividing by the grid size gives a
                     // 0..1 position, e.g. cell 6 plus 0.5 over 13 is 0.5.
-                    float x = (w + LogisticActivate(_x[objectIndex + 0])) / _outBlobW;
-                    float y = (h + LogisticActivate(_x[objectIndex + 1])) / _outBlobH;
+                    float x = (w + LogisticActivate(_values[objectIndex + 0])) / _outBlobW;
+                    float y = (h + LogisticActivate(_values[objectIndex + 1])) / _outBlobH;
                     // Anchor pairs are stored as width, height for each anchor n.
-                    float width = (float)System.Math.Exp(_x[objectIndex + 2]) * anchors[2 * n] / _outBlobW;
-                    float height = (float)System.Math.Exp(_x[objectIndex + 3]) * anchors[2 * n + 1] / _outBlobH;
+                    float width = (float)System.Math.Exp(_values[objectIndex + 2]) * anchors[2 * n] / _outBlobW;
+                    float height = (float)System.Math.Exp(_values[objectIndex + 3]) * anchors[2 * n + 1] / _outBlobH;
 
                     for (int i = 0; i < Parameters.Classes; i++)
                     {
-                        float prob = _x[classesIndex + i] * confidence;
+                        float prob = _values[classesIndex + i] * confidence;
                         _boxes[mapIndex * Parameters.Num * Parameters.Classes + n * Parameters.Classes + i] =
                             new BoundingBox(x, y, width, height, i, prob, roi);
                     }

@@ -81,7 +81,7 @@ namespace Dalledor.Protocols
 								var client = _client;
 								_client = null;
 								client?.Dispose();
-								_connectTimer.Change(-1, -1);
+								_connectTimer.Change(Timeout.Infinite, Timeout.Infinite);
 								State = NamedPipeClientState.Disconnected;
 							}
 						}
@@ -121,7 +121,7 @@ namespace Dalledor.Protocols
 					}
 					_client = client;
 					// Retries stop once connected; OnClientDisposed restarts them.
-					_connectTimer.Change(-1, -1);
+					_connectTimer.Change(Timeout.Infinite, Timeout.Infinite);
 					State = NamedPipeClientState.Connected;
 				}
 			}

@@ -9,7 +9,7 @@ namespace Recar2.Algorithms
 
         private MotionDetectionStrategy? _motionDetectionStrategy;
         private OpenVinoVehicleDetectionStrategy? _openVinoVehicleDetectionStrategy;
-        private СombineVehicleDetectionStrategy? _сombineVehicleDetectionStrategy;
+        private CombineVehicleDetectionStrategy? _combineVehicleDetectionStrategy;
 
         public VehicleDetectionStrategyPicker(SharedResources resources)
         {
@@ -25,7 +25,7 @@ namespace Recar2.Algorithms
             return vehicleDetectionStrategy.VehicleDetectionType switch
             {
                 VehicleDetectionType.OpenVinoVehicleDetectionStrategy       => _openVinoVehicleDetectionStrategy ??= new OpenVinoVehicleDetectionStrategy(Resources),
-                VehicleDetectionType.CombineVehicleDetectionStrategy  => _сombineVehicleDetectionStrategy ??= new СombineVehicleDetectionStrategy(Resources),
+                VehicleDetectionType.CombineVehicleDetectionStrategy  => _combineVehicleDetectionStrategy ??= new CombineVehicleDetectionStrategy(Resources),
                 _ => _motionDetectionStrategy ??= new MotionDetectionStrategy(Resources)
             };
         }

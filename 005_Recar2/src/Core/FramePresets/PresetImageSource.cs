@@ -151,7 +151,7 @@ namespace Recar2.Core.FramePresets
         private static readonly ILog Log = LogManager.GetLog(nameof(PresetImageSource<T>));
 
         #region Timer
-        private Timer BrightnessСheckTimer { get; set; }
+        private Timer BrightnessCheckTimer { get; set; }
         #endregion
 
         #region Preset
@@ -161,7 +161,7 @@ namespace Recar2.Core.FramePresets
         #region BrightnessCheck
         private BrightnessCheckService BrightnessCheckService { get; }
 
-        private bool IsBrightnessСheckTimerRunning { get; set; }
+        private bool IsBrightnessCheckTimerRunning { get; set; }
         #endregion
 
         private bool IsVideoSourceStarted { get; set; }
@@ -197,7 +197,7 @@ namespace Recar2.Core.FramePresets
             // controller only through the Parameters setter.
             PresetController = new PresetsController(Parameters.PresetParametersList, Parameters.NumberOfActivePresets);
             BrightnessCheckService = new BrightnessCheckService(imageSource.Images);
-            BrightnessСheckTimer = new Timer(OnBrightnessСheckTimerTick);
+            BrightnessCheckTimer = new Timer(OnBrightnessCheckTimerTick);
 
             VideoSourceMode = PresetVideoSourceMode.All;
 
@@ -258,13 +258,13 @@ namespace Recar2.Core.FramePresets
         {
             // Acts only when the timer state and the requested mode disagree, so repeated
             // parameter sets do not restart the timer or reset the group.
-            if (IsBrightnessСheckTimerRunning != Parameters.IsAutoAdjustment)
+            if (IsBrightnessCheckTimerRunning != Parameters.IsAutoAdjustment)
             {
                 // Auto adjustment that is requested while stopped falls through to the off branch;
                 // OnStarted calls this method again once the source is running.
                 if (Parameters.IsAutoAdjustment && IsVideoSourceStarted)
                 {
-                    SetBrightnessСheckTimerState(BrightnessСheckTimerState.On);
+                    SetBrightnessCheckTimerState(BrightnessCheckTimerState.On);
                     if (VideoSourceMode == PresetVideoSourceMode.All)
                     {
                         VideoSourceMode = PresetVideoSourceMode.Auto;
@@ -284,7 +284,7 @@ namespace Recar2.Core.FramePresets
                 }
 
                 Log.Info("On PresetVideoSource brightness check is off");
-                SetBrightnessСheckTimerState(BrightnessСheckTimerState.Off);
+                SetBrightnessCheckTimerState(BrightnessCheckTimerState.Off);
                 VideoSourceMode = PresetVideoSourceMode.All;
                 // Leaving auto mode returns to group 0, so a later auto start does not reuse a
                 // stale shifted group.
@@ -292,21 +292,21 @@ namespace Recar2.Core.FramePresets
             }
         }
 
-        private void SetBrightnessСheckTimerState(BrightnessСheckTimerState state)
+        private void SetBrightnessCheckTimerState(BrightnessCheckTimerState state)
         {
             switch (state)
             {
-                case BrightnessСheckTimerState.On:
+                case BrightnessCheckTimerState.On:
                     // The first check comes one full interval after switching on, then repeats at
                     // that interval.
-                    BrightnessСheckTimer.Change(Parameters.AutoAdjustmentInterval, Parameters.AutoAdjustmentInterval);
-                    IsBrightnessСheckTimerRunning = true;
+                    BrightnessCheckTimer.Change(Parameters.AutoAdjustmentInterval, Parameters.AutoAdjustmentInterval);
+                    IsBrightnessCheckTimerRunning = true;
                     break;
-                case BrightnessСheckTimerState.Off:
+                case BrightnessCheckTimerState.Off:
                     // The timer object is kept and only disarmed, so it can be switched on again
                     // without being recreated.
-                    BrightnessСheckTimer.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
-                    IsBrightnessСheckTimerRunning = false;
+                    BrightnessCheckTimer.Change(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+                    IsBrightnessCheckTimerRunning = false;
                     break;
             }
         }
@@ -315,7 +315,7 @@ namespace Recar2.Core.FramePresets
         /// Async void timer callback: exceptions are not observed by the timer, and a slow
         /// measurement can overlap the next tick.
         /// </summary>
-        private async void OnBrightnessСheckTimerTick(object state)
+        private async void OnBrightnessCheckTimerTick(object state)
         {
             // Samples one full cycle of the current presets, so every preset contributes to the
             // average.
@@ -525,12 +525,12 @@ namespace Recar2.Core.FramePresets
         protected virtual void OnStopped()
         {
             IsVideoSourceStarted = false;
-            SetBrightnessСheckTimerState(BrightnessСheckTimerState.Off);
+            SetBrightnessCheckTimerState(BrightnessCheckTimerState.Off);
         }
         #endregion
 
         #region Enam
-        private enum BrightnessСheckTimerState { On, Off }
+        private enum BrightnessCheckTimerState { On, Off }
 
         private enum PresetVideoSourceMode { Auto, All, Init }
         #endregion
@@ -543,7 +543,7 @@ namespace Recar2.Core.FramePresets
         {
             if (!IsDisposed)
             {
-                BrightnessСheckTimer.Dispose();
+                BrightnessCheckTimer.Dispose();
                 // Stops frames before the allocator they are published with is released.
                 _imagesSubscription.Dispose();
                 _imageDataAllocator.Dispose();

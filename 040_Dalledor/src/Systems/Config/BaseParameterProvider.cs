@@ -486,7 +486,7 @@ namespace Dalledor.Systems.Config
         //Each section has it's own parameter collection each parameter has a name and a value of a specified type. 
         //There are such sections that can have an unspecified number of unique parameter. We can use merge function
         //to merge two such parametes (for more detail look at Merge(IParameterProvider, MergeFlags) method.
-        internal virtual void MergeСore(IEnumerable<Parameter> source, MergeFlags flags)
+        internal virtual void MergeCore(IEnumerable<Parameter> source, MergeFlags flags)
         {
             Verify.Argument.IsNotNull(source, "source");
             if (_autoUpdateConfiguration)
@@ -577,9 +577,9 @@ namespace Dalledor.Systems.Config
         public void Merge(IParameterProvider source, MergeFlags flags)
         {
             Verify.State.IsFalse(ReadOnly, "Configuration is read-only.");
-            // The read-only check is made here, because MergeСore itself skips it so that Reload
+            // The read-only check is made here, because MergeCore itself skips it so that Reload
             // can use it.
-            MergeСore(source, (flags));
+            MergeCore(source, (flags));
         }
 
         /// <summary>

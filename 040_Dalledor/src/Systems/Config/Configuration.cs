@@ -311,7 +311,7 @@ namespace Dalledor.Systems.Config
                 }
                 // Parameters are merged with the same flags, so one flag set controls both
                 // sections and parameters.
-                configSection.MergeСore(section, flags);
+                configSection.MergeCore(section, flags);
             }
         }
         #endregion

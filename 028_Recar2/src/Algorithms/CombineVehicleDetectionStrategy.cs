@@ -3,13 +3,13 @@ using Dalledor.Diagnostics.Logs;
 
 namespace Recar2.Algorithms
 {
-    internal sealed class СombineVehicleDetectionStrategy : IVehicleDetectionStrategy
+    internal sealed class CombineVehicleDetectionStrategy : IVehicleDetectionStrategy
     {
         private static readonly ILog Log = LogManager.GetCurrentClassLog();
 
         private SharedResources SharedResources { get; }
 
-        internal СombineVehicleDetectionStrategy(SharedResources sharedResources)
+        internal CombineVehicleDetectionStrategy(SharedResources sharedResources)
         {
             Dalledor.Verify.Argument.IsNotNull(sharedResources, nameof(sharedResources));
 

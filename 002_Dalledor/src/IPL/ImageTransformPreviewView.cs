@@ -61,7 +61,7 @@ namespace Dalledor.IPL
       if (context.PreviewImageSources != null)
       {
         this._previewSources = new System.Collections.Generic.Dictionary<TabHeaderWidget, IPreviewImageSource>();
-        foreach (IPreviewImageSource previewImageSource in (System.Collections.Generic.IEnumerable<IPreviewImageSource>) context.PreviewImageSources)
+        foreach (IPreviewImageSource previewImageSource in context.PreviewImageSources)
         {
           // Null entries are skipped, so the tab count can be lower than the list count.
           if (previewImageSource != null)

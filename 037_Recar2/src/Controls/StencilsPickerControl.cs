@@ -101,16 +101,16 @@ namespace Recar2.Controls
                         if (stencil.Id == stencilId)
                         {
                             // Records whether the model is already in the country list.
-                            bool flag = false;
+                            bool modelListed = false;
                             for (int i = 0; i < _cbxModel.Items.Count; i++)
                             {
                                 if (((ModelInfoItem)_cbxModel.Items[i]).ModelInfo == model)
                                 {
                                     _cbxModel.SelectedIndex = i;
-                                    flag = true;
+                                    modelListed = true;
                                 }
                             }
-                            if (!flag)
+                            if (!modelListed)
                             {
                                 _cbxModel.Items.Add(new ModelInfoItem(model));
                                 _cbxModel.SelectedIndex = _cbxModel.Items.Count - 1;

@@ -798,29 +798,29 @@ namespace Dalledor.Imaging
                     // limited-range luma. 16531, 6660, 3203 and 13074 match ≈2.018, 0.813, 0.391
                     // and 1.596. The sum is shifted right by 13 and then clamped. For example,
                     // Y=235, U=V=128 gives 219*9535 >> 13 = 254.
-                    Y = ((*sourceRow++) - 16) * 9535;
+                    Y = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
                     V = (*sourceRow++) - 128;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
                     // The result can land outside 0..255 for out-of-gamut YUV, so each channel is
                     // clamped instead of cast, which would wrap. The write order B, G, R gives
                     // BGR24 byte order.
-                    int temp = (Y + B) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + G) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
@@ -868,24 +868,16 @@ namespace Dalledor.Imaging
                 // process the row
                 while (sourceRow != sourceEndRow)
                 {
-                    Y = ((*sourceRow) - 16) * 9535; sourceRow++;
+                    Y = ((*sourceRow) - 16) * YUVToRGB.YMultiplier; sourceRow++;
                     U = (*sourceRow) - 128; sourceRow++;
-                    int Y2 = ((*sourceRow) - 16) * 9535; sourceRow++;
+                    int Y2 = ((*sourceRow) - 16) * YUVToRGB.YMultiplier; sourceRow++;
                     V = (*sourceRow) - 128; sourceRow++;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
-                    int temp = (Y + B) >> 13;
-
-                    if (temp > 255) *targetRow = 255;
-                    else if (temp < 0) *targetRow = 0;
-                    else *targetRow = (byte)temp;
-
-                    targetRow++;
-
-                    temp = (Y + G) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
@@ -893,7 +885,7 @@ namespace Dalledor.Imaging
 
                     targetRow++;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
@@ -901,7 +893,7 @@ namespace Dalledor.Imaging
 
                     targetRow++;
 
-                    temp = (Y2 + B) >> 13;
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
@@ -909,7 +901,7 @@ namespace Dalledor.Imaging
 
                     targetRow++;
 
-                    temp = (Y2 + G) >> 13;
+                    temp = (Y2 + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
@@ -917,7 +909,15 @@ namespace Dalledor.Imaging
 
                     targetRow++;
 
-                    temp = (Y2 + R) >> 13;
+                    temp = (Y2 + G) >> YUVToRGB.RShiftAmount;
+
+                    if (temp > 255) *targetRow = 255;
+                    else if (temp < 0) *targetRow = 0;
+                    else *targetRow = (byte)temp;
+
+                    targetRow++;
+
+                    temp = (Y2 + R) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
@@ -930,30 +930,30 @@ namespace Dalledor.Imaging
                 if (processingMod != 0)
                 {
                     //process the mod
-                    Y = ((*sourceRow) - 16) * 9535;
+                    Y = ((*sourceRow) - 16) * YUVToRGB.YMultiplier;
                     // The odd last pixel takes its chroma from the same 4-byte group (U at +1, V
                     // at +3), so the source row must still hold that whole group even though only
                     // one pixel is written.
                     U = sourceRow[1] - 128;
                     V = sourceRow[3] - 128;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
-                    int temp = (Y + B) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
                     else *targetRow = (byte)temp;
                     targetRow++;
 
-                    temp = (Y + G) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
                     else *targetRow = (byte)temp;
                     targetRow++;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow = 255;
                     else if (temp < 0) *targetRow = 0;
                     else *targetRow = (byte)temp;
@@ -1003,42 +1003,42 @@ namespace Dalledor.Imaging
                 while (sourceRow != sourceEndRow)
                 {
                     U = (*sourceRow++) - 128;
-                    Y = ((*sourceRow++) - 16) * 9535;
+                    Y = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
                     V = (*sourceRow++) - 128;
 
-                    int Y2 = ((*sourceRow++) - 16) * 9535;
+                    int Y2 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
-                    int temp = (Y + B) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + G) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y2 + B) >> 13;
+                    temp = (Y2 + B) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y2 + G) >> 13;
+                    temp = (Y2 + G) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y2 + R) >> 13;
+                    temp = (Y2 + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
@@ -1050,24 +1050,24 @@ namespace Dalledor.Imaging
                 {
                     //process the mod
                     U = (*sourceRow++) - 128;
-                    Y = ((*sourceRow++) - 16) * 9535;
+                    Y = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
                     V = (*sourceRow++) - 128;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
-                    int temp = (Y + B) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + G) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
@@ -1121,78 +1121,78 @@ namespace Dalledor.Imaging
                 while (sourceRow != sourceEndRow)
                 {
                     U = (*sourceRow++) - 128;
-                    Y = ((*sourceRow++) - 16) * 9535;
-                    int Y1 = ((*sourceRow++) - 16) * 9535;
+                    Y = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
+                    int Y1 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
                     V = (*sourceRow++) - 128;
 
-                    int Y2 = ((*sourceRow++) - 16) * 9535;
-                    int Y3 = ((*sourceRow++) - 16) * 9535;
+                    int Y2 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
+                    int Y3 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
-                    int temp = (Y + B) >> 13;
-
-                    if (temp > 255) *targetRow++ = 255;
-                    else if (temp < 0) *targetRow++ = 0;
-                    else *targetRow++ = (byte)temp;
-
-                    temp = (Y + G) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y1 + B) >> 13;
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y1 + G) >> 13;
+                    temp = (Y1 + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y1 + R) >> 13;
+                    temp = (Y1 + G) >> YUVToRGB.RShiftAmount;
+
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y2 + B) >> 13;
+                    temp = (Y1 + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y2 + G) >> 13;
+                    temp = (Y2 + B) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y2 + R) >> 13;
+                    temp = (Y2 + G) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y3 + B) >> 13;
+                    temp = (Y2 + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y3 + G) >> 13;
+                    temp = (Y3 + B) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y3 + R) >> 13;
+                    temp = (Y3 + G) >> YUVToRGB.RShiftAmount;
+                    if (temp > 255) *targetRow++ = 255;
+                    else if (temp < 0) *targetRow++ = 0;
+                    else *targetRow++ = (byte)temp;
+
+                    temp = (Y3 + R) >> YUVToRGB.RShiftAmount;
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
@@ -1203,30 +1203,30 @@ namespace Dalledor.Imaging
                 {
                     //process the mod
                     U = (*sourceRow++) - 128;
-                    Y = ((*sourceRow++) - 16) * 9535;
-                    int Y1 = ((*sourceRow++) - 16) * 9535;
+                    Y = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
+                    int Y1 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
                     V = (*sourceRow++) - 128;
 
-                    int Y2 = ((*sourceRow++) - 16) * 9535;
-                    int Y3 = ((*sourceRow++) - 16) * 9535;
+                    int Y2 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
+                    int Y3 = ((*sourceRow++) - 16) * YUVToRGB.YMultiplier;
 
-                    B = 16531 * U;
-                    G = -6660 * V - 3203 * U;
-                    R = 13074 * V;
+                    B = YUVToRGB.BUMultiplier * U;
+                    G = YUVToRGB.GVMultiplier * V + YUVToRGB.GUMultiplier * U;
+                    R = YUVToRGB.RVMultiplier * V;
 
-                    int temp = (Y + B) >> 13;
-
-                    if (temp > 255) *targetRow++ = 255;
-                    else if (temp < 0) *targetRow++ = 0;
-                    else *targetRow++ = (byte)temp;
-
-                    temp = (Y + G) >> 13;
+                    int temp = (Y + B) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
                     else *targetRow++ = (byte)temp;
 
-                    temp = (Y + R) >> 13;
+                    temp = (Y + G) >> YUVToRGB.RShiftAmount;
+
+                    if (temp > 255) *targetRow++ = 255;
+                    else if (temp < 0) *targetRow++ = 0;
+                    else *targetRow++ = (byte)temp;
+
+                    temp = (Y + R) >> YUVToRGB.RShiftAmount;
 
                     if (temp > 255) *targetRow++ = 255;
                     else if (temp < 0) *targetRow++ = 0;
@@ -1237,36 +1237,36 @@ namespace Dalledor.Imaging
                     // pixels are written, so the target row never gets more than width pixels.
                     if (processingMod > 1)
                     {
-                        temp = (Y1 + B) >> 13;
+                        temp = (Y1 + B) >> YUVToRGB.RShiftAmount;
 
                         if (temp > 255) *targetRow++ = 255;
                         else if (temp < 0) *targetRow++ = 0;
                         else *targetRow++ = (byte)temp;
 
-                        temp = (Y1 + G) >> 13;
+                        temp = (Y1 + G) >> YUVToRGB.RShiftAmount;
 
                         if (temp > 255) *targetRow++ = 255;
                         else if (temp < 0) *targetRow++ = 0;
                         else *targetRow++ = (byte)temp;
 
-                        temp = (Y1 + R) >> 13;
+                        temp = (Y1 + R) >> YUVToRGB.RShiftAmount;
                         if (temp > 255) *targetRow++ = 255;
                         else if (temp < 0) *targetRow++ = 0;
                         else *targetRow++ = (byte)temp;
 
                         if (processingMod == 3)
                         {
-                            temp = (Y2 + B) >> 13;
+                            temp = (Y2 + B) >> YUVToRGB.RShiftAmount;
                             if (temp > 255) *targetRow++ = 255;
                             else if (temp < 0) *targetRow++ = 0;
                             else *targetRow++ = (byte)temp;
 
-                            temp = (Y2 + G) >> 13;
+                            temp = (Y2 + G) >> YUVToRGB.RShiftAmount;
                             if (temp > 255) *targetRow++ = 255;
                             else if (temp < 0) *targetRow++ = 0;
                             else *targetRow++ = (byte)temp;
 
-                            temp = (Y2 + R) >> 13;
+                            temp = (Y2 + R) >> YUVToRGB.RShiftAmount;
                             if (temp > 255) *targetRow++ = 255;
                             else if (temp < 0) *targetRow++ = 0;
                             else *targetRow++ = (byte)temp;

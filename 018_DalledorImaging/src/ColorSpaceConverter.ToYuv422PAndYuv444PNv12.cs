@@ -153,11 +153,11 @@ namespace Dalledor.Imaging
 					// clamps. For U = V = 128, all chroma terms are 0, so only the luma term
 					// contributes.
 					int cU = *uData - 128, cV = *vData - 128;
-					int vr = 13074 * cV, ug = -6660 * cV - 3203 * cU, vg = 16531 * cU;
+					int vr = YUVToRGB.RVMultiplier * cV, ug = YUVToRGB.GVMultiplier * cV + YUVToRGB.GUMultiplier * cU, vg = YUVToRGB.BUMultiplier * cU;
 
 					// Y is offset by 16 before scaling, so Y = 16 gives a luma term of 0, and Y =
 					// 235 gives (235 - 16) * 9535 = 2088165.
-					YUVToRGB.WriteBGRx1(rgbLine, (*yLine - 16) * 9535, vr, ug, vg);
+					YUVToRGB.WriteBGRx1(rgbLine, (*yLine - 16) * YUVToRGB.YMultiplier, vr, ug, vg);
 				}
 			}
 		}
@@ -178,9 +178,9 @@ namespace Dalledor.Imaging
 				for (; yLine != yDataEndX; ++yLine, ++uData, ++vData, rgbLine += 4)
 				{
 					int cU = *uData - 128, cV = *vData - 128;
-					int vr = 13074 * cV, ug = -6660 * cV - 3203 * cU, vg = 16531 * cU;
+					int vr = YUVToRGB.RVMultiplier * cV, ug = YUVToRGB.GVMultiplier * cV + YUVToRGB.GUMultiplier * cU, vg = YUVToRGB.BUMultiplier * cU;
 
-					YUVToRGB.WriteBGRXx1(rgbLine, (*yLine - 16) * 9535, vr, ug, vg);
+					YUVToRGB.WriteBGRXx1(rgbLine, (*yLine - 16) * YUVToRGB.YMultiplier, vr, ug, vg);
 				}
 			}
 		}
@@ -304,14 +304,14 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yLine - 16) * 9535,
-					    y1 = (yLine[1] - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yLine - 16) * YUVToRGB.YMultiplier,
+					    y1 = (yLine[1] - 16) * YUVToRGB.YMultiplier;
 
 					YUVToRGB.WriteBGRx2(rgbLine, y0, y1, vr, ug, vg);
 
-					y0 = (*yLineNext - 16) * 9535;
-					y1 = (yLineNext[1] - 16) * 9535;
+					y0 = (*yLineNext - 16) * YUVToRGB.YMultiplier;
+					y1 = (yLineNext[1] - 16) * YUVToRGB.YMultiplier;
 
 					YUVToRGB.WriteBGRx2(rgbLineNext, y0, y1, vr, ug, vg);
 				}
@@ -322,9 +322,9 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yLine - 16) * 9535,
-					    y1 = (*yLineNext - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yLine - 16) * YUVToRGB.YMultiplier,
+					    y1 = (*yLineNext - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRx1(rgbLine, y0, vr, ug, vg);
 					YUVToRGB.WriteBGRx1(rgbLineNext, y1, vr, ug, vg);
@@ -344,9 +344,9 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yData - 16) * 9535, 
-					    y1 = (yData[1] - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yData - 16) * YUVToRGB.YMultiplier, 
+					    y1 = (yData[1] - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRx2(rgbLineEnd, y0, y1, vr, ug, vg);
 				}
@@ -355,8 +355,8 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yData - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yData - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRx1(rgbLineEnd, y0, vr, ug, vg);
 				}
@@ -392,14 +392,14 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yLine - 16) * 9535,
-					    y1 = (yLine[1] - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yLine - 16) * YUVToRGB.YMultiplier,
+					    y1 = (yLine[1] - 16) * YUVToRGB.YMultiplier;
 
 					YUVToRGB.WriteBGRXx2(rgbLine, y0, y1, vr, ug, vg);
 
-					y0 = (*yLineNext - 16) * 9535;
-					y1 = (yLineNext[1] - 16) * 9535;
+					y0 = (*yLineNext - 16) * YUVToRGB.YMultiplier;
+					y1 = (yLineNext[1] - 16) * YUVToRGB.YMultiplier;
 
 					YUVToRGB.WriteBGRXx2(rgbLineNext, y0, y1, vr, ug, vg);
 				}
@@ -408,9 +408,9 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yLine - 16) * 9535,
-					    y1 = (*yLineNext - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yLine - 16) * YUVToRGB.YMultiplier,
+					    y1 = (*yLineNext - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRXx1(rgbLine, y0, vr, ug, vg);
 					YUVToRGB.WriteBGRXx1(rgbLineNext, y1, vr, ug, vg);
@@ -428,9 +428,9 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yData - 16) * 9535, 
-					    y1 = (yData[1] - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yData - 16) * YUVToRGB.YMultiplier, 
+					    y1 = (yData[1] - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRXx2(rgbLineEnd, y0, y1, vr, ug, vg);
 				}
@@ -439,8 +439,8 @@ namespace Dalledor.Imaging
 				{
 					int u = *uData - 128, v = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yData - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yData - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRXx1(rgbLineEnd, y0, vr, ug, vg);
 				}
@@ -721,14 +721,14 @@ namespace Dalledor.Imaging
 
 					// In NV21 the first byte of each pair is V and the second is U; vr is the red
 					// term from V and vg the blue term from U.
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yLine - 16) * 9535,
-					    y1 = (yLine[1] - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yLine - 16) * YUVToRGB.YMultiplier,
+					    y1 = (yLine[1] - 16) * YUVToRGB.YMultiplier;
 
 					YUVToRGB.WriteBGRx2(rgbLine, y0, y1, vr, ug, vg);
 
-					y0 = (*yLineNext - 16) * 9535;
-					y1 = (yLineNext[1] - 16) * 9535;
+					y0 = (*yLineNext - 16) * YUVToRGB.YMultiplier;
+					y1 = (yLineNext[1] - 16) * YUVToRGB.YMultiplier;
 
 					YUVToRGB.WriteBGRx2(rgbLineNext, y0, y1, vr, ug, vg);
 				}
@@ -737,9 +737,9 @@ namespace Dalledor.Imaging
 				{
 					int v = *uData - 128, u = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yLine - 16) * 9535,
-					    y1 = (*yLineNext - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yLine - 16) * YUVToRGB.YMultiplier,
+					    y1 = (*yLineNext - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRx1(rgbLine, y0, vr, ug, vg);
 					YUVToRGB.WriteBGRx1(rgbLineNext, y1, vr, ug, vg);
@@ -757,9 +757,9 @@ namespace Dalledor.Imaging
 				{
 					int v = *uData - 128, u = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yData - 16) * 9535, 
-					    y1 = (yData[1] - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yData - 16) * YUVToRGB.YMultiplier, 
+					    y1 = (yData[1] - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRx2(rgbLineEnd, y0, y1, vr, ug, vg);
 				}
@@ -768,8 +768,8 @@ namespace Dalledor.Imaging
 				{
 					int v = *uData - 128, u = uData[1] - 128;
 
-					int vr = 13074 * v, ug = -6660 * v - 3203 * u, vg = 16531 * u;
-					int y0 = (*yData - 16) * 9535;
+					int vr = YUVToRGB.RVMultiplier * v, ug = YUVToRGB.GVMultiplier * v + YUVToRGB.GUMultiplier * u, vg = YUVToRGB.BUMultiplier * u;
+					int y0 = (*yData - 16) * YUVToRGB.YMultiplier;
 					
 					YUVToRGB.WriteBGRx1(rgbLineEnd, y0, vr, ug, vg);
 				}

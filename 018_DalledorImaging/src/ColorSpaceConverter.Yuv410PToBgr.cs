@@ -129,14 +129,14 @@ namespace Dalledor.Imaging
                     // Byte 0 of each pixel receives luma plus chromaB, byte 1 receives chromaG,
                     // and byte 2 receives chromaR. This matches the order used in the
                     // leftover-column code below.
-                    int chromaR = 13074 * vValue;
-                    int chromaG = -6660 * vValue + -3203 * uValue;
-                    int chromaB = 16531 * uValue;
+                    int chromaR = YUVToRGB.RVMultiplier * vValue;
+                    int chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue;
+                    int chromaB = YUVToRGB.BUMultiplier * uValue;
 
-                    YUVToRGB.WriteBGRx4(xdst , (*xysrc - 16) * 9535, (xysrc[1] - 16) * 9535, (xysrc[2] - 16) * 9535, (xysrc[3] - 16) * 9535, chromaR, chromaG, chromaB);
-                    YUVToRGB.WriteBGRx4(xdstRow1, (*xysrcRow1 - 16) * 9535, (xysrcRow1[1] - 16) * 9535, (xysrcRow1[2] - 16) * 9535, (xysrcRow1[3] - 16) * 9535, chromaR, chromaG, chromaB);
-                    YUVToRGB.WriteBGRx4(xdstRow2, (*xysrcRow2 - 16) * 9535, (xysrcRow2[1] - 16) * 9535, (xysrcRow2[2] - 16) * 9535, (xysrcRow2[3] - 16) * 9535, chromaR, chromaG, chromaB);
-                    YUVToRGB.WriteBGRx4(xdstRow3, (*xysrcRow3 - 16) * 9535, (xysrcRow3[1] - 16) * 9535, (xysrcRow3[2] - 16) * 9535, (xysrcRow3[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRx4(xdst , (*xysrc - 16) * YUVToRGB.YMultiplier, (xysrc[1] - 16) * YUVToRGB.YMultiplier, (xysrc[2] - 16) * YUVToRGB.YMultiplier, (xysrc[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRx4(xdstRow1, (*xysrcRow1 - 16) * YUVToRGB.YMultiplier, (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRx4(xdstRow2, (*xysrcRow2 - 16) * YUVToRGB.YMultiplier, (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRx4(xdstRow3, (*xysrcRow3 - 16) * YUVToRGB.YMultiplier, (xysrcRow3[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow3[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow3[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
 
                     xysrc += 4;
                     xysrcRow1 += 4;
@@ -162,87 +162,87 @@ namespace Dalledor.Imaging
                         uValue = *usrc - 128,
                         vValue = *vsrc - 128,
 
-                        chromaR = 13074 * vValue,
-                        chromaG = -6660 * vValue + -3203 * uValue,
-                        chromaB = 16531 * uValue;
+                        chromaR = YUVToRGB.RVMultiplier * vValue,
+                        chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue,
+                        chromaB = YUVToRGB.BUMultiplier * uValue;
 
                     int xThis;
 
-                    xThis = (*xysrc - 16) * 9535;
+                    xThis = (*xysrc - 16) * YUVToRGB.YMultiplier;
 
-                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                    xThis = (*xysrcRow1 - 16) * 9535;
+                    xThis = (*xysrcRow1 - 16) * YUVToRGB.YMultiplier;
 
-                    *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                    xThis = (*xysrcRow2 - 16) * 9535;
+                    xThis = (*xysrcRow2 - 16) * YUVToRGB.YMultiplier;
 
-                    *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                    xThis = (*xysrcRow3 - 16) * 9535;
+                    xThis = (*xysrcRow3 - 16) * YUVToRGB.YMultiplier;
 
-                    *xdstRow3 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdstRow3[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdstRow3[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdstRow3 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdstRow3[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdstRow3[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                     if (remainingColumns > 1)
                     {
-                        xThis = (xysrc[1] - 16) * 9535;
+                        xThis = (xysrc[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdst[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdst[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                        xThis = (xysrcRow1[1] - 16) * 9535;
+                        xThis = (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdstRow1[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdstRow1[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                        xThis = (xysrcRow2[1] - 16) * 9535;
+                        xThis = (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdstRow2[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdstRow2[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                        xThis = (xysrcRow3[1] - 16) * 9535;
+                        xThis = (xysrcRow3[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdstRow3[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow3[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow3[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdstRow3[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow3[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow3[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                         if (remainingColumns > 2)
                         {
-                            xThis = (xysrc[2] - 16) * 9535;
+                            xThis = (xysrc[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdst[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdst[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                            xThis = (xysrcRow1[2] - 16) * 9535;
+                            xThis = (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow1[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                            xThis = (xysrcRow2[2] - 16) * 9535;
+                            xThis = (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow2[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
-                            xThis = (xysrcRow3[2] - 16) * 9535;
+                            xThis = (xysrcRow3[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow3[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow3[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow3[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow3[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow3[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow3[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         }
                     }
                 }
@@ -290,19 +290,19 @@ namespace Dalledor.Imaging
                         uValue = *xusrc - 128,
                         vValue = *xvsrc - 128,
 
-                        chromaR = 13074 * vValue,
-                        chromaG = -6660 * vValue + -3203 * uValue,
-                        chromaB = 16531 * uValue;
+                        chromaR = YUVToRGB.RVMultiplier * vValue,
+                        chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue,
+                        chromaB = YUVToRGB.BUMultiplier * uValue;
 
-                    YUVToRGB.WriteBGRx4(xdst, (*xysrc - 16) * 9535, (xysrc[1] - 16) * 9535, (xysrc[2] - 16) * 9535, (xysrc[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRx4(xdst, (*xysrc - 16) * YUVToRGB.YMultiplier, (xysrc[1] - 16) * YUVToRGB.YMultiplier, (xysrc[2] - 16) * YUVToRGB.YMultiplier, (xysrc[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
 
                     if (remainingRows > 1)
                     {
-                        YUVToRGB.WriteBGRx4(xdstRow1, (*xysrcRow1 - 16) * 9535, (xysrcRow1[1] - 16) * 9535, (xysrcRow1[2] - 16) * 9535, (xysrcRow1[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                        YUVToRGB.WriteBGRx4(xdstRow1, (*xysrcRow1 - 16) * YUVToRGB.YMultiplier, (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
 
                         if (remainingRows > 2)
                         {
-                            YUVToRGB.WriteBGRx4(xdstRow2, (*xysrcRow2 - 16) * 9535, (xysrcRow2[1] - 16) * 9535, (xysrcRow2[2] - 16) * 9535, (xysrcRow2[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                            YUVToRGB.WriteBGRx4(xdstRow2, (*xysrcRow2 - 16) * YUVToRGB.YMultiplier, (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
                         }
                     }
 
@@ -327,33 +327,33 @@ namespace Dalledor.Imaging
                         uValue = *xusrc - 128,
                         vValue = *xvsrc - 128,
 
-                        chromaR = 13074 * vValue,
-                        chromaG = -6660 * vValue + -3203 * uValue,
-                        chromaB = 16531 * uValue;
+                        chromaR = YUVToRGB.RVMultiplier * vValue,
+                        chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue,
+                        chromaB = YUVToRGB.BUMultiplier * uValue;
 
                     int xThis;
 
-                    xThis = (*xysrc - 16) * 9535;
+                    xThis = (*xysrc - 16) * YUVToRGB.YMultiplier;
 
-                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                     if (remainingRows > 1)
                     {
-                        xThis = (*xysrcRow1 - 16) * 9535;
+                        xThis = (*xysrcRow1 - 16) * YUVToRGB.YMultiplier;
 
-                        *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                         if (remainingRows > 2)
                         {
-                            xThis = (*xysrcRow2 - 16) * 9535;
+                            xThis = (*xysrcRow2 - 16) * YUVToRGB.YMultiplier;
 
-                            *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         }
                     }
 
@@ -361,53 +361,53 @@ namespace Dalledor.Imaging
                     // existing row before column 2 is started.
                     if (remainingColumns > 1)
                     {
-                        xThis = (xysrc[1] - 16) * 9535;
+                        xThis = (xysrc[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdst[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdst[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                         if (remainingRows > 1)
                         {
-                            xThis = (xysrcRow1[1] - 16) * 9535;
+                            xThis = (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow1[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow1[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                             if (remainingRows > 2)
                             {
-                                xThis = (xysrcRow2[1] - 16) * 9535;
+                                xThis = (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier;
 
-                                xdstRow2[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                                xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                                xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                                xdstRow2[3] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                                xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                                xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             }
                         }
 
                         if (remainingColumns > 2)
                         {
-                            xThis = (xysrc[2] - 16) * 9535;
+                            xThis = (xysrc[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdst[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdst[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                             if (remainingRows > 1)
                             {
-                                xThis = (xysrcRow1[2] - 16) * 9535;
+                                xThis = (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier;
 
-                                xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                                xdstRow1[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                                xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                                xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                                xdstRow1[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                                xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
 
                                 if (remainingRows > 2)
                                 {
-                                    xThis = (xysrcRow2[2] - 16) * 9535;
+                                    xThis = (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier;
 
-                                    xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                                    xdstRow2[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                                    xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                                    xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                                    xdstRow2[7] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                                    xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                                 }
                             }
                         }
@@ -467,14 +467,14 @@ namespace Dalledor.Imaging
                     int uValue = *usrc - 128;
                     int vValue = *vsrc - 128;
 
-                    int chromaR = 13074 * vValue;
-                    int chromaG = -6660 * vValue + -3203 * uValue;
-                    int chromaB = 16531 * uValue;
+                    int chromaR = YUVToRGB.RVMultiplier * vValue;
+                    int chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue;
+                    int chromaB = YUVToRGB.BUMultiplier * uValue;
 
-                    YUVToRGB.WriteBGRXx4(xdst, (*xysrc - 16) * 9535, (xysrc[1] - 16) * 9535, (xysrc[2] - 16) * 9535, (xysrc[3] - 16) * 9535, chromaR, chromaG, chromaB);
-                    YUVToRGB.WriteBGRXx4(xdstRow1, (*xysrcRow1 - 16) * 9535, (xysrcRow1[1] - 16) * 9535, (xysrcRow1[2] - 16) * 9535, (xysrcRow1[3] - 16) * 9535, chromaR, chromaG, chromaB);
-                    YUVToRGB.WriteBGRXx4(xdstRow2, (*xysrcRow2 - 16) * 9535, (xysrcRow2[1] - 16) * 9535, (xysrcRow2[2] - 16) * 9535, (xysrcRow2[3] - 16) * 9535, chromaR, chromaG, chromaB);
-                    YUVToRGB.WriteBGRXx4(xdstRow3, (*xysrcRow3 - 16) * 9535, (xysrcRow3[1] - 16) * 9535, (xysrcRow3[2] - 16) * 9535, (xysrcRow3[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRXx4(xdst, (*xysrc - 16) * YUVToRGB.YMultiplier, (xysrc[1] - 16) * YUVToRGB.YMultiplier, (xysrc[2] - 16) * YUVToRGB.YMultiplier, (xysrc[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRXx4(xdstRow1, (*xysrcRow1 - 16) * YUVToRGB.YMultiplier, (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRXx4(xdstRow2, (*xysrcRow2 - 16) * YUVToRGB.YMultiplier, (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRXx4(xdstRow3, (*xysrcRow3 - 16) * YUVToRGB.YMultiplier, (xysrcRow3[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow3[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow3[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
 
                     xysrc += 4;
                     xysrcRow1 += 4;
@@ -499,98 +499,98 @@ namespace Dalledor.Imaging
                         uValue = *usrc - 128,
                         vValue = *vsrc - 128,
 
-                        chromaR = 13074 * vValue,
-                        chromaG = -6660 * vValue + -3203 * uValue,
-                        chromaB = 16531 * uValue;
+                        chromaR = YUVToRGB.RVMultiplier * vValue,
+                        chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue,
+                        chromaB = YUVToRGB.BUMultiplier * uValue;
 
                     int xThis;
 
-                    xThis = (*xysrc - 16) * 9535;
+                    xThis = (*xysrc - 16) * YUVToRGB.YMultiplier;
 
-                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                     xdst[3] = 255;
 
-                    xThis = (*xysrcRow1 - 16) * 9535;
+                    xThis = (*xysrcRow1 - 16) * YUVToRGB.YMultiplier;
 
-                    *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                     xdstRow1[3] = 255;
 
-                    xThis = (*xysrcRow2 - 16) * 9535;
+                    xThis = (*xysrcRow2 - 16) * YUVToRGB.YMultiplier;
 
-                    *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                     xdstRow2[3] = 255;
 
-                    xThis = (*xysrcRow3 - 16) * 9535;
+                    xThis = (*xysrcRow3 - 16) * YUVToRGB.YMultiplier;
 
-                    *xdstRow3 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdstRow3[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdstRow3[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdstRow3 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdstRow3[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdstRow3[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                     xdstRow3[3] = 255;
 
                     if (remainingColumns > 1)
                     {
-                        xThis = (xysrc[1] - 16) * 9535;
+                        xThis = (xysrc[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         xdst[7] = 255;
 
-                        xThis = (xysrcRow1[1] - 16) * 9535;
+                        xThis = (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         xdstRow1[7] = 255;
 
-                        xThis = (xysrcRow2[1] - 16) * 9535;
+                        xThis = (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         xdstRow2[7] = 255;
 
-                        xThis = (xysrcRow3[1] - 16) * 9535;
+                        xThis = (xysrcRow3[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdstRow3[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow3[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow3[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdstRow3[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow3[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow3[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         xdstRow3[7] = 255;
 
                         if (remainingColumns > 2)
                         {
-                            xThis = (xysrc[2] - 16) * 9535;
+                            xThis = (xysrc[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdst[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdst[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdst[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdst[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdst[11] = 255;
 
-                            xThis = (xysrcRow1[2] - 16) * 9535;
+                            xThis = (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow1[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow1[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdstRow1[11] = 255;
 
-                            xThis = (xysrcRow2[2] - 16) * 9535;
+                            xThis = (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow2[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow2[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdstRow2[11] = 255;
 
-                            xThis = (xysrcRow3[2] - 16) * 9535;
+                            xThis = (xysrcRow3[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow3[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow3[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow3[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow3[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow3[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow3[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdstRow3[11] = 255;
                         }
                     }
@@ -633,19 +633,19 @@ namespace Dalledor.Imaging
                         uValue = *xusrc - 128,
                         vValue = *xvsrc - 128,
 
-                        chromaR = 13074 * vValue,
-                        chromaG = -6660 * vValue + -3203 * uValue,
-                        chromaB = 16531 * uValue;
+                        chromaR = YUVToRGB.RVMultiplier * vValue,
+                        chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue,
+                        chromaB = YUVToRGB.BUMultiplier * uValue;
 
-                    YUVToRGB.WriteBGRXx4(xdst, (*xysrc - 16) * 9535, (xysrc[1] - 16) * 9535, (xysrc[2] - 16) * 9535, (xysrc[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                    YUVToRGB.WriteBGRXx4(xdst, (*xysrc - 16) * YUVToRGB.YMultiplier, (xysrc[1] - 16) * YUVToRGB.YMultiplier, (xysrc[2] - 16) * YUVToRGB.YMultiplier, (xysrc[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
 
                     if (remainingRows > 1)
                     {
-                        YUVToRGB.WriteBGRXx4(xdstRow1, (*xysrcRow1 - 16) * 9535, (xysrcRow1[1] - 16) * 9535, (xysrcRow1[2] - 16) * 9535, (xysrcRow1[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                        YUVToRGB.WriteBGRXx4(xdstRow1, (*xysrcRow1 - 16) * YUVToRGB.YMultiplier, (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow1[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
 
                         if (remainingRows > 2)
                         {
-                            YUVToRGB.WriteBGRXx4(xdstRow2, (*xysrcRow2 - 16) * 9535, (xysrcRow2[1] - 16) * 9535, (xysrcRow2[2] - 16) * 9535, (xysrcRow2[3] - 16) * 9535, chromaR, chromaG, chromaB);
+                            YUVToRGB.WriteBGRXx4(xdstRow2, (*xysrcRow2 - 16) * YUVToRGB.YMultiplier, (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier, (xysrcRow2[3] - 16) * YUVToRGB.YMultiplier, chromaR, chromaG, chromaB);
                         }
                     }
 
@@ -669,93 +669,93 @@ namespace Dalledor.Imaging
                         uValue = *xusrc - 128,
                         vValue = *xvsrc - 128,
 
-                        chromaR = 13074 * vValue,
-                        chromaG = -6660 * vValue + -3203 * uValue,
-                        chromaB = 16531 * uValue;
+                        chromaR = YUVToRGB.RVMultiplier * vValue,
+                        chromaG = YUVToRGB.GVMultiplier * vValue + YUVToRGB.GUMultiplier * uValue,
+                        chromaB = YUVToRGB.BUMultiplier * uValue;
 
                     int xThis;
 
-                    xThis = (*xysrc - 16) * 9535;
+                    xThis = (*xysrc - 16) * YUVToRGB.YMultiplier;
 
-                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                    *xdst = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                    xdst[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                    xdst[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                     xdst[3] = 255;
 
                     if (remainingRows > 1)
                     {
-                        xThis = (*xysrcRow1 - 16) * 9535;
+                        xThis = (*xysrcRow1 - 16) * YUVToRGB.YMultiplier;
 
-                        *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        *xdstRow1 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdstRow1[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         xdstRow1[3] = 255;
 
                         if (remainingRows > 2)
                         {
-                            xThis = (*xysrcRow2 - 16) * 9535;
+                            xThis = (*xysrcRow2 - 16) * YUVToRGB.YMultiplier;
 
-                            *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            *xdstRow2 = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[1] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow2[2] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdstRow2[3] = 255;
                         }
                     }
 
                     if (remainingColumns > 1)
                     {
-                        xThis = (xysrc[1] - 16) * 9535;
+                        xThis = (xysrc[1] - 16) * YUVToRGB.YMultiplier;
 
-                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                        xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                        xdst[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                        xdst[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                        xdst[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                         xdst[7] = 255;
 
                         if (remainingRows > 1)
                         {
-                            xThis = (xysrcRow1[1] - 16) * 9535;
+                            xThis = (xysrcRow1[1] - 16) * YUVToRGB.YMultiplier;
 
-                            xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdstRow1[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdstRow1[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdstRow1[7] = 255;
 
                             if (remainingRows > 2)
                             {
-                                xThis = (xysrcRow2[1] - 16) * 9535;
+                                xThis = (xysrcRow2[1] - 16) * YUVToRGB.YMultiplier;
 
-                                xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                                xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                                xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                                xdstRow2[4] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                                xdstRow2[5] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                                xdstRow2[6] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                                 xdstRow2[7] = 255;
                             }
                         }
 
                         if (remainingColumns > 2)
                         {
-                            xThis = (xysrc[2] - 16) * 9535;
+                            xThis = (xysrc[2] - 16) * YUVToRGB.YMultiplier;
 
-                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                            xdst[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                            xdst[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                            xdst[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                            xdst[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                            xdst[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                             xdst[11] = 255;
 
                             if (remainingRows > 1)
                             {
-                                xThis = (xysrcRow1[2] - 16) * 9535;
+                                xThis = (xysrcRow1[2] - 16) * YUVToRGB.YMultiplier;
 
-                                xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                                xdstRow1[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                                xdstRow1[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                                xdstRow1[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                                xdstRow1[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                                xdstRow1[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                                 xdstRow1[11] = 255;
 
                                 if (remainingRows > 2)
                                 {
-                                    xThis = (xysrcRow2[2] - 16) * 9535;
+                                    xThis = (xysrcRow2[2] - 16) * YUVToRGB.YMultiplier;
 
-                                    xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> 13);
-                                    xdstRow2[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> 13);
-                                    xdstRow2[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> 13);
+                                    xdstRow2[8] = PixelColorUtils.ClampToByteRange((xThis + chromaB) >> YUVToRGB.RShiftAmount);
+                                    xdstRow2[9] = PixelColorUtils.ClampToByteRange((xThis + chromaG) >> YUVToRGB.RShiftAmount);
+                                    xdstRow2[10] = PixelColorUtils.ClampToByteRange((xThis + chromaR) >> YUVToRGB.RShiftAmount);
                                     xdstRow2[11] = 255;
                                 }
                             }

@@ -36,13 +36,13 @@ namespace Dalledor.Imaging
                     // 1.596 for Cr into red.
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
                     // One chroma pair is applied to four luma samples, and 12 output bytes are
                     // written.
-                    YUVToRGB.WriteBGRx4(rgb1, (*y1 - 16) * 9535, (*(y1 + 1) - 16) * 9535, (*(y1 + 2) - 16) * 9535,
-                        (*(y1 + 3) - 16) * 9535, dr, dg, db);
+                    YUVToRGB.WriteBGRx4(rgb1, (*y1 - 16) * YUVToRGB.YMultiplier, (*(y1 + 1) - 16) * YUVToRGB.YMultiplier, (*(y1 + 2) - 16) * YUVToRGB.YMultiplier,
+                        (*(y1 + 3) - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                     y1 += 4;
                     u1++;
                     v1++;
@@ -56,25 +56,25 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    var yval = (*y1 - 16) * 9535;
-                    *rgb1 = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> 13);
-                    *(rgb1 + 1) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> 13);
-                    *(rgb1 + 2) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> 13);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    var yval = (*y1 - 16) * YUVToRGB.YMultiplier;
+                    *rgb1 = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 1) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 2) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                     if (reminder > 1)
                     {
-                        yval = (*(y1 + 1) - 16) * 9535;
-                        *(rgb1 + 3) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> 13);
-                        *(rgb1 + 4) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> 13);
-                        *(rgb1 + 5) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> 13);
+                        yval = (*(y1 + 1) - 16) * YUVToRGB.YMultiplier;
+                        *(rgb1 + 3) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 4) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 5) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                         if (reminder > 2)
                         {
-                            yval = (*(y1 + 2) - 16) * 9535;
-                            *(rgb1 + 6) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> 13);
-                            *(rgb1 + 7) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> 13);
-                            *(rgb1 + 8) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> 13);
+                            yval = (*(y1 + 2) - 16) * YUVToRGB.YMultiplier;
+                            *(rgb1 + 6) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 7) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 8) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                         }
                     }
                 }
@@ -108,11 +108,11 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx4(rgb1, (*y1 - 16) * 9535, (*(y1 + 1) - 16) * 9535, (*(y1 + 2) - 16) * 9535,
-                        (*(y1 + 3) - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx4(rgb1, (*y1 - 16) * YUVToRGB.YMultiplier, (*(y1 + 1) - 16) * YUVToRGB.YMultiplier, (*(y1 + 2) - 16) * YUVToRGB.YMultiplier,
+                        (*(y1 + 3) - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                     y1 += 4;
                     u1++;
                     v1++;
@@ -123,27 +123,27 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    var yval = (*y1 - 16) * 9535;
-                    *rgb1 = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> 13);
-                    *(rgb1 + 1) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> 13);
-                    *(rgb1 + 2) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> 13);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    var yval = (*y1 - 16) * YUVToRGB.YMultiplier;
+                    *rgb1 = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 1) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 2) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                     *(rgb1 + 3) = byte.MaxValue;
                     if (reminder > 1)
                     {
-                        yval = (*(y1 + 1) - 16) * 9535;
-                        *(rgb1 + 4) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> 13);
-                        *(rgb1 + 5) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> 13);
-                        *(rgb1 + 6) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> 13);
+                        yval = (*(y1 + 1) - 16) * YUVToRGB.YMultiplier;
+                        *(rgb1 + 4) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 5) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 6) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                         *(rgb1 + 7) = byte.MaxValue;
                         if (reminder > 2)
                         {
-                            yval = (*(y1 + 2) - 16) * 9535;
-                            *(rgb1 + 8) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> 13);
-                            *(rgb1 + 9) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> 13);
-                            *(rgb1 + 10) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> 13);
+                            yval = (*(y1 + 2) - 16) * YUVToRGB.YMultiplier;
+                            *(rgb1 + 8) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 9) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 10) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                             *(rgb1 + 11) = byte.MaxValue;
                         }
                     }

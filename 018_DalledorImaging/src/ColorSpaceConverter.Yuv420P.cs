@@ -56,12 +56,12 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRx2(rgb00, (*y00 - 16) * 9535, (*(y00 + 1) - 16) * 9535, dr,
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRx2(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, (*(y00 + 1) - 16) * YUVToRGB.YMultiplier, dr,
                         dg, db);
-                    YUVToRGB.WriteBGRx2(rgb11, (*y01 - 16) * 9535, (*(y01 + 1) - 16) * 9535,
+                    YUVToRGB.WriteBGRx2(rgb11, (*y01 - 16) * YUVToRGB.YMultiplier, (*(y01 + 1) - 16) * YUVToRGB.YMultiplier,
                         dr, dg, db);
                     y00 += 2;
                     y01 += 2;
@@ -77,11 +77,11 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRx1(rgb00, (*y00 - 16) * 9535, dr, dg, db);
-                    YUVToRGB.WriteBGRx1(rgb11, (*y01 - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRx1(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
+                    YUVToRGB.WriteBGRx1(rgb11, (*y01 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                 }
 
                 y0 += ystride;
@@ -104,10 +104,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRx2(rgb00, (*y00 - 16) * 9535, (*(y00 + 1) - 16) * 9535, dr,
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRx2(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, (*(y00 + 1) - 16) * YUVToRGB.YMultiplier, dr,
                         dg, db);
                     y00 += 2;
                     u1++;
@@ -119,10 +119,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRx1(rgb00, (*y00 - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRx1(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                 }
             }
         }
@@ -155,12 +155,12 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx2(rgb00, (*y00 - 16) * 9535, (*(y00 + 1) - 16) * 9535, dr,
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx2(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, (*(y00 + 1) - 16) * YUVToRGB.YMultiplier, dr,
                         dg, db);
-                    YUVToRGB.WriteBGRXx2(rgb11, (*y01 - 16) * 9535, (*(y01 + 1) - 16) * 9535,
+                    YUVToRGB.WriteBGRXx2(rgb11, (*y01 - 16) * YUVToRGB.YMultiplier, (*(y01 + 1) - 16) * YUVToRGB.YMultiplier,
                         dr, dg, db);
                     y00 += 2;
                     y01 += 2;
@@ -174,11 +174,11 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx1(rgb00, (*y00 - 16) * 9535, dr, dg, db);
-                    YUVToRGB.WriteBGRXx1(rgb11, (*y01 - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx1(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
+                    YUVToRGB.WriteBGRXx1(rgb11, (*y01 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                 }
 
                 y0 += ystride;
@@ -200,10 +200,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx2(rgb00, (*y00 - 16) * 9535, (*(y00 + 1) - 16) * 9535, dr,
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx2(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, (*(y00 + 1) - 16) * YUVToRGB.YMultiplier, dr,
                         dg, db);
                     y00 += 2;
                     u1++;
@@ -215,10 +215,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx1(rgb00, (*y00 - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx1(rgb00, (*y00 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                 }
             }
         }

@@ -48,10 +48,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRx2(rgb1, (*y1 - 16) * 9535, (*(y1 + 1) - 16) * 9535, dr,
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRx2(rgb1, (*y1 - 16) * YUVToRGB.YMultiplier, (*(y1 + 1) - 16) * YUVToRGB.YMultiplier, dr,
                         dg, db);
                     y1 += 2;
                     u1++;
@@ -65,10 +65,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRx1(rgb1, (*y1 - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRx1(rgb1, (*y1 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                 }
 
                 y0 += ystride;
@@ -100,10 +100,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx2(rgb1, (*y1 - 16) * 9535, (*(y1 + 1) - 16) * 9535, dr,
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx2(rgb1, (*y1 - 16) * YUVToRGB.YMultiplier, (*(y1 + 1) - 16) * YUVToRGB.YMultiplier, dr,
                         dg, db);
                     y1 += 2;
                     u1++;
@@ -115,10 +115,10 @@ namespace Dalledor.Imaging
                 {
                     var cb = *u1 - 128;
                     var cr = *v1 - 128;
-                    var dr = 13074 * cr;
-                    var dg = -6660 * cr - 3203 * cb;
-                    var db = 16531 * cb;
-                    YUVToRGB.WriteBGRXx1(rgb1, (*y1 - 16) * 9535, dr, dg, db);
+                    var dr = YUVToRGB.RVMultiplier * cr;
+                    var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
+                    var db = YUVToRGB.BUMultiplier * cb;
+                    YUVToRGB.WriteBGRXx1(rgb1, (*y1 - 16) * YUVToRGB.YMultiplier, dr, dg, db);
                 }
 
                 y0 += ystride;

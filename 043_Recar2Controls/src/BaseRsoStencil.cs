@@ -38,7 +38,7 @@ public abstract class BaseRsoStencil : BasePlateControlStencil
     protected const float MainTextSymbolSpacing  = 16;
 
     protected static readonly Rectangle  DefaultPaintRect  = new(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected static readonly SizeF LetterSize    = new(12, 17);
     protected static readonly SizeF NumberSize    = new(13, 21);

@@ -47,7 +47,7 @@ public abstract class BaseRusStencil : BasePlateControlStencil
     private const float _3symbolRegionLeftOffset = 117;
 
     protected static readonly Rectangle  DefaultPaintRect  = new(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected static readonly SizeF LetterSize        = new(12, 17);
     protected static readonly SizeF MainNumberSize    = new(13, 21);

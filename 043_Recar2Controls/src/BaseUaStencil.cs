@@ -15,7 +15,7 @@ namespace Recar2.Controls {
 		/// <summary>
 		/// Rectangle of drawable region of the control
 		/// </summary>
-		protected static readonly RectangleF DefaultPaintRectF = new RectangleF( 0, 0, 152, 32 );
+		protected static readonly RectangleF DefaultPaintRectF = new RectangleF( 0, 0, DrawRegionWidth, DrawRegionHeight );
 
 		#region Geometry constants
 

@@ -12,7 +12,7 @@ namespace Recar2.Controls.Stencils
     protected const float DrawRegionHeight = 32;
 
     protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected static readonly SizeF SymbolSize = new SizeF(13, 21);
     protected static readonly SizeF SmallSymbolSize = new SizeF(9, 15);

@@ -35,7 +35,7 @@ namespace Recar2.Controls.Stencils
         protected const float RegionWidth = 119f;
 
         protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152f, 32f);
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
         protected static readonly SizeF SymbolSize = new SizeF(13, 21);
         protected static readonly SizeF DashSize = new SizeF(21, 17);

@@ -13,7 +13,7 @@ namespace Recar2.Controls.Stencils
         /// </summary>
         protected static readonly Rectangle DefaultPaintRect = new Rectangle( 0, 0, 152, 32 );
 
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF( 0, 0, 152, 32 );
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF( 0, 0, DrawRegionWidth, DrawRegionHeight );
 
         protected BaseBgStencil()
         {

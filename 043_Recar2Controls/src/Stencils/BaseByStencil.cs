@@ -18,7 +18,7 @@ namespace Recar2.Controls.Stencils
         /// <summary>
         ///     Прямоугольник рисования трафарета, размещаемого в начале координат (0, 0).
         /// </summary>
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
         /// <summary>
         ///     Ширина прямоугольника рисования.

@@ -11,7 +11,7 @@ namespace Recar2.Controls.Stencils
         #region Protected constants
 
         protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
         protected static readonly SizeF LetterSize = new SizeF(14.0f, 17.0f);
         protected static readonly SizeF SymbolSize = new SizeF(13.0f, 21.0f);

@@ -18,7 +18,7 @@ namespace Recar2.Controls.Stencils {
       protected const float MainPartHeight = DrawRegionHeight - BorderSize * 2;
 
       protected readonly static Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-      protected readonly static RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+      protected readonly static RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
       protected readonly static SizeF LetterSize = new SizeF(14, 17);
       protected readonly static SizeF SymbolSize = new SizeF(13, 21);

@@ -17,7 +17,7 @@ public abstract class BaseEsStencil : BasePlateControlStencil
     /// ES plates use a single-line 152 by 32 design space, aspect ratio 4.75.
     /// </summary>
     protected static readonly Rectangle DefaultPaintRect = new(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected static readonly SizeF LetterSize = new(14f, 17f);
     protected static readonly SizeF SymbolSize = new(13f, 21f);

@@ -16,7 +16,7 @@ namespace Recar2.Controls.Stencils
         /// and then scaled.
         /// </summary>
         protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
         protected static readonly SizeF LetterSize = new SizeF(14, 17);
         protected static readonly SizeF SymbolSize = new SizeF(13, 21);
         /// <summary>

@@ -13,7 +13,7 @@ namespace Recar2.Controls.Stencils
   public abstract class BaseGeStencil : BasePlateControlStencil
   {
     protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152.0f, 32.0f);
+    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected const float DrawRegionWidth = 152;
     protected const float DrawRegionHeight = 32;

@@ -29,7 +29,7 @@ public abstract class BaseGrStencil : BasePlateControlStencil
     protected const float MainTextSymbolSpacing = 16f;
 
     protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected static readonly SizeF LetterSize = new SizeF(14, 17);
     protected static readonly SizeF SymbolSize = new SizeF(13, 21);

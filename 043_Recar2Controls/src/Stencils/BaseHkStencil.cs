@@ -32,7 +32,7 @@ internal abstract class BaseHkStencil : BasePlateControlStencil
 
 	protected static readonly Rectangle DefaultPaintRect = new(0, 0, 152, (int) DrawRegionHeight);
 
-	protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, DrawRegionHeight);
+	protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
 	
 	protected static readonly SizeF SymbolSize = new SizeF(13, 21);
 

@@ -15,7 +15,7 @@ internal abstract class BaseItStencil : BasePlateControlStencil {
     protected const float InnerRoundingRadius = 1.5f;
 
     protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected const float BorderSize = 1.2f;
     protected const float MainPartWidth = 149.6f;

@@ -36,7 +36,7 @@ namespace Recar2.Controls.Stencils
 
         protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
 
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
         protected static readonly SizeF LetterSize = new SizeF(14F, 17F);
 

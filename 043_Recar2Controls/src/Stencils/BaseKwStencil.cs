@@ -90,7 +90,7 @@ namespace Recar2.Controls.Stencils
         protected static void FixPaintRect(ref Rectangle targetRect)
         {
             // Width to height ratio 152/32 = 4.75.
-            BasePlateControlStencil.FixPaintRect(ref targetRect, 152f / 32f);
+            BasePlateControlStencil.FixPaintRect(ref targetRect, DrawRegionWidth / DrawRegionHeight);
         }
         
         #endregion

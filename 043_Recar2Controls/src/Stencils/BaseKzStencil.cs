@@ -81,7 +81,7 @@ namespace Recar2.Controls.Stencils
         #region Public constants & class engine
 
         protected static readonly Rectangle DefaultPaintRect = new(0, 0, 152, 32);
-        protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, DrawRegionHeight);
+        protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
         protected static readonly SizeF SymbolSize = new(13f, 21f);
         protected static readonly SizeF SmallSymbolSize = new(9f, 13f);
         protected static readonly SizeF SymbolSizePresident = new(18f, 21f);

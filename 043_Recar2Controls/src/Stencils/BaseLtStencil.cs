@@ -14,7 +14,7 @@ public abstract class BaseLtStencil : BasePlateControlStencil
     protected const float DrawRegionHeight = 32f;
 
     protected static readonly Rectangle DefaultPaintRect = new(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
 
     protected const float MoreDrawRegionHeight = 49f;
     protected const float MoreDrawRegionWidth = 100f;

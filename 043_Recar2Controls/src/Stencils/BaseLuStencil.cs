@@ -66,7 +66,7 @@ namespace Recar2.Controls.Stencils
         /// <summary>
         /// Прямоугольник рисования в исходном масштабе
         /// </summary>
-        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0f, 0f, 152f, 32f);
+        protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0f, 0f, DrawRegionWidth, DrawRegionHeight);
 
         /// <summary>
         /// Размер буквы

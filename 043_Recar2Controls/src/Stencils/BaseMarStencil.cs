@@ -50,7 +50,7 @@ namespace Recar2.Controls.Stencils {
 
 		protected static void FixPaintRect(ref Rectangle targetRect) {
 			// 152/32 = 4.75, the width-to-height ratio the target is adjusted to before scaling.
-			BasePlateControlStencil.FixPaintRect(ref targetRect, 152f / 32);
+			BasePlateControlStencil.FixPaintRect(ref targetRect, DrawRegionWidth / DrawRegionHeight);
 		}
 
 

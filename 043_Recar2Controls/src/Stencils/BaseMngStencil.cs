@@ -15,7 +15,7 @@ abstract class BaseMngStencil : BasePlateControlStencil
     /// Single-line plate drawing space is 152 by 32 units; all positions below are in these units.
     /// </summary>
     protected static readonly Rectangle DefaultPaintRect = new(0, 0, 152, 32);
-    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, 32);
+    protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
     protected static readonly SizeF SymbolSize = new(13.0f, 21.0f);
     protected static readonly SizeF DashSize = new(21.0f, 17.0f);
 

@@ -10,7 +10,7 @@ using System.Drawing.Drawing2D;
 public abstract class BasePtStencil : BasePlateControlStencil
 {
 	protected static readonly Rectangle DefaultPaintRect = new Rectangle(0, 0, 152, 32);
-	protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, 152, 32);
+	protected static readonly RectangleF DefaultPaintRectF = new RectangleF(0, 0, DrawRegionWidth, DrawRegionHeight);
 
 	protected const float DrawRegionWidth = 152f;
 	protected const float DrawRegionHeight = 32f;
@@ -64,6 +64,6 @@ public abstract class BasePtStencil : BasePlateControlStencil
 	/// plate.
 	/// </summary>
 	protected static void FixPaintRect(ref Rectangle targetRect) {
-		FixPaintRect(ref targetRect, 152f / 32f);
+		FixPaintRect(ref targetRect, DrawRegionWidth / DrawRegionHeight);
 	}
 }

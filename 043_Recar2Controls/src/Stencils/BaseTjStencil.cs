@@ -48,7 +48,7 @@ public abstract class BaseTjStencil : BasePlateControlStencil
 	/// or SetScale and the drawing geometry disagree.
 	/// </summary>
 	protected static readonly Rectangle DefaultPaintRect = new(0, 0, 152, 32);
-	protected static readonly RectangleF DefaultPaintRectF = new(0, 0, 152, 32);
+	protected static readonly RectangleF DefaultPaintRectF = new(0, 0, DrawRegionWidth, DrawRegionHeight);
 	protected const float DrawRegionWidth = 152;
 	protected const float DrawRegionHeight = 32;
 	/// <summary>

@@ -60,21 +60,21 @@ namespace Dalledor.Imaging
                     var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
                     var db = YUVToRGB.BUMultiplier * cb;
                     var yval = (*y1 - 16) * YUVToRGB.YMultiplier;
-                    *rgb1 = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
-                    *(rgb1 + 1) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
-                    *(rgb1 + 2) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
+                    *rgb1 = PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 1) = PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 2) = PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                     if (reminder > 1)
                     {
                         yval = (*(y1 + 1) - 16) * YUVToRGB.YMultiplier;
-                        *(rgb1 + 3) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
-                        *(rgb1 + 4) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
-                        *(rgb1 + 5) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 3) = PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 4) = PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 5) = PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                         if (reminder > 2)
                         {
                             yval = (*(y1 + 2) - 16) * YUVToRGB.YMultiplier;
-                            *(rgb1 + 6) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
-                            *(rgb1 + 7) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
-                            *(rgb1 + 8) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 6) = PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 7) = PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 8) = PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                         }
                     }
                 }
@@ -127,23 +127,23 @@ namespace Dalledor.Imaging
                     var dg = YUVToRGB.GVMultiplier * cr + YUVToRGB.GUMultiplier * cb;
                     var db = YUVToRGB.BUMultiplier * cb;
                     var yval = (*y1 - 16) * YUVToRGB.YMultiplier;
-                    *rgb1 = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
-                    *(rgb1 + 1) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
-                    *(rgb1 + 2) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
+                    *rgb1 = PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 1) = PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                    *(rgb1 + 2) = PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                     *(rgb1 + 3) = byte.MaxValue;
                     if (reminder > 1)
                     {
                         yval = (*(y1 + 1) - 16) * YUVToRGB.YMultiplier;
-                        *(rgb1 + 4) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
-                        *(rgb1 + 5) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
-                        *(rgb1 + 6) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 4) = PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 5) = PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                        *(rgb1 + 6) = PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                         *(rgb1 + 7) = byte.MaxValue;
                         if (reminder > 2)
                         {
                             yval = (*(y1 + 2) - 16) * YUVToRGB.YMultiplier;
-                            *(rgb1 + 8) = (byte)PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
-                            *(rgb1 + 9) = (byte)PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
-                            *(rgb1 + 10) = (byte)PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 8) = PixelColorUtils.ClampToByteRange((yval + db) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 9) = PixelColorUtils.ClampToByteRange((yval + dg) >> YUVToRGB.RShiftAmount);
+                            *(rgb1 + 10) = PixelColorUtils.ClampToByteRange((yval + dr) >> YUVToRGB.RShiftAmount);
                             *(rgb1 + 11) = byte.MaxValue;
                         }
                     }

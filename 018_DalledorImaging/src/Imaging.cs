@@ -354,7 +354,7 @@ namespace Dalledor.Imaging
                             iEnd -= w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
                                 int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
@@ -370,7 +370,7 @@ namespace Dalledor.Imaging
                             int iNext = i + w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
                                 int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
@@ -391,7 +391,7 @@ namespace Dalledor.Imaging
                             iEnd -= w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
                                 int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
@@ -408,7 +408,7 @@ namespace Dalledor.Imaging
                             int iNext = i + w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0x7C00) >> 10));
                                 int g = PixelColorUtils.Expand5((byte)((s & 0x03e0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001f));
@@ -441,7 +441,7 @@ namespace Dalledor.Imaging
                             iEnd -= w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
                                 int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
@@ -457,7 +457,7 @@ namespace Dalledor.Imaging
                             int iNext = i + w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
                                 int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
@@ -478,7 +478,7 @@ namespace Dalledor.Imaging
                             iEnd -= w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
                                 int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001F));
@@ -495,7 +495,7 @@ namespace Dalledor.Imaging
                             int iNext = i + w;
                             while (i != iNext)
                             {
-                                var s = unchecked((ushort)br.ReadUInt16());
+                                var s = br.ReadUInt16();
                                 int r = PixelColorUtils.Expand5((byte)((s & 0xF800) >> 11));
                                 int g = PixelColorUtils.Expand6((byte)((s & 0x07E0) >> 5));
                                 int b = PixelColorUtils.Expand5((byte)(s & 0x001F));

@@ -109,22 +109,22 @@ namespace Recar2.Algorithms
                 {
                     localizationZoneNum = variant.LocalizationZoneNum;
 
-                    int width = variant.SymbolsRect.Width;
+                    int plateWidth = variant.SymbolsRect.Width;
                     int middleX = (variant.SymbolsRect.X + variant.SymbolsRect.Right) / 2;
                     int middleY = (variant.SymbolsRect.Y + variant.SymbolsRect.Bottom) / 2;
                     // Example: a plate 100 wide centred at (500, 400) gives x 320..680 and y
                     // 160..480, then clipped to the frame.
-                    int x = (int)(middleX - (width * ScalingWidthCarzone));
-                    int right = (int)(middleX + (width * ScalingWidthCarzone));
-                    int y = (int)(middleY - (width * ScalingTopheightCarzone));
-                    int bottom = (int)(middleY + (width * ScalingBottomheightCarzone));
+                    int x = (int)(middleX - (plateWidth * ScalingWidthCarzone));
+                    int right = (int)(middleX + (plateWidth * ScalingWidthCarzone));
+                    int y = (int)(middleY - (plateWidth * ScalingTopheightCarzone));
+                    int bottom = (int)(middleY + (plateWidth * ScalingBottomheightCarzone));
                     x = Math.Max(0, x);
                     right = Math.Min(matrix.Width, right);
                     y = Math.Max(0, y);
                     bottom = Math.Min(matrix.Height, bottom);
                     int zoneWidth = right - x;
-                    int height = bottom - y;
-                    localizationZones.Add(new Rectangle(x, y, zoneWidth, height));
+                    int zoneHeight = bottom - y;
+                    localizationZones.Add(new Rectangle(x, y, zoneWidth, zoneHeight));
                 }
             }
 

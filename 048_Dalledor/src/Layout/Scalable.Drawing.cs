@@ -402,9 +402,9 @@ public static partial class Scalable
 
             protected override Font Scale(Font original, int dpi)
             {
-                // Linear in dpi: a 9 pt font at 144 dpi becomes 9 * 144 / 96 = 13.5. Dividing by
-                // 96f keeps the fraction.
-                float size = original.Size * dpi / 96f;
+                // Linear in dpi: a 9 pt font at 144 dpi becomes 9 * 144 / 96 = 13.5. The float
+                // overload does not round, so the fraction is kept.
+                float size = DpiUtility.Scale(original.Size, dpi);
 
                 // Family and style are carried over. The new Font stays in the cache for the
                 // lifetime of this object.

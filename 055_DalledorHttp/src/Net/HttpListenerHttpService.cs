@@ -286,18 +286,12 @@ namespace Dalledor.Http.Net
 			{
 				// A failed accept on a listener that is still running posts the next accept. A
 				// listener being stopped can still report IsListening and then refuse it.
-				if (httpListener.IsListening)
+				try
 				{
-					try
-					{
-						httpListener.BeginGetContext(OnGotPendingRequest, httpListener);
-					}
-					catch (InvalidOperationException)
-					{
-					}
-					catch (HttpListenerException)
-					{
-					}
+					BeginGetNextContext(httpListener);
+				}
+				catch (HttpListenerException)
+				{
 				}
 
 				return;
@@ -326,12 +320,20 @@ namespace Dalledor.Http.Net
 					"'", x);
 			}
 
-			// Starts listening for a next pending request
+			// Starts listening for a next pending request. It is posted only after the handler
+			// returns, so this callback takes one request at a time.
+			BeginGetNextContext(httpListener);
+		}
+
+		/// <summary>
+		/// Posts the accept for the next pending request while the listener is listening. The
+		/// listener may stop between the check and the call, and that InvalidOperationException is
+		/// ignored.
+		/// </summary>
+		private void BeginGetNextContext(HttpListener httpListener)
+		{
 			if (httpListener.IsListening)
 			{
-				// The next accept is posted only after the handler returns, so this callback takes
-				// one request at a time. The listener may stop between the check and the call, and
-				// that InvalidOperationException is ignored.
 				try
 				{
 					httpListener.BeginGetContext(OnGotPendingRequest, httpListener);

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Dalledor.AppServices;
-using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Imaging.Widgets;
 using Dalledor.IPL;
@@ -54,13 +52,7 @@ namespace Recar2.Tests.DalledorIPL
 				new IImageTransformParameters<IAffineImageTransform>[] { new RotateImageTransformParameters(true, 90) }, null, null));
 			using var form = new ImageTransformSetupForm(context, channel);
 			form.Show();
-			using (var frame = new Reference<ImageData>())
-			{
-				Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 40, 20));
-				for (int y = 0; y < 20; y++)
-					Marshal.Copy(Enumerable.Repeat((byte)90, 40).ToArray(), 0, frame.Value.Scan0 + y * frame.Value.Stride, 40);
-				frames.Publish(frame, new MetadataContainer());
-			}
+			Recar2AlgorithmsUI.MotionSetupScreenTests.PublishGrey(frames, allocator, 40, 20, 90);
 
 			for (int i = 0; i < 100 && !TabTexts(form).Contains("Transformed 20x40"); i++)
 			{

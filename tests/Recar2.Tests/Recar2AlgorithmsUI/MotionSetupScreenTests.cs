@@ -19,6 +19,20 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 	// into the first tab, is stored.
 	public class MotionSetupScreenTests
 	{
+		/// <summary>
+		/// Publishes one Y8 frame of a single grey level, as a channel hands its frames on.
+		/// </summary>
+		internal static void PublishGrey(ImageSourceSubscriptions frames, ImageDataAllocator allocator, int width, int height, byte grey)
+		{
+			using (var frame = new Reference<ImageData>())
+			{
+				Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, width, height));
+				for (int y = 0; y < height; y++)
+					Marshal.Copy(Enumerable.Repeat(grey, width).ToArray(), 0, frame.Value.Scan0 + y * frame.Value.Stride, width);
+				frames.Publish(frame, new MetadataContainer());
+			}
+		}
+
 		[Fact]
 		public void ThresholdTypedOnTheSecondTabIsStoredAndAFrameDrawsTheGraph()
 		{
@@ -35,13 +49,7 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 
 				((NumericUpDown)screen.Controls.Find("_txtCoefMinThreshold2", true)[0]).Value = 0.07m;
 
-				using (var frame = new Reference<ImageData>())
-				{
-					Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 64, 48));
-					for (int y = 0; y < 48; y++)
-						Marshal.Copy(Enumerable.Repeat((byte)90, 64).ToArray(), 0, frame.Value.Scan0 + y * frame.Value.Stride, 64);
-					frames.Publish(frame, new MetadataContainer());
-				}
+				PublishGrey(frames, allocator, 64, 48, 90);
 				// The graph is drawn: at least the threshold lines stand out from the background.
 				var graph = (System.Drawing.Bitmap)((PictureBox)screen.Controls.Find("_picMotionGraph", true)[0]).Image;
 				var background = graph.GetPixel(0, 0);

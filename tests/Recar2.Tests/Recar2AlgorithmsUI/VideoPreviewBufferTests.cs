@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Video;
 using Recar2.Algorithms.UI;
@@ -25,15 +24,7 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 				source.IsActive = true;
 				// Four frames of grey 10, 20, 30, 40: the buffer of three keeps 20, 30, 40.
 				foreach (byte grey in new byte[] { 10, 20, 30, 40 })
-				{
-					using (var frame = new Reference<ImageData>())
-					{
-						Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 4, 4));
-						for (int y = 0; y < 4; y++)
-							Marshal.Copy(new[] { grey, grey, grey, grey }, 0, frame.Value.Scan0 + y * frame.Value.Stride, 4);
-						frames.Publish(frame, new MetadataContainer());
-					}
-				}
+					MotionSetupScreenTests.PublishGrey(frames, allocator, 4, 4, grey);
 
 				source.Mode = ImageProviderMode.Buffer;
 				Assert.Equal(3, source.BufferedFramesCount);

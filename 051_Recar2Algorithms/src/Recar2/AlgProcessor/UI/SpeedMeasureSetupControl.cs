@@ -418,11 +418,20 @@ namespace Recar2.AlgProcessor.UI
         /// </summary>
         private void OnRoiControllerRegionChanged(object sender, EventArgs args)
         {
+            ShowArea(_roiController.GetArea());
+        }
+
+        /// <summary>
+        /// Takes the zone as the screen's own, shows it in the fields and marks the screen
+        /// modified.
+        /// </summary>
+        private void ShowArea(AreaF area)
+        {
             // Set before FillNumspec, because writing the fields raises ValueChanged on each
             // spinner. Without the flag, every one of those events would rebuild _areaZone from
             // half-updated fields and reset the controller during the drag.
             _isModifing = true;
-            _areaZone = _roiController.GetArea();
+            _areaZone = area;
             FillNumspec();
             Modify();
             _isModifing = false;
@@ -497,13 +506,9 @@ namespace Recar2.AlgProcessor.UI
         /// </summary>
         protected override void InternalSetDefaults()
         {
-            // Resets the drawn zone to the whole frame, then refreshes the fields from _areaZone.
-            _isModifing = true;
-            _areaZone = AreaF.FullRect;
-            _roiController.SetArea(_areaZone); // Обнавляем зону
-            FillNumspec();
-            Modify();
-            _isModifing = false;
+            // Resets the drawn zone to the whole frame, then the screen's zone and its fields.
+            _roiController.SetArea(AreaF.FullRect); // Обнавляем зону
+            ShowArea(AreaF.FullRect);
         }
 
         /// <summary>

@@ -401,24 +401,26 @@ namespace Dalledor.Video
 
         private void NavOnStarted(object sender, EventArgs args)
         {
-            MethodInvoker methodInvoker = () => { this._btnStartStop.Image = this._stopImage; };
-            if (this.InvokeRequired)
-            {
-                this.BeginInvoke(methodInvoker);
-                return;
-            }
-            methodInvoker();
+            ShowStartStopImage(true);
         }
 
         private void NavOnStopped(object sender, EventArgs args)
         {
-            MethodInvoker methodInvoker = () => { this._btnStartStop.Image = this._startImage; };
+            ShowStartStopImage(false);
+        }
+
+        /// <summary>
+        /// Shows the stop image while playing and the start image otherwise. Off the UI thread
+        /// the image is set later through BeginInvoke, and picked when it is set.
+        /// </summary>
+        private void ShowStartStopImage(bool playing)
+        {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(methodInvoker);
+                this.BeginInvoke(new Action<bool>(ShowStartStopImage), playing);
                 return;
             }
-            methodInvoker();
+            this._btnStartStop.Image = playing ? this._stopImage : this._startImage;
         }
 
         private void _txtCurrentFrame_ValueChanged(object sender, EventArgs e)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Dalledor.Imaging.Compressors;
 
@@ -56,8 +57,27 @@ namespace Dalledor.Video
         {
             using (var stream = new MemoryStream(data))
             {
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter {Binder = new RequestBinder()};
                 return (CompressMatrixRequest) formatter.Deserialize(stream);
+            }
+        }
+
+        private sealed class RequestBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(String.Format("{0}, {1}", typeName, assemblyName));
+                if (type == null || !IsAllowed(type))
+                    throw new SerializationException(String.Format("Type '{0}' is not allowed.", typeName));
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                // The request, the compressor info it carries and the info's fields: its Guid,
+                // its Version and the enums of its settings.
+                return typeof (CompressMatrixRequest).IsAssignableFrom(type) || typeof (CompressorInfo).IsAssignableFrom(type) ||
+                       type == typeof (Guid) || type == typeof (Version) || type.IsEnum;
             }
         }
     }

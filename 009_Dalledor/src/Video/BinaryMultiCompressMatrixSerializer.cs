@@ -62,7 +62,7 @@ namespace Dalledor.Video
             }
         }
 
-        private sealed class RequestBinder : SerializationBinder
+        internal sealed class RequestBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {

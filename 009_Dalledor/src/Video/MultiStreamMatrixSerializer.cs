@@ -60,7 +60,7 @@ namespace Dalledor.Video
         {
             using (var stream = new MemoryStream(data))
             {
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter {Binder = new BinaryMultiCompressMatrixSerializer.RequestBinder()};
                 return (CompressMatrixRequest) formatter.Deserialize(stream);
             }
         }

@@ -58,5 +58,15 @@ namespace Recar2.Tests.DalledorVideo
 			Assert.Equal(7, serializer.CreateAnswer(serializer.CreateRequest(), pack).Last());
 			Assert.Throws<SerializationException>(() => serializer.CreateAnswer(Serialized(new List<string> { "a" }), pack));
 		}
+
+		[Fact]
+		public void MultiStreamSerializerReadsTheClientsRequestAndRefusesOtherTypes()
+		{
+			var serializer = new MultiStreamMatrixSerializer(new MultiCompressor(new PlainCompressor()));
+			var pack = new MultiStreamMatrixPack(1, new Matrix(), DateTime.Now);
+
+			Assert.Equal(7, serializer.CreateAnswer(serializer.CreateRequest(), pack).Last());
+			Assert.Throws<SerializationException>(() => serializer.CreateAnswer(Serialized(new List<string> { "a" }), pack));
+		}
 	}
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Dalledor.FFmpeg;
 using Xunit;
 
@@ -171,6 +172,25 @@ namespace Recar2.Tests.DalledorFFmpeg
 
             server.WaitForExit(5000);
             Assert.Equal(20, count);
+        }
+
+        /// <summary>
+        /// A decoder that runs ahead of the demuxer finds its packet queue empty; it waits for
+        /// packets and ends only when the queue is closed.
+        /// </summary>
+        [Fact]
+        public void DecodingAnEmptyPacketQueueWaitsForPackets()
+        {
+            using (var packets = new PacketQueue())
+            using (var frames = new FrameQueue(4))
+            using (var decoder = new Decoder(new DecoderCodecContextFactory(), PacketInfoProvider.Default, packets, frames))
+            {
+                var decoding = Task.Run(() => decoder.DecodeNext());
+                Assert.False(decoding.Wait(200));
+
+                packets.Dispose();
+                Assert.Equal(DecodeResult.Aborted, decoding.Result);
+            }
         }
 
         [Fact]

@@ -309,7 +309,7 @@ public partial class Decoder :
 
     private DecodeLoopResult TryFetchPacket(out bool eof)
     {
-        var dequeueStatus = this.PacketQueue.Dequeue(_packet, _dequeuedPacketInfo, block: false);
+        var dequeueStatus = this.PacketQueue.Dequeue(_packet, _dequeuedPacketInfo, block: true);
 
         eof = false;
 

@@ -80,13 +80,13 @@ namespace Dalledor.FFmpeg
         /// <summary>
         /// Called to get length.
         /// </summary>
-        protected virtual int GetLength() =>
+        protected virtual long GetLength() =>
             -1;
 
         /// <summary>
         /// Called to seek.
         /// </summary>
-        protected virtual int Seek(long offset, SeekOrigin seekOrigin, bool force) =>
+        protected virtual long Seek(long offset, SeekOrigin seekOrigin, bool force) =>
             -1;
     }
 }

@@ -99,12 +99,12 @@ public abstract class SpanIOContextCallbacks : IOContextCallbacks
 
     /// <summary>Вызывается при запросе на получение длины потока.</summary>
     /// <returns>Возвращает длину потока; в противном случае -1.</returns>
-    protected virtual int GetLength() => -1;
+    protected virtual long GetLength() => -1;
 
     /// <summary>Вызывается при запросе на поиск позиции в потоке.</summary>
     /// <param name="offset">Смещение.</param>
     /// <param name="seekOrigin">Начало смещения.</param>
     /// <param name="force">Признак принудительного поиска.</param>
     /// <returns>Позицию в потоке.</returns>
-    protected virtual int Seek(long offset, SeekOrigin seekOrigin, bool force) => -1;
+    protected virtual long Seek(long offset, SeekOrigin seekOrigin, bool force) => -1;
 }

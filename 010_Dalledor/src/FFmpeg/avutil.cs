@@ -532,6 +532,12 @@ namespace FFmpeg
         public readonly delegate* unmanaged[Cdecl]
         <AVRational, long, AVRational, long, long> av_add_stable;
 
+        public readonly delegate* unmanaged[Cdecl]
+        <double, int, AVRational> av_d2q;
+
+        public readonly delegate* unmanaged[Cdecl]
+        <AVRational*, SByte*, int> av_parse_video_rate;
+
         #endregion
 
         #region AVMem

@@ -195,9 +195,15 @@ namespace Dalledor.FFmpeg
             switch (_option->type)
             {
                 case AVOptionType.AV_OPT_TYPE_VIDEO_RATE:
+                    // Video rate options keep their default as a string, such as "25" or "ntsc".
+                    AVRational rate;
+                    var parsed = lib.avutil.av_parse_video_rate(&rate, _option->default_val.str) >= 0;
+                    value = parsed ? new Rational(rate) : default;
+                    return parsed;
                 case AVOptionType.AV_OPT_TYPE_RATIONAL:
-                    // Video rate and rational options both keep their default in the q field.
-                    value = new Rational(_option->default_val.q);
+                    // Rational options keep their default as a double, made a fraction as FFmpeg
+                    // does when it sets defaults.
+                    value = new Rational(lib.avutil.av_d2q(_option->default_val.dbl, int.MaxValue));
                     return true;
                 default:
                     value = default;

@@ -230,7 +230,9 @@ namespace Dalledor.IPL
 
         /// <summary>
         /// Returns the cached buffer of the same kind as imageMatrix, resized to width x height.
-        /// One buffer per kind is kept across frames, so frames do not allocate. Other matrix types
+        /// One buffer per kind is kept across frames, so a crop or a resize alone does not allocate.
+        /// When imageMatrix is that buffer itself (a crop followed by a resize), a new matrix is
+        /// returned instead, so the buffer is not resized under its own data. Other matrix types
         /// throw NotSupportedException.
         /// </summary>
         private IImageMatrix CreateCompatibleMatrix(
@@ -241,10 +243,12 @@ namespace Dalledor.IPL
             switch (imageMatrix)
             {
                 case Matrix _:
+                    if (ReferenceEquals(imageMatrix, _matrix)) return new Matrix(width, height);
                     if (_matrix == null) _matrix = new Matrix(width, height);
                     _matrix.Resize(width, height);
                     return _matrix;
                 case ColorMatrix _:
+                    if (ReferenceEquals(imageMatrix, _colorMatrix)) return new ColorMatrix(width, height);
                     if (_colorMatrix == null) _colorMatrix = new ColorMatrix(width, height);
                     _colorMatrix.Resize(width, height);
                     return _colorMatrix;

@@ -97,16 +97,11 @@ namespace Dalledor.Widgets
 
                                     if (child.HasChildren)
                                     {
-                                        // The parent is pushed back to resume after this child,
-                                        // then the child on top so it is searched first.
-                                        if (i < widget.Children.Count - 1)
-                                        {
-                                            PushEntry(new HitTestEntry(widget, entry.X, entry.Y, i + 1));
-                                        }
-
+                                        // Only the hit child is searched next; later siblings
+                                        // are not, so Widgets stays a path.
                                         PushEntry(new HitTestEntry(child, childX, childY, 0));
-                                        break;
                                     }
+                                    break;
                                 }
                             }
                         }

@@ -33,6 +33,22 @@ namespace Recar2.Tests.DalledorWidgets
 		}
 
 		[Fact]
+		public void OverlappingLaterSiblingIsNotAddedAfterTheFirstHitsPath()
+		{
+			var root = Make(0, 0, 200, 100);
+			var first = Make(10, 10, 80, 80);
+			var inner = Make(20, 20, 20, 20);
+			var second = Make(40, 10, 80, 80);
+			first.Children.Add(inner);
+			root.Children.Add(first);
+			root.Children.Add(second);
+			var locator = new WidgetLocator();
+
+			Assert.Same(inner, locator.Locate(root, 45, 35));
+			Assert.Equal(new[] { root, first, inner }, locator.Widgets);
+		}
+
+		[Fact]
 		public void HiddenChildIsPassedOverAndPointOfParentIsMovedIn()
 		{
 			var root = Make(50, 50, 200, 100);

@@ -155,11 +155,11 @@ namespace Dalledor.Widgets
 
         private void UpdateRenderContext()
         {
-            // A context is created only for a live, fully created handle that is not being
-            // recreated; otherwise the null context stands in.
+            // A context is created only for a live, created handle, also the new handle of a
+            // recreation (RecreatingHandle is still true while HandleCreated fires); otherwise the
+            // null context stands in.
             bool canCreate = !Control.Disposing
                 && !Control.IsDisposed
-                && !Control.RecreatingHandle
                 && Control.IsHandleCreated
                 && RenderContextFactory != null;
             RenderContext = canCreate ? RenderContextFactory.Create(Control) : NullRenderContext.Instance;

@@ -193,12 +193,13 @@ namespace Dalledor.Widgets
                 Gl.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
             }
 
+            // Width is set before Begin, as GL ignores it between Begin and End, and is reset to 1
+            // afterwards so later drawing is not thickened; color is set between Begin and End.
+            Gl.LineWidth(_params.Thickness);
+
             Gl.Begin(PrimitiveType.Lines);
 
-            // Color and width are set between Begin and End; line width is reset to 1 afterwards
-            // so later drawing is not thickened.
             Gl.Color4(color.R, color.G, color.B, color.A);
-            Gl.LineWidth(_params.Thickness);
 
             for (var x = location.X + _dx; x < clipRectangle.Right; x += _params.Offset)
             {

@@ -46,5 +46,22 @@ namespace Recar2.Tests.Recar2Algorithms
 			Assert.True(first.IsPresent);
 			Assert.False(second.IsPresent);
 		}
+
+		[Fact]
+		public void ArrivalConfirmedAtTheEndOfAWindowIsAStart()
+		{
+			// A window of two frames, both needing a hit: the second hit confirms arrival.
+			var configuration = new CompositeConfiguration(VideoChannelMode.SlowSpeed).OpenVinoVehicleDetectionAlgorithmConfiguration;
+			configuration.Parameters = new VehicleDetectionAlgorithmParameters(1, 2, 2, 5, 5, 0.5);
+			var detector = new VehicleDetectionAlgorithms(configuration);
+			var frame = new Matrix(4, 4);
+			IReadOnlyList<OpenVinoVehicleDetectionResult> hit = new[] { Box(0, 0.9f) };
+
+			Assert.False(detector.DetectVehicle(frame, _ => hit).IsStart);
+			var arrival = detector.DetectVehicle(frame, _ => hit);
+
+			Assert.True(arrival.IsPresent);
+			Assert.True(arrival.IsStart);
+		}
 	}
 }

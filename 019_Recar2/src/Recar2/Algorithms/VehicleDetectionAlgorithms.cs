@@ -74,8 +74,8 @@ namespace Recar2.Algorithms
 								_indexFramesRise++;
 								state = State.Rise;
 								// Lets arrival be confirmed on the very first hit when the window
-								// size and the required hits are both 1 or less; that result is
-								// the only one with the second flag set.
+								// size and the required hits are both 1 or less; like the end of
+								// a window below, that result has the second flag set.
 								if (_indexFramesRise >= maximumDetect && _detectedFrameCount >= minimumDetect)
 								{
 									result = new DetectionResult(true, true, false,_detectedFrameCount);
@@ -99,7 +99,7 @@ namespace Recar2.Algorithms
 							{
 								if (_detectedFrameCount >= minimumDetect)
 								{
-									result = new DetectionResult(true, false, false, _detectedFrameCount);
+									result = new DetectionResult(true, true, false, _detectedFrameCount);
 									_previousVehicleDetection = result;
 									state = State.Rised;
 								}

@@ -120,11 +120,13 @@ internal sealed class SharedResources
 		if (detections is null || detections.Count == 0)
 			return null;
 
-		// Inverts the shared frame in place, so the frame stays inverted after this call and any
-		// concurrent reader of the same matrix sees changing pixels.
+		// Inverts a copy of the frame, so the other passes reading the same matrix at the same time
+		// see it unchanged.
+		var matrix = matrixPack.Matrix;
 		if (whiteOnBlack)
 		{
-			var matrixData = matrixPack.Matrix.Data;
+			matrix = matrix.Clone();
+			var matrixData = matrix.Data;
 			for (var index = 0; index < matrixData.Length; index++)
 			{
 				ref var b = ref matrixData[index];
@@ -140,7 +142,7 @@ internal sealed class SharedResources
 
 			var points = plateCornersDetectionResult.Points.ToArray();
 			
-			using var im = matrixPack.Matrix.LockData();
+			using var im = matrix.LockData();
 			using var imFixed = new Reference<ImageData>();
 			using var imHalf = new Reference<ImageData>();
 			// Warps the plate quad to 150x50; imFixed is overwritten again in the TwoLines case.

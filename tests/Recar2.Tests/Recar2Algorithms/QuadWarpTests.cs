@@ -1,12 +1,17 @@
+using System.Collections.Generic;
+using System.Threading;
+using Dalledor.Diagnostics.Logs;
 using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Primitives;
 using Recar2.Algorithms;
+using Recar2.Algorithms.Preprocessing;
 using Xunit;
 
 namespace Recar2.Tests.Recar2Algorithms
 {
-    // The plate warps SharedResources.ProcessLpr makes before reading (a two-line plate's halves).
+    // The plate warps SharedResources.ProcessLpr makes before reading (a two-line plate's halves,
+    // the inverted pass).
     public class QuadWarpTests
     {
         private static Matrix Gradient()
@@ -45,6 +50,35 @@ namespace Recar2.Tests.Recar2Algorithms
             Assert.Equal(new Size(150, 50), target.Value.Size);
             // Column 10 of the target is column 20 of the source, row 3 is source row 52.
             Assert.Equal(10 + 52, Pixel(target.Value, 10, 3));
+        }
+
+        // Notes one pixel of the plate image the network is given.
+        private sealed class PixelReader : ILprNetPhase
+        {
+            public int Seen = -1;
+
+            public IReadOnlyList<PlateRecognitionResult> Process(IReadOnlyReference<ImageData> plateImage, PlateStencilType plateStencilType)
+            {
+                Seen = Pixel(plateImage.Value, 10, 5);
+                return new PlateRecognitionResult[0];
+            }
+        }
+
+        [Fact]
+        public void InvertedPassReadsInvertedPixelsAndLeavesTheFrameAsItWas()
+        {
+            // One one-line plate over the whole frame; the same frame is shared with the other passes.
+            var matrix = Gradient();
+            var reader = new PixelReader();
+            var plate = new PlateCornersDetectionResult((new[] { 0, 300, 300, 0 }, new[] { 0, 0, 100, 100 }),
+                new Rectangle(0, 0, 300, 100), PlateStencilType.OneLine, 1, new Rectangle(0, 0, 300, 100), 1);
+
+            SharedResources.ProcessLpr(reader, new ProcessingContext("test", Algorithms.ProcessingStrategy.Lite, CancellationToken.None),
+                new MatrixPack(matrix), new[] { plate }, new ImageDataAllocator(), LogManager.GetLog("test"),
+                Algorithms.QuadWarpType.FastQuadWarp, Algorithms.ConfidenceCalcType.Standard, whiteOnBlack: true);
+
+            Assert.Equal(255 - (10 + 2 * 5), reader.Seen);
+            Assert.Equal(Gradient().Data, matrix.Data);
         }
     }
 }

@@ -30,8 +30,8 @@ namespace Recar2.Core
         private readonly ImageSourceSubscriptions _transformedVideoStream;
 
         /// <summary>
-        /// This reference holds a transformed frame only between Transform and Publish. It is
-        /// unreferenced after each publish or failed transform.
+        /// This reference holds a transformed frame only under the lock, between Transform and its
+        /// move to the reference that is published. It is unreferenced after a failed transform.
         /// </summary>
         private readonly Reference<ImageData> _transformedImageDataReference;
 
@@ -276,6 +276,7 @@ namespace Recar2.Core
             _liveVideoStream.Publish(frameImageDataReference, frameMetadataProvider);
 
             ImageTransformResult result;
+            var transformedImageDataReference = new Reference<ImageData>();
 
             lock (SyncRoot)
             {
@@ -301,6 +302,10 @@ namespace Recar2.Core
                     _transformedImageDataReference.UnreferenceValue();
                     throw;
                 }
+
+                // The new image is taken out under the lock, so another frame or Dispose cannot
+                // replace or release it while it is published below.
+                transformedImageDataReference.MoveFrom(_transformedImageDataReference);
             }
 
             // A newly created image is published and then released. Otherwise the source frame is
@@ -309,11 +314,11 @@ namespace Recar2.Core
             {
                 try
                 {
-                    _transformedVideoStream.Publish(_transformedImageDataReference, frameMetadataProvider);
+                    _transformedVideoStream.Publish(transformedImageDataReference, frameMetadataProvider);
                 }
                 finally
                 {
-                    _transformedImageDataReference.UnreferenceValue();
+                    transformedImageDataReference.UnreferenceValue();
                 }
             }
             else

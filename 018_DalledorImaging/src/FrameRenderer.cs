@@ -41,9 +41,8 @@ namespace Dalledor.Imaging
 
                     if (frame.UserPaint)
                     {
-                        // A user-painted frame gets the frame's own rectangle as the clip, not the
-                        // converted rectangle r.
-                        frame.RaisePaintEvent(new PaintEventArgs(graphics, frame.Rect));
+                        // A user-painted frame gets the converted rectangle r as the clip.
+                        frame.RaisePaintEvent(new PaintEventArgs(graphics, r));
                     }
                     else
                     {

@@ -23,6 +23,28 @@ namespace Recar2.Tests.DalledorImaging
 		}
 
 		[Fact]
+		public void UserPaintedFrameOfAMatrixImageIsPaintedInScreenCoordinates()
+		{
+			// A ScrollImage keeps its frames in matrix coordinates; at this size one matrix cell
+			// spans several screen pixels.
+			using (var image = new ScrollImage())
+			using (var bitmap = new System.Drawing.Bitmap(120, 80))
+			using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+			{
+				image.Matrix = new Matrix(16, 16);
+				image.Size = new System.Drawing.Size(120, 80);
+				var frame = new Frame(2, 3, 4, 5) { UserPaint = true };
+				image.Frames.Add(frame);
+				var painted = System.Drawing.Rectangle.Empty;
+				frame.Paint += (sender, args) => painted = args.ClipRectangle;
+
+				FrameRenderer.RenderFrames(image, graphics);
+
+				Assert.Equal(image.CoordConverter.ConvertMatrixToScreen(frame.Rect, frame.Outline), painted);
+			}
+		}
+
+		[Fact]
 		public void ScrollImageOfAMatrixJustAboveTheMinimumZoomSizeCanBeZoomed()
 		{
 			// A 16x16 matrix leaves no whole 5-pixel zoom step above the 15-pixel minimum.

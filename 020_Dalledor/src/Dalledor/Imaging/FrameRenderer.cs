@@ -35,9 +35,8 @@ namespace Dalledor.Imaging
                     var destRect = (int)image.FramePixel == 0 ? frame.Rect : image.CoordConverter.ConvertMatrixToScreen(frame.Rect, frame.Outline);
                     if (frame.UserPaint)
                     {
-                        // A user-painted frame gets its Rect in the coordinates as given, not the
-                        // mapped destRect.
-                        frame.RaisePaintEvent(new PaintEventArgs(graphics, frame.Rect));
+                        // A user-painted frame gets the mapped destRect as the clip.
+                        frame.RaisePaintEvent(new PaintEventArgs(graphics, destRect));
                     }
                     else
                     {

@@ -342,7 +342,7 @@ namespace Dalledor.Imaging
                 {
                     ushort rgb = *(sourceRow++);
 
-                    *(targetRow++) = (ushort)((rgb & 0x1F) | ((rgb & 0xFFE0) >> 1));
+                    *(targetRow++) = (ushort)((rgb & 0x1F) | ((rgb & 0xFFC0) >> 1));
                 }
 
                 source += sourceStride;

@@ -30,7 +30,8 @@ namespace Dalledor.Geometry.TransformCS
         public LinearTransformInOneSpase(
             ICoordinateSystem inital, IPointNd[] initalPoints,
             ICoordinateSystem final, IPointNd[] finalPoints)
-            : this(inital, final, LinearTransform.CreateMatrix(inital, initalPoints, final, finalPoints))
+            : this(inital, final, LinearTransform.CreateMatrix(inital, initalPoints, final, finalPoints)
+                & (Matrix)MatrixAlgebra.UnitMatrix(inital.Dimension + 1).GetRow(inital.Dimension))
         {
             
         }

@@ -89,8 +89,9 @@ namespace Dalledor.Geometry
         /// <param name="point">Точка.</param>
         public bool IsContainse(IPoint3D point)
         {
-            // The comparison is exact, so any nonzero rounding residue counts as off the plane.
-            return GetDistanse(point) == 0;
+            // As in Ray, a distance below 0.001 counts as on the plane, so rounding residue does not
+            // put a point off it.
+            return GetDistanse(point) < 0.001;
         }
 
 

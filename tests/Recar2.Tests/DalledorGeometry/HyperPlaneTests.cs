@@ -1,3 +1,4 @@
+using Dalledor.Geometry;
 using Dalledor.Geometry.CoordinateSystem;
 using Dalledor.Geometry.ND;
 using Xunit;
@@ -15,6 +16,17 @@ namespace Recar2.Tests.DalledorGeometry
 
 			Assert.True(plane.IsContainse(cs.CreatePoint(new[] { 5.0, 0.0 })));
 			Assert.False(plane.IsContainse(cs.CreatePoint(new[] { 5.0, 1.0 })));
+		}
+
+		[Fact]
+		public void PlaneContainsAPointWithDecimalCoordinatesLyingOnIt()
+		{
+			// The plane x + y + z = 0; the point (0.1, 0.6, -0.7) lies on it.
+			var cs = new Decart3DCoordinateSystem();
+			var plane = new Plane(cs.CreatePoint3D(0, 0, 0), cs.CreateVector3D(1, 1, 1));
+
+			Assert.True(plane.IsContainse(cs.CreatePoint3D(0.1, 0.6, -0.7)));
+			Assert.False(plane.IsContainse(cs.CreatePoint3D(0.1, 0.6, 0.3)));
 		}
 	}
 }

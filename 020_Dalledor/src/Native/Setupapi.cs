@@ -74,7 +74,7 @@ namespace Native {
         #region -- SetupDiCreateDeviceInfoList --
 
         [DllImport(LibName, SetLastError = true, EntryPoint = SetupDiCreateDeviceInfoListEntryPoint)]
-        public static extern int SetupDiCreateDeviceInfoList(
+        public static extern IntPtr SetupDiCreateDeviceInfoList(
             [In, Optional] ref Guid classGuid,
             [In, Optional] int hwndParent);
 

@@ -4,13 +4,13 @@ using System.Runtime.InteropServices;
 namespace Native.Internals;
 
 /// <summary>
-/// Disabling the security stack walk makes each native call cheaper. The library name is a Linux
-/// file name even though this file is named for macOS.
+/// Disabling the security stack walk makes each native call cheaper. On macOS the dl functions
+/// live in libSystem.
 /// </summary>
 [System.Security.SuppressUnmanagedCodeSecurity]
 static class libdl
 {
-    const string LibName = "libdl.so";
+    const string LibName = "/usr/lib/libSystem.B.dylib";
     const CallingConvention CallConv = CallingConvention.Cdecl;
 
     [DllImport(LibName, EntryPoint = "dlopen", CallingConvention = CallConv, CharSet = CharSet.Ansi, ExactSpelling = true)]

@@ -27,6 +27,14 @@ namespace Recar2.Tests.DalledorGeometry
 
 			Assert.True(plane.IsContainse(cs.CreatePoint3D(0.1, 0.6, -0.7)));
 			Assert.False(plane.IsContainse(cs.CreatePoint3D(0.1, 0.6, 0.3)));
+
+			// The same plane in the N-dimensional classes.
+			var nd = new DecartNDCoordinateSystem(3);
+			var origin = nd.CreatePoint(new[] { 0.0, 0.0, 0.0 });
+			var normal = nd.CreateVector(new[] { 1.0, 1.0, 1.0 });
+			var onIt = nd.CreatePoint(new[] { 0.1, 0.2, -0.3 });
+			Assert.True(new HyperPlaneND(origin, normal).IsContainse(onIt));
+			Assert.True(new HyperPlaneNd(origin, normal).IsContainse(onIt));
 		}
 	}
 }

@@ -35,8 +35,9 @@ namespace Dalledor.Geometry.ND
             }
 
             // A point is on the plane when its offset from Point has zero dot product with Normal,
-            // e.g. plane through (1,0) with normal (0,1): point (5,0) gives (4,0)·(0,1) = 0.
-            return MatrixAlgebra.Transform(point.RadiusVector.CoordinateArray - Point.RadiusVector.CoordinateArray) * Normal.CoordinateArray == 0;
+            // e.g. plane through (1,0) with normal (0,1): point (5,0) gives (4,0)·(0,1) = 0. Below
+            // 0.001 counts as zero, as in Ray.
+            return System.Math.Abs(MatrixAlgebra.Transform(point.RadiusVector.CoordinateArray - Point.RadiusVector.CoordinateArray) * Normal.CoordinateArray) < 0.001;
         }
 
         public IPointND Point { get; private set; }

@@ -32,10 +32,10 @@ namespace Dalledor.Geometry.ND
             if (!ReferenceEquals(point.CoordinateSystem, this.CoordinateSystem))
                 throw new ArgumentException("Точка задана в другой системе координат.");
             // Containment means (p − Point)·Normal is zero; the row times the normal column gives
-            // that dot product. The normal needs no unit length, and a zero normal contains every
-            // point.
+            // that dot product, and below 0.001 counts as zero, as in Ray. The normal needs no unit
+            // length, and a zero normal contains every point.
             var mx = MatrixAlgebra.Transform(point.RadiusVector.CoordinateArray - this.Point.RadiusVector.CoordinateArray);
-            return mx*Normal.CoordinateArray == 0;
+            return System.Math.Abs(mx*Normal.CoordinateArray) < 0.001;
         }
         //Точка принадлежности
         public IPointNd Point { get; }

@@ -212,7 +212,7 @@ public class TestVideoSource : VideoSource, IImageProviderController, IDisposabl
         _x = 0;
         _y = 0;
         // With IsRandom the step is 1 to 4 in the sign of the argument; without it NextStep
-        // negates it, so this gives -1.
+        // keeps it, so this gives +1.
         _shiftX = NextStep(1);
         _shiftY = NextStep(1);
         UpdateMatrix();
@@ -270,8 +270,7 @@ public class TestVideoSource : VideoSource, IImageProviderController, IDisposabl
     {
         Verify.State.IsTrue(IsOpen, "TestVideoSource: источник не открыт");
 
-        // The position starts at the far corner, and NextStep(-1) gives a move toward the origin
-        // only when IsRandom.
+        // The position starts at the far corner, and NextStep(-1) gives a move toward the origin.
         _x = MatrixWidth - 1;
         _y = MatrixHeight - 1;
         _shiftX = NextStep(-1);
@@ -386,8 +385,8 @@ public class TestVideoSource : VideoSource, IImageProviderController, IDisposabl
     private int NextStep(int val)
     {
         // Random mode gives 1 to 4 with the sign of val, e.g. val -2 gives one of -1..-4;
-        // otherwise the sign flips with the size kept.
-        return this.IsRandom ? this._rnd.Next(1, 5) * (val < 0 ? -1 : 1) : -val;
+        // otherwise val itself. The callers negate the result to reverse at an edge.
+        return this.IsRandom ? this._rnd.Next(1, 5) * (val < 0 ? -1 : 1) : val;
     }
 
     /// <summary>

@@ -1,9 +1,12 @@
 using System.Drawing;
 using System.Windows.Forms;
+using Dalledor.Framework;
+using Dalledor.Imaging;
 using Dalledor.Widgets;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Preprocessing;
 using Recar2.Controllers.Widgets;
+using Recar2.Core.UI;
 using Xunit;
 
 namespace Recar2.Tests.Recar2Controls
@@ -62,6 +65,37 @@ namespace Recar2.Tests.Recar2Controls
 				plate.ShowBlocked = true;
 				plate.UpdatePlate(Recognised(blocked: true));
 				Assert.True(PlatePixels(overlays) > 100);
+			}
+		}
+
+		// Hands a frame to the display controller and paints it, as its channel and its image do.
+		private sealed class FrameDisplay : FrameImageVideoDisplayController<FrameImage>
+		{
+			public FrameDisplay(FrameImage image) : base(image, new KernelUIConfiguration()) { }
+
+			public void Receive(IReadOnlyReference<ImageData> frame) => OnFrameReceived(frame, new MetadataContainer());
+
+			public void Paint(Graphics graphics) => OnImagePaint(Image, new PaintEventArgs(graphics, Image.ClientRectangle));
+		}
+
+		[Fact]
+		public void ContrastOfTheZoneIsShownOnceAFrameArrives()
+		{
+			using (var image = new FrameImage { SizeMode = ImageSizeMode.Stretch, Size = new Size(200, 100), Matrix = new ColorMatrix() })
+			using (var display = new FrameDisplay(image) { ShowImageContrast = true })
+			using (var allocator = new ImageDataAllocator())
+			using (var frame = new Reference<ImageData>())
+			using (var bitmap = new Bitmap(image.ClientRectangle.Right, image.ClientRectangle.Bottom))
+			using (var graphics = Graphics.FromImage(bitmap))
+			{
+				Assert.True(allocator.TryAllocate(frame, ImageDataFormat.Y8, 200, 100));
+				display.Receive(frame);
+				graphics.Clear(Color.White);
+				display.Paint(graphics);
+
+				// The badge's dark backing: 65 x 20 at the right edge, half way down.
+				var client = image.ClientRectangle;
+				Assert.True(bitmap.GetPixel(client.Right - 69, (client.Height - 20) / 2 + 1).GetBrightness() < 0.5f);
 			}
 		}
 	}

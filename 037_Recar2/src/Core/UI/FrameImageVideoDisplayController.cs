@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Dalledor;
+using Dalledor.Framework;
 using Dalledor.Imaging;
 using Dalledor.Localization;
 
@@ -46,7 +47,8 @@ namespace Recar2.Core.UI
 
 		private readonly Frame _contrastFrame;
 		private bool _showImageContrast;
-	    private readonly double _contrast;
+	    private double _contrast;
+		private readonly Matrix _contrastMatrix = new Matrix();
 		private readonly KernelUIConfiguration _configuration;
 
         /// <summary>
@@ -164,6 +166,26 @@ namespace Recar2.Core.UI
 		#endregion
 
 		#region Переопределения
+
+		/// <summary>
+		/// While the contrast zone is shown, measures the contrast of the frame's grey levels inside
+		/// the zone (clipped to the frame) for the badge that OnImagePaint draws. The base shows the
+		/// frame first, so a screen zone maps onto this frame's size.
+		/// </summary>
+		protected override void OnFrameReceived(IReadOnlyReference<ImageData> frameImageDataReference, IMetadataProvider frameMetadataProvider)
+		{
+			base.OnFrameReceived(frameImageDataReference, frameMetadataProvider);
+
+			if (ShowImageContrast)
+			{
+				ColorSpaceConverter.Convert(frameImageDataReference.Value, _contrastMatrix);
+				var rect = Image.FramePixel == FramePixel.Screen
+					? Image.CoordConverter.ConvertScreenToMatrix(_contrastFrame.Rect)
+					: _contrastFrame.Rect;
+				rect.Intersect(new Rectangle(0, 0, _contrastMatrix.Width, _contrastMatrix.Height));
+				_contrast = UIUtils.CalcContrastStd(_contrastMatrix, rect);
+			}
+		}
 
 		/// <summary>Обработчик события — перерисовка изображения.</summary>
 		/// <param name="sender">Источник события.</param>

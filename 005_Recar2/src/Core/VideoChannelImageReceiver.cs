@@ -276,7 +276,7 @@ namespace Recar2.Core
             _liveVideoStream.Publish(frameImageDataReference, frameMetadataProvider);
 
             ImageTransformResult result;
-            var transformedImageDataReference = new Reference<ImageData>();
+            Reference<ImageData> transformedImageDataReference;
 
             lock (SyncRoot)
             {
@@ -305,6 +305,7 @@ namespace Recar2.Core
 
                 // The new image is taken out under the lock, so another frame or Dispose cannot
                 // replace or release it while it is published below.
+                transformedImageDataReference = new Reference<ImageData>();
                 transformedImageDataReference.MoveFrom(_transformedImageDataReference);
             }
 

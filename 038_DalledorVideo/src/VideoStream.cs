@@ -270,6 +270,7 @@ namespace Dalledor.Video
                 // AVIAPI.AVIStreamWrite to write frame from pointer
                 uint result = AVIAPI.AVIStreamWrite(_writeCompressed ? _compressedStream : StreamPointer, _countFrames, 1,
                                             bd.Scan0, bd.Stride * bd.Height, 0, 0, 0);
+                bmp.UnlockBits(bd);
 
                 // This exception is caught below and only logged, so the frame count does not
                 // advance and the caller sees no error.
@@ -278,7 +279,6 @@ namespace Dalledor.Video
                     throw new AviException(string.Format(CultureInfo.InvariantCulture, "AVIAPI.AVIStreamWrite failed: {0}", result));
                 }
 
-                bmp.UnlockBits(bd);
                 // count frames
                 _countFrames++;
             }

@@ -112,6 +112,22 @@ namespace Recar2.Tests.DalledorUI
 			}
 		}
 
+		// An editor whose options transform the setting's value restores the transformed value.
+		[Fact]
+		public void EditorRestoresItsSavedValueInControlForm()
+		{
+			var setting = new StringSetting("Name", "Name", SettingCategory.Default, false, "gate");
+			var options = TextBoxSettingControl.CreateSettingControlOptions();
+			options.SettingToControlTransform = (Func<string, string>)(v => v.ToUpperInvariant());
+			setting.SettingControlOptions = options;
+			using (var editor = new TextBoxSettingControl { Setting = setting })
+			{
+				editor.Value = "other";
+				editor.LoadSavedValue();
+				Assert.Equal("GATE", editor.Value);
+			}
+		}
+
 		// A time-span editor follows a range moved wholly above its old maximum.
 		[Fact]
 		public void TimeSpanEditorTakesARangeAboveItsOldMaximum()

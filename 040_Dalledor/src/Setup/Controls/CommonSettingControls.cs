@@ -203,9 +203,6 @@ namespace Dalledor.Setup.Controls
 						_setting.ReadOnlyChanged -= this.OnSettingReadOnlyChanged;
 					}
 					_setting = value;
-					// The saved value is kept in control form, after SettingToControl, so
-					// LoadSavedValue can write it back to Value without transforming it again.
-					_savedValue = SettingToControl(_setting.Value);
 					var opt = _setting.SettingControlOptions;
 					_watchSettingChanges = opt.WatchSettingChanges;
 					var applyControlToSettingTransType = true;
@@ -239,6 +236,9 @@ namespace Dalledor.Setup.Controls
 						SettingToControlTransform = null;
 					}
 
+					// The saved value is kept in control form, after SettingToControl, so
+					// LoadSavedValue can write it back to Value without transforming it again.
+					_savedValue = SettingToControl(_setting.Value);
 					// Attach runs inside BeginUpdate/EndUpdate. The same bracket is used wherever
 					// the control is written from the setting rather than by the user.
 					this.BeginUpdate();

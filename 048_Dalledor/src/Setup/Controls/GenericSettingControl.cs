@@ -123,9 +123,6 @@ public abstract class GenericSettingControl<TSetting, TValue> : BaseSettingContr
 				}
 
 				_setting = value;
-				// Saved values are kept in control form, so LoadSavedValue can assign them
-				// straight to Value.
-				_savedValue = SettingToControl(_setting.Value);
 				var so = _setting.SettingControlOptions;
 				_watchSettingChanges = so.WatchSettingChanges;
 				var validTransform1 = true;
@@ -165,6 +162,9 @@ public abstract class GenericSettingControl<TSetting, TValue> : BaseSettingContr
 					SettingToControlTransform = null;
 				}
 
+				// Saved values are kept in control form, so LoadSavedValue can assign them
+				// straight to Value.
+				_savedValue = SettingToControl(_setting.Value);
 				// Attaching runs inside an update bracket, so value changes made while attaching
 				// are not applied back or reported.
 				BeginUpdate();

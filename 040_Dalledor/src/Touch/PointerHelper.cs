@@ -110,8 +110,8 @@ namespace Dalledor.Touch
                     HasFlag(flags, Native.POINTER_MESSAGE_FLAG.INCONTACT),
                     GetButtons(flags),
                     HasFlag(flags, Native.POINTER_MESSAGE_FLAG.PRIMARY),
-                    HasFlag(flags, Native.POINTER_MESSAGE_FLAG.CANCELED),
                     HasFlag(flags, Native.POINTER_MESSAGE_FLAG.CONFIDENCE),
+                    HasFlag(flags, Native.POINTER_MESSAGE_FLAG.CANCELED),
                     location.X,
                     location.Y
                     );

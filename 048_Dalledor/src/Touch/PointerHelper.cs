@@ -121,8 +121,8 @@ public class PointerHelper : NativeWindow
             HasFlag(flags, Native.POINTER_MESSAGE_FLAG.INCONTACT),
             GetButtons(flags),
             HasFlag(flags, Native.POINTER_MESSAGE_FLAG.PRIMARY),
-            HasFlag(flags, Native.POINTER_MESSAGE_FLAG.CANCELED),
             HasFlag(flags, Native.POINTER_MESSAGE_FLAG.CONFIDENCE),
+            HasFlag(flags, Native.POINTER_MESSAGE_FLAG.CANCELED),
             position.X,
             position.Y);
     }

@@ -356,19 +356,18 @@ public readonly record struct RectangleF(float X, float Y, float Width, float He
     /// Enlarges this <see cref="RectangleF"/> structure by inflating its width and height by the specified amount of pixels.
     /// </summary>
     /// <param name="size">A <see cref="Size"/> by which the width and height of this <see cref="RectangleF"/> structure is inflated.</param>
-    public void Inflate(Size size) {
-        // The struct is readonly and the result of the call is dropped, so this overload leaves
-        // nothing changed and returns nothing.
-        Inflate(size.Width, size.Height);
+    /// <returns>A <see cref="RectangleF"/> structure inflated by the specified amount.</returns>
+    public RectangleF Inflate(Size size) {
+        return Inflate(size.Width, size.Height);
     }
 
     /// <summary>
     /// Enlarges this <see cref="RectangleF"/> structure by inflating its width and height by the specified amount of pixels.
     /// </summary>
     /// <param name="size">A <see cref="SizeF"/> by which the width and height of this <see cref="RectangleF"/> structure is inflated.</param>
-    public void Inflate(SizeF size) {
-        // As with the Size overload, the inflated rectangle is dropped, so callers see no effect.
-        Inflate(size.Width, size.Height);
+    /// <returns>A <see cref="RectangleF"/> structure inflated by the specified amount.</returns>
+    public RectangleF Inflate(SizeF size) {
+        return Inflate(size.Width, size.Height);
     }
 
     /// <summary>

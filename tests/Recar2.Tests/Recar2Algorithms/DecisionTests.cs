@@ -1,3 +1,5 @@
+using System;
+using Dalledor.Primitives;
 using Recar2.Algorithms;
 using Recar2.Algorithms.Preprocessing;
 using Xunit;
@@ -27,6 +29,33 @@ namespace Recar2.Tests.Recar2Algorithms
 			Assert.Equal(42f, changed.Speed);
 			Assert.True(changed.IsBlocked);
 			Assert.Equal("stop list", changed.BlockedReason);
+		}
+
+		// Job: DecisionAlg improving the best plate from the variants of every stencil, weighting
+		// symbols of other stencils by the coefficient.
+		[Fact]
+		public void ImprovingThePlateLeavesTheStoredSymbolsConfidence()
+		{
+			NumbersByStencil Numbers(string id, Symbol symbol)
+			{
+				var group = new Algorithms.AlphabetGroup(new[] { "A", "B" }, "letters");
+				var line = new Algorithms.StencilLine(0, new[] { new Algorithms.StencilSymbol(0, 0, 0, group, false, new RectangleD(0, 0, 1, 1)) });
+				var stencil = new Algorithms.PlateStencil(new Algorithms.PlateStencilData(id, "M", null, new[] { new StencilSymbolLayout(StencilPolarity.BlackOnWhite, new[] { line }) }));
+				var numbers = new NumbersByStencil(stencil, 0);
+				var variant = new SRVariant(stencil, 0, new Rectangle(0, 0, 100, 30), new[] { symbol }, new VariantEstimate(0.5, 1), RecognitionSource.RecogStencilAlg);
+				numbers.Append(new TimeStampVariant(new PlateVariant(variant, 640, 480), DateTime.Now), FrameData.Default);
+				return numbers;
+			}
+
+			var other = new Symbol("B", 0, new Rectangle(0, 0, 10, 20), 0.8);
+			var best = Numbers("S1", new Symbol("A", 0, new Rectangle(0, 0, 10, 20), 0.5));
+			var all = new[] { best, Numbers("S2", other) };
+
+			PlateImprover.Improve(best.ComposeNumber(), all, 0.5, 0.5, false);
+			var improved = PlateImprover.Improve(best.ComposeNumber(), all, 0.5, 0.7, false);
+
+			Assert.Equal(0.8, other.Confidence);
+			Assert.Equal("B", improved.Plate);
 		}
 	}
 }

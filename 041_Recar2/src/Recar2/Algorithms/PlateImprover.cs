@@ -169,7 +169,6 @@ namespace Recar2.Algorithms
 									continue;
 								}
 
-								symb.Confidence *= coefValueSymb;
 								int intersectArea = CalcIntersectArea(bestSymb.Bounds, symb.Bounds);
 								if (intersectArea < MinIntersectArea)
 								{
@@ -188,7 +187,10 @@ namespace Recar2.Algorithms
 									continue;
 								}
 
-								bestSymbol = PickBestSymbol(bestSymbol, symb);
+								// The weight goes on a copy, so the stored symbol keeps its confidence.
+								Symbol weighted = symb.Clone();
+								weighted.Confidence *= coefValueSymb;
+								bestSymbol = PickBestSymbol(bestSymbol, weighted);
 								break;
 							}
 						}

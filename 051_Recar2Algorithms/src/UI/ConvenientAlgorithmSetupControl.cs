@@ -719,9 +719,10 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
                     // Frames from another thread are copied before marshalling, because the source
                     // may replace CurrentImage before the UI thread runs; the copy is released in
                     // TryUpdateDisplayedImage.
+                    var image = Reference.Copy(imageSource.CurrentImage);
                     _imageHost.BeginInvoke((MethodInvoker)(() =>
                     {
-                        TryUpdateDisplayedImage(imageSource, Reference.Copy(imageSource.CurrentImage));
+                        TryUpdateDisplayedImage(imageSource, image);
                     }));
                 }
                 else

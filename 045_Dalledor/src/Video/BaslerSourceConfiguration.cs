@@ -23,13 +23,14 @@ namespace Dalledor.Video
 
             writer.WriteParameter( "StreamName", "Value", videoSource.Params.StreamName );
             writer.WriteParameter( "StreamIndex", videoSource.Params.StreamIndex );
+            writer.WriteParameter( "BufferIndex", videoSource.Params.BufferIndex );
             writer.WriteParameter( "Mime", "Value", videoSource.Params.Mime );
         }
 
         protected override void LoadAdditionalConfiguration(BaslerSource videoSource, IObjectStorageReader reader)
         { 
             // Each missing value falls back to the BaslerSource constructor defaults: Live,
-            // 320x240, "stream 0", index 0, image/jpeg.
+            // 320x240, "stream 0", index 0, buffer 0, image/jpeg.
             videoSource.Params.Mode = reader.TryReadParameter( "Mode", BaslerMode.Live );
 
             // Without a Resolution child, both dimensions stay 320x240.
@@ -48,6 +49,7 @@ namespace Dalledor.Video
 
             videoSource.Params.StreamName = reader.TryReadParameter( "StreamName", "Value", "stream 0" );
             videoSource.Params.StreamIndex = reader.TryReadParameter( "StreamIndex", 0 );
+            videoSource.Params.BufferIndex = reader.TryReadParameter( "BufferIndex", 0 );
             videoSource.Params.Mime = reader.TryReadParameter( "Mime", "Value", "image/jpeg" );
 
         }

@@ -9,7 +9,8 @@ namespace Recar2.Tests.DalledorVideo
 {
 	// A camera source's setup and a video channel fed from a camera: IPCameraSourceProvider sets
 	// a source up from a camera's connection (the stand-in camera at 127.0.0.1), and the started
-	// source fills the attached matrix with the camera's JPEG frames.
+	// source fills the attached matrix with the camera's JPEG frames; a Basler source's saved setup
+	// keeps the camera stream it was set to.
 #pragma warning disable CS0618
 	public class IPCameraSourceTests
 	{
@@ -60,6 +61,23 @@ namespace Recar2.Tests.DalledorVideo
 			var connection = new IPCameraConnectionConfiguration("rtsp", "127.0.0.1", "stream", null, null);
 			Assert.False(provider.Supports(connection));
 			Assert.Throws<ArgumentException>(() => provider.Configure(provider.CreateVideoSource(), connection));
+		}
+
+		[Fact]
+		public void BaslerStreamBufferIsKeptThroughASavedConfiguration()
+		{
+			var source = new BaslerSource();
+			source.Params = new BaslerParams { BufferIndex = 2, Mode = BaslerMode.Alarm, Resolution = new Resolution(640, 480), StreamIndex = 2, StreamName = "stream 2", Mime = "image/jpeg" };
+			var storage = new Dalledor.Storage.MemoryStorage();
+			var configuration = new BaslerSourceConfiguration();
+			configuration.SaveVideoSourceConfiguration(source, new Dalledor.Storage.MemoryStorageWriter(storage));
+
+			var loaded = new BaslerSource();
+			configuration.LoadVideoSourceConfiguration(loaded, new Dalledor.Storage.MemoryStorageReader(storage));
+			// The setup screen, applied as loaded, rebuilds the script from the loaded Params.
+			using (var setup = new BaslerSetupControl(loaded))
+				Assert.True(setup.Apply());
+			Assert.Equal("cgi-bin/mjpeg?buffer=2&mode=Alarm", loaded.ImageScript.Value);
 		}
 	}
 #pragma warning restore CS0618

@@ -613,7 +613,7 @@ namespace Dalledor.Http
 
 					// An HttpHandlerException closes the response with its status code and
 					// message. Any other exception gives 500. Neither exception reaches Handle.
-					var callMethod = Expression.TryCatch(Expression.Call(Expression.Constant(instance), Description.MethodInfo, arguments),
+					var callMethod = Expression.TryCatch(Expression.Call(Description.MethodInfo.IsStatic ? null : Expression.Constant(instance), Description.MethodInfo, arguments),
 						Expression.Catch(httpHandlerExceptionParameter, EnsureRequestIsClosed(context,
 							PropertyOf<HttpHandlerException>(httpHandlerExceptionParameter, "StatusCode"),
 							PropertyOf<HttpHandlerException>(httpHandlerExceptionParameter, "Message"),
@@ -635,7 +635,7 @@ namespace Dalledor.Http
 					// block. On an exception, resultParameter keeps its default value, which is
 					// null.
 					var callMethod = Expression.TryCatch(
-						ReturnVoid(Expression.Assign(resultParameter, Expression.Call(Expression.Constant(instance), Description.MethodInfo, arguments))),
+						ReturnVoid(Expression.Assign(resultParameter, Expression.Call(Description.MethodInfo.IsStatic ? null : Expression.Constant(instance), Description.MethodInfo, arguments))),
 						Expression.Catch(httpHandlerExceptionParameter, EnsureRequestIsClosed(context,
 							PropertyOf<HttpHandlerException>(httpHandlerExceptionParameter, "StatusCode"),
 							PropertyOf<HttpHandlerException>(httpHandlerExceptionParameter, "Message"),

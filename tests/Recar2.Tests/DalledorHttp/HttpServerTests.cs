@@ -36,6 +36,7 @@ namespace Recar2.Tests.DalledorHttp
 			http.RegisterHttpHandler<PassHandler>("/api/pass");
 			http.RegisterHttpHandler<RawHandler>("/api/raw");
 			http.RegisterHttpHandler<LaneHandler>("/api/lane");
+			http.RegisterHttpHandler<StatusHandler>("/api/status");
 			http.Files(Directory).Map("hello.txt", "/static/hello.txt");
 			File.WriteAllText(Path.Combine(Directory, "lanes.json"), "[1,2]");
 			http.Files(Directory).MapAll("*.json", "/data/*.json");
@@ -115,6 +116,14 @@ namespace Recar2.Tests.DalledorHttp
 
 		[HttpMethodHandler("GET")]
 		protected Lane Get(Lane lane) => lane;
+	}
+
+	public class StatusHandler : HttpMethodRequestHandler
+	{
+		public StatusHandler(IHttpHandlerServices services) : base(services) { }
+
+		[HttpMethodHandler("GET")]
+		protected static Stream Get() => new MemoryStream(Encoding.ASCII.GetBytes("ready"));
 	}
 
 	public class HttpServerTests : IClassFixture<HttpServerFixture>
@@ -234,6 +243,12 @@ namespace Recar2.Tests.DalledorHttp
 
 			Assert.Equal(HttpStatusCode.OK, response.StatusCode);
 			Assert.Equal("raw bytes", ReadBody(response));
+		}
+
+		[Fact]
+		public void StaticMethodIsAHandlerToo()
+		{
+			Assert.Equal("ready", ReadBody(Send("GET", "/api/status")));
 		}
 	}
 }

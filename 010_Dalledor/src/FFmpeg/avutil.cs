@@ -538,6 +538,9 @@ namespace FFmpeg
         public readonly delegate* unmanaged[Cdecl]
         <AVRational*, SByte*, int> av_parse_video_rate;
 
+        public readonly delegate* unmanaged[Cdecl]
+        <byte*, SByte*, int, void*, int> av_parse_color;
+
         #endregion
 
         #region AVMem

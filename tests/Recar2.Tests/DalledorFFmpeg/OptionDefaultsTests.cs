@@ -21,5 +21,17 @@ namespace Recar2.Tests.DalledorFFmpeg
             Assert.True(options.First(option => option.Name == "rate").TryGetDefaultValue(out Rational rate));
             Assert.Equal(new Rational(25, 1), rate);
         }
+
+        [Fact]
+        public void ColourDefaultIsReadAsRgba()
+        {
+            // The color filter's color is a colour option with the default "black".
+            var color = Library.Filters.First(filter => filter.Name == "color").Class.Options.First(option => option.Name == "color");
+
+            Assert.True(color.TryGetDefaultValue(out long rgba));
+            Assert.Equal(0x000000FFL, rgba);
+            Assert.True(color.TryGetDefaultValue(out ulong unsigned));
+            Assert.Equal(0x000000FFUL, unsigned);
+        }
     }
 }

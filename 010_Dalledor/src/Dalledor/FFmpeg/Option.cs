@@ -100,13 +100,20 @@ namespace Dalledor.FFmpeg
         }
 
         /// <summary>
-        /// Every integer-backed type stores its default in the i64 field, so formats, colours and
-        /// layouts are returned as raw numbers too.
+        /// Every integer-backed type stores its default in the i64 field, so formats and layouts
+        /// are returned as raw numbers too. A colour is returned as 0xRRGGBBAA.
         /// </summary>
         public bool TryGetDefaultValue(out long value)
         {
             switch (_option->type)
             {
+                case AVOptionType.AV_OPT_TYPE_COLOR:
+                    // Colour options keep their default as a string, such as "black", parsed as
+                    // FFmpeg does when it sets defaults.
+                    var rgba = stackalloc byte[4];
+                    var parsed = lib.avutil.av_parse_color(rgba, _option->default_val.str, -1, null) >= 0;
+                    value = parsed ? (long)rgba[0] << 24 | (long)rgba[1] << 16 | (long)rgba[2] << 8 | rgba[3] : default;
+                    return parsed;
                 case AVOptionType.AV_OPT_TYPE_FLAGS:
                 case AVOptionType.AV_OPT_TYPE_INT:
                 case AVOptionType.AV_OPT_TYPE_INT64:
@@ -114,7 +121,6 @@ namespace Dalledor.FFmpeg
                 case AVOptionType.AV_OPT_TYPE_CONST:
                 case AVOptionType.AV_OPT_TYPE_PIXEL_FMT:
                 case AVOptionType.AV_OPT_TYPE_SAMPLE_FMT:
-                case AVOptionType.AV_OPT_TYPE_COLOR:
                 case AVOptionType.AV_OPT_TYPE_CHANNEL_LAYOUT:
                 case AVOptionType.AV_OPT_TYPE_BOOL:
                     value = _option->default_val.i64;
@@ -129,6 +135,11 @@ namespace Dalledor.FFmpeg
         {
             switch (_option->type)
             {
+                case AVOptionType.AV_OPT_TYPE_COLOR:
+                    // The colour is parsed as for the signed value, 0xRRGGBBAA.
+                    var parsed = TryGetDefaultValue(out long color);
+                    value = (ulong)color;
+                    return parsed;
                 case AVOptionType.AV_OPT_TYPE_FLAGS:
                 case AVOptionType.AV_OPT_TYPE_INT:
                 case AVOptionType.AV_OPT_TYPE_INT64:
@@ -136,7 +147,6 @@ namespace Dalledor.FFmpeg
                 case AVOptionType.AV_OPT_TYPE_CONST:
                 case AVOptionType.AV_OPT_TYPE_PIXEL_FMT:
                 case AVOptionType.AV_OPT_TYPE_SAMPLE_FMT:
-                case AVOptionType.AV_OPT_TYPE_COLOR:
                 case AVOptionType.AV_OPT_TYPE_CHANNEL_LAYOUT:
                 case AVOptionType.AV_OPT_TYPE_BOOL:
                     // Negative defaults come back as large unsigned values; for example -1 becomes

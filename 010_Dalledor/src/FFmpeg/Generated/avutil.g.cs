@@ -161,6 +161,7 @@ namespace FFmpeg
             av_add_stable = (delegate* unmanaged[Cdecl] <AVRational, long, AVRational, long, long>)__generated__LoadRequired("av_add_stable");
             av_d2q = (delegate* unmanaged[Cdecl] <double, int, AVRational>)__generated__LoadRequired("av_d2q");
             av_parse_video_rate = (delegate* unmanaged[Cdecl] <AVRational*, SByte*, int>)__generated__LoadRequired("av_parse_video_rate");
+            av_parse_color = (delegate* unmanaged[Cdecl] <byte*, SByte*, int, void*, int>)__generated__LoadRequired("av_parse_color");
             av_malloc = (delegate* unmanaged[Cdecl] <nuint, void*>)__generated__LoadRequired("av_malloc");
             av_mallocz = (delegate* unmanaged[Cdecl] <nuint, void*>)__generated__LoadRequired("av_mallocz");
             av_malloc_array = (delegate* unmanaged[Cdecl] <nuint, nuint, void*>)__generated__LoadRequired("av_malloc_array");

@@ -88,7 +88,7 @@ namespace Dalledor.FFmpeg
         {
             position = ClampPosition(position);
             _position = position;
-            return position;
+            return position - _offset;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -98,7 +98,7 @@ namespace Dalledor.FFmpeg
             {
                 case SEEK_SET:
                     // Offsets from callers are relative to the segment, so the segment start is
-                    // added. Results are returned as absolute array positions.
+                    // added. Results are returned relative to the segment too.
                     return callbacks.SeekTo(offset + callbacks._offset);
                 case SEEK_CUR:
                     return callbacks.SeekTo(offset + callbacks._position);

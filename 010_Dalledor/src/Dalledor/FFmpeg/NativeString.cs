@@ -4,7 +4,7 @@ using System.Text;
 namespace Dalledor.FFmpeg {
     /// <summary>
     /// Being a ref struct keeps the unmanaged string pointer on the stack, so it cannot be stored
-    /// beyond the native call that uses it. No release of _memory appears in this type.
+    /// beyond the native call that uses it. Dispose releases _memory at the end of the using.
     /// </summary>
     internal ref partial struct NativeString {
         private unsafe void* _memory;

@@ -195,24 +195,24 @@ internal sealed class NeuroNetFPU_double : NeuroNetBase<double>
 			if (mu != 0)
 			{	// with residual = inertia: 
 
-				if (_layers.Length > 1)
-					BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
+				BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
 
 				for (int i = _layers.Length - 2; i >= 1; i--)
 					BackpropagateInternalLayer(ref _layers[i], nu, mu);
 
-				BackpropagateFirstLayer(ref _layers[0], nu, mu);
+				if (_layers.Length > 1)
+					BackpropagateFirstLayer(ref _layers[0], nu, mu);
 			}
 			else
 			{	// without residual = inertia: 
 
-				if (_layers.Length > 1)
-					BackpropagateLastLayer(ref _layers[^1], output, nu);
+				BackpropagateLastLayer(ref _layers[^1], output, nu);
 
 				for (int i = _layers.Length - 2; i >= 1; i--)
 					BackpropagateInternalLayer(ref _layers[i], nu);
 
-				BackpropagateFirstLayer(ref _layers[0], nu);
+				if (_layers.Length > 1)
+					BackpropagateFirstLayer(ref _layers[0], nu);
 			}
 		}
 
@@ -279,24 +279,24 @@ internal sealed class NeuroNetFPU_double : NeuroNetBase<double>
 			if (mu != 0)
 			{	// with residual = inertia: 
 
-				if (_layers.Length > 1)
-					BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
+				BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
 
 				for (int i = _layers.Length - 2; i >= 1; i--)
 					BackpropagateInternalLayer(ref _layers[i], nu, mu);
 
-				BackpropagateFirstLayer(ref _layers[0], nu, mu);
+				if (_layers.Length > 1)
+					BackpropagateFirstLayer(ref _layers[0], nu, mu);
 			}
 			else
 			{	// without residual = inertia: 
 
-				if (_layers.Length > 1)
-					BackpropagateLastLayer(ref _layers[^1], output, nu);
+				BackpropagateLastLayer(ref _layers[^1], output, nu);
 
 				for (int i = _layers.Length - 2; i >= 1; i--)
 					BackpropagateInternalLayer(ref _layers[i], nu);
 
-				BackpropagateFirstLayer(ref _layers[0], nu);
+				if (_layers.Length > 1)
+					BackpropagateFirstLayer(ref _layers[0], nu);
 			}
 		}
 

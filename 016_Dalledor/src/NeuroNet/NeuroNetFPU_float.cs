@@ -221,23 +221,23 @@ internal sealed class NeuroNetFPU_float : NeuroNetBase<float>
             {
                 // Layers run from last to first. Each layer adds its error into PrevSigma, which
                 // is the Sigma of the layer before it, so that layer must run afterwards.
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
+                BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
 
                 for (int layerNum = _layers.Length - 2; layerNum >= 1; layerNum--)
                     BackpropagateInternalLayer(ref _layers[layerNum], nu, mu);
 
-                BackpropagateFirstLayer(ref _layers[0], nu, mu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu, mu);
             }
             else
             {
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[^1], output, nu);
+                BackpropagateLastLayer(ref _layers[^1], output, nu);
 
                 for (int layerNum = _layers.Length - 2; layerNum >= 1; layerNum--)
                     BackpropagateInternalLayer(ref _layers[layerNum], nu);
 
-                BackpropagateFirstLayer(ref _layers[0], nu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu);
             }
         }
         return mse;
@@ -292,23 +292,23 @@ internal sealed class NeuroNetFPU_float : NeuroNetBase<float>
 
             if (mu != 0)
             {
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
+                BackpropagateLastLayer(ref _layers[^1], output, nu, mu);
 
                 for (int layerNum = _layers.Length - 2; layerNum >= 1; layerNum--)
                     BackpropagateInternalLayer(ref _layers[layerNum], nu, mu);
 
-                BackpropagateFirstLayer(ref _layers[0], nu, mu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu, mu);
             }
             else
             {
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[^1], output, nu);
+                BackpropagateLastLayer(ref _layers[^1], output, nu);
 
                 for (int layerNum = _layers.Length - 2; layerNum >= 1; layerNum--)
                     BackpropagateInternalLayer(ref _layers[layerNum], nu);
 
-                BackpropagateFirstLayer(ref _layers[0], nu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu);
             }
         }
         return mse;

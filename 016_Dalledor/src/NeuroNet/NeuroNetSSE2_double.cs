@@ -1675,8 +1675,7 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
                 // The last layer runs first and seeds PrevSigma. Each following layer reads its
                 // Sigma and writes into the one below, so reversing the order would read errors
                 // that have not been computed yet.
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu, mu);
+                BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu, mu);
 
                 for (var layerIndex = _layers.Length - 2; layerIndex >= 1; layerIndex--)
                 {
@@ -1685,19 +1684,20 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
 
                 // Layer 0 runs last. It reads its Sigma but has no layer below it to propagate
                 // into.
-                BackpropagateFirstLayer(ref _layers[0], nu, mu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu, mu);
             }
             else
             {
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu);
+                BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu);
 
                 for (var layerIndex = _layers.Length - 2; layerIndex >= 1; layerIndex--)
                 {
                     BackpropagateInternalLayer(ref _layers[layerIndex], nu);
                 }
 
-                BackpropagateFirstLayer(ref _layers[0], nu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu);
             }
         }
 
@@ -1733,27 +1733,27 @@ internal sealed unsafe class NeuroNetSSE2_double : NeuroNetBase<double>
 
             if (mu != 0)
             {
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu, mu);
+                BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu, mu);
 
                 for (var layerIndex = _layers.Length - 2; layerIndex >= 1; layerIndex--)
                 {
                     BackpropagateInternalLayer(ref _layers[layerIndex], nu, mu);
                 }
 
-                BackpropagateFirstLayer(ref _layers[0], nu, mu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu, mu);
             }
             else
             {
-                if (_layers.Length > 1)
-                    BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu);
+                BackpropagateLastLayer(ref _layers[_layers.Length - 1], output, nu);
 
                 for (var layerIndex = _layers.Length - 2; layerIndex >= 1; layerIndex--)
                 {
                     BackpropagateInternalLayer(ref _layers[layerIndex], nu);
                 }
 
-                BackpropagateFirstLayer(ref _layers[0], nu);
+                if (_layers.Length > 1)
+                    BackpropagateFirstLayer(ref _layers[0], nu);
             }
         }
 

@@ -51,6 +51,19 @@ namespace Recar2.Tests.DalledorNeuroNet
 		}
 
 		[Fact]
+		public void SingleLayerNetworkLearnsTowardsTheExpectedOutput()
+		{
+			// 2 inputs -> 1 output, the only layer being both first and last.
+			using NeuroData<double> data = NeuroData<double>.LoadFromStream(CreateRcn(2, 2, 1, 0, 0, 0.1, 1, -1, 0, 0), StorageFormats.RCN);
+			using INeuroNet<double> net = NeuroNet.Create(data);
+
+			double first = net.LearnCycle(new[] { 1.0, 0.5 }, new[] { 0.4 }, 0, 1, 0);
+			double second = net.LearnCycle(new[] { 1.0, 0.5 }, new[] { 0.4 }, 0, 1, 0);
+
+			Assert.True(second < first, $"{second} !< {first}");
+		}
+
+		[Fact]
 		public void TruncatedWeightsAreRejectedAsInvalidData()
 		{
 			// The stream ends inside the second neuron's weight row.

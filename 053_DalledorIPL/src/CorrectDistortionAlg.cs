@@ -220,7 +220,7 @@ namespace Dalledor.IPL
                 baseAffine = AffineMatrix.RotateG(-configuration.Angle);
             // Scaling is skipped when both factors are 0 or 1.
             if(configuration.ScaleX != 0 && configuration.ScaleX != 1 || configuration.ScaleY != 0 && configuration.ScaleY != 1)
-                baseAffine = AffineMatrix.Scale(baseAffine, configuration.ScaleX, configuration.ScaleY);
+                baseAffine = AffineMatrix.Scale(baseAffine, configuration.ScaleX != 0 ? configuration.ScaleX : 1, configuration.ScaleY != 0 ? configuration.ScaleY : 1);
             if(configuration.ShearX != 0 || configuration.ShearY != 0)
                 baseAffine = AffineMatrix.Shear(baseAffine, configuration.ShearX*Math.PI/180, configuration.ShearY*Math.PI/180);
             if(configuration.OffsetX != 0 || configuration.OffsetY != 0)

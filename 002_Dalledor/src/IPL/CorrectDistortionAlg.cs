@@ -282,8 +282,9 @@ namespace Dalledor.IPL
             if (((configuration.ScaleX != 0) && (configuration.ScaleX != 1))
                 || ((configuration.ScaleY != 0) && (configuration.ScaleY != 1)))
             {
-                affine = AffineMatrix.Scale(
-                    affine, configuration.ScaleX, configuration.ScaleY);
+                affine = AffineMatrix.Scale(affine,
+                    configuration.ScaleX != 0 ? configuration.ScaleX : 1,
+                    configuration.ScaleY != 0 ? configuration.ScaleY : 1);
             }
 
             if (configuration.ShearX != 0 || configuration.ShearY != 0)

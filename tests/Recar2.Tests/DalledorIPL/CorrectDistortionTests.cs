@@ -57,6 +57,25 @@ namespace Recar2.Tests.DalledorIPL
 		}
 
 		[Fact]
+		public void ZeroScaleOnOneAxisLeavesThatAxisUnscaled()
+		{
+			var expected = new Matrix();
+			var unscaledX = new CorrectDistortionAlg();
+			unscaledX.Configuration.IsActive = true;
+			unscaledX.Configuration.ScaleY = 2;
+			unscaledX.Process(Frame(), expected);
+
+			var alg = new CorrectDistortionAlg();
+			alg.Configuration.IsActive = true;
+			alg.Configuration.ScaleX = 0;
+			alg.Configuration.ScaleY = 2;
+			var output = new Matrix();
+			Assert.True(alg.Process(Frame(), output));
+
+			Assert.Equal(Pixels(expected), Pixels(output));
+		}
+
+		[Fact]
 		public void EveryPixelTakenFromTheCornerIsWritten()
 		{
 			// Every output pixel reads the bottom-right source pixel.

@@ -429,7 +429,7 @@ namespace Dalledor.Imaging
                     int g = (*sourceRow) >> 2; sourceRow++;
                     int r = (*sourceRow) >> 3; sourceRow++;
 
-                    *targetRow = (ushort)(b | g << 6 | r << 11);
+                    *targetRow = (ushort)(b | g << 5 | r << 11);
 
                     targetRow++;
                 }

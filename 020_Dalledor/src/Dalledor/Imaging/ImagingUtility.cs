@@ -27,14 +27,16 @@ namespace Dalledor.Imaging
 			IntPtr hdc = IntPtr.Zero;
 			IntPtr hdcMem = IntPtr.Zero;
 			IntPtr handleNew = IntPtr.Zero;
+			IntPtr hBitmap = IntPtr.Zero;
 			try
 			{
 				hdc = graphics.GetHdc();
 				hdcMem = Native.Gdi32.CreateCompatibleDC(hdc);
 
 				// The handle SelectObject returns is the DC's previous object and is put back in
-				// the finally before the memory DC is deleted.
-				handleNew = Native.Gdi32.SelectObject(hdcMem, bitmap.GetHbitmap());
+				// the finally before the memory DC and then the GDI bitmap are deleted.
+				hBitmap = bitmap.GetHbitmap();
+				handleNew = Native.Gdi32.SelectObject(hdcMem, hBitmap);
 
 				Native.Gdi32.BitBlt(hdc, 0, 0, bitmap.Width, bitmap.Height, hdcMem, x, y,
 					Native.RasterOperation.SRCCOPY);
@@ -46,6 +48,9 @@ namespace Dalledor.Imaging
 
 				if (hdcMem != IntPtr.Zero)
 					Native.Gdi32.DeleteDC(hdcMem);
+
+				if (hBitmap != IntPtr.Zero)
+					Native.Gdi32.DeleteObject(hBitmap);
 
 				if (hdc != IntPtr.Zero)
 					graphics.ReleaseHdc(hdc);

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Dalledor.Algebra.Matrix;
 using Xunit;
 
@@ -27,6 +28,17 @@ namespace Recar2.Tests.DalledorGeometry
 			var matrix = (Matrix)new double[,] { { 1, 0, 0 }, { 0, 0, 2 }, { 0, 3, 0 } };
 
 			Assert.Equal(-6, MatrixAlgebra.DeterminantOld(matrix), 6);
+		}
+
+		[Fact]
+		public void QrEndsWhenTheLargestEigenvaluesAreAComplexPair()
+		{
+			// Eigenvalues 1 ± i·√2 and 0.5: the leading 2×2 block keeps rotating from step to step.
+			var matrix = (Matrix)new double[,] { { 1, -2, 0 }, { 1, 1, 0 }, { 0, 0, 0.5 } };
+			bool complex = false;
+
+			Assert.True(Task.Run(() => complex = MatrixAlgebra.Qr(matrix, out _, out _)).Wait(TimeSpan.FromSeconds(10)));
+			Assert.True(complex);
 		}
 	}
 }

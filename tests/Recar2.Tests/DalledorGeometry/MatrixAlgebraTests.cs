@@ -40,5 +40,17 @@ namespace Recar2.Tests.DalledorGeometry
 			Assert.True(Task.Run(() => complex = MatrixAlgebra.Qr(matrix, out _, out _)).Wait(TimeSpan.FromSeconds(10)));
 			Assert.True(complex);
 		}
+
+		[Fact]
+		public void QrFindsTheRealEigenvaluesOfA2x2Matrix()
+		{
+			bool complex = MatrixAlgebra.Qr((Matrix)new double[,] { { 2, 1 }, { 1, 2 } }, out Matrix eigValue, out _);
+			double[] values = MatrixAlgebra.Diagonal(eigValue);
+			Array.Sort(values);
+
+			Assert.False(complex);
+			Assert.Equal(1, values[0], 6);
+			Assert.Equal(3, values[1], 6);
+		}
 	}
 }

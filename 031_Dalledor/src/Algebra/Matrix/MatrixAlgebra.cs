@@ -901,7 +901,7 @@ namespace Dalledor.Algebra.Matrix {
 				converged = true;
 
 				// ReSharper disable once ForCanBeConvertedToForeach
-				for (int i = 0; i < n - 2; i++) {
+				for (int i = 0; i < n; i++) {
 					// The two entries of a 2×2 block with complex eigenvalues keep rotating, so
 					// they are not tested.
 					if (i < n - 1 && Math.Pow(eigValue[i, i] - eigValue[i + 1, i + 1], 2) + 4*eigValue[i, i + 1]*eigValue[i + 1, i] < 0) {

@@ -174,9 +174,7 @@ namespace Dalledor.Geometry.Algorithms
         /// <returns>Массив индексов</returns>
         public int[] this[double angle]
         {
-            // Unlike the int indexer, reading a sector with no entries throws
-            // KeyNotFoundException.
-            get { return _sortedList[GetIndexFromAngle(angle)].ToArray(); }
+            get { return this[GetIndexFromAngle(angle)]; }
             set { _sortedList[GetIndexFromAngle(angle)] = new List<int>(value); }
         }
     }

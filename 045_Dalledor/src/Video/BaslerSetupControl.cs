@@ -194,8 +194,8 @@ namespace Dalledor.Video
                 return;
 
             _selectedParams = buffersList.SelectedItem as BaslerParams;
-            Modified?.Invoke(this, new ValueModifiedEventArg());
             _applied = false;
+            Modified?.Invoke(this, new ValueModifiedEventArg());
         }
 
         private void AnyParameterChanged(object sender, EventArgs e)

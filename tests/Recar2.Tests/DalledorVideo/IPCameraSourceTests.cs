@@ -79,6 +79,23 @@ namespace Recar2.Tests.DalledorVideo
 				Assert.True(setup.Apply());
 			Assert.Equal("cgi-bin/mjpeg?buffer=2&mode=Alarm", loaded.ImageScript.Value);
 		}
+
+		[Fact]
+		public void SelectingAStreamAfterApplyReportsTheControlModified()
+		{
+			using (var setup = new BaslerSetupControl(new BaslerSource()))
+			{
+				setup.Apply();
+				var modifiedWhenRaised = false;
+				setup.Modified += (s, e) => modifiedWhenRaised = setup.IsModify;
+
+				var streams = (System.Windows.Forms.ComboBox)setup.Controls.Find("buffersList", true)[0];
+				streams.Items.Add(new BaslerParams { StreamIndex = 2, StreamName = "stream 2", Resolution = new Resolution(640, 480), Mime = "image/jpeg" });
+				streams.SelectedIndex = 1;
+
+				Assert.True(modifiedWhenRaised);
+			}
+		}
 	}
 #pragma warning restore CS0618
 }

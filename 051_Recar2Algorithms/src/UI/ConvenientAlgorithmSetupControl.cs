@@ -601,8 +601,12 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
     {
         var snapshot = TryCreateSnapshot();
 
-        // When a plate cannot be resolved the snapshot is null and is still passed on to the
-        // overload above.
+        // When a plate cannot be resolved the snapshot is null and the zones are left as they are.
+        if (snapshot == null)
+        {
+            return;
+        }
+
         UpdateZoneControllers(snapshot);
     }
 

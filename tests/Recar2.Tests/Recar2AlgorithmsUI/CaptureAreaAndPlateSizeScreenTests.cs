@@ -61,5 +61,20 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 				Assert.Equal(3m, Field(screen, "_txtMatrixesCount").Value);
 			}
 		}
+
+		[Fact]
+		public void ZonesFollowTheViewWhileAPlateWidthIsZero()
+		{
+			var source = ParametersSource.Create(ConvenientAlgorithmParameters.Defaults);
+			using (var screen = new ConvenientAlgorithmSetupControl(NewContext(source)))
+			{
+				screen.UpdateZoneControllers(ConvenientAlgorithmParameters.Defaults);
+				Field(screen, "_txtRealZone1Width").Value = 0m;
+
+				screen.UpdateZoneControllers();
+
+				Assert.Equal(0m, Field(screen, "_txtRealZone1Width").Value);
+			}
+		}
 	}
 }

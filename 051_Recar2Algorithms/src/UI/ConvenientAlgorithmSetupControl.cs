@@ -636,9 +636,9 @@ public sealed partial class ConvenientAlgorithmSetupControl : CommonSetupControl
         SizeD sizeMin = _minSizePlateController.GetPlate(PlateSizeMode.Pixel)?.Position.Size ?? Dalledor.Primitives.SizeF.Empty;
         SizeD sizeMax = _maxSizePlateController.GetPlate(PlateSizeMode.Pixel)?.Position.Size ?? Dalledor.Primitives.SizeF.Empty;
 
-        // If either plate has no absolute size, for example with no image, the previous scale
-        // preview is left as it is.
-        if (sizeMin.IsEmpty || sizeMax.IsEmpty)
+        // If either plate has no absolute size, for example with no image, or there is no algorithm
+        // to compute the scales, the previous scale preview is left as it is.
+        if (sizeMin.IsEmpty || sizeMax.IsEmpty || _auxConvenientAlgorithm == null)
         {
             return;
         }

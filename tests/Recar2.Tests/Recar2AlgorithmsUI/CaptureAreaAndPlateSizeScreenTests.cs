@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Dalledor.AppServices;
+using Dalledor.Primitives;
 using Dalledor.Setup;
 using Dalledor.Widgets;
 using Recar2.Algorithms;
@@ -75,6 +76,25 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 
 				Assert.Equal(0m, Field(screen, "_txtRealZone1Width").Value);
 			}
+		}
+
+		[Fact]
+		public void MatrixCountChangesWithPixelPlatesAndNoPhasesFactory()
+		{
+			var d = ConvenientAlgorithmParameters.Defaults;
+			var pixels = new ConvenientAlgorithmParameters(d.MatrixesCount, d.IsProcessAllMatrixes, d.Roi, d.ConvenientPlateSize,
+				new PlateSize(PlateSizeMode.Pixel, new RectangleD(0, 0, 80, 20)),
+				new PlateSize(PlateSizeMode.Pixel, new RectangleD(0, 0, 160, 40)), false);
+			var source = ParametersSource.Create(pixels);
+			using (var screen = new ConvenientAlgorithmSetupControl(NewContext(source)))
+			{
+				screen.UpdateZoneControllers(pixels);
+				Field(screen, "_txtMatrixesCount").Value = 3;
+
+				Assert.True(((ISetupControl)screen).Apply());
+			}
+
+			Assert.Equal(3, source.Parameters.MatrixesCount);
 		}
 	}
 }

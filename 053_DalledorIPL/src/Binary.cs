@@ -42,7 +42,7 @@ public static class Binary
         {
             for (int y = series.Begins[i]; y <= series.Ends[i]; y++)
             {
-                matrix.Data[y * matrix.Width + series.Col[i]] = (byte)(series.CompNumber[i] + 1);
+                matrix.Data[y * matrix.Width + series.Col[i]] = series.CompNumber[i] + 1;
             }
         }
 

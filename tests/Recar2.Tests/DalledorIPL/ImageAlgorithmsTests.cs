@@ -63,5 +63,21 @@ namespace Recar2.Tests.DalledorIPL
 
 			Assert.Equal(new double[] { 0.5, 0, -0.5, 0, 0.5, 0, 0, 0, 1 }, affine.Data);
 		}
+
+		[Fact]
+		public void LabellingGivesEachOf300ComponentsItsOwnLabel()
+		{
+			// One row of 300 single pixels, each separated from the next by a gap.
+			var data = new bool[600];
+			for (int i = 0; i < data.Length; i += 2)
+			{
+				data[i] = true;
+			}
+
+			var labels = Binary.LMLabel(new BinaryMatrix(600, 1, data), Binary.Connectivity.X4);
+
+			Assert.Equal(256, labels.Data[510]);
+			Assert.Equal(300, labels.Data[598]);
+		}
 	}
 }

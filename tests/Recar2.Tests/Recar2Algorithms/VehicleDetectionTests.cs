@@ -24,6 +24,14 @@ namespace Recar2.Tests.Recar2Algorithms
 		}
 
 		[Fact]
+		public void NonMaxSuppressionDropsAZeroConfidenceBox()
+		{
+			var result = new[] { Box(0, 0f), Box(100, 0.9f) }.NonMaxSuppression();
+
+			Assert.Equal(new[] { 0.9f }, result.Select(b => b.Confidence));
+		}
+
+		[Fact]
 		public void EachDetectorTracksItsOwnVehicle()
 		{
 			// Two channels' detectors over the same parameters: a hit on two frames in a row

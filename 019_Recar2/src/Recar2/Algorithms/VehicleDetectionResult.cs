@@ -49,32 +49,27 @@ namespace Recar2.Algorithms
 
 			for (int i = 0; i < orderedResult.Count; i++)
 			{
-				// A zero-confidence entry is kept, since neither the overlap nor the confidence
-				// check runs for it.
-				if (orderedResult[i].Confidence != 0.0F)
+				bool removed = false;
+				for (int j = i + 1; j < orderedResult.Count; j++)
 				{
-					bool removed = false;
-					for (int j = i + 1; j < orderedResult.Count; j++)
-					{
-						var iou = IntersectionOverUnion(orderedResult[i], orderedResult[j]);
+					var iou = IntersectionOverUnion(orderedResult[i], orderedResult[j]);
 
-						if (iou >= iouThresh)
-						{
-							orderedResult.RemoveAt(i);
-							removed = true;
-							break;
-						}
-					}
-
-					if (removed)
-					{
-						i--;
-					}
-					else if (orderedResult[i].Confidence < confidenceThresh)
+					if (iou >= iouThresh)
 					{
 						orderedResult.RemoveAt(i);
-						i--;
+						removed = true;
+						break;
 					}
+				}
+
+				if (removed)
+				{
+					i--;
+				}
+				else if (orderedResult[i].Confidence < confidenceThresh)
+				{
+					orderedResult.RemoveAt(i);
+					i--;
 				}
 			}
 			return orderedResult;

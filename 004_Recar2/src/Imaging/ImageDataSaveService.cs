@@ -40,7 +40,7 @@ namespace Recar2.Imaging
             Verify.Argument.IsFalse( imageData.Width <= 0 || imageData.Height <= 0, nameof( imageData ), "Image cannot be empty." );
             Verify.Argument.IsNotNull( stream, nameof( stream ) );
             Verify.Argument.IsTrue( stream.CanWrite, nameof( stream ), "Stream is not writable." );
-            Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
+            if ( format != null ) Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
 
             // Data in this format type is written unchanged; only Slice0.Stride bytes are copied
             // from native memory, with no compression applied.
@@ -65,7 +65,7 @@ namespace Recar2.Imaging
             Verify.Argument.IsFalse( imageData.Width <= 0 || imageData.Height <= 0, nameof( imageData ), "Image cannot be empty." );
             Verify.Argument.IsNotNull( stream, nameof( stream ) );
             Verify.Argument.IsTrue( stream.CanWrite, nameof( stream ), "Stream is not writeable." );
-            Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
+            if ( format != null ) Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
 
 
             if ( imageData.Format.FormatType == ImageDataFormatType.NativeRawByteContinuousCompactRowsArray )

@@ -35,7 +35,7 @@ namespace Recar2.Imaging
             Verify.Argument.IsFalse( imageMatrix.IsEmpty, nameof( imageMatrix ), "Image matrix cannot be empty." );
             Verify.Argument.IsNotNull( stream, nameof( stream ) );
             Verify.Argument.IsTrue( stream.CanWrite, nameof( stream ), "Stream is not writable." );
-            Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
+            if ( format != null ) Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
 
             // A CompressedMatrix is written in its stored encoding whatever format is requested,
             // e.g. a JPEG matrix saved with "PNG" still produces JPEG bytes.
@@ -59,7 +59,7 @@ namespace Recar2.Imaging
             Verify.Argument.IsFalse( imageMatrix.IsEmpty, nameof( imageMatrix ), "Image matrix cannot be empty." );
             Verify.Argument.IsNotNull( stream, nameof( stream ) );
             Verify.Argument.IsTrue( stream.CanWrite, nameof( stream ), "Stream is not writeable." );
-            Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
+            if ( format != null ) Verify.Argument.IsNeitherNullNorWhitespace( format, nameof( format ) );
 
             var compressed = imageMatrix as CompressedMatrix;
 

@@ -84,8 +84,9 @@ namespace CarControl.Controls
             lock (SyncRoot)
             {
                 Items.Add(item);
-                _addedInvoke(item);
             }
+
+            _addedInvoke(item);
 
             return true;
         }
@@ -96,13 +97,16 @@ namespace CarControl.Controls
                 return false;
             }
 
+            T item;
+
             lock (SyncRoot)
             {
-                var item = Items[index];
+                item = Items[index];
 
                 Items.RemoveAt(index);
-                _removedInvoke(item);
             }
+
+            _removedInvoke(item);
 
             return true;
         }
@@ -122,9 +126,9 @@ namespace CarControl.Controls
             lock (SyncRoot)
             {
                 result = Items.Remove(item);
-
-                _removedInvoke(item);
             }
+
+            _removedInvoke(item);
 
             return result;
         }

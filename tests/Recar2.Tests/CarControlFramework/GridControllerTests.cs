@@ -19,6 +19,27 @@ namespace Recar2.Tests.CarControlFramework
             protected override void OnCellValueNeeded(object sender, DataGridViewCellValueEventArgs e) => e.Value = Collection[e.RowIndex].Text;
         }
 
+        // Sends each callback to another thread and waits for it, as a UI thread's context does.
+        private sealed class OtherThreadContext : SynchronizationContext
+        {
+            public override void Send(SendOrPostCallback d, object state) => Task.Run(() => d(state)).Wait();
+        }
+
+        // With waiting events, an Added handler that reads the rows under SyncRoot on the UI
+        // thread gets them, and the worker's Add returns.
+        [Fact]
+        public void WaitingAddedHandlerCanReadTheRowsUnderSyncRoot()
+        {
+            var collection = new BaseRowSafeCollection<Row>(new OtherThreadContext()) { IsSynchronizationPost = false };
+            int seen = 0;
+            collection.Added += (s, row) => { lock (collection.SyncRoot) seen = collection.Count; };
+
+            var add = Task.Run(() => collection.Add(new Row { Text = "A123BC" }));
+
+            Assert.True(add.Wait(5000));
+            Assert.Equal(1, seen);
+        }
+
         // The user picks a row, then the program picks another: each change is told once, with
         // the row it chose, and the grid follows the program's choice.
         [Fact]

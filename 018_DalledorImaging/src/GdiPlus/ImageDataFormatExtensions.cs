@@ -18,13 +18,13 @@ namespace Dalledor.Imaging.GdiPlus
 					return PixelFormat.Format8bppIndexed;
 				case "Y16":
 					return PixelFormat.Format16bppGrayScale;
-				case "RGB24":
+				case "BGR24":
 					return PixelFormat.Format24bppRgb;
-				case "RGB32":
+				case "BGR32":
 					return PixelFormat.Format32bppRgb;
-				case "RGB555":
+				case "BGR555":
 					return PixelFormat.Format16bppRgb555;
-				case "RGB565":
+				case "BGR565":
 					return PixelFormat.Format16bppRgb565;
 				default:
 					throw new NotSupportedException();

@@ -64,7 +64,7 @@ namespace Recar2.Tests.Recar2AlgorithmsUI
 		}
 
 		[Fact]
-		public void ZonesFollowTheViewWhileAPlateWidthIsZero()
+		public void ZonesStayAsTheyAreWhileAPlateWidthIsZero()
 		{
 			var source = ParametersSource.Create(ConvenientAlgorithmParameters.Defaults);
 			using (var screen = new ConvenientAlgorithmSetupControl(NewContext(source)))
